@@ -1,0 +1,77 @@
+using System;
+using Common.Configurator;
+using Common.Internal;
+using Common.MappingsLib;
+using Contract.MappingsLib;
+using Contract.MappingStateLib;
+
+namespace Controller.MappingStateLib.Commands
+{
+    /// <summary>
+    /// Applies a mapping state to every device of a configuration unit that has the mappings
+    /// feature.
+    /// </summary>
+    public class PutMappingStateCommand : IConfiguratorCommand<Mappings, bool>
+    {
+        private readonly ITextLogger _logger;
+        private bool _result = false;
+        private readonly MappingState _mappingState;
+        private BaseConfigurator _configurator;
+
+        public PutMappingStateCommand(ITextLogger logger, MappingState mappingState)
+        {
+            _logger = logger;
+            Error = String.Empty;
+            _result = false;
+            _mappingState = mappingState;
+        }
+
+        public string Error { get; set; }
+
+        public bool Result
+        {
+            get { return _result; }
+        }
+
+        public bool CanExecute(BaseConfigurator configurator)
+        {
+            if (_mappingState != null && configurator != null)
+            {
+                if (configurator.HasFeature(Mappings._id))
+                {
+                    // Remembered so Execute can walk this unit's devices; Execute relies on
+                    // CanExecute being called first.
+                    _configurator = configurator;
+                    return true;
+                }
+            }
+            else
+            {
+                Error = "Configurator is null";
+            }
+            return false;
+        }
+
+        public void Execute(IFeatureResolver<Mappings> resolver)
+        {
+            var solver = resolver as IMappingsResolver;
+            if (_mappingState != null && solver != null && _configurator != null)
+            {
+                foreach (var device in _configurator.Devices)
+                {
+                    // The shared state object is changed in place for each device, so after the
+                    // loop it holds the last device.
+                    _mappingState.Device = device;
+                    // Each call overwrites the previous one, so Result reflects only the last
+                    // device and stays false when there are none.
+                    _result = solver.Set(_mappingState);
+                }
+            }
+            else
+            {
+                // Appends rather than assigns, so text already set by CanExecute is kept.
+                Error += "Resolver is null";
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixtelin.Welbevia.ButtonAssignmentPopup {
+    
+    
+    /// <summary>
+    /// App
+    /// </summary>
+    public partial class App : System.Windows.Application {
+    }
+}

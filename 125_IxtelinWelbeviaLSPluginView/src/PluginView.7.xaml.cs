@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace Ixtelin.Welbevia.LS.PluginView
+{
+    public partial class PluginView : UserControl
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Internal
+{
+    public interface IPowerPlanCallback
+    {
+        /// <summary>
+        /// Returns whether the named power plan became active.
+        /// </summary>
+        bool SetActivePlan(string planName);
+    }
+}

@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+
+namespace Contract.SensorCalibrationLib
+{
+    /// <summary>
+    /// Calibration status values. The numbers are fixed, so keep them when adding members.
+    /// </summary>
+    public enum CalibrationStatus
+    {
+        /// <summary>
+        /// Below all real states, so a default of 0 means Started, not Invalid.
+        /// </summary>
+        [EnumMember]Invalid = -1,
+        [EnumMember]Started = 0,
+        [EnumMember]Stopped = 1,
+        [EnumMember]Halted = 2,
+        [EnumMember]Reset = 3,
+        [EnumMember]NormalSpeed = 4,
+        [EnumMember]OverSpeed = 5,
+    }
+}

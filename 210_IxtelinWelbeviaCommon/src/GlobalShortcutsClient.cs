@@ -1,0 +1,21 @@
+using Contract.GlobalShortcutsLib;
+using Ixtelin.Welbevia.Logging;
+using Ixtelin.Welbevia.Network;
+using System.Net.Http;
+using System.Net.Http.Headers;
+
+namespace Ixtelin.Welbevia.Common
+{
+    /// <summary>
+    /// Holds only a connection helper; this class issues no requests.
+    /// </summary>
+    public class GlobalShortcutsClient
+    {
+        private HttpConnectionHelper _http;
+
+        public GlobalShortcutsClient()
+        {
+            _http = new HttpConnectionHelper();
+        }
+    }
+}

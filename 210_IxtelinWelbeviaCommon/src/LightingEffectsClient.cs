@@ -1,0 +1,167 @@
+using Newtonsoft.Json;
+using Ixtelin.Welbevia.Contract.LedBoxLib;
+using Ixtelin.Welbevia.Contract.LightingEffectsLib;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Ixtelin.Welbevia.Common
+{
+    /// <summary>
+    /// Client for lighting effect calls to the local service; reads return null or false when the
+    /// response status is not a success.
+    /// </summary>
+    public class LightingEffectsClient
+    {
+        /// <summary>
+        /// Connection Variable
+        /// </summary>
+        private HttpConnectionHelper _http;
+
+        /// <summary>
+        /// Create LightingEffectsClient object.
+        /// </summary>
+        public LightingEffectsClient()
+        {
+            _http = new HttpConnectionHelper();
+        }
+
+        /// <summary>
+        /// Get the led strip and its type.
+        /// </summary>
+        /// <param name="handle">hardware handle</param>
+        /// <returns>List of LedStrip.</returns>
+        public async Task<List<LedStrip>> GetStrips(long handle)
+        {
+            // The handle is written into the path as "handle=123", not as a query string, so the
+            // route on the service must take that literal form.
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetStrips/handle=" + handle);
+
+            if (response.IsSuccessStatusCode)
+            {
+                string content = await response.Content.ReadAsStringAsync();
+
+                return JsonConvert.DeserializeObject<List<LedStrip>>(content);
+            }
+            else
+            {
+                // Null means a failed request, so callers must check for it before walking the
+                // list.
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Get Chroma Studio current setting.
+        /// </summary>
+        /// <returns>Chroma studio setting</returns>
+        public async Task<bool> GetChromaStudioSetting()
+        {
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetChromaStudioSetting");
+
+            if (response.IsSuccessStatusCode)
+            {
+                string content = await response.Content.ReadAsStringAsync();
+
+                // A failed request and a disabled setting both come back as false, so callers
+                // cannot tell them apart.
+                return JsonConvert.DeserializeObject<bool>(content);
+            }
+            else
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Set Chroma studio current setting.
+        /// </summary>
+        /// <param name="value">Enable or not the chroma studio</param>
+        public async Task SetEnableChromaStudio(bool value)
+        {
+            // The body is the plain text "value=True" or "value=False", because bool.ToString
+            // capitalises the first letter.
+            await _http.PostCallAsync("LightingEffects/SetEnableChromaStudio", "value=" + value);
+        }
+
+        /// <summary>
+        /// Set Last Effect of device
+        /// </summary>
+        public async Task<bool> SetLastEffect(bool isApplyLightPac)
+        {
+            // Unlike the LightingEffects routes, this one passes its flag as a real query string.
+            HttpResponseMessage response = await _http.GetCallAsync("ChromaEffect/SetLastEffect?isApplyLightPac=" + isApplyLightPac);
+
+            if (response.IsSuccessStatusCode)
+            {
+                string content = await response.Content.ReadAsStringAsync();
+
+                return JsonConvert.DeserializeObject<bool>(content);
+            }
+            else
+            {
+                // False covers both a failed request and a false answer from the service.
+                return false;
+            }
+        }
+        /// <summary>
+        /// Stop previewing driver effect,then revert back to Lightpac
+        /// </summary>
+        public async Task SetPreviewForActivePac()
+        {
+            await _http.GetCallAsync("ChromaEffect/SetPreviewForActivePac");
+        }
+
+        /// <summary>
+        /// Update light pac object.
+        /// </summary>
+        /// <param name="item">light pac object</param>
+        public async Task SetAsync(LightingEffects item)
+        {
+            // The whole object is serialized with default Json.NET settings, so the property names
+            // must match what the service expects.
+            await _http.PostCallAsync("LightingEffects/SetAsync", JsonConvert.SerializeObject(item));
+        }
+
+        /// <summary>
+        /// Get all light pacs.
+        /// </summary>
+        /// <returns>All saved light pacs</returns>
+        public async Task<List<LightingEffects>> LoadLightPacs()
+        {
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetLightPacs");
+
+            if (response.IsSuccessStatusCode)
+            {
+                string responseString = await response.Content.ReadAsStringAsync();
+
+                return JsonConvert.DeserializeObject<List<LightingEffects>>(responseString);
+            }
+            else
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Get the active light pac.
+        /// </summary>
+        /// <returns>The active light pac</returns>
+        public async Task<LightingEffects> GetActiveLightPac()
+        {
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetActiveLightPac");
+
+            if (response.IsSuccessStatusCode)
+            {
+                string responseString = await response.Content.ReadAsStringAsync();
+
+                return JsonConvert.DeserializeObject<LightingEffects>(responseString);
+            }
+            else
+            {
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+using Ixtelin.Welbevia.Contract.MacroLib;
+using System.Net.Http;
+
+namespace Ixtelin.Welbevia.Common
+{
+    /// <summary>
+    /// Holds only a connection helper and exposes no calls yet.
+    /// </summary>
+    public class MacroClient
+    {
+        /// <summary>
+        /// Connection Variable
+        /// </summary>
+        private HttpConnectionHelper _http;
+
+        /// <summary>
+        /// Create MacroClient object.
+        /// </summary>
+        public MacroClient()
+        {
+            _http = new HttpConnectionHelper();
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+using Ixtelin.Welbevia.Contract.MappingsStateLib;
+using System.Net.Http;
+
+namespace Ixtelin.Welbevia.Common
+{
+    /// <summary>
+    /// Holds only a connection helper and exposes no calls yet.
+    /// </summary>
+    public class MappingStateClient
+    {
+        /// <summary>
+        /// Connection Variable
+        /// </summary>
+        private HttpConnectionHelper _http;
+
+        /// <summary>
+        /// Create MappingStateClient object.
+        /// </summary>
+        public MappingStateClient()
+        {
+            _http = new HttpConnectionHelper();
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using Newtonsoft.Json;
+using Ixtelin.Welbevia.Contract.Modules;
+using System;
+using System.Net.Http;
+
+namespace Ixtelin.Welbevia.Common
+{
+    /// <summary>
+    /// Thin client for module cleanup calls; every method here starts a request and returns without
+    /// exposing any result.
+    /// </summary>
+    public class ModulesClient
+    {
+        /// <summary>
+        /// Connection Variable
+        /// </summary>
+        private HttpConnectionHelper _http;
+
+        /// <summary>
+        /// Create ModulesClient object.
+        /// </summary>
+        public ModulesClient()
+        {
+            _http = new HttpConnectionHelper();
+        }
+
+        /// <summary>
+        /// Delete all macros.
+        /// </summary>
+        public async void DeleteAllMacros()
+        {
+            // Async void cannot be awaited, so callers get no completion signal, and an exception
+            // from the call is raised outside any caller's try block.
+            HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllMacros");
+        }
+
+        /// <summary>
+        /// Delete all hue modules.
+        /// </summary>
+        public async void DeleteAllHue()
+        {
+            HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllHue");
+        }
+
+        /// <summary>
+        /// Delete all chroma modules.
+        /// </summary>
+        public async void DeleteAllChromaEffects()
+        {
+            HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllChromaEffects");
+        }
+    }
+}

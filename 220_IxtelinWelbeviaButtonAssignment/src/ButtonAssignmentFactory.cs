@@ -1,0 +1,132 @@
+using Ixtelin.Welbevia.Model;
+using System;
+using System.Windows;
+
+namespace Ixtelin.Welbevia.ButtonAssignment
+{
+    public static class ButtonAssignmentFactory
+    {
+        /// <summary>
+        /// Maps a function label to a new button-assignment screen, comparing both sides
+        /// upper-cased so case differences are ignored. Each call builds a fresh instance, and the
+        /// result is never null because unmatched input reaches the final else.
+        /// </summary>
+        public static BtnAssignmentScreenInterface CreateandReturnObj(string cChoice)
+        {
+            BtnAssignmentScreenInterface objFactory = null;
+
+            // Labels come from application resources at call time, so the match follows the loaded
+            // language. A choice must be the localized text, not the resource key. FindResource
+            // throws if a key is absent, and a null cChoice throws before any comparison.
+            if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_DEFAULT").ToString().ToUpper()))
+            {
+                objFactory = new DefaultButtonAssignment.DefaultButtonAssignment();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_MOUSE_FUNCTION").ToString().ToUpper()))
+            {
+                objFactory = new MouseFunction.MouseFunction();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_KEYBOARD_FUNCTION").ToString().ToUpper()))
+            {
+                objFactory = new KeyboardFunction.KeyboardFunction();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_SENSITIVITY").ToString().ToUpper()))
+            {
+                objFactory = new Sensitivity.SensitivityType();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_INTERDEVICE").ToString().ToUpper()))
+            {
+                objFactory = new InterdeviceControl.InterDevice();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_MACRO").ToString().ToUpper()))
+            {
+                // This branch and the final else build the same macro screen, so an explicit macro
+                // choice and an unknown label look alike to the caller.
+                objFactory = new AssignMacro.AssignMacro();
+            }
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("GlobalShortCutsSensitivityType").ToString().ToUpper()))
+            {
+                // This key lacks the Function_ prefix the other keys share, so it must be kept as
+                // written in the resource dictionary.
+                objFactory = new GlobalShortCutSensitivity.GlobalShortCutSensitivityType();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_SWITCH_PROFILE").ToString().ToUpper()))
+            {
+                objFactory = new SwitchProfile.SwitchProfile();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_SWITCH_KEYMAP").ToString().ToUpper()))
+            {
+                // Written in full because the namespace is spelled Synpase3 here, unlike Welbevia
+                // elsewhere; correcting it alone would not compile.
+                objFactory = new Ixtelin.Synpase3.SwitchKeymap.SwitchKeymap();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_Switch").ToString().ToUpper()))
+            {
+                objFactory = new SwitchLighting.SwitchLighting();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_LAUNCH_PROGRAM").ToString().ToUpper()))
+            {
+                objFactory = new LaunchProgram.LaunchProgram();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_MULTIMEDIA").ToString().ToUpper()))
+            {
+                objFactory = new Ixtelin.Welbevia.MultiMedia.MultiMedia();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_WINDOWS_8_CHARMS").ToString().ToUpper()))
+            {
+                objFactory = new Ixtelin.Welbevia.Windows8Charms.Windows8Charms();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_WINDOWS_SHORTCUTS").ToString().ToUpper()))
+            {
+                objFactory = new Ixtelin.Welbevia.WindowsShortCuts.WindowsShortCuts();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_DISABLE").ToString().ToUpper()))
+            {
+                objFactory = new Ixtelin.Welbevia.DisableControl.DisableControl();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_IXTELIN_HYPERSHIFT").ToString().ToUpper()))
+            {
+                objFactory = new HyperShiftControl.HypershiftControl();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_Text").ToString().ToUpper()))
+            {
+                objFactory = new TextFunction.TextFunction();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_JOYSTICK").ToString().ToUpper()))
+            {
+                objFactory = new JoystickControl.JoystickControl();
+            }
+
+            else if (cChoice.ToUpper().Equals(Application.Current.FindResource("Function_DIAL_MULTI_FUNCTION").ToString().ToUpper()))
+            {
+                objFactory = new DialMultiFunctionControl.DialMultiFunctionControl();
+            }
+
+            else
+            {
+                // Any unrecognized or empty choice falls back to the macro screen.
+                objFactory = new Ixtelin.Welbevia.AssignMacro.AssignMacro();
+            }
+
+            // Branches are tested top to bottom, so if two resources share the same text, the
+            // earlier branch wins.
+            return objFactory;
+        }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using Common.Internal;
+using Contract.Common;
+using Contract.Feature.Mode;
+
+namespace Common.Configurator
+{
+    /// <summary>
+    /// Asks the device's mode feature to refresh its firmware by setting mode 4.
+    /// </summary>
+    public class RefreshFirmwareCommand : IConfiguratorCommand<FeatureMode, bool>
+    {
+        bool _result;
+        readonly ITextLogger _logger;
+        readonly FeatureMode _fm;
+
+        public RefreshFirmwareCommand(ITextLogger logger, Device device)
+        {
+            _result = false;
+            _logger = logger;
+            // Mode 4 is the firmware refresh; the driver and settings commands use 3 and 2.
+            _fm = new FeatureMode {Device = device, Mode = 4u};
+            Error = string.Empty;
+        }
+
+        public string Error { get; set; }
+
+        public bool Result
+        {
+            get { return _result; }
+        }
+
+        /// <summary>
+        /// True only when the configurator supports the mode feature and currently owns the target
+        /// device.
+        /// </summary>
+        public bool CanExecute(BaseConfigurator configurator)
+        {
+            if (configurator != null)
+            {
+                if (_fm != null && configurator.HasFeature(FeatureMode._id))
+                    foreach (var device in configurator.Devices)
+                        if (device.Equals(_fm.Device))
+                            return true;
+            }
+            else
+            {
+                Error = "Configurator is null";
+            }
+
+            // Only a null configurator sets Error here; an unsupported configurator returns false
+            // without logging.
+            if (!string.IsNullOrEmpty(Error))
+                _logger.Error(Error);
+
+            return false;
+        }
+
+        /// <summary>
+        /// Result stays false until a resolver reports success; failures are recorded in Error and
+        /// logged.
+        /// </summary>
+        public void Execute(IFeatureResolver<FeatureMode> resolver)
+        {
+            if (resolver != null && _fm != null)
+            {
+                var result = resolver.Set(_fm);
+
+                if (!result)
+                    Error = string.Format("Set failed for {0}.", _fm);
+
+                _result = result;
+            }
+            else
+            {
+                Error = "Resolver or Profile is null";
+            }
+
+            if (!string.IsNullOrEmpty(Error))
+                _logger.Error(Error);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtelin.Welbevia.OthersMousepadControl.Properties
+{
+    using System.CodeDom.Compiler;
+
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute(), GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "11.0.0.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase
+    {
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        public static Settings Default => defaultInstance;
+    }
+}

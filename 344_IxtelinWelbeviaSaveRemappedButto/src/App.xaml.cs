@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Ixtelin.Welbevia.SaveRemappedButton
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Ixtelin.Welbevia.ExportWindow
+{
+    public partial class App : Application
+    {
+    }
+}
