@@ -107,7 +107,7 @@ namespace Contract.GlobalShortcutsLib
     #region Fields
 
     [DataMember(Order = 1)]
-    [DefaultValue(Modifier.NONE)]
+    [DefaultValue(Modifier.None)]
     public Modifier Modifier { get; set; }
 
 
@@ -118,7 +118,7 @@ namespace Contract.GlobalShortcutsLib
     /// </summary>
     public bool ShouldSerializeMapping()
     {
-      return Mapping.InputType != InputType.INVALID && Mapping.MappingGroup != MappingGroup.INVALID;
+      return Mapping.InputType != InputType.Invalid && Mapping.MappingGroup != MappingGroup.Invalid;
     }
 
 
@@ -140,7 +140,7 @@ namespace Contract.GlobalShortcutsLib
 
     public GlobalShortcut()
     {
-      Modifier = Modifier.NONE;
+      Modifier = Modifier.None;
       // Starts with a default Mapping so ShouldSerializeMapping, GetHashCode and Equals never see
       // null after default construction.
       Mapping = new Mapping();

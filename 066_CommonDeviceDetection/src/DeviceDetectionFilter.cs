@@ -232,7 +232,7 @@ namespace Common.DeviceDetection
                 if (firmwareCheck != null)
                 {
                     _logger.Debug(string.Format("IsFirmwareAlive: {0} is using firmwareCheck", pid));
-                    sent = firmwareCheck.IsFirmwareAlive(handle, out state);
+                    sent = firmwareCheck.IsFirmwareAlive(handle, ref state);
                 }
                 else
                 {

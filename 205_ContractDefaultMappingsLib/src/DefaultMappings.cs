@@ -100,7 +100,7 @@ namespace Contract.DefaultMappingsLib
 		{
 			// Each mapping takes its own line; an empty list leaves the text after "Mapping List:"
 			// empty.
-			string s = string.Join(Environment.NewLine, MappingList.ToArray());
+			string s = string.Join(Environment.NewLine, (object[])MappingList.ToArray());
 
 			return GenericFeature + Environment.NewLine + "Mapping List: " + Environment.NewLine + s;
 		}

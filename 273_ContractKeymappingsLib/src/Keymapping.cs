@@ -24,7 +24,7 @@ namespace Contract.KeymappingsLib
             Name = String.Empty;
             Id = Guid.Empty;
             MappingList = new List<Mapping>();
-            DPADMode = DPADMode.Default;
+            DPADMode = DPADMode.Invalid;
             Slot = default(Int32);
         }
 
@@ -71,7 +71,7 @@ namespace Contract.KeymappingsLib
         [DataMember(Order = 3, IsRequired = true)]
         public List<Mapping> MappingList { get; set; }
 
-        [DataMember(Order = 4), DefaultValue(DPADMode.Default)]
+        [DataMember(Order = 4), DefaultValue(DPADMode.Invalid)]
         public DPADMode DPADMode { get; set; }
 
         [DataMember(Order = 5), DefaultValue(0)]

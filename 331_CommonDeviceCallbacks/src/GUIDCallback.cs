@@ -55,29 +55,29 @@ namespace Common.DeviceCallbacks
         {
             // A group not listed here is dropped without logging or an error.
             switch (type) {
-                case MappingGroup.LaunchGroup: {
+                case MappingGroup.Launch: {
                     _launchCallback.LaunchProgram(handle, guid);
                     break;
                 }
-                case MappingGroup.ProfileGroup: {
+                case MappingGroup.Profile: {
                     _profileCallback.ProfileSwitch(handle, guid);
                     break;
                 }
                 // The lighting handler takes no handle, so this action does not depend on which
                 // device raised it.
-                case MappingGroup.LightpacGroup: {
+                case MappingGroup.Lightpac: {
                     _lightPacCallback.LightPacSwitch(guid);
                     break;
                 }
-                case MappingGroup.TextBlockGroup: {
+                case MappingGroup.TextBlock: {
                     _textBlockCallback.TextBlock(handle, guid);
                     break;
                 }
-                case MappingGroup.KeymapGroup: {
+                case MappingGroup.Keymap: {
                     _keymapSwitchCallback.KeymapSwitch(handle, guid);
                     break;
                 }
-                case MappingGroup.InterDeviceGroup: {
+                case MappingGroup.Interdevice: {
                     _interdeviceCallback.InterDevice(handle, guid);
                     break;
                 }

@@ -60,35 +60,35 @@ namespace Common.DeviceCallbacks
         public bool Register(Mapping item)
         {
             switch (item.MappingGroup) {
-                case MappingGroup.LaunchGroup: {
+                case MappingGroup.Launch: {
                     _logger.Info("Registering LaunchGroup: {0}", item.LaunchGroup);
                     _launchGroup.Register(item.LaunchGroup);
                     break;
                 }
-                case MappingGroup.ProfileGroup: {
+                case MappingGroup.Profile: {
                     _logger.Info("Registering ProfileGroup: {0}", item.ProfileGroup);
                     _profileSwitch.Register(item.ProfileGroup);
                     break;
                 }
-                case MappingGroup.LightpacGroup: {
+                case MappingGroup.Lightpac: {
                     _logger.Info("Registering LightPacGroup: {0}", item.LightpacGroup);
                     _lightPacSwitch.Register(item.LightpacGroup);
                     break;
                 }
-                case MappingGroup.TextBlockGroup: {
+                case MappingGroup.TextBlock: {
                     _logger.Info("Registering TextBlockGroup: {0}", item.TextBlockGroup);
                     _textBlockGroup.Register(item.TextBlockGroup);
                     break;
                 }
-                case MappingGroup.KeymapGroup: {
+                case MappingGroup.Keymap: {
                     _logger.Info("Registering KeymapGroup: {0}", item.KeymapGroup);
                     _keymapGroup.Register(item.KeymapGroup);
                     break;
                 }
-                case MappingGroup.InterDeviceGroup: {
-                    // Only Local and OTF inter-device mappings are registered. Other types are
+                case MappingGroup.Interdevice: {
+                    // Only profile and keymap switch inter-device mappings are registered. Other types are
                     // skipped but still return true.
-                    if (item.InterDeviceGroup.InterDeviceType == InterDeviceType.Local || item.InterDeviceGroup.InterDeviceType == InterDeviceType.OTF) {
+                    if (item.InterDeviceGroup.InterDeviceType == InterDeviceType.SwitchProfile || item.InterDeviceGroup.InterDeviceType == InterDeviceType.SwitchKeymap) {
                         _logger.Info("Registering InterDeviceGroup: {0}", item.InterDeviceGroup);
                         _interdeviceGroup.Register(item.InterDeviceGroup);
                     }

@@ -1,0 +1,9 @@
+namespace Common.Util.Native
+{
+    /// <summary>
+    /// The native library a Feature.Basic resolver talks to the device through.
+    /// </summary>
+    public interface INativeLibrary
+    {
+    }
+}
