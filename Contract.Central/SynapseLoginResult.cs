@@ -6,6 +6,9 @@ namespace Contract.Central
     /// </summary>
     public enum SynapseLoginResult
     {
+        /// <summary>The login completed.</summary>
+        Success = 0,
+
         /// <summary>The login UI could not be shown (e.g. no interactive session).</summary>
         LoginUINotAllowed = 1,
     }

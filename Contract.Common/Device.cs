@@ -37,6 +37,13 @@ namespace Contract.Common
         [DataMember(Order = 9)]
         public uint Layout { get; set; }
 
+        /// <summary>
+        /// The lighting region of the device meant (0 = the first or only one), e.g. the region a
+        /// test effect blinks (130 puttesteffect); not part of the device's identity.
+        /// </summary>
+        [DataMember(Order = 10)]
+        public uint RegionId { get; set; }
+
         public Device()
         {
             Name = string.Empty;
@@ -55,6 +62,7 @@ namespace Contract.Common
             SKU_ID = other.SKU_ID;
             Serial_Number = other.Serial_Number;
             Layout = other.Layout;
+            RegionId = other.RegionId;
         }
 
         object ICloneable.Clone() { return Clone(); }

@@ -533,16 +533,16 @@ namespace Hub.DeviceEvents
         {
             _logger.Debug($"OnPowerStatusChangedEventSR: Power Mode from Microsoft.Win32.PowerModes: {powerStatus} {_clients?.Count} client/s.");
             var powerLineStatus = System.Windows.Forms.SystemInformation.PowerStatus.PowerLineStatus;
-            var status = Common.PowerSettingsHandlerLib.PowerStatusEnum.UNDEFINED;
+            var status = Common.PowerSettingsHandlerLib.PowerStatusEnum.Invalid;
             // Offline maps to BATTERY and Online maps to AC. Unknown, and any other value, leaves
             // UNDEFINED, and that value is still broadcast.
             switch (powerLineStatus)
             {
                 case System.Windows.Forms.PowerLineStatus.Offline:
-                    status = Common.PowerSettingsHandlerLib.PowerStatusEnum.BATTERY;
+                    status = Common.PowerSettingsHandlerLib.PowerStatusEnum.RunningOnBattery;
                     break;
                 case System.Windows.Forms.PowerLineStatus.Online:
-                    status = Common.PowerSettingsHandlerLib.PowerStatusEnum.AC;
+                    status = Common.PowerSettingsHandlerLib.PowerStatusEnum.OnPowerPluggedIn;
                     break;
             }
             _logger.Debug($"OnPowerStatusChangedEventSR: Power Status: {status} {_clients?.Count} client/s.");

@@ -51,7 +51,7 @@ namespace Hub.DeviceEvents
         {
             // Every status except InProgress sends null data.
             object data = null;
-            if (status == CalibrationStatus.InProgress)
+            if (status == CalibrationStatus.Started)
             {
                 data = 22;
             }

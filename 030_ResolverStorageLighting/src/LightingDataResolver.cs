@@ -125,7 +125,7 @@ namespace Resolver.Storage.Lighting
 
                 var filePaths = new List<string>();
 
-                if (!_serverStorage.ReadFiles(path, out filePaths))
+                if (!_serverStorage.ReadFiles(path, ref filePaths))
                 {
                     return;
                 }
@@ -134,7 +134,7 @@ namespace Resolver.Storage.Lighting
                 {
                     LightingEffects lightPac = new LightingEffects();
                     // Files that fail to read are skipped silently; the rest still load.
-                    if (_serverStorage.Read(Path.GetDirectoryName(file), Path.GetFileNameWithoutExtension(file), out lightPac))
+                    if (_serverStorage.Read(Path.GetDirectoryName(file), Path.GetFileNameWithoutExtension(file), ref lightPac))
                     {
                         _lightPacs.Add(lightPac);
                     }                
@@ -396,7 +396,7 @@ namespace Resolver.Storage.Lighting
             if (prevProfile != null)
             {
                 // The lighting of prevProfile is read here but not used later in this method.
-                _serverStorage.Read(_util.GetFeatureStoragePath(prevProfile, prevProfile.ProfileId.ToString()), prevEffects.Feature.Id.ToString(), out prevEffects);
+                _serverStorage.Read(_util.GetFeatureStoragePath(prevProfile, prevProfile.ProfileId.ToString()), prevEffects.Feature.Id.ToString(), ref prevEffects);
             }
 
             if (!_appSettings.GlobalSetting.IsChromaStudioEnabled)
@@ -442,7 +442,7 @@ namespace Resolver.Storage.Lighting
                 var profile = lightPac.Profiles[0];
                 var device = lightPac.Devices.FirstOrDefault();
                 lightPac.Device = device;
-                bool result = _serverStorage.Read(_util.GetFeatureStoragePath(lightPac, profile.ProfileId.ToString()), lightPac.Feature.Id.ToString(), out lightPac);               
+                bool result = _serverStorage.Read(_util.GetFeatureStoragePath(lightPac, profile.ProfileId.ToString()), lightPac.Feature.Id.ToString(), ref lightPac);               
                 if (result)
                 {
                     // The read replaces the object, so the requested device is set again on the
@@ -472,7 +472,7 @@ namespace Resolver.Storage.Lighting
             {
                 string path = _util.GetStartOTFMLightingEffectsPath(device) + _EXTENSION;
                 if (File.Exists(path))
-                    ret = _reader.Read(path, out effects);
+                    ret = _reader.Read(path, ref effects);
             }
             catch (Exception ex)
             {
@@ -504,7 +504,7 @@ namespace Resolver.Storage.Lighting
             {
                 string path = _util.GetStopOTFMLightingEffectsPath(effects.Device) + _EXTENSION;
                 if (File.Exists(path))
-                    ret = _reader.Read(path, out effects);
+                    ret = _reader.Read(path, ref effects);
             }
             catch (Exception ex)
             {
@@ -554,7 +554,7 @@ namespace Resolver.Storage.Lighting
             LightingEffects lightEffect = new LightingEffects();
             var anyToBeSaved = false;
 
-            var isLightEffectRead = _serverStorage.Read(_util.GetAppSettings(), _util.GetActiveLightPacFileName(), out lightEffect);
+            var isLightEffectRead = _serverStorage.Read(_util.GetAppSettings(), _util.GetActiveLightPacFileName(), ref lightEffect);
 
             if (_lightPacs != null)
             {
@@ -600,7 +600,7 @@ namespace Resolver.Storage.Lighting
                 {
                     string path = _util.GetDefaultFilePath(lightPac) + _EXTENSION;
                     if (File.Exists(path))
-                        ret = _reader.Read(path, out lightPac);
+                        ret = _reader.Read(path, ref lightPac);
 
                     if (!ret)
                     {
@@ -684,7 +684,7 @@ namespace Resolver.Storage.Lighting
             {
                 string path = _util.GetDefaultFilePath(effect) + _EXTENSION;
                 if (File.Exists(path))
-                    ret = _reader.Read(path, out effect);
+                    ret = _reader.Read(path, ref effect);
             }
             catch (Exception ex)
             {

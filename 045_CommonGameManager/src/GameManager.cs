@@ -502,7 +502,7 @@ namespace Common.GameManager
                     {
                         // Only devices whose gaming mode is set to switch with profiles are told
                         // about the change.
-                        if (gamingMode.State == GamingModeState.PROFILE_SWITCH_MODE)
+                        if (gamingMode.State == GamingModeState.GameLaunched)
                         {
                             _gameModeCallback?.GameModeStateChange(device.Device.Handle, bGameStart);
                         }

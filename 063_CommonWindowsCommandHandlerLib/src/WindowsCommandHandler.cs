@@ -17,10 +17,10 @@ namespace Common.WindowsCommandHandlerLib
         private readonly IProcessExtensions _processExtensions;
         private readonly Dictionary<WindowsShortcutAssignment, string> _windowsCommandCollection = new Dictionary<WindowsShortcutAssignment, string>
         {
-            { WindowsShortcutAssignment.Paint, "mspaint" },
+            { WindowsShortcutAssignment.MSPaint, "mspaint" },
             { WindowsShortcutAssignment.Calculator, "calc" },
-            { WindowsShortcutAssignment.ScreenSnips, "snippingtool" },
-            { WindowsShortcutAssignment.FileExplorer, "explorer" },
+            { WindowsShortcutAssignment.Snipping_Tool, "snippingtool" },
+            { WindowsShortcutAssignment.User_Directory, "explorer" },
             { WindowsShortcutAssignment.Notepad, "notepad" }
         };
         private const string _app = "cmd.exe";
@@ -43,7 +43,7 @@ namespace Common.WindowsCommandHandlerLib
 
                 try
                 {
-                    if (type == WindowsShortcutAssignment.FileExplorer)
+                    if (type == WindowsShortcutAssignment.User_Directory)
                     {
                         // Builds the path from the signed-in user's name, not this process's
                         // identity, which may be a service account.

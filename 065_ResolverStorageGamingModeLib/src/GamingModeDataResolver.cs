@@ -100,7 +100,7 @@ namespace Resolver.Storage.GamingModeLib
                     // Keep the caller's profile, since the read below replaces the local variable
                     // but item still holds the original profile.
                     var temp = item.Profile;
-                    bSuccess = _reader.Read(_util.GetDefaultFilePath(item),out gaming);
+                    bSuccess = _reader.Read(_util.GetDefaultFilePath(item),ref gaming);
                     if (bSuccess && gaming != null)
                     {
                         item.State = gaming.State;
@@ -221,7 +221,7 @@ namespace Resolver.Storage.GamingModeLib
                         // thus given feature and profile id make path to server, and id
                         bSuccess =
                             _writer.Read(_util.GetFeatureStoragePath(item, temp.ProfileId.ToString()),
-                                         item.Feature.Id.ToString(), out item);
+                                         item.Feature.Id.ToString(), ref item);
 
                         // Read replaces item (possibly with null), so profile and device are
                         // restored from temp before use.

@@ -7,7 +7,7 @@ using Common.Storage.Basic;
 using Contract.Central;
 using Contract.Common;
 using Contract.GlobalShortcutsLib;
-using Contract.Mappings;
+using Contract.MappingsLib;
 using SimpleInjector;
 using SimpleInjector.Packaging;
 using System;
@@ -80,7 +80,7 @@ namespace Resolver.Storage.GlobalShortcutsLib
             }
 
             // Invalidate Mapping value
-            if (shortcut.Mapping == null || shortcut.Mapping.MappingGroup == MappingGroupEnum.None)
+            if (shortcut.Mapping == null || shortcut.Mapping.MappingGroup == MappingGroup.Invalid)
             {
                 _logger.Error($"Add: Invalid Mapping value.");
                 return false;

@@ -12,6 +12,8 @@ namespace Contract.System.PerformanceModeLib
 		Balanced = 5,
 		Ultrabook = 6,
 		Productivity = 7,
-		Gaming = 8
+		Gaming = 8,
+		// The device's own (on-board) mode, set by 099 when no default file exists.
+		OnBoard = 9
 	}
 }

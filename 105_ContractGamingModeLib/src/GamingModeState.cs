@@ -17,6 +17,14 @@ namespace Contract.GamingModeLib
         On = 1,
 
         [EnumMember]
-        GameLaunched = 2
+        GameLaunched = 2,
+
+        // Used by 065 (a blacked-out state that device notices must not override) and 334
+        // (restore the state held before): no earlier member means either.
+        [EnumMember]
+        Blackout = 3,
+
+        [EnumMember]
+        Previous = 4
     }
 }

@@ -27,7 +27,7 @@ namespace Common.ChromaSDKLib
             _chromaSDK.GlobalEnabled = true;
 
             ChromaApplication app1 = new ChromaApplication();
-            app1.AppType = ApplicationType.Application64BitCPU;
+            app1.AppType = ApplicationType.Application;
             app1.Description = "Microsoft notepad application";
             app1.Developer = "Microsoft";
             app1.Enabled = true;
@@ -39,7 +39,7 @@ namespace Common.ChromaSDKLib
             app1.SupportedDeviceTypes.Add((int) DeviceInstanceType.Mouse);
 
             ChromaApplication app2 = new ChromaApplication();
-            app2.AppType = ApplicationType.Application32BitCPU;
+            app2.AppType = ApplicationType.Application;
             app2.Description = "Microsoft Calculator application";
             app2.Developer = "Microsoft";
             app2.Enabled = false;
@@ -50,7 +50,7 @@ namespace Common.ChromaSDKLib
             app2.SupportedDeviceTypes.Add((int) DeviceInstanceType.Keyboard);
 
             ChromaApplication app3 = new ChromaApplication();
-            app3.AppType = ApplicationType.Application64BitCPU;
+            app3.AppType = ApplicationType.Application;
             app3.Description = "Command Prompt";
             app3.Developer = "Microsoft";
             app3.Enabled = true;

@@ -108,7 +108,7 @@ namespace Resolver.Storage.MacroLib
 
                     if (ret)
                     {
-                        AddToBigData(item, ActionEnum.MACRO_CREATE);
+                        AddToBigData(item, ActionEnum.AddMacro);
                     }
                 }
                 else
@@ -132,7 +132,7 @@ namespace Resolver.Storage.MacroLib
                 var ret = _server.Delete(_util.GetMacroFilePath(), item.Guid.ToString());
                 if(ret)
                 {
-                    AddToBigData(item, ActionEnum.MACRO_DELETE);
+                    AddToBigData(item, ActionEnum.DeleteMacro);
                 }
                 return ret;
             }
@@ -285,7 +285,7 @@ namespace Resolver.Storage.MacroLib
                     _logger.Error(string.Format("Failed to add macro {0}", macro.Guid));
                 }
                 bool ret = _server.Write(_util.GetMacroFilePath(), macro.Guid.ToString(), macro);
-                AddToBigData(macro, ActionEnum.MACRO_IMPORT);
+                AddToBigData(macro, ActionEnum.ImportMacro);
                 if (ret)
                 {
                     return macro;
@@ -341,7 +341,7 @@ namespace Resolver.Storage.MacroLib
                         _logger.Error(string.Format("Failed to add macro {0}", macro.Guid));
                     }
                     _server.Write(_util.GetMacroFilePath(), macro.Guid.ToString(), macro);
-                    AddToBigData(macro, ActionEnum.MACRO_IMPORT);
+                    AddToBigData(macro, ActionEnum.ImportMacro);
                 }
             }
             catch (System.Exception ex)
@@ -363,7 +363,7 @@ namespace Resolver.Storage.MacroLib
                 Macro macro = new Macro();
                 if (_macros.TryGetValue(guid, out macro))
                 {
-                    AddToBigData(macro, ActionEnum.MACRO_IMPORT);
+                    AddToBigData(macro, ActionEnum.ImportMacro);
                     return _local.Write(path, macro);
                 }
             }
@@ -375,8 +375,8 @@ namespace Resolver.Storage.MacroLib
         {
             MacroData mdat = new MacroData(item.Name, item.Guid);
 
-            BigDataEvent<MacroData> bde = new BigDataEvent<MacroData>(ModeEnum.DAILY, 
-                                                            NamespaceEnum.MACRO, 
+            BigDataEvent<MacroData> bde = new BigDataEvent<MacroData>(ModeEnum.Live, 
+                                                            NamespaceEnum.Welbevia, 
                                                             actionID,
                                                             mdat
                                                             );

@@ -16,6 +16,19 @@ namespace Contract.LedPowerStateLib
         public static readonly System.Guid _id = System.Guid.Parse("1ADCC228-D950-4A8E-9D1B-A593530B5DBB");
 
         #endregion
+
+        /// <summary>
+        /// The values carried in State.
+        /// </summary>
+        [DataContract]
+        public enum PowerState : uint
+        {
+            [EnumMember]
+            Off = 0,
+            [EnumMember]
+            On = 1,
+        }
+
         #region Data / Properties
 
         /// <summary>

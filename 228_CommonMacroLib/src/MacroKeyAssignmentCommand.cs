@@ -59,7 +59,7 @@ namespace Common.MacroLib
                 // untouched.
                 var device = _mappings.Device.Clone() as Device;
                 var profile = _mappings.Profile.Clone() as Profile;
-                var clone = new Mappings(device, profile);
+                var clone = new Mappings() { Profile = profile, Device = device };
                 // fill in Profile and Device mappings object
                 result = resolver.Get(ref clone);
                 // On a failed read the original Device and Profile are kept and Set still runs

@@ -551,10 +551,10 @@ namespace Common.MacroLib
                 _logger.Info($"Macro name: {macro.Name}");
 
                 mapping.IsDefault = false;
-                mapping.MappingGroup = MappingGroup.KeyboardMacro;
+                mapping.MappingGroup = MappingGroup.Macro;
                 mapping.MacroGroup = new MacroGroup();
                 mapping.MacroGroup.Id = macro.Guid;
-                mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.PressAndRelease;
+                mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.Once;
                 mapping.MacroGroup.RepeatCount = 0;
 
                 Mappings mappings_otfm = new Mappings() { Device = device, Profile = profile_otfm };
@@ -678,10 +678,10 @@ namespace Common.MacroLib
 
             switch (macroEvent.Type)
             {
-                case (uint)MacroEventType.EventText: // send text
+                case (uint)MacroEventType.Text: // send text
                     SendText(macroEvent.Text.Text);
                     break;
-                case (uint)MacroEventType.EventCommand: // execute cmd
+                case (uint)MacroEventType.Command: // execute cmd
                     ExecuteCmd(macroEvent.Command.Command);
                     break;
                 default:
@@ -699,10 +699,10 @@ namespace Common.MacroLib
                 Thread.Sleep((int)macroEvent.Delay);
                 switch (macroEvent.MacroEventType)
                 {
-                    case (uint)MacroEventType.EventText: // send text
+                    case (int)MacroEventType.Text: // send text
                         SendText(macroEvent.Text);
                         break;
-                    case (uint)MacroEventType.EventCommand: // execute cmd
+                    case (int)MacroEventType.Command: // execute cmd
                         ExecuteCmd(macroEvent.Text);
                         break;
                     default:

@@ -73,6 +73,11 @@ namespace Contract.GameManager
 		[EnumMember]
 		GSC_IPC_SERVICE_NOT_INSTALLED,
 		[EnumMember]
-		GSC_REQUEST_TIMEOUT = 29
+		GSC_REQUEST_TIMEOUT = 29,
+		/// <summary>
+		/// Clearing a game list is not supported (045 GameManager).
+		/// </summary>
+		[EnumMember]
+		CLEAR_LIST_NOT_SUPPORTED = 30
 	}
 }

@@ -67,3 +67,46 @@ namespace Program.Tests
         }
     }
 }
+
+namespace Program.Tests
+{
+    using Resolver.Storage.CacheLib;
+
+    public class StorageCacheTests
+    {
+        class ProfileCache : StorageCache<long, Profile>
+        {
+            public ProfileCache(ITextLogger logger) : base(logger) { }
+            public void Put(long key, Profile value) { Set(key, value); }
+            public bool TryGet(long key, out Profile value) { return Get(key, out value); }
+            public void Remove(long key) { Delete(key); }
+        }
+
+        [Fact]
+        public void CacheKeepsItsOwnCopiesAndLogsAMissingDelete()
+        {
+            var logger = new ListLogger();
+            var cache = new ProfileCache(logger);
+            var profile = new Profile { Name = "A", Device = new Device { Handle = 1 } };
+
+            Profile hit;
+            Assert.False(cache.TryGet(1, out hit));
+            Assert.Null(hit);
+
+            cache.Put(1, profile);
+            profile.Name = "changed by the caller";
+            Assert.True(cache.TryGet(1, out hit));
+            Assert.Equal("A", hit.Name);
+
+            hit.Name = "changed by the reader";
+            cache.Put(1, new Profile { Name = "B" });
+            Assert.True(cache.TryGet(1, out hit));
+            Assert.Equal("B", hit.Name);
+
+            cache.Remove(1);
+            Assert.False(cache.TryGet(1, out hit));
+            cache.Remove(1);
+            Assert.Contains(logger.Lines, l => l.StartsWith("Error:") && l.Contains("failed to remove 1"));
+        }
+    }
+}

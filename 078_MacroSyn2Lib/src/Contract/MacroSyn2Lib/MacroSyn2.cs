@@ -4,6 +4,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.ServiceModel;
 using Contract.MacroLib;
+using ValdeNia_KeyboardKeysWrapper;
 
 
 namespace Contract.MacroSyn2Lib
@@ -76,7 +77,7 @@ namespace Contract.MacroSyn2Lib
         public override string ToString()
         {
             // Each event contributes only its tab-indented id line.
-            string events = string.Join(Environment.NewLine, MacroEvents);
+            string events = string.Join<Event>(Environment.NewLine, MacroEvents);
 
             return "Name: " + Name + Environment.NewLine +
                     "Guid: " + Guid + Environment.NewLine +

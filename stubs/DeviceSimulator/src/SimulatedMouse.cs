@@ -1,0 +1,347 @@
+// Stand-in for a device configurator plug-in (one per product, like 334 Configurator.Charlotte)
+// for the simulated mouse. It gives the controllers whose features no configurator of the project
+// supports (DPI, battery, power, sensor calibration, on-board memory, ...) a device to reach the
+// project's own commands and data resolvers through.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common.Configurator;
+using Common.DeviceDetection;
+using Common.Internal;
+using Contract.AccelerationLib;
+using Contract.Audio.CalibrationLib;
+using Contract.Audio.InputSourceLib;
+using Contract.Audio.SpeakerChannelsLib;
+using Contract.Audio.SpeakerSoundNormalizationLib;
+using Contract.BatteryLib;
+using Contract.Common;
+using Contract.DPILib;
+using Contract.DPILimitsLib;
+using Contract.DPIStagesLib;
+using Contract.HardwareModuleLib;
+using Contract.KeymappingsLib;
+using Contract.LedBrightnessRegionLib;
+using Contract.MappingStateLib;
+using Contract.OnBoardMemLib;
+using Contract.PowerManagementLib;
+using Contract.PowerSourceLib;
+using Contract.PowerSwitchLib;
+using Contract.SensorCalibrationLib;
+
+namespace DeviceSimulator
+{
+    /// <summary>
+    /// Hardware description of the simulated mouse.
+    /// </summary>
+    public class SimulatedMouseDeviceInstance : IDeviceInstance
+    {
+        public const uint PID = 0xF90;
+
+        public uint Edition_ID { get { return 0; } }
+        public uint Product_ID { get { return PID; } }
+        public string SKU_ID { get { return string.Empty; } }
+        public uint Vendor_ID { get { return Constants.IXTELIN_VID; } }
+        public uint Base_Product_ID { get { return 0; } }
+        public string Name { get { return "Ixtelin Simulated Mouse"; } }
+        public uint Type { get { return 5; } }
+        public bool IsWireless { get { return true; } }
+
+        /// <summary>
+        /// The mouse is switched on with a full battery; everything else starts at the contract
+        /// defaults.
+        /// </summary>
+        internal static void HoldPowerOnState(SimulatedDeviceMemory memory, Device device)
+        {
+            memory.Hold(device.Handle, new Battery { Device = device, BatteryPercentage = 100, BatteryState = BatteryState.NotCharging });
+            memory.Hold(device.Handle, new PowerSwitch { Device = device, State = 1 });
+        }
+    }
+
+    /// <summary>
+    /// Feature ids the simulated mouse advertises; the list is itself the Features sequence.
+    /// </summary>
+    public class SimulatedMouseFeatureList : List<Guid>, IConfiguratorFeatures
+    {
+        public SimulatedMouseFeatureList(SimulatedMouseDeviceInstance instance)
+        {
+            Add(DPI._id);
+            Add(DPIStages._id);
+            Add(DPILimits._id);
+            Add(Acceleration._id);
+            Add(SensorCalibration._id);
+            Add(Battery._id);
+            Add(PowerSource._id);
+            Add(PowerSwitch._id);
+            Add(PowerManagement._id);
+            Add(OnBoardMem._id);
+            Add(Keymappings._id);
+            Add(MappingState._id);
+            Add(SpeakerChannels._id);
+            Add(SpeakerSoundNormalization._id);
+            Add(InputSource._id);
+            Add(Calibration._id);
+            Add(LedBrightnessRegion._id);
+            Add(HardwareModule._id);
+
+            DeviceInstance = instance;
+            Features = this;
+        }
+
+        public IDeviceInstance DeviceInstance { get; set; }
+        public IEnumerable<Guid> Features { get; set; }
+    }
+
+    /// <summary>
+    /// One feature of the mouse, joined the way 334's Data/DeviceCharlotteFeatureImpl join theirs:
+    /// the storage resolver (IDataFeatureResolver) and the hardware resolver (IDeviceFeatureResolver)
+    /// whose Id equals the mouse's Product_ID, falling back to Id 0. Reads come from storage when
+    /// the feature has one (saved settings), else from the device; writes go to the device first,
+    /// then to storage.
+    /// </summary>
+    public class SimulatedMouseFeature<TFeature> : IFeatureResolver<TFeature> where TFeature : IFeature
+    {
+        private readonly ITextLogger _logger;
+        private readonly IDataFeatureResolver<TFeature> _dataResolver;
+        private readonly IDeviceFeatureResolver<TFeature> _deviceResolver;
+
+        public SimulatedMouseFeature(ITextLogger logger, SimulatedMouseDeviceInstance device,
+            IEnumerable<IDataFeatureResolver<TFeature>> dataResolvers,
+            IEnumerable<IDeviceFeatureResolver<TFeature>> deviceResolvers)
+        {
+            _logger = logger;
+            _dataResolver = dataResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID) ??
+                dataResolvers.FirstOrDefault(resolver => resolver.Id == 0);
+            _deviceResolver = deviceResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID) ??
+                deviceResolvers.FirstOrDefault(resolver => resolver.Id == 0);
+
+            if (_deviceResolver == null)
+            {
+                logger.Error("Device {0} resolver unavailable for device {1}.", typeof(TFeature).Name, device.Product_ID);
+            }
+        }
+
+        public bool Add(ref TFeature item)
+        {
+            return _dataResolver != null ? _dataResolver.Add(ref item) : _deviceResolver != null && _deviceResolver.Add(ref item);
+        }
+
+        public bool Delete(TFeature item)
+        {
+            return _dataResolver != null ? _dataResolver.Delete(item) : _deviceResolver != null && _deviceResolver.Delete(item);
+        }
+
+        public bool Get(ref TFeature item)
+        {
+            return _dataResolver != null ? _dataResolver.Get(ref item) : _deviceResolver != null && _deviceResolver.Get(ref item);
+        }
+
+        public bool Set(TFeature item)
+        {
+            if (_deviceResolver == null && _dataResolver == null)
+            {
+                _logger.Error("No resolver for {0}", typeof(TFeature).Name);
+                return false;
+            }
+
+            if (_deviceResolver != null && !_deviceResolver.Set(item))
+            {
+                _logger.Error($"Failed to set using device resolver: {item}");
+                return false;
+            }
+
+            if (_dataResolver != null && !_dataResolver.Set(item))
+            {
+                _logger.Error($"Failed to set using data resolver: {item}");
+                return false;
+            }
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// Device implementation for the simulated mouse: the IFeatureResolver<T> that commands run on.
+    /// </summary>
+    public class SimulatedMouseFeatureImpl : IConfiguratorImpl,
+        IFeatureResolver<DPI>, IFeatureResolver<DPIStages>, IFeatureResolver<DPILimits>, IFeatureResolver<Acceleration>,
+        IFeatureResolver<SensorCalibration>, IFeatureResolver<Battery>, IFeatureResolver<PowerSource>,
+        IFeatureResolver<PowerSwitch>, IFeatureResolver<PowerManagement>, IFeatureResolver<OnBoardMem>,
+        IFeatureResolver<Keymappings>, IFeatureResolver<MappingState>, IFeatureResolver<SpeakerChannels>,
+        IFeatureResolver<SpeakerSoundNormalization>, IFeatureResolver<InputSource>, IFeatureResolver<Calibration>,
+        IFeatureResolver<LedBrightnessRegion>, IFeatureResolver<HardwareModule>
+    {
+        private readonly SimulatedMouseFeature<DPI> _dpi;
+        private readonly SimulatedMouseFeature<DPIStages> _dpiStages;
+        private readonly SimulatedMouseFeature<DPILimits> _dpiLimits;
+        private readonly SimulatedMouseFeature<Acceleration> _acceleration;
+        private readonly SimulatedMouseFeature<SensorCalibration> _sensorCalibration;
+        private readonly SimulatedMouseFeature<Battery> _battery;
+        private readonly SimulatedMouseFeature<PowerSource> _powerSource;
+        private readonly SimulatedMouseFeature<PowerSwitch> _powerSwitch;
+        private readonly SimulatedMouseFeature<PowerManagement> _powerManagement;
+        private readonly SimulatedMouseFeature<OnBoardMem> _onBoardMem;
+        private readonly SimulatedMouseFeature<Keymappings> _keymappings;
+        private readonly SimulatedMouseFeature<MappingState> _mappingState;
+        private readonly SimulatedMouseFeature<SpeakerChannels> _speakerChannels;
+        private readonly SimulatedMouseFeature<SpeakerSoundNormalization> _speakerSoundNormalization;
+        private readonly SimulatedMouseFeature<InputSource> _inputSource;
+        private readonly SimulatedMouseFeature<Calibration> _calibration;
+        private readonly SimulatedMouseFeature<LedBrightnessRegion> _ledBrightnessRegion;
+        private readonly SimulatedMouseFeature<HardwareModule> _hardwareModule;
+
+        public SimulatedMouseFeatureImpl(
+            SimulatedMouseFeature<DPI> dpi, SimulatedMouseFeature<DPIStages> dpiStages, SimulatedMouseFeature<DPILimits> dpiLimits,
+            SimulatedMouseFeature<Acceleration> acceleration, SimulatedMouseFeature<SensorCalibration> sensorCalibration,
+            SimulatedMouseFeature<Battery> battery, SimulatedMouseFeature<PowerSource> powerSource,
+            SimulatedMouseFeature<PowerSwitch> powerSwitch, SimulatedMouseFeature<PowerManagement> powerManagement,
+            SimulatedMouseFeature<OnBoardMem> onBoardMem, SimulatedMouseFeature<Keymappings> keymappings,
+            SimulatedMouseFeature<MappingState> mappingState, SimulatedMouseFeature<SpeakerChannels> speakerChannels,
+            SimulatedMouseFeature<SpeakerSoundNormalization> speakerSoundNormalization, SimulatedMouseFeature<InputSource> inputSource,
+            SimulatedMouseFeature<Calibration> calibration, SimulatedMouseFeature<LedBrightnessRegion> ledBrightnessRegion,
+            SimulatedMouseFeature<HardwareModule> hardwareModule)
+        {
+            _dpi = dpi;
+            _dpiStages = dpiStages;
+            _dpiLimits = dpiLimits;
+            _acceleration = acceleration;
+            _sensorCalibration = sensorCalibration;
+            _battery = battery;
+            _powerSource = powerSource;
+            _powerSwitch = powerSwitch;
+            _powerManagement = powerManagement;
+            _onBoardMem = onBoardMem;
+            _keymappings = keymappings;
+            _mappingState = mappingState;
+            _speakerChannels = speakerChannels;
+            _speakerSoundNormalization = speakerSoundNormalization;
+            _inputSource = inputSource;
+            _calibration = calibration;
+            _ledBrightnessRegion = ledBrightnessRegion;
+            _hardwareModule = hardwareModule;
+        }
+
+        public BaseConfigurator Configurator { get; set; }
+
+        public bool Add(ref DPI item) => _dpi.Add(ref item);
+        public bool Delete(DPI item) => _dpi.Delete(item);
+        public bool Get(ref DPI item) => _dpi.Get(ref item);
+        public bool Set(DPI item) => _dpi.Set(item);
+
+        public bool Add(ref DPIStages item) => _dpiStages.Add(ref item);
+        public bool Delete(DPIStages item) => _dpiStages.Delete(item);
+        public bool Get(ref DPIStages item) => _dpiStages.Get(ref item);
+        public bool Set(DPIStages item) => _dpiStages.Set(item);
+
+        public bool Add(ref DPILimits item) => _dpiLimits.Add(ref item);
+        public bool Delete(DPILimits item) => _dpiLimits.Delete(item);
+        public bool Get(ref DPILimits item) => _dpiLimits.Get(ref item);
+        public bool Set(DPILimits item) => _dpiLimits.Set(item);
+
+        public bool Add(ref Acceleration item) => _acceleration.Add(ref item);
+        public bool Delete(Acceleration item) => _acceleration.Delete(item);
+        public bool Get(ref Acceleration item) => _acceleration.Get(ref item);
+        public bool Set(Acceleration item) => _acceleration.Set(item);
+
+        public bool Add(ref SensorCalibration item) => _sensorCalibration.Add(ref item);
+        public bool Delete(SensorCalibration item) => _sensorCalibration.Delete(item);
+        public bool Get(ref SensorCalibration item) => _sensorCalibration.Get(ref item);
+        public bool Set(SensorCalibration item) => _sensorCalibration.Set(item);
+
+        public bool Add(ref Battery item) => _battery.Add(ref item);
+        public bool Delete(Battery item) => _battery.Delete(item);
+        public bool Get(ref Battery item) => _battery.Get(ref item);
+        public bool Set(Battery item) => _battery.Set(item);
+
+        public bool Add(ref PowerSource item) => _powerSource.Add(ref item);
+        public bool Delete(PowerSource item) => _powerSource.Delete(item);
+        public bool Get(ref PowerSource item) => _powerSource.Get(ref item);
+        public bool Set(PowerSource item) => _powerSource.Set(item);
+
+        public bool Add(ref PowerSwitch item) => _powerSwitch.Add(ref item);
+        public bool Delete(PowerSwitch item) => _powerSwitch.Delete(item);
+        public bool Get(ref PowerSwitch item) => _powerSwitch.Get(ref item);
+        public bool Set(PowerSwitch item) => _powerSwitch.Set(item);
+
+        public bool Add(ref PowerManagement item) => _powerManagement.Add(ref item);
+        public bool Delete(PowerManagement item) => _powerManagement.Delete(item);
+        public bool Get(ref PowerManagement item) => _powerManagement.Get(ref item);
+        public bool Set(PowerManagement item) => _powerManagement.Set(item);
+
+        public bool Add(ref OnBoardMem item) => _onBoardMem.Add(ref item);
+        public bool Delete(OnBoardMem item) => _onBoardMem.Delete(item);
+        public bool Get(ref OnBoardMem item) => _onBoardMem.Get(ref item);
+        public bool Set(OnBoardMem item) => _onBoardMem.Set(item);
+
+        public bool Add(ref Keymappings item) => _keymappings.Add(ref item);
+        public bool Delete(Keymappings item) => _keymappings.Delete(item);
+        public bool Get(ref Keymappings item) => _keymappings.Get(ref item);
+        public bool Set(Keymappings item) => _keymappings.Set(item);
+
+        public bool Add(ref MappingState item) => _mappingState.Add(ref item);
+        public bool Delete(MappingState item) => _mappingState.Delete(item);
+        public bool Get(ref MappingState item) => _mappingState.Get(ref item);
+        public bool Set(MappingState item) => _mappingState.Set(item);
+
+        public bool Add(ref SpeakerChannels item) => _speakerChannels.Add(ref item);
+        public bool Delete(SpeakerChannels item) => _speakerChannels.Delete(item);
+        public bool Get(ref SpeakerChannels item) => _speakerChannels.Get(ref item);
+        public bool Set(SpeakerChannels item) => _speakerChannels.Set(item);
+
+        public bool Add(ref SpeakerSoundNormalization item) => _speakerSoundNormalization.Add(ref item);
+        public bool Delete(SpeakerSoundNormalization item) => _speakerSoundNormalization.Delete(item);
+        public bool Get(ref SpeakerSoundNormalization item) => _speakerSoundNormalization.Get(ref item);
+        public bool Set(SpeakerSoundNormalization item) => _speakerSoundNormalization.Set(item);
+
+        public bool Add(ref InputSource item) => _inputSource.Add(ref item);
+        public bool Delete(InputSource item) => _inputSource.Delete(item);
+        public bool Get(ref InputSource item) => _inputSource.Get(ref item);
+        public bool Set(InputSource item) => _inputSource.Set(item);
+
+        public bool Add(ref Calibration item) => _calibration.Add(ref item);
+        public bool Delete(Calibration item) => _calibration.Delete(item);
+        public bool Get(ref Calibration item) => _calibration.Get(ref item);
+        public bool Set(Calibration item) => _calibration.Set(item);
+
+        public bool Add(ref LedBrightnessRegion item) => _ledBrightnessRegion.Add(ref item);
+        public bool Delete(LedBrightnessRegion item) => _ledBrightnessRegion.Delete(item);
+        public bool Get(ref LedBrightnessRegion item) => _ledBrightnessRegion.Get(ref item);
+        public bool Set(LedBrightnessRegion item) => _ledBrightnessRegion.Set(item);
+
+        public bool Add(ref HardwareModule item) => _hardwareModule.Add(ref item);
+        public bool Delete(HardwareModule item) => _hardwareModule.Delete(item);
+        public bool Get(ref HardwareModule item) => _hardwareModule.Get(ref item);
+        public bool Set(HardwareModule item) => _hardwareModule.Set(item);
+    }
+
+    /// <summary>
+    /// The configurator of the simulated mouse, joined into ConfiguratorManager through the
+    /// BaseConfigurator collection.
+    /// </summary>
+    public class SimulatedMouse : BaseConfigurator
+    {
+        private readonly SimulatedMouseFeatureImpl _implementation;
+
+        public SimulatedMouse(ITextLogger logger, IThreadSafeList<ConnectedDevice> connectedDevices, SimulatedMouseDeviceInstance instance,
+            SimulatedMouseFeatureList features, SimulatedMouseFeatureImpl implementation)
+            : base(logger, connectedDevices)
+        {
+            Features.AddRange(features);
+            DeviceInstance = instance;
+            _implementation = implementation;
+            _implementation.Configurator = this;
+        }
+
+        /// <summary>
+        /// As Charlotte: the command runs on the implementation cast to the feature's resolver when
+        /// it accepts this configurator (feature listed, device connected here).
+        /// </summary>
+        public override bool DoCommand<TFeature, TResult>(IConfiguratorCommand<TFeature, TResult> command)
+        {
+            if (command.CanExecute(this))
+            {
+                command.Execute(_implementation as IFeatureResolver<TFeature>);
+            }
+
+            return string.IsNullOrEmpty(command.Error);
+        }
+    }
+}
