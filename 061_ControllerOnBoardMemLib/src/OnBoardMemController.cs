@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Web.Http;
 using Common.Internal;
 using Common.Configurator;
-using Common.OnBoardMem;
 using Common.MacroLib;
 using Contract.Common;
 using Controller.BaseController;

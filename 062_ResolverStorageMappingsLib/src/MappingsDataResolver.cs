@@ -303,7 +303,7 @@ namespace Resolver.Storage.MappingsLib
 							if (count.Equals(1))
 							{
 								var m = item.MappingList[0];
-								if (m.InputType.Equals(InputType.Key) && m.KeyInput != null)
+								if (m.InputType.Equals(InputType.KeyInput) && m.KeyInput != null)
 								{
 									// HID usage page 7 is the keyboard page; 0x31 and 0x32 are the
 									// two alternate keys, and the clone gets the other one so both

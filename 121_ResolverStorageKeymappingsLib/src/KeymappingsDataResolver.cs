@@ -113,7 +113,7 @@ namespace Resolver.Storage.KeymappingsLib
                 // This alias is the same object as item, so the default file path is built from
                 // item's own device and feature before the read replaces the reference.
                 Keymappings defaultKeymappings = item;
-                if (_local.Read(_util.GetDefaultFilePath(defaultKeymappings), out defaultKeymappings))
+                if (_local.Read(_util.GetDefaultFilePath(defaultKeymappings), ref defaultKeymappings))
                 {
                     if (defaultKeymappings != null && defaultKeymappings.KeymapList.Count > 0)
                     {
@@ -240,7 +240,7 @@ namespace Resolver.Storage.KeymappingsLib
 
                 // Read replaces item with the stored instance, which is why the profile and device
                 // captured beforehand are written back onto it afterwards.
-                success = _server.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), out item);
+                success = _server.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
                 item.Profile = profile;
                 item.Device = profile.Device;
 
@@ -356,7 +356,7 @@ namespace Resolver.Storage.KeymappingsLib
                     GetProfileId(ref profile);
                 }
 
-                success = _server.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), out item);
+                success = _server.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
                 item.Profile = profile;
                 item.Device = profile.Device;
 
@@ -437,7 +437,7 @@ namespace Resolver.Storage.KeymappingsLib
 
                         // A DPAD mode of None is treated as unset and never overwrites the stored
                         // mode.
-                        if (currentKeymap.DPADMode != DPADMode.None)
+                        if (currentKeymap.DPADMode != Contract.MappingsLib.DPADMode.Invalid)
                         {
                             tempKeymappings.KeymapList[keymappingsIndex].DPADMode = currentKeymap.DPADMode;
                         }
@@ -625,7 +625,7 @@ namespace Resolver.Storage.KeymappingsLib
                     defaultKeymappings.Device = device;
                     // The new keymap copies the bindings and DPAD mode of the first default
                     // keymap; without a defaults file it is not created and false is returned.
-                    success = _local.Read(_util.GetDefaultFilePath(defaultKeymappings), out defaultKeymappings);
+                    success = _local.Read(_util.GetDefaultFilePath(defaultKeymappings), ref defaultKeymappings);
                     if (success && defaultKeymappings != null && defaultKeymappings.KeymapList.Count > 0)
                     {
                         // This assigns the default list itself rather than a copy.

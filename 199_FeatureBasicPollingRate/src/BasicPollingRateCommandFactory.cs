@@ -1,6 +1,6 @@
 using Feature.Basic.PollingRate.Commands;
 using Contract.Internal;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Common;
 
 namespace Feature.Basic.PollingRate

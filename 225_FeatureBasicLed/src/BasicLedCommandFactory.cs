@@ -1,6 +1,6 @@
 namespace Feature.Basic.Led
 {
-    using Common.Log;
+    using ILogger = Common.Internal.ITextLogger;
 
     using Contract.Internal;
 

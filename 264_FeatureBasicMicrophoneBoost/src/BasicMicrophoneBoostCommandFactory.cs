@@ -1,7 +1,7 @@
 using Contract.Internal;
 using Contract.Common;
 using Feature.Basic.MicrophoneBoost.Commands;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 
 namespace Feature.Basic.MicrophoneBoost
 {

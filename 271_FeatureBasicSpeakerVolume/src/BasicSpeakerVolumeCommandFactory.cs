@@ -7,8 +7,8 @@ namespace Feature.Basic.SpeakerVolume
     public class BasicSpeakerVolumeCommandFactory : IBasicSpeakerVolumeCommandFactory
     {
 
-        private readonly Common.Log.ILogger _logger;
-        public BasicSpeakerVolumeCommandFactory(Common.Log.ILogger logger)
+        private readonly Common.Internal.ITextLogger _logger;
+        public BasicSpeakerVolumeCommandFactory(Common.Internal.ITextLogger logger)
         {
             _logger = logger;
         }

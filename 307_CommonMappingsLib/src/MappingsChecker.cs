@@ -158,21 +158,21 @@ namespace Common.MappingsLib
                                 break;
 
                             }
-                        case MappingGroup.KeyMap:
+                        case MappingGroup.Keymap:
                             {
                                 // Built-in keymaps always exist; only user-created ones are looked
                                 // up.
-                                if (mapping.KeymapGroup.KeymapAssignmentType == KeymapAssignmentType.UserCreated)
+                                if (mapping.KeymapGroup.KeymapAssignmentType == KeymapAssignmentType.KeymapSwitch)
                                 {
                                     bIsValid = ValidateKeymap(device, mapping);
                                 }
                                 break;
                             }
-                        case MappingGroup.InterDevice:
+                        case MappingGroup.Interdevice:
                             {
                                 switch (mapping.InterDeviceGroup.InterDeviceType)
                                 {
-                                    case InterDeviceType.Profile:
+                                    case InterDeviceType.SwitchProfile:
                                         bIsValid = ValidateInterDeviceProfile(mapping);
                                         break;
                                     default:
@@ -260,19 +260,19 @@ namespace Common.MappingsLib
                             break;
 
                         }
-                        case MappingGroup.KeyMap:
+                        case MappingGroup.Keymap:
                         {
-                            if (mapping.KeymapGroup.KeymapAssignmentType == KeymapAssignmentType.UserCreated)
+                            if (mapping.KeymapGroup.KeymapAssignmentType == KeymapAssignmentType.KeymapSwitch)
                             {
                                 bIsValid = ValidateKeymap(profile, mapping);
                             }
                             break;
                         }
-                        case MappingGroup.InterDevice:
+                        case MappingGroup.Interdevice:
                         {
                             switch (mapping.InterDeviceGroup.InterDeviceType)
                             {
-                                case InterDeviceType.Profile:
+                                case InterDeviceType.SwitchProfile:
                                     bIsValid = ValidateInterDeviceProfile(mapping);
                                     break;
                                 default:

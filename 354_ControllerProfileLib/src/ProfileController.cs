@@ -781,7 +781,7 @@ namespace Controller.ProfileLib.Commands
 				int profileCount = 0;
 				// profileCount is left at 0 when Count fails, so the loop runs only after a
 				// successful count.
-				if (profileFeature != null && profileFeature.Count(_device, out profileCount))
+				if (profileFeature != null && profileFeature.Count(_device, ref profileCount))
 				{
 					for (int index = 0; index < profileCount; index++)
 					{
@@ -789,7 +789,7 @@ namespace Controller.ProfileLib.Commands
 						// so the device must be set again after the call.
 						var profile = new Profile();
 						profile.Device = _device;
-						if (profileFeature.GetAt(index, out profile))
+						if (profileFeature.GetAt(index, ref profile))
 						{
 							// The device is copied onto every returned profile so each one names
 							// the device it was read from; for a count of 3, indexes 0, 1 and 2
@@ -885,7 +885,7 @@ namespace Controller.ProfileLib.Commands
 				var profileFeature = resolver as IProfileFeature;
 				// When the resolver is not a profile resolver no error is set and the count stays
 				// 0, so the request reports success with a count of 0.
-				if (profileFeature != null && !profileFeature.Count(_device, out _profileCount))
+				if (profileFeature != null && !profileFeature.Count(_device, ref _profileCount))
 				{
 					Error = string.Format("GetCount failed for {0}.", _device);
 				}

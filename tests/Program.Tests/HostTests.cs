@@ -147,11 +147,10 @@ namespace Program.Tests
 
     /// <summary>
     /// An app domain whose App.config (this test assembly's, plus the host's appSettings) points
-    /// runtime_binary_path at root/Bin; unloaded and root deleted on Dispose.
+    /// runtime_binary_path at root/Bin; root is deleted on Dispose.
     /// </summary>
     public sealed class HostDomain : IDisposable
     {
-        private readonly AppDomain _domain;
         private readonly string _root;
 
         public HostDomain(string root)
@@ -171,15 +170,18 @@ namespace Program.Tests
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
                 ConfigurationFile = config
             };
-            _domain = AppDomain.CreateDomain("HostTests-" + Path.GetFileName(root), null, setup);
-            Probe = (HostProbe)_domain.CreateInstanceAndUnwrap(typeof(HostProbe).Assembly.FullName, typeof(HostProbe).FullName);
+            var domain = AppDomain.CreateDomain("HostTests-" + Path.GetFileName(root), null, setup);
+            Probe = (HostProbe)domain.CreateInstanceAndUnwrap(typeof(HostProbe).Assembly.FullName, typeof(HostProbe).FullName);
         }
 
         public HostProbe Probe { get; }
 
+        /// <summary>
+        /// The domain is not unloaded: under Mono 6.8 a domain created after another was unloaded
+        /// crashed (SIGSEGV in SimpleInjector's registration code); it goes with the test process.
+        /// </summary>
         public void Dispose()
         {
-            //AppDomain.Unload(_domain);
             if (Directory.Exists(_root))
                 Directory.Delete(_root, true);
         }

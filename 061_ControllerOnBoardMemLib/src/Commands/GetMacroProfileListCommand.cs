@@ -62,7 +62,7 @@ namespace Controller.OnBoardMemLib.Commands {
             var resolver2 = resolver as IOnBoardMemResolver;
             // Even on failure the out argument has overwritten _macros, so Result may then hold
             // whatever the resolver left there.
-            if(resolver2 != null && resolver2.GetOnBoardMacroProfileList(_device, out _macros)) {
+            if(resolver2 != null && resolver2.GetOnBoardMacroProfileList(_device, ref _macros)) {
                 _logger.Info("Successfully executed GetOnBoardMacroProfileList command.");
             }
             else {

@@ -45,7 +45,7 @@ namespace Controller.OnBoardMemLib.Commands {
             var resolver2 = resolver as IOnBoardMemResolver;
             var macroSize = 0.0;
             // Result keeps its default of 0.0 on failure, so check Error before trusting the size.
-            if(resolver2 != null && resolver2.GetMacroSize(_device, _macro, out macroSize)) {
+            if(resolver2 != null && resolver2.GetMacroSize(_device, _macro, ref macroSize)) {
                 Result = macroSize;
             }
             else {

@@ -47,7 +47,7 @@ namespace Controller.OnBoardMemLib.Commands {
 
             // GetProfile only receives the device, so which slot comes back is decided entirely by
             // the resolver.
-            if(resolver2 != null && resolver2.GetProfile(_device, out slot)) {
+            if(resolver2 != null && resolver2.GetProfile(_device, ref slot)) {
                 Result = slot;
             } else {
                 Error = string.Format("GetProfile failed for {0}.", _device);

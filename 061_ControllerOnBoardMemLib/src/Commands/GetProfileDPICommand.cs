@@ -51,7 +51,7 @@ namespace Controller.OnBoardMemLib.Commands {
 
             // Result is only assigned on success; if the call fails it keeps its previous value,
             // which is null before the first run.
-            if(resolver2 != null && resolver2.GetProfileDPI(_device, _index, out DPI)) {
+            if(resolver2 != null && resolver2.GetProfileDPI(_device, _index, ref DPI)) {
                 Result = DPI;
             } else {
                 Error = string.Format("GetProfileDPI failed for {0} - {1}.", _device, _index);

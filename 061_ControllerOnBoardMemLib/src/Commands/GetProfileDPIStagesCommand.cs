@@ -47,7 +47,7 @@ namespace Controller.OnBoardMemLib.Commands {
             var DPIStages = new DPIStages();
 
             // On failure Result stays unchanged, which is null before any successful run.
-            if (resolver2 != null && resolver2.GetProfileDPIStages(_device, _index, out DPIStages)) {
+            if (resolver2 != null && resolver2.GetProfileDPIStages(_device, _index, ref DPIStages)) {
                 Result = DPIStages;
             } else {
                 Error = string.Format("GetProfileDPIStages failed for {0} - {1}.", _device, _index);

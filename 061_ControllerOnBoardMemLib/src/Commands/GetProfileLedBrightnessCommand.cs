@@ -49,7 +49,7 @@ namespace Controller.OnBoardMemLib.Commands {
 
             // The out argument replaces the LedBrightness created above; Result is only set on
             // success.
-            if(resolver2 != null && resolver2.GetProfileLedBrightness(_device, _index, out ledBrightness)) {
+            if(resolver2 != null && resolver2.GetProfileLedBrightness(_device, _index, ref ledBrightness)) {
                 Result = ledBrightness;
             } else {
                 Error = string.Format("GetProfileLedBrightness failed for {0} - {1}.", _device, _index);

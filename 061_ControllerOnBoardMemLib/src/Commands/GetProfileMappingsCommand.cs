@@ -50,7 +50,7 @@ namespace Controller.OnBoardMemLib.Commands {
 
             var resolver2 = resolver as IOnBoardMemResolver;
             // _mappings is replaced even on failure, while Result is only updated on success.
-            if(resolver2 != null && resolver2.GetProfileMappings(_device, _index, out _mappings)) {
+            if(resolver2 != null && resolver2.GetProfileMappings(_device, _index, ref _mappings)) {
                 Result = _mappings;
             } else {
                 Error = string.Format("GetProfileMappings failed for {0} - {1}.", _device, _index);

@@ -48,7 +48,7 @@ namespace Controller.OnBoardMemLib.Commands {
 
             // Result is false both when the macro is absent and when the call fails; only Error
             // tells the two cases apart.
-            if(resolver2 != null && resolver2.HasMacro(_device, _guid, out boolResult)) {
+            if(resolver2 != null && resolver2.HasMacro(_device, _guid, ref boolResult)) {
                 Result = boolResult;
             } else {
                 Error = string.Format("HasMacro failed.");

@@ -1,9 +1,7 @@
 using Common.Configurator;
 using Common.DeviceDetection;
 using Common.Internal;
-using Common.Lighting;
 using Contract.LightingEffectsLib;
-using Common.Profile;
 using Contract.TestEffectLib;
 using Common.Storage;
 using Common.GlobalAppSettingsLib;

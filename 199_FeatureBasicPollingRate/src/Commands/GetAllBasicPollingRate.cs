@@ -3,7 +3,7 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using Contract.Internal;
 using Contract.Common;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 
 namespace Feature.Basic.PollingRate.Commands
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Input;
 using Contract.Internal;
 using Contract.Common;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 
 namespace Feature.Basic.PollingRate.Commands
 {

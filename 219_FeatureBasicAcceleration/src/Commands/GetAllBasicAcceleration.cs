@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Internal;
 
 namespace Feature.Basic.Acceleration.Commands

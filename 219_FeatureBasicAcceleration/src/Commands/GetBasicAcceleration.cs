@@ -1,5 +1,5 @@
 using System;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Common;
 using Contract.Internal;
 

@@ -3,7 +3,7 @@ namespace Feature.Basic.Led.Commands
     using System;
     using System.Collections.Generic;
 
-    using Common.Log;
+    using ILogger = Common.Internal.ITextLogger;
 
     using Contract.Internal;
 

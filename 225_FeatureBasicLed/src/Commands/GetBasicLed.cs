@@ -2,7 +2,7 @@ namespace Feature.Basic.Led.Commands
 {
     using System;
 
-    using Common.Log;
+    using ILogger = Common.Internal.ITextLogger;
 
     using Contract.Common;
     using Contract.Internal;

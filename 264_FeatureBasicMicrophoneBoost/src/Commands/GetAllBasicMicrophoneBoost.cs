@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Internal;
 
 namespace Feature.Basic.MicrophoneBoost.Commands

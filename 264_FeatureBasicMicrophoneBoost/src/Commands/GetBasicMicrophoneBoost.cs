@@ -1,4 +1,4 @@
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Common;
 using Contract.Internal;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Contract.Internal;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 
 namespace Feature.Basic.SpeakerVolume.Commands
 {

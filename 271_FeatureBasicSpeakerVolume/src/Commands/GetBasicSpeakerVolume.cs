@@ -1,6 +1,6 @@
 using System;
 using Contract.Internal;
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Common;
 
 namespace Feature.Basic.SpeakerVolume.Commands

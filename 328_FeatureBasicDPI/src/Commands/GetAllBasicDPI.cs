@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Internal;
 
 namespace Feature.Basic.DPI.Commands

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 
-using Common.Log;
+using ILogger = Common.Internal.ITextLogger;
 using Contract.Internal;
 using Contract.Common;
 

@@ -53,6 +53,12 @@ namespace DeviceSimulator
         /// </summary>
         private static void RegisterDeviceFeatureResolvers(Container container)
         {
+            // SimpleInjector resolves IEnumerable<X<T>> only once some collection of X<> exists; these
+            // empty ones make the device and storage resolver collections resolvable (the packages'
+            // AppendToCollection calls add to them) even when no package brings one of that kind.
+            container.RegisterCollection(typeof(IDeviceFeatureResolver<>), Type.EmptyTypes);
+            container.RegisterCollection(typeof(IDataFeatureResolver<>), Type.EmptyTypes);
+
             var registrations = new ConcurrentDictionary<Type, Registration>();
             Func<Type, Registration> simulated = featureType => registrations.GetOrAdd(featureType, t =>
                 Lifestyle.Singleton.CreateRegistration(typeof(SimulatedFeatureResolver<>).MakeGenericType(t), container));

@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Web.Http;
+using System.Web.Http.Results;
+using Accounts.Offline;
+using Common.BrisaRia.Accounts;
+using Common.DeviceCallbacks;
+using Common.DeviceDetection;
+using Common.GameManager;
+using Common.GlobalAppSettingsLib;
+using Common.Host;
+using Common.Internal;
+using Common.MappingsLib;
+using Common.Storage;
+using Contract.Central;
+using Contract.Common;
+using Contract.GameManager;
+using Contract.MappingsLib;
+using Contract.UISettingsLib;
+using Controller.GameManagerLib;
+using Controller.GlobalAppSettingsLib;
+using DeviceSimulator;
+using SimpleInjector;
+using Xunit;
+
+namespace Program.Tests
+{
+    // The global app settings are process-wide (a static in 317) and the lighting tests switch
+    // them too, so these tests run in the lighting tests' collection, one after another.
+    [Collection("Lighting engine")]
+    public class ProfileTests : IDisposable
+    {
+        class NoDummyDevices : IDummyDeviceManager
+        {
+            public IEnumerable<Device> DummyDevices => new Device[0];
+        }
+
+        // As in the lighting tests: 307's MappingsChecker stands on the macro and keymap parts,
+        // which are not part of these jobs; the profile controller only tells it that mappings
+        // may be stale.
+        class MappingsCheckerSpy : IMappingsChecker
+        {
+            public readonly List<long> Updated = new List<long>();
+            public event OnMappingsUpdated MappingsUpdatedEvent;
+            public void MappingSettingsUpdated(long handle) { Updated.Add(handle); }
+            public bool ValidateMappings(Device device, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
+            public bool ValidateKeymappings(Profile profile, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
+        }
+
+        readonly Container _container;
+        readonly string _temp = Path.Combine(Path.GetTempPath(), "profile-tests-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> _settingsFolders = new List<string>();
+
+        // The profile, game and settings side of the service as the host joins it: the packages
+        // of these parts, the storage, device, account and lighting parts they stand on, the device
+        // stand-in, and what the host registers itself.
+        public ProfileTests()
+        {
+            Directory.CreateDirectory(_temp);
+            // The game scanner stand-in keeps its lists under the folder the settings name.
+            Environment.SetEnvironmentVariable("GAMESCANNER_DATA", Path.Combine(_temp, "scanner"));
+            Environment.SetEnvironmentVariable("GAMESCANNER_FOLDER", Path.Combine(_temp, "games"));
+
+            var container = new Container();
+            container.RegisterSingleton<ITextLogger>(new ListLogger());
+            container.RegisterPackages(new[]
+            {
+                typeof(DeviceDetectionPackage).Assembly,
+                typeof(DeviceCallbacksPackage).Assembly,
+                typeof(Common.Configurator.ConfiguratorPackage).Assembly,
+                typeof(Hub.DeviceEvents.DeviceEventsHubPackage).Assembly,
+                typeof(Configurator.NoDevice.NoDevicePackage).Assembly,
+                typeof(DeviceSimulatorPackage).Assembly,
+                typeof(OfflineAccountsPackage).Assembly,
+                typeof(StoragePackage).Assembly,
+                typeof(Common.Storage.Basic.BasicStoragePackage).Assembly,
+                typeof(GlobalAppSettingsManagerPackage).Assembly,
+                typeof(Common.LightingLib.LightingPackage).Assembly,
+                typeof(Resolver.Storage.Lighting.LightingDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.BasicLighting.BasicLightingDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.LogoLighting.LogoLightingDataResolverPackage).Assembly,
+                typeof(Common.LightPacSwitchHandlerLib.LightPacEventHandlerPackage).Assembly,
+                typeof(Common.ProfileEventHandlerLib.ProfileEventHandlerPackage).Assembly,
+                typeof(Common.Feature.ModeLib.FeatureModeEventsPackage).Assembly,
+                typeof(Resolver.Storage.ProfileLib.ProfileResolverPackage).Assembly,
+                typeof(Resolver.Storage.LinkedGameLib.LinkedGamesResolverPackage).Assembly,
+                typeof(Resolver.Storage.GamingModeLib.GamingModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.UISettingsLib.UISettingsDataResolverPackage).Assembly,
+                typeof(GameManagerPackage).Assembly,
+                typeof(Controller.ProfileLib.ProfileControllerPackage).Assembly,
+                typeof(Controller.Feature.Mode.FeatureModeControllerPackage).Assembly,
+                typeof(Controller.UISettingsLib.UISettingsControllerPackage).Assembly,
+            });
+            var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
+            container.AddRegistration(typeof(ISystemEvents), systemEvents);
+            container.Register<IMappingsChecker, MappingsCheckerSpy>(Lifestyle.Singleton);
+            container.Options.AllowOverridingRegistrations = true;
+            container.Register<IDummyDeviceManager, NoDummyDevices>(Lifestyle.Singleton);
+            _container = container;
+
+            container.GetInstance<IDeviceDetection>();
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("GAMESCANNER_DATA", null);
+            Environment.SetEnvironmentVariable("GAMESCANNER_FOLDER", null);
+            foreach (var folder in _settingsFolders.Concat(new[] { _temp }).Where(Directory.Exists))
+                Directory.Delete(folder, true);
+        }
+
+        Device Mouse => _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.Mouse.Handle).Device;
+
+        string SettingsFolder(string relative)
+        {
+            var folder = Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot, relative);
+            _settingsFolders.Add(folder);
+            return folder;
+        }
+
+        // The account service signs in and then loads the user's settings in stages; the offline
+        // stand-in signs in without announcing the loads, so the test announces them as the
+        // service does.
+        void SignIn()
+        {
+            var accounts = _container.GetInstance<IAccounts>();
+            accounts.TryLogin();
+            Raise(accounts, nameof(IAccounts.OnPreLoadUserSettings));
+            Raise(accounts, nameof(IAccounts.OnCompletedPreLoadUserSettings));
+        }
+
+        static void Raise(IAccounts accounts, string eventName)
+        {
+            var field = accounts.GetType().GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
+            (field.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
+        }
+
+        string NewFile(string relative)
+        {
+            var file = Path.Combine(_temp, relative);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, new byte[] { 0x4D, 0x5A });
+            return file;
+        }
+
+        static T Ok<T>(IHttpActionResult result)
+        {
+            return Assert.IsType<OkNegotiatedContentResult<T>>(result).Content;
+        }
+
+        static string Error(IHttpActionResult result)
+        {
+            var content = Assert.IsType<NegotiatedContentResult<string>>(result);
+            Assert.Equal(HttpStatusCode.InternalServerError, content.StatusCode);
+            return content.Content;
+        }
+
+        static T WaitFor<T>(Func<T> read, Func<T, bool> done)
+        {
+            var value = read();
+            for (var i = 0; i < 100 && !done(value); i++)
+            {
+                Thread.Sleep(50);
+                value = read();
+            }
+            return value;
+        }
+
+        [Fact]
+        public void GameManagerAddsAUserGameAndLinksItToAProfile()
+        {
+            var exe = NewFile(Path.Combine("user", "Racer.exe"));
+            var controller = _container.GetInstance<GameManagerController>();
+            SignIn();
+
+            Assert.Equal(GameScannerErrorCodeEnum.GS_SUCCESS, Ok<GameScannerErrorCodeEnum>(controller.AddGameToUserGameList(exe)));
+
+            var game = Assert.Single(Ok<List<GameSignatureInfo>>(controller.GetUserGameList()));
+            Assert.Equal("Racer", game.DisplayName);
+            Assert.Equal(exe, game.LaunchExe);
+            var profile = new Profile { ProfileId = Guid.NewGuid(), Name = "racing", Device = Mouse };
+            Assert.True(Ok<bool>(controller.LinkGameToProfile(game.EntryGUID, profile)));
+            var linked = Ok<IList<GameSignatureInfo>>(controller.GetGamesLinkedToProfile(profile.ProfileId));
+            Assert.Equal(game.EntryGUID, Assert.Single(linked).EntryGUID);
+
+            // The same executable is not listed twice, and a profile is not linked twice.
+            Assert.Equal(GameScannerErrorCodeEnum.GS_USER_LIST_ITEM_FOUND, Ok<GameScannerErrorCodeEnum>(controller.AddGameToUserGameList(exe)));
+            Assert.False(Ok<bool>(controller.LinkGameToProfile(game.EntryGUID, profile)));
+            Assert.True(Ok<bool>(controller.UnLinkGameToAllProfiles(game.EntryGUID)));
+        }
+
+        [Fact]
+        public void GameManagerScanListsTheExecutablesOfTheScanFolderUntilCleared()
+        {
+            NewFile(Path.Combine("games", "Arena", "arena.exe"));
+            NewFile(Path.Combine("games", "Puzzle", "bin", "puzzle.exe"));
+            NewFile(Path.Combine("games", "Puzzle", "readme.txt"));
+            var controller = _container.GetInstance<GameManagerController>();
+
+            // Sign-in connects the game scanner, which starts a scan.
+            SignIn();
+
+            var games = WaitFor(() => Ok<IEnumerable<GameSignatureInfo>>(controller.GetAllLocalGames()).ToList(), list => list.Count == 2);
+            Assert.Equal(new[] { "arena", "puzzle" }, games.Select(x => x.DisplayName).OrderBy(x => x));
+            Assert.True(Ok<bool>(controller.StopScan()));
+
+            Assert.Equal(GameScannerErrorCodeEnum.GS_SUCCESS, Ok<GameScannerErrorCodeEnum>(controller.ClearLocalGameList()));
+            Assert.Empty(Ok<IEnumerable<GameSignatureInfo>>(controller.GetAllLocalGames()));
+        }
+
+        [Fact]
+        public void GlobalAppSettingsKeepChromaStudioSwitchAcrossASettingsLoad()
+        {
+            var controller = _container.GetInstance<GlobalAppSettingsController>();
+            SignIn();
+
+            try
+            {
+                Assert.True(Ok<bool>(controller.SetEnableChromaStudio(true)));
+                Assert.True(Ok<GlobalAppSettings>(controller.Get()).IsChromaStudioEnabled);
+
+                // The next settings load reads the stored file again.
+                Raise(_container.GetInstance<IAccounts>(), nameof(IAccounts.OnPreLoadUserSettings));
+                Assert.True(Ok<GlobalAppSettings>(controller.Get()).IsChromaStudioEnabled);
+            }
+            finally
+            {
+                controller.SetEnableChromaStudio(false);
+            }
+        }
+    }
+}
