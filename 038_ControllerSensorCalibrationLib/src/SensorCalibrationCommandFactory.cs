@@ -7,7 +7,7 @@ using Controller.SensorCalibrationLib.Commands;
 
 namespace Controller.SensorCalibrationLib
 {
-    public class SensorCalibrationCommandFactory : ICommandFactory<SensorCalibrationCommandFactory>
+    public partial class SensorCalibrationCommandFactory : ICommandFactory<SensorCalibrationCommandFactory>
     {
         private readonly ITextLogger _logger;
 

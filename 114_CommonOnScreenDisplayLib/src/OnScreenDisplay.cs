@@ -11,7 +11,6 @@ using Common.ProfileLib;
 using Contract.Common;
 using Contract.DPILimitsLib;
 using Contract.LightingEffectsLib;
-using Contract.ProfileLib;
 using Contract.UISettingsLib;
 
 namespace Common.OnScreenDisplayLib

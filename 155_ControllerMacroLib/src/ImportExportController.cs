@@ -42,7 +42,7 @@ namespace Controller.MacroLib
             _logger.Info("PostS3Export: Received s3export command from client.");
             // UNKNOWN is only a starting value: every path that reaches Ok has overwritten it with
             // the manager's status.
-            S3ExportStatus result = S3ExportStatus.UNKNOWN;
+            S3ExportStatus result = S3ExportStatus.Invalid;
             try
             {
                 if (item != null && _importExportManager != null)
@@ -73,7 +73,7 @@ namespace Controller.MacroLib
         public IHttpActionResult PostS3Import([FromBody]S3ImportExportItems item)
         {
             _logger.Info("PostS3Import: Received s3import command from client.");
-            S3ImportStatus result = S3ImportStatus.UNKNOWN;
+            S3ImportStatus result = S3ImportStatus.Invalid;
             try
             {
                 if (item != null && _importExportManager != null)
@@ -106,7 +106,7 @@ namespace Controller.MacroLib
         public IHttpActionResult PostS3CloudImport([FromBody]S3CloudImportItems item)
         {
             _logger.Info("PostS3CloudImport: Received s3cloudimport command from client.");
-            S3ImportStatus result = S3ImportStatus.UNKNOWN;
+            S3ImportStatus result = S3ImportStatus.Invalid;
             try
             {
                 if (item != null && _importExportManager != null)

@@ -122,11 +122,11 @@ namespace Common.InterDeviceHandlerLib
 
             switch (type)
             {
-            case InterDeviceType.SwitchDPIUp:
-            case InterDeviceType.SwitchDPIDown:
+            case InterDeviceType.SensitivityStageUp:
+            case InterDeviceType.SensitivityStageDown:
                 DoDPIStageSwitch(device, type);
                 break;
-            case InterDeviceType.DPIClutch:
+            case InterDeviceType.SensitivityClutch:
                 DoDPIClutch(device, x, y);
                 break;
             }
@@ -226,7 +226,7 @@ namespace Common.InterDeviceHandlerLib
                 dpistages.Device = device;
                 // Steps the index by one, for example 2 becomes 3 on up or 1 on down, with no wrap
                 // around.
-                dpistages.Active = type == InterDeviceType.SwitchDPIUp ? dpistages.Active + 1 : dpistages.Active - 1;
+                dpistages.Active = type == InterDeviceType.SensitivityStageUp ? dpistages.Active + 1 : dpistages.Active - 1;
 
                 // Check if new stage is valid
                 if (dpistages.Active < 0 || dpistages.Active >= dpistages.Stages.Count)

@@ -14,7 +14,7 @@ namespace Common.AvagoSensorCalibrationDataLib
     public class AvagoCalibrationData : IEquatable<AvagoCalibrationData>
     {
         [DataMember(Order = 1)]
-        [DefaultValue(SurfaceID.Unknown)]
+        [DefaultValue(SurfaceID.Invalid)]
         public SurfaceID SurfaceID { get; set; }
 
         [DataMember(Order = 2)]
@@ -44,7 +44,7 @@ namespace Common.AvagoSensorCalibrationDataLib
 
         public AvagoCalibrationData()
         {
-            this.SurfaceID = SurfaceID.Unknown;
+            this.SurfaceID = SurfaceID.Invalid;
             this.Id = Guid.Empty;
             // Starts as an all-zero block, which HasValue reports as empty.
             this.SensorData = new AvagoSensorData();

@@ -69,7 +69,7 @@ namespace Resolver.Storage.System.SnipeModeLib
                         if (flag && item2 != null)
                             item.State = item2.State;
                         else
-                            item.State = SnipeModeState.Enabled;
+                            item.State = SnipeModeState.On;
 
                         // profile is a local copy of the reference, so when item.Profile was null,
                         // the id found here is never stored on item. The cache key on success then

@@ -23,7 +23,7 @@ namespace Resolver.Storage.SensorCalibration_ZentevikLib
     /// Holds one CalibrationInfo_Zentevik per connected device handle, and each mutating call
     /// writes the changed part back through the server writer.
     /// </summary>
-    public class SensorCalibrationResolver_Zentevik : 
+    public partial class SensorCalibrationResolver_Zentevik : 
         IDataSensorCalibrationResolver_Zentevik<ZentevikCalibrationData, ZentevikCalibration>,
         ISensorCalibrationResolver,
         IFeatureResolver<SensorCalibration>
@@ -88,7 +88,7 @@ namespace Resolver.Storage.SensorCalibration_ZentevikLib
         /// </summary>
         private void _sensorCallback_CalibrationStatusChangeEvent(long handle, CalibrationStatus status, object data)
         {
-            if (status != CalibrationStatus.Stop)
+            if (status != CalibrationStatus.Stopped)
             {
                 return;
             }
@@ -347,7 +347,7 @@ namespace Resolver.Storage.SensorCalibration_ZentevikLib
 
                         ret = true;
                     }
-                    else if (surface.SurfaceID == SurfaceID.UserDefined)
+                    else if (surface.SurfaceID == SurfaceID.Custom)
                     {
                         // Custom data is matched to its surface by Guid; a first calibration of a
                         // user surface adds a new entry, later ones overwrite it.
@@ -364,7 +364,7 @@ namespace Resolver.Storage.SensorCalibration_ZentevikLib
                             {
                                 Id = info.SensorCalibration.ActiveSurfaceGuid,
                                 SensorData = data.SensorData,
-                                SurfaceID = SurfaceID.UserDefined
+                                SurfaceID = SurfaceID.Custom
                             };
 
                             info.ZentevikCalibration.CustomCalibrationData.Add(dt);

@@ -7,6 +7,7 @@ using Contract.Common;
 using Contract.LedPowerSettingsLib;
 using Resolver.Storage.CacheLib;
 using SimpleInjector;
+using SimpleInjector.Advanced;
 using SimpleInjector.Packaging;
 using System;
 using System.Collections.Generic;

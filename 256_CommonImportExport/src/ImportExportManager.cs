@@ -65,7 +65,7 @@ namespace Common.ImportExport
 		{
 			if (item == null || item.Device == null || string.IsNullOrEmpty(item.FilePath))
 			{
-				return S3ExportStatus.Failed;
+				return S3ExportStatus.Error;
 			}
 
 			string tempPath = string.Empty;
@@ -218,14 +218,14 @@ namespace Common.ImportExport
 			catch (Exception ex)
 			{
 				_logger.Error($"S3Export: Exception ${ex.Message}");
-				return S3ExportStatus.Failed;
+				return S3ExportStatus.Error;
 			}
 			finally
 			{
 				if (Directory.Exists(tempPath)) { _util.DeleteDirectory(tempPath); }
 			}
 			// Reached only when the zip was not created and no exception was thrown.
-			return S3ExportStatus.Failed;
+			return S3ExportStatus.Error;
 		}
 
 		#endregion
@@ -238,7 +238,7 @@ namespace Common.ImportExport
 			{
 				if (!File.Exists(item.FilePath))
 				{
-					return S3ImportStatus.InvalidFile;
+					return S3ImportStatus.FileNotFound;
 				}
 
 				var tempPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -259,7 +259,7 @@ namespace Common.ImportExport
 					// Check importing device
 					if (!IsCompatibleDeviceType(device.Type, item.Device.Type))
 					{
-						return S3ImportStatus.IncompatibleDevice;
+						return S3ImportStatus.Incompatible_Device;
 					}
 
 					// Import Macro
@@ -274,14 +274,14 @@ namespace Common.ImportExport
 				catch (Exception ex)
 				{
 					_logger.Error($"S3Import: Exception ${ex.Message}");
-					return S3ImportStatus.Failed;
+					return S3ImportStatus.Error;
 				}
 				finally
 				{
 					if (Directory.Exists(tempPath)) { _util?.DeleteDirectory(tempPath); }
 				}
 			}
-			return S3ImportStatus.Failed;
+			return S3ImportStatus.Error;
 		}
 
 		public S3ImportStatus S3CloudImport(S3CloudImportItems item)
@@ -296,7 +296,7 @@ namespace Common.ImportExport
 						// Check importing device
 						if (!IsCompatibleDeviceType(item.Device.Type, item.CloudDevice.Type))
 						{
-							return S3ImportStatus.IncompatibleDevice;
+							return S3ImportStatus.Incompatible_Device;
 						}
 
 						// Import Profile
@@ -309,10 +309,10 @@ namespace Common.ImportExport
 				catch (Exception ex)
 				{
 					_logger.Error($"S3CloudImport: Exception ${ex.Message}");
-					return S3ImportStatus.Failed;
+					return S3ImportStatus.Error;
 				}
 			}
-			return S3ImportStatus.Failed;
+			return S3ImportStatus.Error;
 		}
 
 		public List<Device> GetS3CloudDevices(Device device)
@@ -327,7 +327,7 @@ namespace Common.ImportExport
 			var files = new List<string>();
 			// This lists every DeviceInfo.xml under the device storage root, one per product
 			// stored in the cloud.
-			if (!_server.GetFilePaths(_util.GetDeviceStoragePath(), "DeviceInfo.xml", ref files) || files.Count <= 0)
+			if (!_server.GetFilePaths(_util.GetDeviceStoragePath(null), "DeviceInfo.xml", ref files) || files.Count <= 0)
 			{
 				_logger.Error($"GetS3CloudDevices: Cannot get setting path from cloud.");
 				return devices;
@@ -487,7 +487,7 @@ namespace Common.ImportExport
 			// NoProfiles.
 			if (profileMap?.Count <= 0)
 			{
-				return S3ImportStatus.NoProfiles;
+				return S3ImportStatus.NoProfilesImported;
 			}
 
 			var status = S3ImportStatus.Success;
@@ -516,11 +516,11 @@ namespace Common.ImportExport
 				// other profiles. Failures of other features are only logged.
 				if (ImportMappings(subPath, device, item.Value, macroMap, profileMap) != S3ImportStatus.Success)
 				{
-					status = S3ImportStatus.Failed;
+					status = S3ImportStatus.Error;
 				}
 				if (ImportKeymappings(subPath, device, item.Value, macroMap, profileMap) != S3ImportStatus.Success)
 				{
-					status = S3ImportStatus.Failed;
+					status = S3ImportStatus.Error;
 				}
 			}
 
@@ -531,7 +531,7 @@ namespace Common.ImportExport
 		{
 			if (profileMap?.Count <= 0)
 			{
-				return S3ImportStatus.NoProfiles;
+				return S3ImportStatus.NoProfilesImported;
 			}
 
 			var status = S3ImportStatus.Success;
@@ -553,11 +553,11 @@ namespace Common.ImportExport
 				ImportDPIStages(subPath, item, item2.Value);
 				if (ImportMappings(subPath, item, item2.Value, profileMap) != S3ImportStatus.Success)
 				{
-					status = S3ImportStatus.Failed;
+					status = S3ImportStatus.Error;
 				}
 				if (ImportKeymappings(subPath, item, item2.Value, profileMap) != S3ImportStatus.Success)
 				{
-					status = S3ImportStatus.Failed;
+					status = S3ImportStatus.Error;
 				}
 			}
 
@@ -740,12 +740,12 @@ namespace Common.ImportExport
 			if (mappingResolver == null)
 			{
 				_logger.Error($"ImportMappings: Cannot find mapping resolver for {device.Name}");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// Load Mappings
 			var local = LoadFeature<Contract.MappingsLib.Mappings>(featureFolderPath, Contract.MappingsLib.Mappings._id);
-			if (local == null) { return S3ImportStatus.Failed; }
+			if (local == null) { return S3ImportStatus.Error; }
 
 			// Load Default Mappings
 			var defaultMappings = new Contract.MappingsLib.Mappings() { Profile = profile.Clone() };
@@ -754,7 +754,7 @@ namespace Common.ImportExport
 			if (_local?.Read<Contract.MappingsLib.Mappings>(_util.GetDefaultFilePath(defaultMappings), ref defaultMappings) == false)
 			{
 				_logger.Error($"ImportMappings: Cannot read default mappings.");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// The read replaces the object, so the target profile is assigned again to make sure
@@ -821,7 +821,7 @@ namespace Common.ImportExport
 							// is copied unclamped. For example, with limits 100 to 20000, an X of
 							// 30000 becomes 20000.
 							if (local.MappingList[index].SensitivityGroup?.SensitivityAssignment ==
-								Contract.MappingsLib.SensitivityAssignment.Mapping &&
+								Contract.MappingsLib.SensitivityAssignment.DPI_Clutch &&
 								dpiResolver != null && dpiLimit != null)
 							{
 								defaultMappings.MappingList[mappingIndex] = local.MappingList[index].Clone();
@@ -874,19 +874,19 @@ namespace Common.ImportExport
 			if (keymappingResolver == null)
 			{
 				_logger.Error($"ImportKeymappings: Cannot find keymappings resolver for {device.Name}");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// Load Keymappings
 			var local = LoadFeature<Contract.KeymappingsLib.Keymappings>(featureFolderPath, Contract.KeymappingsLib.Keymappings._id);
-			if (local == null) { return S3ImportStatus.Failed; }
+			if (local == null) { return S3ImportStatus.Error; }
 
 			// Load default keymappings
 			var@default = new Contract.KeymappingsLib.Keymappings() { Profile = profile.Clone() };
 			if (_local?.Read<Contract.KeymappingsLib.Keymappings>(_util.GetDefaultFilePath(@default), ref @default) == false)
 			{
 				_logger.Error($"ImportKeymappings: Cannot read default keymappings.");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// Only the first default keymap is used as the template for every imported keymap.
@@ -894,7 +894,7 @@ namespace Common.ImportExport
 			if (defaultKeymap == null)
 			{
 				_logger.Error($"ImportKeymappings: Default keymapping value not found.");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// Replace keymapping list with local keymappings
@@ -968,7 +968,7 @@ namespace Common.ImportExport
 									newKeymappings.KeymapList[keymappingIndex].MappingList[mappingIndex] = local.KeymapList[keymappingIndex].MappingList[index].Clone();
 								}
 								break;
-							case Contract.MappingsLib.MappingGroup.Keymapping:
+							case Contract.MappingsLib.MappingGroup.Keymap:
 								if (keyMap.ContainsKey(local.KeymapList[keymappingIndex].MappingList[index].KeymapGroup.Id))
 								{
 									newKeymappings.KeymapList[keymappingIndex].MappingList[mappingIndex] = local.KeymapList[keymappingIndex].MappingList[index].Clone();
@@ -977,7 +977,7 @@ namespace Common.ImportExport
 								break;
 							case Contract.MappingsLib.MappingGroup.Sensitivity:
 								if (local.KeymapList[keymappingIndex].MappingList[index].SensitivityGroup?.SensitivityAssignment ==
-									Contract.MappingsLib.SensitivityAssignment.Mapping &&
+									Contract.MappingsLib.SensitivityAssignment.DPI_Clutch &&
 									dpiResolver != null && dpiLimit != null)
 								{
 									newKeymappings.KeymapList[keymappingIndex].MappingList[mappingIndex] = local.KeymapList[keymappingIndex].MappingList[index].Clone();
@@ -1031,19 +1031,19 @@ namespace Common.ImportExport
 			if (mappingResolver == null)
 			{
 				_logger.Error($"ImportMappings: Cannot find mapping resolver for {item.Device.Name}");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// Load Mappings
 			var local = LoadCloudFeature<Contract.MappingsLib.Mappings>(featureFolderPath, Contract.MappingsLib.Mappings._id);
-			if (local == null) { return S3ImportStatus.Failed; }
+			if (local == null) { return S3ImportStatus.Error; }
 
 			// Load Default Mappings
 			var defaultMappings = new Contract.MappingsLib.Mappings() { Profile = profile.Clone() };
 			if (_local?.Read<Contract.MappingsLib.Mappings>(_util.GetDefaultFilePath(defaultMappings), ref defaultMappings) == false)
 			{
 				_logger.Error($"ImportMappings: Cannot read default mappings.");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			defaultMappings.Profile = profile.Clone();
@@ -1081,7 +1081,7 @@ namespace Common.ImportExport
 							break;
 						case Contract.MappingsLib.MappingGroup.Sensitivity:
 							if (local.MappingList[index].SensitivityGroup?.SensitivityAssignment ==
-								Contract.MappingsLib.SensitivityAssignment.Mapping &&
+								Contract.MappingsLib.SensitivityAssignment.DPI_Clutch &&
 								dpiResolver != null && dpiLimit != null)
 							{
 								defaultMappings.MappingList[mappingIndex] = local.MappingList[index].Clone();
@@ -1133,26 +1133,26 @@ namespace Common.ImportExport
 			if (keymappingResolver == null)
 			{
 				_logger.Error($"ImportKeymappings: Cannot find keymappings resolver for {item.Device.Name}");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// Load Keymappings
 			var local = LoadCloudFeature<Contract.KeymappingsLib.Keymappings>(featureFolderPath, Contract.KeymappingsLib.Keymappings._id);
-			if (local == null) { return S3ImportStatus.Failed; }
+			if (local == null) { return S3ImportStatus.Error; }
 
 			// Load default keymappings
 			var@default = new Contract.KeymappingsLib.Keymappings() { Profile = profile.Clone() };
 			if (_local?.Read<Contract.KeymappingsLib.Keymappings>(_util.GetDefaultFilePath(@default), ref @default) == false)
 			{
 				_logger.Error($"ImportKeymappings: Cannot read default keymappings.");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			var defaultKeymap = @default.KeymapList.FirstOrDefault();
 			if (defaultKeymap == null)
 			{
 				_logger.Error($"ImportKeymappings: Default keymapping value not found.");
-				return S3ImportStatus.Failed;
+				return S3ImportStatus.Error;
 			}
 
 			// Replace keymapping list with local keymappings
@@ -1206,7 +1206,7 @@ namespace Common.ImportExport
 										profileMap[local.KeymapList[keymappingIndex].MappingList[index].ProfileGroup.ProfileId].Clone();
 								}
 								break;
-							case Contract.MappingsLib.MappingGroup.Keymapping:
+							case Contract.MappingsLib.MappingGroup.Keymap:
 								if (keyMap.ContainsKey(local.KeymapList[keymappingIndex].MappingList[index].KeymapGroup.Id))
 								{
 									newKeymappings.KeymapList[keymappingIndex].MappingList[mappingIndex] = local.KeymapList[keymappingIndex].MappingList[index].Clone();
@@ -1215,7 +1215,7 @@ namespace Common.ImportExport
 								break;
 							case Contract.MappingsLib.MappingGroup.Sensitivity:
 								if (local.KeymapList[keymappingIndex].MappingList[index].SensitivityGroup?.SensitivityAssignment ==
-									Contract.MappingsLib.SensitivityAssignment.Mapping &&
+									Contract.MappingsLib.SensitivityAssignment.DPI_Clutch &&
 									dpiResolver != null && dpiLimit != null)
 								{
 									newKeymappings.KeymapList[keymappingIndex].MappingList[mappingIndex] = local.KeymapList[keymappingIndex].MappingList[index].Clone();

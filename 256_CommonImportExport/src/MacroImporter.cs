@@ -71,7 +71,7 @@ namespace Common.ImportExport
                         //Mouse
                         //Mouse buttons don't have a HID value
                         case "MOUSE":
-                            macroEvent.Type = (UInt32)MacroTypeID.MacroTypeMouse;
+                            macroEvent.Type = (UInt32)Contract.MacroLib.MacroEventType.MouseEvent;
                             macroEvent.Delay = delay;
                             // Button is read as hex and State as decimal.
                             macroEvent.MouseEvent.MouseButton = Convert.ToUInt16(@event.Element("Button").Value, 16);
@@ -79,7 +79,7 @@ namespace Common.ImportExport
                             break;
 
                         case "KEYBOARD":
-                            macroEvent.Type = (UInt32)MacroTypeID.MacroTypeKeyboard;
+                            macroEvent.Type = (UInt32)Contract.MacroLib.MacroEventType.KeyEvent;
                             macroEvent.Delay = delay;
                             macroEvent.KeyEvent.State = UInt16.Parse(@event.Element("State").Value);
 

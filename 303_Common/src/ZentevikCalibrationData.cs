@@ -162,7 +162,7 @@ namespace Common
             /// Sensor refrence ID
             /// </summary>
             [DataMember(Order = 1)]
-            [DefaultValue(SurfaceID.DontCareNovel)]       
+            [DefaultValue(SurfaceID.Invalid)]       
             public SurfaceID SurfaceID { get; set; }
             /// <summary>
             /// Guid.Empty means no identifier is set. ShouldSerializeId then leaves the member out
@@ -202,7 +202,7 @@ namespace Common
             {
                 // This matches the DefaultValue attribute on SurfaceID, so a freshly built entry
                 // counts as holding the default value.
-                this.SurfaceID = SurfaceID.DontCareNovel;
+                this.SurfaceID = SurfaceID.Invalid;
                 this.Id = Guid.Empty;
                 this.SensorData = new ZentevikSensorData();
             }

@@ -136,9 +136,9 @@ namespace Configurator.Charlotte
                     GamingMode gamingMode = new GamingMode() { Device = device };
                     if (_dataImpl.Get(ref gamingMode))
                     {
-                        if (gamingMode.State == GamingModeState.PREVIOUS)
+                        if (gamingMode.State == GamingModeState.Previous)
                         {
-                            gamingMode.State = GamingModeState.ON;
+                            gamingMode.State = GamingModeState.On;
                             if (!_deviceImpl.Set(gamingMode))
                             {
                                 _logger.Error("Failed to set active gaming mode setting");
@@ -169,9 +169,9 @@ namespace Configurator.Charlotte
 
                     if (_dataImpl.Get(ref gamingMode))
                     {
-                        if (gamingMode.State == GamingModeState.PREVIOUS)
+                        if (gamingMode.State == GamingModeState.Previous)
                         {
-                            gamingMode.State = GamingModeState.OFF;
+                            gamingMode.State = GamingModeState.Off;
 
                             if (!_deviceImpl.Set(gamingMode))
                             {
@@ -214,17 +214,17 @@ namespace Configurator.Charlotte
                         // Unknown, is treated as AC. This means INVALID is never reached, and the
                         // check below always passes.
                         PowerLineStatus powerLineStatus = SystemInformation.PowerStatus.PowerLineStatus;
-                        PowerStatusEnum powerStatusEnum = PowerStatusEnum.INVALID;
+                        PowerStatusEnum powerStatusEnum = PowerStatusEnum.Invalid;
                         if (PowerLineStatus.Offline == powerLineStatus)
                         {
-                            powerStatusEnum = PowerStatusEnum.BAT;
+                            powerStatusEnum = PowerStatusEnum.RunningOnBattery;
                         }
                         else
                         {
-                            powerStatusEnum = PowerStatusEnum.AC;
+                            powerStatusEnum = PowerStatusEnum.OnPowerPluggedIn;
                         }
                         
-                        if (powerStatusEnum != PowerStatusEnum.INVALID)
+                        if (powerStatusEnum != PowerStatusEnum.Invalid)
                         {
                             // The power source is handed to the device layer first, and the saved
                             // system lighting is re-applied afterwards. The lighting written to
@@ -479,7 +479,7 @@ namespace Configurator.Charlotte
                         // Gaming mode is set on a clone of the device, so the item's own Device
                         // object is left unmodified.
                         GamingMode gamingMode = new GamingMode() { Device = item.Device.Clone() };
-                        gamingMode.State = GamingModeState.OFF;
+                        gamingMode.State = GamingModeState.Off;
 
                         if (_deviceImpl?.Set(gamingMode) != true)
                         {

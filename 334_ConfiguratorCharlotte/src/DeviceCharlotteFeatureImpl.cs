@@ -11,7 +11,6 @@ using Common.DisplaySettingHandlerLib;
 using Common.BrisaRia;
 using System.Linq;
 using System.Threading;
-using Common.Profile;
 
 namespace Configurator.Charlotte
 {
@@ -704,7 +703,7 @@ namespace Configurator.Charlotte
                         // bSuccess records only whether the fan control type was read. A failure
                         // here does not skip the callback: it still runs with bforceAuto left
                         // false.
-                        bSuccess = _systemPerformanceResolver.GetFanControlType(item.Device, out rType);
+                        bSuccess = _systemPerformanceResolver.GetFanControlType(item.Device, ref rType);
                         // A fan control type of 2 is the only value treated as forced auto. Every
                         // other value, including the 0 left when the read fails, is reported to
                         // the callback as not forced auto.
@@ -755,7 +754,7 @@ namespace Configurator.Charlotte
             if (_displayChangedResolver != null && _screenRefreshRateResolver != null)
             {
                 byte type = 0;
-                if (_displayChangedResolver.GetScreenSettingType(device, out type))
+                if (_displayChangedResolver.GetScreenSettingType(device, ref type))
                 {
                     // A type of 0 counts as an unknown screen setting and is treated as a failure.
                     // In that case rType keeps the caller's value, because it is only written on

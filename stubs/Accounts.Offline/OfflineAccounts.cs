@@ -58,6 +58,9 @@ namespace Accounts.Offline
         {
             _loggedIn = true;
             LoginComplete?.Invoke(new LoginAccountsEventArgs(SynapseLoginResult.Success));
+            // The account's update settings are there at once offline: the updates service may
+            // now create its update client.
+            OnPostLoadUserSettingsSR?.Invoke(UserSettingsChangedEnum.UpdatesSet);
             return true;
         }
 

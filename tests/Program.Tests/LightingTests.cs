@@ -141,7 +141,7 @@ namespace Program.Tests
             var settings = _container.GetInstance<IGlobalAppSettings>();
             accounts.TryLogin();
             var loaded = accounts.GetType().GetField(nameof(IAccounts.OnPreLoadUserSettings), BindingFlags.Instance | BindingFlags.NonPublic);
-            (loaded.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
+            (loaded?.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
             settings.SetEnableChromaStudio(false);
             return settings;
         }

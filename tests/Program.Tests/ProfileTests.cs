@@ -24,6 +24,7 @@ using Contract.MappingsLib;
 using Contract.UISettingsLib;
 using Controller.GameManagerLib;
 using Controller.GlobalAppSettingsLib;
+using Controller.ProfileLib;
 using DeviceSimulator;
 using SimpleInjector;
 using Xunit;
@@ -52,6 +53,7 @@ namespace Program.Tests
             public bool ValidateKeymappings(Profile profile, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
         }
 
+        readonly ListLogger _logger = new ListLogger();
         readonly Container _container;
         readonly string _temp = Path.Combine(Path.GetTempPath(), "profile-tests-" + Guid.NewGuid().ToString("N"));
         readonly List<string> _settingsFolders = new List<string>();
@@ -67,7 +69,7 @@ namespace Program.Tests
             Environment.SetEnvironmentVariable("GAMESCANNER_FOLDER", Path.Combine(_temp, "games"));
 
             var container = new Container();
-            container.RegisterSingleton<ITextLogger>(new ListLogger());
+            container.RegisterSingleton<ITextLogger>(_logger);
             container.RegisterPackages(new[]
             {
                 typeof(DeviceDetectionPackage).Assembly,
@@ -95,9 +97,20 @@ namespace Program.Tests
                 typeof(Controller.ProfileLib.ProfileControllerPackage).Assembly,
                 typeof(Controller.Feature.Mode.FeatureModeControllerPackage).Assembly,
                 typeof(Controller.UISettingsLib.UISettingsControllerPackage).Assembly,
+                typeof(Controller.OnBoardMemLib.OnBoardMemControllerPackage).Assembly,
+                typeof(Configurator.Charlotte.CharlottePackage).Assembly,
+                typeof(Common.ApplicationLauncherLib.ApplicationLauncherPackage).Assembly,
+                typeof(Common.TextBlockHandlerLib.TextBlockHandlerPackage).Assembly,
+                typeof(Common.SwitchKeymapHandlerLib.SwitchKeymapHandlerPackage).Assembly,
+                typeof(Common.InterDeviceHandlerLib.InterDeviceHandlerPackage).Assembly,
+                typeof(Common.PowerSettingsHandlerLib.PowerSettingsHandlerPackage).Assembly,
+                typeof(Common.DisplaySettingHandlerLib.DisplaySettingHandlerPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
+            container.AddRegistration(typeof(ISystemStatus), systemEvents);
             container.AddRegistration(typeof(ISystemEvents), systemEvents);
+            container.Register<IServiceStatus, ServiceStatusHandler>(Lifestyle.Singleton);
+            container.Register<IProcessExtensions, ProcessExtensions>(Lifestyle.Singleton);
             container.Register<IMappingsChecker, MappingsCheckerSpy>(Lifestyle.Singleton);
             container.Options.AllowOverridingRegistrations = true;
             container.Register<IDummyDeviceManager, NoDummyDevices>(Lifestyle.Singleton);
@@ -108,11 +121,14 @@ namespace Program.Tests
 
         public void Dispose()
         {
+            File.AppendAllLines("/tmp/profile-log.txt", _logger.Lines); // DEBUG
             Environment.SetEnvironmentVariable("GAMESCANNER_DATA", null);
             Environment.SetEnvironmentVariable("GAMESCANNER_FOLDER", null);
             foreach (var folder in _settingsFolders.Concat(new[] { _temp }).Where(Directory.Exists))
                 Directory.Delete(folder, true);
         }
+
+        Device Keyboard => _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.CharlotteKeyboard.Handle).Device;
 
         Device Mouse => _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.Mouse.Handle).Device;
 
@@ -138,6 +154,14 @@ namespace Program.Tests
         {
             var field = accounts.GetType().GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic);
             (field.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
+        }
+
+        // The device's stored profiles and features start empty and are removed at the end.
+        void FreshDeviceStorage(Device device)
+        {
+            var folder = SettingsFolder(_container.GetInstance<Utility>().GetDeviceStoragePath(device));
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
         }
 
         string NewFile(string relative)
@@ -169,6 +193,29 @@ namespace Program.Tests
                 value = read();
             }
             return value;
+        }
+
+        [Fact]
+        public void ProfileControllerAddsProfilesAndKeepsTheOneSwitchedTo()
+        {
+            var keyboard = Keyboard;
+            FreshDeviceStorage(keyboard);
+            var controller = _container.GetInstance<ProfileController>();
+            SignIn();
+
+            var first = Ok<Profile>(controller.Post(keyboard));
+            var second = Ok<Profile>(controller.Post(keyboard));
+            Assert.Equal(first.Name + " 1", second.Name);
+            Assert.Equal(new[] { first.ProfileId, second.ProfileId }, Ok<List<Profile>>(controller.GetProfiles(keyboard.Handle)).Select(x => x.ProfileId));
+            Assert.Equal(second.ProfileId, Ok<Profile>(controller.Get(keyboard.Handle)).ProfileId);
+
+            Assert.True(Ok<bool>(controller.Put(first)));
+            Assert.Equal(first.ProfileId, Ok<Profile>(controller.Get(keyboard.Handle)).ProfileId);
+
+            // The next settings load reads the profiles and the active one back from storage.
+            Raise(_container.GetInstance<IAccounts>(), nameof(IAccounts.OnPreLoadUserSettings));
+            Assert.Equal(2, Ok<int>(controller.GetCount(keyboard.Handle)));
+            Assert.Equal(first.ProfileId, Ok<Profile>(controller.Get(keyboard.Handle)).ProfileId);
         }
 
         [Fact]

@@ -28,6 +28,14 @@ namespace DeviceSimulator
 
             RegisterDeviceFeatureResolvers(container);
 
+            // The keyboard's other device-side modules (334 DeviceCharlotteFeatureImpl).
+            var mappingsRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedMappingsResolver>(container);
+            container.AppendToCollection(typeof(Common.MappingsLib.IDeviceMappingsResolver), mappingsRegistration);
+            container.AppendToCollection(typeof(Common.MappingsLib.IDeviceMappingsFunctionLock), mappingsRegistration);
+            var systemRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedSystemResolver>(container);
+            container.AddRegistration(typeof(ISystemPerformanceResolver), systemRegistration);
+            container.AddRegistration(typeof(IDisplayChangedResolver), systemRegistration);
+
             // The simulated mouse, registered the way 334 registers Charlotte.
             var instanceRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedMouseDeviceInstance>(container);
             container.AddRegistration(typeof(SimulatedMouseDeviceInstance), instanceRegistration);
@@ -37,6 +45,9 @@ namespace DeviceSimulator
             container.AddRegistration(typeof(SimulatedMouseFeatureList), featureListRegistration);
             container.AppendToCollection(typeof(IConfiguratorFeatures), featureListRegistration);
 
+            // The mouse's profiles come from the storage profile resolvers (140); the empty
+            // collection keeps the mouse constructible when no such package is loaded.
+            container.RegisterCollection(typeof(Common.ProfileLib.IDataProfileResolver), Type.EmptyTypes);
             container.Register(typeof(SimulatedMouseFeature<>), typeof(SimulatedMouseFeature<>), Lifestyle.Singleton);
             container.Register<SimulatedMouseFeatureImpl>(Lifestyle.Singleton);
             container.AppendToCollection(typeof(BaseConfigurator), Lifestyle.Singleton.CreateRegistration<SimulatedMouse>(container));

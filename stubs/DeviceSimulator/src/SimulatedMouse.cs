@@ -8,6 +8,7 @@ using System.Linq;
 using Common.Configurator;
 using Common.DeviceDetection;
 using Common.Internal;
+using Common.ProfileLib;
 using Contract.AccelerationLib;
 using Contract.Audio.CalibrationLib;
 using Contract.Audio.InputSourceLib;
@@ -64,6 +65,7 @@ namespace DeviceSimulator
     {
         public SimulatedMouseFeatureList(SimulatedMouseDeviceInstance instance)
         {
+            Add(Profile._id);
             Add(DPI._id);
             Add(DPIStages._id);
             Add(DPILimits._id);
@@ -160,8 +162,11 @@ namespace DeviceSimulator
 
     /// <summary>
     /// Device implementation for the simulated mouse: the IFeatureResolver<T> that commands run on.
+    /// Profiles are kept by the storage profile resolver (Id = Product_ID, else 0), as
+    /// 334's DataCharlotteFeatureImpl keeps them; the per-profile settings live in the features'
+    /// own storage resolvers.
     /// </summary>
-    public class SimulatedMouseFeatureImpl : IConfiguratorImpl,
+    public class SimulatedMouseFeatureImpl : IConfiguratorImpl, IProfileResolver,
         IFeatureResolver<DPI>, IFeatureResolver<DPIStages>, IFeatureResolver<DPILimits>, IFeatureResolver<Acceleration>,
         IFeatureResolver<SensorCalibration>, IFeatureResolver<Battery>, IFeatureResolver<PowerSource>,
         IFeatureResolver<PowerSwitch>, IFeatureResolver<PowerManagement>, IFeatureResolver<OnBoardMem>,
@@ -187,8 +192,9 @@ namespace DeviceSimulator
         private readonly SimulatedMouseFeature<Calibration> _calibration;
         private readonly SimulatedMouseFeature<LedBrightnessRegion> _ledBrightnessRegion;
         private readonly SimulatedMouseFeature<HardwareModule> _hardwareModule;
+        private readonly IDataProfileResolver _profileResolver;
 
-        public SimulatedMouseFeatureImpl(
+        public SimulatedMouseFeatureImpl(SimulatedMouseDeviceInstance device, IEnumerable<IDataProfileResolver> profileResolvers,
             SimulatedMouseFeature<DPI> dpi, SimulatedMouseFeature<DPIStages> dpiStages, SimulatedMouseFeature<DPILimits> dpiLimits,
             SimulatedMouseFeature<Acceleration> acceleration, SimulatedMouseFeature<SensorCalibration> sensorCalibration,
             SimulatedMouseFeature<Battery> battery, SimulatedMouseFeature<PowerSource> powerSource,
@@ -217,9 +223,21 @@ namespace DeviceSimulator
             _calibration = calibration;
             _ledBrightnessRegion = ledBrightnessRegion;
             _hardwareModule = hardwareModule;
+            _profileResolver = profileResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID) ??
+                profileResolvers.FirstOrDefault(resolver => resolver.Id == 0);
         }
 
         public BaseConfigurator Configurator { get; set; }
+
+        public bool Add(ref Profile item) => _profileResolver != null && _profileResolver.Add(ref item);
+        public bool Delete(Profile item) => _profileResolver != null && _profileResolver.Delete(item);
+        public bool Get(ref Profile item) => _profileResolver != null && _profileResolver.Get(ref item);
+        public bool Set(Profile item) => _profileResolver != null && _profileResolver.Set(item);
+        public bool Count(Device device, ref int item) => _profileResolver != null && _profileResolver.Count(device, ref item);
+        public bool GetAt(int index, ref Profile item) => _profileResolver != null && _profileResolver.GetAt(index, ref item);
+        public bool Rename(Profile item) => _profileResolver != null && _profileResolver.Rename(item);
+        public bool Duplicate(ref Profile item) => _profileResolver != null && _profileResolver.Duplicate(ref item);
+        public bool Import(ref Profile item) => _profileResolver != null && _profileResolver.Import(ref item);
 
         public bool Add(ref DPI item) => _dpi.Add(ref item);
         public bool Delete(DPI item) => _dpi.Delete(item);

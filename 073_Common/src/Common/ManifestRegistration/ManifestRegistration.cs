@@ -69,8 +69,8 @@ namespace Common.ManifestRegistration
             string executableLocation = Assembly.GetEntryAssembly().Location;
             // The folder is resolved relative to the executable's own folder. For example,
             // "C:\Tools\reg.exe" with "-d Manifests" gives "C:\Tools\Manifests".
-            int lastPathSepIndex = executableLocation.LastIndexOf('\\');
-            var manifestLocation = executableLocation.Substring(0, lastPathSepIndex) + "\\" + manifestDirectory;
+            int lastPathSepIndex = executableLocation.LastIndexOf(Path.DirectorySeparatorChar);
+            var manifestLocation = executableLocation.Substring(0, lastPathSepIndex) + Path.DirectorySeparatorChar + manifestDirectory;
 
             // Verify the manifest directory exists
             if (Directory.Exists(manifestLocation))
