@@ -44,6 +44,10 @@ namespace Contract.Common
         [DataMember(Order = 10)]
         public uint RegionId { get; set; }
 
+        /// <summary>The device's firmware version as text, e.g. "1.02.00" (shown by the UI).</summary>
+        [DataMember(Order = 11)]
+        public string Firmware_Version { get; set; }
+
         public Device()
         {
             Name = string.Empty;
@@ -63,6 +67,7 @@ namespace Contract.Common
             Serial_Number = other.Serial_Number;
             Layout = other.Layout;
             RegionId = other.RegionId;
+            Firmware_Version = other.Firmware_Version;
         }
 
         object ICloneable.Clone() { return Clone(); }

@@ -18,6 +18,14 @@ namespace Contract.Common
         [DataMember(Order = 3)]
         public byte Blue { get; set; }
 
+        /// <summary>Opacity as the UI's colours carry it (255 opaque); the service ignores it.</summary>
+        [DataMember(Order = 4)]
+        public byte Alpha { get; set; }
+
+        /// <summary>No colour at all (shown transparent), as the UI's effect colours mark it.</summary>
+        [DataMember(Order = 5)]
+        public bool IsBlank { get; set; }
+
         /// <summary>
         /// True when any channel is set; a fresh RzColor (all zero) is left out of stored XML.
         /// </summary>

@@ -115,5 +115,17 @@ namespace Contract.MappingsLib
         DKM_KBMK_03,
         [EnumMember]
         DKM_KBMK_04,
+        // The extra trigger/side buttons a controller-style mouse names M3..M7 (the UI labels
+        // them, 210 KeyboardKeysClient.GetAssignmentText).
+        [EnumMember]
+        IN_LEFT_TRIGGER_BOTTOM_M3,
+        [EnumMember]
+        IN_LEFT_TRIGGER_TOP_M4,
+        [EnumMember]
+        IN_LEFT_BEHIND_MOUSE_M5,
+        [EnumMember]
+        IN_RIGHT_TRIGGER_TOP_M6,
+        [EnumMember]
+        IN_RIGHT_TRIGGER_BOTTOM_M7,
     }
 }

@@ -107,6 +107,22 @@ namespace Ixtelin.Welbevia.Logging
         }
 
         /// <summary>
+        /// A line about a call to the service, tagged with its severity, e.g. "[...] [Warning] msg".
+        /// </summary>
+        public static void WriteLine(string logMessage, Ixtelin.Welbevia.BackEnd.BackEndLogger.Severity severity)
+        {
+            WriteLine("[" + severity + "] " + logMessage);
+        }
+
+        /// <summary>
+        /// A line from a named source (e.g. "Class.Method"), written as "source: message".
+        /// </summary>
+        public static void WriteLine(string source, string logMessage)
+        {
+            WriteLine(source + ": " + logMessage);
+        }
+
+        /// <summary>
         /// Uses the caller's timestamp, so lines may appear out of time order in the file.
         /// </summary>
         public static void WriteLine(DateTime time, string logMessage)

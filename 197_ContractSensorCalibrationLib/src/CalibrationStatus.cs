@@ -17,5 +17,7 @@ namespace Contract.SensorCalibrationLib
         [EnumMember]Reset = 3,
         [EnumMember]NormalSpeed = 4,
         [EnumMember]OverSpeed = 5,
+        // No sensor answered; the UI does not pass this status on (210 DeviceEventsClient).
+        [EnumMember]NoDeviceDetected = 6,
     }
 }

@@ -1,7 +1,6 @@
 using Ixtelin.AccountManager;
-using Ixtelin.GameEngine;
-using Ixtelin.Welbevia.Contract.Common;
-using Ixtelin.Welbevia.Contract.GameManager;
+using Contract.Common;
+using Contract.GameManager;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

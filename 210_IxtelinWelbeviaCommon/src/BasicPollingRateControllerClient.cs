@@ -1,4 +1,4 @@
-using Contract.Basic.PollingRate;
+using Feature.Basic.PollingRate;
 using System;
 using System.Threading.Tasks;
 

@@ -1,4 +1,4 @@
-using Contract.BasicLightingEffects;
+using Contract.BasicLightingEffectsLib;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Net.Sockets;

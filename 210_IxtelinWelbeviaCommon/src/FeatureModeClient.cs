@@ -2,7 +2,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Network;
-using Contract.Feature.ModeLib;
+using Contract.Feature.Mode;
 
 namespace Ixtelin.Welbevia.Common
 {

@@ -1,4 +1,4 @@
-using Contract.FunctionSwitchLib;
+using Contract.System.FunctionSwitchLib;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Network;
 using System.Net.Http;

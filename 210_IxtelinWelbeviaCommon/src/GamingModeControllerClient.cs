@@ -1,4 +1,4 @@
-using Contract.GamingMode;
+using Contract.GamingModeLib;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Network;
 using System.Net.Http;

@@ -1,7 +1,3 @@
-using Account;
-using Account.Storages;
-using Ixtelin.Common;
-using Ixtelin.Welbevia.AccountManagerClient;
 using System;
 using System.Configuration;
 using System.Net;
@@ -15,7 +11,7 @@ namespace Ixtelin.Welbevia.Common
     /// Wraps an HttpClient aimed at the configured "uri", requests protobuf responses and keeps the
     /// bearer token in step with the current login.
     /// </summary>
-    public class HttpConnectionHelper
+    public partial class HttpConnectionHelper
     {
         private HttpClient _client = null;
         /// <summary>

@@ -1,5 +1,5 @@
 using Ixtelin.Welbevia.BackEnd;
-using Ixtelin.Welbevia.KeyboardLibrary.Wrapper;
+using ValdeNia_KeyboardKeysWrapper;
 using Ixtelin.Welbevia.Logging;
 using Welbevia.Macros.Common.Utilities;
 using System;
@@ -98,13 +98,13 @@ namespace Ixtelin.Welbevia.Common
                 case Contract.MappingsLib.InputType.Invalid:
                     text = text + "Invalid Input";
                     break;
-                case Contract.MappingsLib.InputType.DKM:
+                case Contract.MappingsLib.InputType.DKMInput:
                     text = text + globalShortcut.Mapping.DKMInput.ToString();
                     break;
-                case Contract.MappingsLib.InputType.Mouse:
+                case Contract.MappingsLib.InputType.MouseInput:
                     text = text + globalShortcut.Mapping.MouseInput.ToString();
                     break;
-                case Contract.MappingsLib.InputType.Key:
+                case Contract.MappingsLib.InputType.KeyInput:
                     UInt16 makecode = 0;
                     bool bExtended = false;
                     // If the HID pair has no make code, the text keeps only the modifier and its
@@ -114,10 +114,10 @@ namespace Ixtelin.Welbevia.Common
                         text = text + GetKeyName(makecode, bExtended, 2);
                     }
                     break;
-                case Contract.MappingsLib.InputType.Controller:
+                case Contract.MappingsLib.InputType.ControllerInput:
                     text = text + globalShortcut.Mapping.ControllerInput.ToString();
                     break;
-                case Contract.MappingsLib.InputType.DPAD:
+                case Contract.MappingsLib.InputType.DPADInput:
                     text = text + globalShortcut.Mapping.DPADInput.ToString();
                     break;
                 default:
@@ -154,20 +154,20 @@ namespace Ixtelin.Welbevia.Common
                 case Contract.MappingsLib.InputType.Invalid:
                     text = "Invalid Input";
                     break;
-                case Contract.MappingsLib.InputType.DKM:
+                case Contract.MappingsLib.InputType.DKMInput:
                     text = item.DKMInput.ToString();
                     break;
-                case Contract.MappingsLib.InputType.Mouse:
+                case Contract.MappingsLib.InputType.MouseInput:
                     text = item.MouseInput.ToString();
                     break;
-                case Contract.MappingsLib.InputType.Key:
+                case Contract.MappingsLib.InputType.KeyInput:
                     // Key inputs go through the HID lookup and may yield an empty string.
                     text = _keyLib.HIDValuesToString(item.KeyInput.HID_Page, item.KeyInput.HID_Id);
                     break;
-                case Contract.MappingsLib.InputType.Controller:
+                case Contract.MappingsLib.InputType.ControllerInput:
                     text = item.ControllerInput.ToString();
                     break;
-                case Contract.MappingsLib.InputType.DPAD:
+                case Contract.MappingsLib.InputType.DPADInput:
                     text = item.DPADInput.ToString();
                     break;
                 default:
@@ -199,7 +199,7 @@ namespace Ixtelin.Welbevia.Common
             // null check here.
             text = _keyLib.GetKeyName(
                 item.KeyGroup.KeyAssignment.Scancode,
-                item.KeyGroup.KeyAssignment.Modifier. HasFlag(Contract.MappingsLib.Modifier.ExtendedKey),
+                item.KeyGroup.KeyAssignment.Modifier. HasFlag(Contract.MappingsLib.Modifier.Extended_Key),
                 item.KeyGroup.KeyAssignment.VirtualKey);
             // For these DKM inputs a fixed label replaces the looked-up name, and it does not
             // follow the member suffix: _M6 gives "M1", _M7 gives "M2", M3, M4 and M5 keep their

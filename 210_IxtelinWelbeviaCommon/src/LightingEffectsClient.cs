@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
-using Ixtelin.Welbevia.Contract.LedBoxLib;
-using Ixtelin.Welbevia.Contract.LightingEffectsLib;
+using Contract.LedBoxLib;
+using Contract.LightingEffectsLib;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,15 +1,9 @@
-using Ixtelin.Common;
 using Microsoft.AspNet.SignalR.Client;
-using Ixtelin.BrisaRiaClient.Using.Hubs;
-using Ixtelin.BrisaRiaClient.Using.Hubs.ResultHandler;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Contract.Common;
-using Ixtelin.BrisaRiaClient.Models;
-using Ixtelin.UpdateCommon;
 using Ixtelin.Welbevia.Logging;
-using Contract.LightingEffects;
-using Ixtelin.Welbevia.AccountManagerClient;
+using Contract.LightingEffectsLib;
 using System;
 
 namespace Ixtelin.Welbevia.Common

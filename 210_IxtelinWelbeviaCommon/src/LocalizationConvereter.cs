@@ -1,4 +1,4 @@
-using Ixtelin.Welbevia.Contract.HardwareModule;
+using Contract.HardwareModuleLib;
 using System;
 using System.Windows;
 using System.Windows.Data;

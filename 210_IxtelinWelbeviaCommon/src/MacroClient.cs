@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Ixtelin.Welbevia.Contract.MacroLib;
+using Contract.MacroLib;
 using System.Net.Http;
 
 namespace Ixtelin.Welbevia.Common

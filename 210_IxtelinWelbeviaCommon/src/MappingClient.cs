@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
-using Ixtelin.Welbevia.Contract.Common;
-using Ixtelin.Welbevia.Contract.MappingsLib;
+using Contract.Common;
+using Contract.MappingsLib;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Ixtelin.Welbevia.Contract.MappingsStateLib;
+using Contract.MappingStateLib;
 using System.Net.Http;
 
 namespace Ixtelin.Welbevia.Common

@@ -1,5 +1,4 @@
-using Ixtelin.Welbevia.Contract.GameManager;
-using Ixtelin.Welbevia.Contract.Modules;
+using Contract.GameManager;
 using System;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Ixtelin.Welbevia.Contract.Modules;
 using System;
 using System.Net.Http;
 

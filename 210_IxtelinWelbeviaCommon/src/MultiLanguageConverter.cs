@@ -1,5 +1,4 @@
-using Ixtelin.GameEngine;
-using Ixtelin.Welbevia.Contract.Common;
+using Contract.Common;
 using System;
 using System.Windows;
 using System.Windows.Data;

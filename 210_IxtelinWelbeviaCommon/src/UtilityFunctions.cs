@@ -1,5 +1,4 @@
 using Contract.Common;
-using Contract.Common.Interface;
 using Contract.MacroLib;
 using Contract.MappingsLib;
 using Microsoft.Win32;
@@ -447,46 +446,44 @@ namespace Ixtelin.Welbevia.Common
     {
       switch (mapping.MappingGroup)
       {
-        case MappingGroup.KeyboardGroup:
-        case MappingGroup.SystemGroup:
-        case MappingGroup.MacroGroup:
-        case MappingGroup.DisableGroup:
+        case MappingGroup.Keyboard:
+        case MappingGroup.Macro:
+        case MappingGroup.Disable:
           return true;
-        case MappingGroup.MouseGroup:
+        case MappingGroup.Mouse:
           switch (mapping.MouseGroup.MouseAssignment)
           {
-            case MouseAssignment.LeftClick:
-            case MouseAssignment.RightClick:
-            case MouseAssignment.MiddleClick:
-            case MouseAssignment.BackButton:
-            case MouseAssignment.ForwardButton:
+            case MouseAssignment.Click:
+            case MouseAssignment.Menu:
+            case MouseAssignment.ScrollClick:
+            case MouseAssignment.Previous:
+            case MouseAssignment.Next:
             case MouseAssignment.ScrollLeft:
             case MouseAssignment.ScrollRight:
             case MouseAssignment.DoubleClick: return true;
             default: return false;
           }
-        case MappingGroup.SensitivityGroup:
+        case MappingGroup.Sensitivity:
           {
             switch (mapping.SensitivityGroup.SensitivityAssignment)
             {
-              case SensitivityAssignment.Decrease:
-              case SensitivityAssignment.Increase:
-              case SensitivityAssignment.Toggle:
+              case SensitivityAssignment.DPI_Down:
+              case SensitivityAssignment.DPI_Up:
+              case SensitivityAssignment.DPI_Clutch:
                 return true;
               default: return false;
             }
           }
-        case MappingGroup.MultimediaGroup:
+        case MappingGroup.Multimedia:
           switch (mapping.MultimediaGroup.MultimediaAssignment)
           {
-            case MultimediaAssignment.MediaStop:
-            case MultimediaAssignment.MediaNext:
-            case MultimediaAssignment.MediaPrevious:
-            case MultimediaAssignment.MediaPlayPause:
+            case MultimediaAssignment.Stop:
+            case MultimediaAssignment.NextTrack:
+            case MultimediaAssignment.PrevTrack:
+            case MultimediaAssignment.Play:
             case MultimediaAssignment.VolumeDown:
             case MultimediaAssignment.VolumeUp:
-            case MultimediaAssignment.VolumeMute:
-            case MultimediaAssignment.Sleep:
+            case MultimediaAssignment.MuteVolume:
               return true;
             default:
               return false;
@@ -494,7 +491,7 @@ namespace Ixtelin.Welbevia.Common
         // Undefined and any other group are invalid. Mouse, sensitivity and multimedia groups are
         // valid only for the assignments listed.
         default:
-        case MappingGroup.Undefined:
+        case MappingGroup.Invalid:
           return false;
       }
     }
@@ -512,14 +509,14 @@ namespace Ixtelin.Welbevia.Common
       { 
         switch (macroEvent.Type)
         {
-          case (int)MacroEvent.MacroEventType.MouseMovement:
-            if (macroEvent.MouseMovement.Count<=0 || macroEvent.MouseMovement[0].Type != (uint)MacroEvent.MacroEventType.MouseMovement)
+          case (int)MacroEventType.MouseMovement:
+            if (macroEvent.MouseMovement.Count<=0 || macroEvent.MouseMovement[0].Type != (uint)MacroEventType.MouseMovement)
             {
               return false;
             }
             break;
-          case (int)MacroEvent.MacroEventType.Keyboard:
-          case (int)MacroEvent.MacroEventType.MouseClick:
+          case (int)MacroEventType.KeyEvent:
+          case (int)MacroEventType.MouseEvent:
             break;
           default:
             return false;

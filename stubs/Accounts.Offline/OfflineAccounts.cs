@@ -5,6 +5,7 @@
 // usage data is uploaded.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Common.BrisaRia.Accounts;
@@ -52,12 +53,21 @@ namespace Accounts.Offline
 
         /// <summary>
         /// There are no credentials to check offline: the user is signed in and LoginComplete is
-        /// raised with Success.
+        /// raised with Success. On the sign-in itself (not on a repeat call while signed in) the
+        /// user's settings are then loaded in the stages the subscribers expect: Init (caches
+        /// dropped, 343), Pre (resolvers read the settings: 317, 030, 140), CompletedPre (228, 045),
+        /// Post (settings pushed to the devices, 347).
         /// </summary>
         public bool TryLogin()
         {
+            var signingIn = !_loggedIn;
             _loggedIn = true;
             LoginComplete?.Invoke(new LoginAccountsEventArgs(SynapseLoginResult.Success));
+            if (signingIn)
+            {
+                foreach (var stage in new[] { OnInitLoadUserSettings, OnPreLoadUserSettings, OnCompletedPreLoadUserSettings, OnPostLoadUserSettings })
+                    Raise(stage, UserSettingsChangedEnum.ACCOUNT);
+            }
             // The account's update settings are there at once offline: the updates service may
             // now create its update client.
             OnPostLoadUserSettingsSR?.Invoke(UserSettingsChangedEnum.UpdatesSet);
@@ -298,6 +308,19 @@ namespace Accounts.Offline
         public event OnSyncCompleteDelegate OnSyncCompleteSR;
 
         #endregion
+
+        /// <summary>
+        /// Runs each handler of one load stage; a handler that throws is logged and does not keep
+        /// the stage from the others or stop the later stages.
+        /// </summary>
+        private static void Raise(OnUserSettingsChangedDelegate stage, UserSettingsChangedEnum status)
+        {
+            foreach (OnUserSettingsChangedDelegate handler in stage?.GetInvocationList() ?? new Delegate[0])
+            {
+                try { handler(status); }
+                catch (Exception e) { Trace.TraceError($"OfflineAccounts: {handler.Method.DeclaringType?.Name}.{handler.Method.Name} failed on {status}: {e.Message}"); }
+            }
+        }
 
         #region Paths
 

@@ -12,6 +12,20 @@ namespace Ixtelin.ActionService
             DeviceName = string.Format("{0:X4}:{1:X4}.{2}", vid, pid, edition);
         }
 
+        /// <summary>
+        /// A device as an app lists it for feedback: with its display name (null or empty keeps
+        /// the ids as text) and an optional image.
+        /// </summary>
+        public IxtelinDevice(uint pid, byte edition, uint vid, string name, byte[] image)
+            : this(pid, edition, vid)
+        {
+            if (!string.IsNullOrEmpty(name))
+                DeviceName = name;
+            Image = image;
+        }
+
+        public byte[] Image { get; }
+
         public uint Pid { get; }
 
         public byte Edition { get; }

@@ -32,6 +32,7 @@ namespace Ixtelin.Updater
         public string Description;
         public string LocalizedDescription;
         public string ReleaseNotes;
+        public XElement Element;
         public string DownloadUrl;
         public readonly List<Tuple<uint, uint, byte?>> Devices = new List<Tuple<uint, uint, byte?>>();
 
@@ -49,6 +50,9 @@ namespace Ixtelin.Updater
         {
             return new UpdateModule
             {
+                Name = Name,
+                ProductName = Product,
+                Manifest = Element,
                 DisplayName = string.IsNullOrEmpty(DisplayName) ? Name : DisplayName,
                 Description = Description ?? string.Empty,
                 LocalizedDescription = LocalizedDescription ?? string.Empty,
@@ -128,6 +132,7 @@ namespace Ixtelin.Updater
                 Description = (string)e.Element("Description"),
                 LocalizedDescription = (string)e.Element("LocalizedDescription"),
                 ReleaseNotes = (string)e.Element("ReleaseNotes"),
+                Element = e,
                 DownloadUrl = (string)e.Element("DownloadUrl"),
             };
             foreach (var d in e.Elements("Device"))

@@ -11,7 +11,7 @@ using Ixtelin.ServiceClientBase;
 
 namespace Ixtelin.Updater
 {
-    public class UpdateClient : IDisposable
+    public partial class UpdateClient : IDisposable
     {
         private readonly object _lock = new object();
         private readonly List<ProductDetails> _products = new List<ProductDetails>();

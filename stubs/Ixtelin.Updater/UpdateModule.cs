@@ -2,7 +2,7 @@
 // update server offers, as read from its manifest.
 namespace Ixtelin.Updater
 {
-    public class UpdateModule
+    public partial class UpdateModule
     {
         public string DisplayName { get; set; }
         public string Description { get; set; }

@@ -298,6 +298,22 @@ namespace ValdeNia_KeyboardKeysWrapper
             return true;
         }
 
+        /// <summary>
+        /// Make code to HID usage, the reverse of HidPairToMakeCode. Returns false and leaves the
+        /// outputs untouched for a make code not in the table.
+        /// </summary>
+        public virtual bool MakeCodeToHidPair(ushort MakeCode, bool bExtendedKey, ref ushort rHidPage, ref ushort rHidId)
+        {
+            KeyData key = FindMakeCode(MakeCode, bExtendedKey);
+            if (key == null)
+            {
+                return false;
+            }
+            rHidPage = key.HidPage;
+            rHidId = key.HidId;
+            return true;
+        }
+
         private static Dictionary<ushort, string> GetLayoutOverrides(uint layoutId)
         {
             switch (layoutId)

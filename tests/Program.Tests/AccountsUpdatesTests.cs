@@ -110,7 +110,7 @@ namespace Program.Tests
         }
 
         // Serves the container's hubs at /signalr and connects a SignalR client to them.
-        static void WithHubs(Container container, Action<HubConnection, IHubProxy, IHubProxy> use)
+        static void WithHubs(Container container, Action<Action, IHubProxy, IHubProxy> use)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -126,7 +126,15 @@ namespace Program.Tests
                 {
                     var accounts = connection.CreateHubProxy("AccountsHub");
                     var updates = connection.CreateHubProxy("UpdatesHub");
-                    use(connection, accounts, updates);
+                    use(() =>
+                    {
+                        Wait(connection.Start().ContinueWith(t => t.Exception == null));
+                        // The hubs' OnConnected may run after Start returns: wait until both
+                        // managers list the client, so their events reach it.
+                        Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+                            container.GetInstance<IThreadSafeList<AccountsClient>>().Count > 0 &&
+                            container.GetInstance<IThreadSafeList<UpdatesClient>>().Count > 0, 10000));
+                    }, accounts, updates);
                 }
             }
             finally
@@ -147,13 +155,13 @@ namespace Program.Tests
             var container = Compose();
             var accounts = (OfflineAccounts)container.GetInstance<IAccounts>();
             var folder = "tests-" + Guid.NewGuid().ToString("N");
-            WithHubs(container, (connection, hub, _) =>
+            WithHubs(container, (connect, hub, _) =>
             {
                 var login = new TaskCompletionSource<SynapseLoginResult>();
                 var logout = new TaskCompletionSource<SynapseLogoutReason>();
                 hub.On<SynapseLoginResult>("OnLoginComplete", r => login.TrySetResult(r));
                 hub.On<SynapseLogoutReason>("OnLogoutComplete", r => logout.TrySetResult(r));
-                Wait(connection.Start().ContinueWith(t => t.Exception == null));
+                connect();
 
                 Assert.True(Wait(hub.Invoke<bool>("Login")));
                 Assert.Equal(SynapseLoginResult.Success, Wait(login.Task));
@@ -175,11 +183,11 @@ namespace Program.Tests
         public void UpdatesHubRegistersTheSimulatedMouseAndListsItsUpdatesFromTheFolder()
         {
             var container = Compose();
-            WithHubs(container, (connection, accounts, hub) =>
+            WithHubs(container, (connect, accounts, hub) =>
             {
                 var available = new TaskCompletionSource<int>();
                 hub.On<int>("OnUpdatesAvailable", n => available.TrySetResult(n));
-                Wait(connection.Start().ContinueWith(t => t.Exception == null));
+                connect();
                 Assert.True(Wait(accounts.Invoke<bool>("Login")));
 
                 Assert.True(Wait(hub.Invoke<bool>("RegisterForUpdates", 1u, new List<Device> { Mouse })));

@@ -1,22 +1,28 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Net;
 using System.Web.Http;
 using System.Web.Http.Results;
 using Accounts.Offline;
+using Common.BrisaRia.Accounts;
 using Common.DeviceCallbacks;
 using Common.DeviceDetection;
 using Common.Host;
 using Common.Internal;
 using Common.MappingsLib;
+using Common.ProfileLib;
 using Common.Storage;
 using Contract.Audio.CalibrationLib;
 using Contract.Audio.InputSourceLib;
 using Contract.Audio.SpeakerChannelsLib;
 using Contract.Audio.SpeakerSoundNormalizationLib;
+using Contract.Central;
 using Contract.Common;
 using Contract.LedBrightnessRegionLib;
+using Contract.LedPowerStateLib;
 using Contract.MappingsLib;
 using Controller.Audio.InputSourceLib;
 using Controller.CalibrationLib;
@@ -32,7 +38,7 @@ namespace Program.Tests
     // Storage, profiles and the global app settings are process-wide, so these tests run in the
     // lighting tests' collection, one after another.
     [Collection("Lighting engine")]
-    public class LedAudioTests
+    public class LedAudioTests : IDisposable
     {
         class NoDummyDevices : IDummyDeviceManager
         {
@@ -49,16 +55,34 @@ namespace Program.Tests
         }
 
         const long Unknown = 0x7777;
-        readonly Container _container;
+        readonly List<string> _folders = new List<string>();
+        Container _container;
+
+        public LedAudioTests()
+        {
+            _container = Compose();
+            // The mouse's stored profiles and features start empty and are removed at the end.
+            var folder = Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot,
+                _container.GetInstance<Utility>().GetDeviceStoragePath(Mouse));
+            _folders.Add(folder);
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+
+        public void Dispose()
+        {
+            foreach (var folder in _folders.Where(Directory.Exists))
+                Directory.Delete(folder, true);
+        }
 
         // The LED and audio side of the service as the host joins it: the packages of these
         // parts, the device, storage, account and profile parts they stand on, the device
         // stand-in, and what the host registers itself.
-        public LedAudioTests()
+        static Container Compose(params Assembly[] more)
         {
             var container = new Container();
             container.RegisterSingleton<ITextLogger>(new ListLogger());
-            container.RegisterPackages(new[]
+            container.RegisterPackages(more.Concat(new[]
             {
                 typeof(DeviceDetectionPackage).Assembly,
                 typeof(DeviceCallbacksPackage).Assembly,
@@ -86,16 +110,48 @@ namespace Program.Tests
                 typeof(InputSourceControllerPackage).Assembly,
                 typeof(SpeakerSoundNormalizationControllerPackage).Assembly,
                 typeof(CalibrationControllerPackage).Assembly,
-            });
+            }));
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
+            container.AddRegistration(typeof(ISystemStatus), systemEvents);
             container.AddRegistration(typeof(ISystemEvents), systemEvents);
+            container.Register<IServiceStatus, ServiceStatusHandler>(Lifestyle.Singleton);
+            container.Register<IProcessExtensions, ProcessExtensions>(Lifestyle.Singleton);
             container.Register<IMappingsChecker, MappingsCheckerSpy>(Lifestyle.Singleton);
             container.Options.AllowOverridingRegistrations = true;
             container.Register<IDummyDeviceManager, NoDummyDevices>(Lifestyle.Singleton);
-            _container = container;
-
+            // The host builds every singleton at start (Verify); the profile resolver has to be
+            // there before the sign-in to load the devices' profiles.
+            container.GetAllInstances<IDataProfileResolver>().ToList();
             container.GetInstance<IDeviceDetection>();
+            return container;
         }
+
+        // The keyboard's configurator (334) and the parts it stands on.
+        static readonly Assembly[] Keyboard =
+        {
+            typeof(Configurator.Charlotte.CharlottePackage).Assembly,
+            typeof(Common.ProfileEventHandlerLib.ProfileEventHandlerPackage).Assembly,
+            typeof(Common.Feature.ModeLib.FeatureModeEventsPackage).Assembly,
+            typeof(Common.LightPacSwitchHandlerLib.LightPacEventHandlerPackage).Assembly,
+            typeof(Resolver.Storage.GamingModeLib.GamingModeDataResolverPackage).Assembly,
+            typeof(Resolver.Storage.UISettingsLib.UISettingsDataResolverPackage).Assembly,
+            typeof(Common.GameManager.GameManagerPackage).Assembly,
+            typeof(Common.ApplicationLauncherLib.ApplicationLauncherPackage).Assembly,
+            typeof(Common.TextBlockHandlerLib.TextBlockHandlerPackage).Assembly,
+            typeof(Common.SwitchKeymapHandlerLib.SwitchKeymapHandlerPackage).Assembly,
+            typeof(Common.InterDeviceHandlerLib.InterDeviceHandlerPackage).Assembly,
+            typeof(Common.PowerSettingsHandlerLib.PowerSettingsHandlerPackage).Assembly,
+            typeof(Common.DisplaySettingHandlerLib.DisplaySettingHandlerPackage).Assembly,
+            typeof(Hub.ApplicationEvents.ApplicationEventsHubPackage).Assembly,
+            typeof(Common.ChromaSDKLib.ChromaSDKPackage).Assembly,
+            typeof(Common.ChromaSDKWrapperLib.ChromaSDKWrapperPackage).Assembly,
+            typeof(Resolver.CLightingPackage).Assembly,
+            typeof(ChromaEngine.LightingEnginePackage).Assembly,
+            typeof(Common.ForegroundWindowHandlerLib.ForegroundWindowHandlerPackage).Assembly,
+            typeof(Common.OnScreenDisplayLib.OnScreenDisplayPackage).Assembly,
+            typeof(Resolver.Storage.MappingsLib.MappingsDataResolverPackage).Assembly,
+            typeof(Resolver.Storage.DefaultMappingsLib.DefaultMappingsPackage).Assembly,
+        };
 
         Device Mouse => _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.Mouse.Handle).Device;
 
@@ -111,6 +167,25 @@ namespace Program.Tests
             return content.Content;
         }
 
+        // The account service signs in and then announces the loading of the user's settings,
+        // on which the profile resolver loads the connected devices' profiles; the offline
+        // stand-in does not announce it, so the test does, as the service does.
+        void SignIn()
+        {
+            var accounts = _container.GetInstance<IAccounts>();
+            accounts.TryLogin();
+            var loading = accounts.GetType().GetField(nameof(IAccounts.OnPreLoadUserSettings), BindingFlags.Instance | BindingFlags.NonPublic);
+            (loading.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
+        }
+
+        // The profile the client adds for the device (api/Profile/addbydevice) becomes its active one.
+        Profile AddProfile()
+        {
+            var profile = new Profile { Device = Mouse };
+            Assert.True(_container.GetAllInstances<IDataProfileResolver>().Single(x => x.Id == 0).Add(ref profile));
+            return profile;
+        }
+
         [Fact]
         public void SpeakerChannelPutIsReturnedByGetAndAnUnknownHandleIsAnError()
         {
@@ -122,10 +197,12 @@ namespace Program.Tests
             Assert.Equal(new[] { channel }, Ok<SpeakerChannels>(controller.Get(Mouse.Handle)).SpeakerChannelList);
             Assert.Equal(new[] { channel }, Ok<List<SpeakerChannels>>(controller.GetAll()).Single(x => x.Device.Handle == Mouse.Handle).SpeakerChannelList);
             Assert.Equal("SpeakerChannelsController: Device instance is null.", Error(controller.Get(Unknown)));
+            // A put for an unknown handle reaches no configurator: nothing is written and no error is raised.
+            Assert.False(Ok<bool>(controller.Put(Unknown, channel)));
         }
 
         [Fact]
-        public void SoundNormalizationPutIsReturnedByGetAndAnUnknownHandleIsAnError()
+        public void SoundNormalizationPutIsReturnedByGetAndAnUnknownHandleOrNoBodyIsAnError()
         {
             var controller = _container.GetInstance<SpeakerSoundNormalizationController>();
 
@@ -134,6 +211,7 @@ namespace Program.Tests
             Assert.Equal(1u, Ok<SpeakerSoundNormalization>(controller.Get(Mouse.Handle)).State);
             Assert.Equal(1u, Ok<List<SpeakerSoundNormalization>>(controller.GetAll()).Single(x => x.Device.Handle == Mouse.Handle).State);
             Assert.Equal("SpeakerSoundNormalizationController: Device instance is null.", Error(controller.Get(Unknown)));
+            Assert.Equal("SpeakerSoundNormalizationController: Feature instance is null.", Error(controller.Put(null)));
         }
 
         [Fact]
@@ -159,21 +237,76 @@ namespace Program.Tests
             var read = Ok<Calibration>(controller.Get(Mouse.Handle));
             Assert.Equal(new[] { 3, -2 }, new[] { read.FrontGain, read.SubwooferGain });
             Assert.Equal(110f, read.Speakers.Single().Angle);
+            Assert.Equal(new[] { 3 }, Ok<List<Calibration>>(controller.GetAll()).Where(x => x.Device.Handle == Mouse.Handle).Select(x => x.FrontGain));
             Assert.Equal("CalibrationController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
         [Fact]
-        public void LedBrightnessOfARegionListIsReturnedForEachRegionAndAnUnknownHandleIsAnError()
+        public void LedBrightnessPutForARegionListIsReturnedByGetAndAnUnknownHandleIsAnError()
         {
+            SignIn();
+            AddProfile();
             var controller = _container.GetInstance<LedBrightnessRegionController>();
 
-            _container.GetInstance<SimulatedMouseFeatureList>().Add(Profile._id);
-            var acc = _container.GetInstance<Common.BrisaRia.Accounts.IAccounts>(); acc.TryLogin(); (acc.GetType().GetField("OnPreLoadUserSettings", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(acc) as Common.BrisaRia.Accounts.OnUserSettingsChangedDelegate)?.Invoke(Contract.Central.UserSettingsChangedEnum.ACCOUNT);
-            var dbg = controller.PutLedBrightnessRegions(Mouse.Handle, new List<uint> { 1, 2 }, 40); if (!(dbg is OkNegotiatedContentResult<bool>)) throw new Exception(((NegotiatedContentResult<string>)dbg).Content + "\n" + string.Join("\n", ((ListLogger)_container.GetInstance<ITextLogger>()).Lines.Where(l => !l.StartsWith("Info") && !l.StartsWith("Debug"))));
+            Assert.True(Ok<bool>(controller.PutLedBrightnessRegions(Mouse.Handle, new List<uint> { 1, 2 }, 40)));
 
             var read = Ok<LedBrightnessRegion>(controller.GetLedBrightnessRegion(Mouse.Handle, 2));
             Assert.Equal(new uint[] { 40, 2, 1 }, new[] { read.Brightness, read.RegionId, read.State });
             Assert.Equal("device instance is null.", Error(controller.GetLedBrightnessRegion(Unknown, 2)));
+            Assert.Equal("device instance is null.", Error(controller.PutLedBrightnessRegions(Unknown, new List<uint> { 1 }, 40)));
+            Assert.Equal("LedBrightnessRegionController: Feature instance is null.", Error(controller.Put(null)));
+        }
+
+        [Fact]
+        public void LedBrightnessOfAProfileIsKeptInStorageAcrossARestart()
+        {
+            SignIn();
+            var profile = AddProfile();
+            var item = new LedBrightnessRegion { Profile = profile, Brightness = 25, RegionId = 3, State = 1 };
+            Assert.True(Ok<bool>(_container.GetInstance<LedBrightnessRegionController>().Put(item)));
+
+            _container = Compose();
+            var controller = _container.GetInstance<LedBrightnessRegionController>();
+            SignIn();
+
+            var read = Ok<LedBrightnessRegion>(controller.GetLedBrightnessRegion(Mouse.Handle, 3));
+            Assert.Equal(new uint[] { 25, 3 }, new[] { read.Brightness, read.RegionId });
+            Assert.Equal(profile.ProfileId, read.Profile.ProfileId);
+        }
+
+        [Fact]
+        public void LedBrightnessOfAProfileWithNothingStoredIsTheDefaultAndIsStored()
+        {
+            SignIn();
+            var profile = AddProfile();
+            var controller = _container.GetInstance<LedBrightnessRegionController>();
+
+            // No defaults file for the device: full brightness, on, region 0, whatever region was asked.
+            var read = Ok<LedBrightnessRegion>(controller.GetLedBrightnessRegion(Mouse.Handle, 2));
+
+            Assert.Equal(new uint[] { 100, 0, 1 }, new[] { read.Brightness, read.RegionId, read.State });
+            var settings = ((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot;
+            var stored = _container.GetInstance<Utility>().GetFeatureStoragePath(read, profile.ProfileId.ToString());
+            Assert.True(File.Exists(Path.Combine(settings, stored, LedBrightnessRegion._id + ".xml")));
+        }
+    
+        [Fact]
+        public void LedPowerStatePutReachesTheKeyboardAndAnUnknownHandleOrNoBodyIsAnswered()
+        {
+            _container = Compose(Keyboard);
+            SignIn();
+            var keyboard = _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.CharlotteKeyboard.Handle).Device;
+            var controller = _container.GetInstance<Controller.LedPowerStateLib.LedPowerStateController>();
+            var off = new LedPowerState { Device = keyboard, State = (uint)LedPowerState.PowerState.Off };
+
+            Assert.True(Ok<bool>(controller.Put(off)));
+
+            var held = new LedPowerState { Device = keyboard };
+            Assert.True(_container.GetAllInstances<IDeviceFeatureResolver<LedPowerState>>().First(x => x.Id == 0).Get(ref held));
+            Assert.Equal((uint)LedPowerState.PowerState.Off, held.State);
+            // No configurator holds an unknown device: nothing is written and no error is raised.
+            Assert.False(Ok<bool>(controller.Put(new LedPowerState { Device = new Device { Handle = Unknown } })));
+            Assert.Equal("LedPowerStateController: Feature instance is null.", Error(controller.Put(null)));
         }
     }
 }

@@ -27,6 +27,15 @@ using Controller.HardwareModuleLib;
 using Controller.PowerManagementLib;
 using Controller.PowerSourceLib;
 using Controller.PowerSwitchLib;
+using Controller.System.FunctionSwitchLib;
+using Controller.System.LightingLib;
+using Controller.System.PerformanceModeLib;
+using Controller.System.ScreenRefreshRateLib;
+using Contract.System.FunctionSwitchLib;
+using Contract.System.LightingLib;
+using Contract.System.PerformanceModeLib;
+using Contract.System.ScreenRefreshRateLib;
+using Common.DisplaySettingHandlerLib;
 using DeviceSimulator;
 using SimpleInjector;
 using Xunit;
@@ -52,7 +61,7 @@ namespace Program.Tests
             public bool ValidateKeymappings(Profile profile, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
         }
 
-        const long Unknown = 0x7777;
+        const long Unknown = 0x7777; static ListLogger Log;
         readonly List<string> _folders = new List<string>();
         readonly Container _container;
 
@@ -67,13 +76,23 @@ namespace Program.Tests
                 Directory.Delete(folder, true);
         }
 
+        // The display setting comes from the UI: asked through the application events hub, it
+        // answers with SetDisplaySetting. Here the UI answers at once.
+        class DisplaySettingUi : IGetDisplaySettingImpl
+        {
+            public const uint Setting = 2;
+            readonly IDisplaySettingInfo _info;
+            public DisplaySettingUi(IDisplaySettingInfo info) { _info = info; }
+            public void GetDisplaySetting() { _info.setting = Setting; _info.HasCompleted = true; }
+        }
+
         // The power and system side of the service as the host joins it: the packages of these
-        // parts, the device, storage and account parts they stand on, the device stand-in, and
-        // what the host registers itself.
+        // parts, the device, storage, account, profile and keyboard parts they stand on, the device
+        // stand-in, and what the host registers itself.
         static Container Compose()
         {
             var container = new Container();
-            container.RegisterSingleton<ITextLogger>(new ListLogger());
+            Log = new ListLogger(); container.RegisterSingleton<ITextLogger>(Log);
             container.RegisterPackages(new[]
             {
                 typeof(DeviceDetectionPackage).Assembly,
@@ -85,19 +104,60 @@ namespace Program.Tests
                 typeof(OfflineAccountsPackage).Assembly,
                 typeof(StoragePackage).Assembly,
                 typeof(Common.Storage.Basic.BasicStoragePackage).Assembly,
+                typeof(Common.GlobalAppSettingsLib.GlobalAppSettingsManagerPackage).Assembly,
+                typeof(Common.LightingLib.LightingPackage).Assembly,
+                typeof(Resolver.Storage.Lighting.LightingDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.BasicLighting.BasicLightingDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.LogoLighting.LogoLightingDataResolverPackage).Assembly,
+                typeof(Common.LightPacSwitchHandlerLib.LightPacEventHandlerPackage).Assembly,
+                typeof(Common.ProfileEventHandlerLib.ProfileEventHandlerPackage).Assembly,
+                typeof(Common.Feature.ModeLib.FeatureModeEventsPackage).Assembly,
                 typeof(Resolver.Storage.ProfileLib.ProfileResolverPackage).Assembly,
+                typeof(Resolver.Storage.LinkedGameLib.LinkedGamesResolverPackage).Assembly,
+                typeof(Resolver.Storage.GamingModeLib.GamingModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.UISettingsLib.UISettingsDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.LedPowerSettingsLib.LedPowerSettingsDataResolverPackage).Assembly,
+                typeof(Common.GameManager.GameManagerPackage).Assembly,
+                typeof(Configurator.Charlotte.CharlottePackage).Assembly,
+                typeof(Common.ApplicationLauncherLib.ApplicationLauncherPackage).Assembly,
+                typeof(Common.TextBlockHandlerLib.TextBlockHandlerPackage).Assembly,
+                typeof(Common.SwitchKeymapHandlerLib.SwitchKeymapHandlerPackage).Assembly,
+                typeof(Common.InterDeviceHandlerLib.InterDeviceHandlerPackage).Assembly,
+                typeof(Common.PowerSettingsHandlerLib.PowerSettingsHandlerPackage).Assembly,
+                typeof(Common.DisplaySettingHandlerLib.DisplaySettingHandlerPackage).Assembly,
+                typeof(Hub.ApplicationEvents.ApplicationEventsHubPackage).Assembly,
+                typeof(Common.ChromaSDKLib.ChromaSDKPackage).Assembly,
+                typeof(Common.ChromaSDKWrapperLib.ChromaSDKWrapperPackage).Assembly,
+                typeof(Resolver.CLightingPackage).Assembly,
+                typeof(ChromaEngine.LightingEnginePackage).Assembly,
+                typeof(Common.ForegroundWindowHandlerLib.ForegroundWindowHandlerPackage).Assembly,
+                typeof(Common.OnScreenDisplayLib.OnScreenDisplayPackage).Assembly,
+                typeof(Resolver.Storage.MappingsLib.MappingsDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.DefaultMappingsLib.DefaultMappingsPackage).Assembly,
                 typeof(Resolver.Storage.PowerManagementLib.PowerManagementResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.FunctionSwitchLib.FunctionSwitchDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.PerformanceModeLib.PerformanceModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.SnipeModeLib.SnipeModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.LightingLib.SystemLightingDataResolverPackage).Assembly,
                 typeof(BatteryControllerPackage).Assembly,
                 typeof(PowerSourceControllerPackage).Assembly,
                 typeof(PowerSwitchControllerPackage).Assembly,
                 typeof(PowerManagementControllerPackage).Assembly,
                 typeof(HardwareModuleControllerPackage).Assembly,
+                typeof(FunctionSwitchControllerPackage).Assembly,
+                typeof(SystemLightingControllerPackage).Assembly,
+                typeof(PerformanceModeControllerPackage).Assembly,
+                typeof(ScreenRefreshRateControllerPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
+            container.AddRegistration(typeof(ISystemStatus), systemEvents);
             container.AddRegistration(typeof(ISystemEvents), systemEvents);
+            container.Register<IServiceStatus, ServiceStatusHandler>(Lifestyle.Singleton);
+            container.Register<IProcessExtensions, ProcessExtensions>(Lifestyle.Singleton);
             container.Register<IMappingsChecker, MappingsCheckerSpy>(Lifestyle.Singleton);
             container.Options.AllowOverridingRegistrations = true;
             container.Register<IDummyDeviceManager, NoDummyDevices>(Lifestyle.Singleton);
+            container.Register<IGetDisplaySettingImpl, DisplaySettingUi>(Lifestyle.Singleton);
 
             container.GetInstance<IDeviceDetection>();
             return container;
@@ -107,6 +167,20 @@ namespace Program.Tests
             container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.Mouse.Handle).Device;
 
         Device Mouse() => Mouse(_container);
+
+        // The keyboard's stored profiles and features start empty and are removed at the end.
+        Device Keyboard()
+        {
+            var keyboard = _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.CharlotteKeyboard.Handle).Device;
+            var folder = Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot, _container.GetInstance<Utility>().GetDeviceStoragePath(keyboard));
+            if (!_folders.Contains(folder))
+            {
+                _folders.Add(folder);
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
+            return keyboard;
+        }
 
         // The account service loads the user's settings after the sign-in; the offline stand-in
         // signs in without announcing that, so the test announces it as the service does.
@@ -120,7 +194,7 @@ namespace Program.Tests
 
         static T Ok<T>(IHttpActionResult result)
         {
-            var err = result as NegotiatedContentResult<string>; if (err != null) throw new Exception("DBG " + err.Content);
+            if (!(result is OkNegotiatedContentResult<T>)) throw new Exception("DBG " + ((result as NegotiatedContentResult<string>)?.Content) + "\n" + string.Join("\n", Log.Lines.Where(l => l.StartsWith("Error") || l.StartsWith("Warn")).Take(15)));
             return Assert.IsType<OkNegotiatedContentResult<T>>(result).Content;
         }
 
@@ -177,18 +251,16 @@ namespace Program.Tests
                 DockChargingEffect = DockChargingEffect.FollowCurrentLightingEffect, Color = new RzColor { Red = 10, Green = 20, Blue = 30 }
             };
 
-            var r0 = controller.Put(item); if (!(r0 is OkNegotiatedContentResult<bool>)) throw new Exception(string.Join("\n", ((ListLogger)_container.GetInstance<ITextLogger>()).Lines.Where(l => !l.StartsWith("Info") && !l.StartsWith("Debug"))));
-            Assert.True(Ok<bool>(r0));
+            Assert.True(Ok<bool>(controller.Put(item)));
             Assert.Equal(item, Ok<PowerManagement>(controller.Get(Mouse().Handle)));
 
             // The resolver keeps the account's copy: a restarted service loads it once the user's
             // settings are loaded.
             var restarted = Compose();
-            restarted.Verify();
+            // The host builds its singletons at start; looking the mouse up builds its configurator
+            // and the data resolver before the sign-in.
+            restarted.GetInstance<Common.Configurator.IConfiguratorManager>().FindDevice(Mouse(restarted).Handle);
             SignIn(restarted);
-            var lg = (ListLogger)restarted.GetInstance<ITextLogger>(); try {
-            Assert.Equal(item, Ok<PowerManagement>(restarted.GetInstance<PowerManagementController>().Get(Mouse(restarted).Handle)));
-            } catch (Exception e) { throw new Exception(e.Message + "\n" + string.Join("\n", lg.Lines.Where(l => !l.StartsWith("Info") && !l.StartsWith("Debug")))); }
             Assert.Equal(item, Ok<PowerManagement>(restarted.GetInstance<PowerManagementController>().Get(Mouse(restarted).Handle)));
 
             Assert.Equal("PowerManagementController: Feature instance is null.", Error(controller.Put(null)));
@@ -202,6 +274,79 @@ namespace Program.Tests
             var controller = _container.GetInstance<PowerManagementController>();
 
             Assert.StartsWith("Get failed for", Error(controller.Get(Mouse().Handle)));
+        }
+    
+        [Fact]
+        public void FunctionSwitchPutIsReturnedByGetAndWrittenIntoTheKeyboard()
+        {
+            var controller = _container.GetInstance<FunctionSwitchController>();
+            var keyboard = Keyboard();
+            SignIn(_container);
+
+            Assert.True(Ok<bool>(controller.Put(new FunctionSwitch { Device = keyboard, FNKeyState = true, MediaKeyState = true })));
+
+            var read = Ok<FunctionSwitch>(controller.Get(keyboard.Handle));
+            Assert.True(read.FNKeyState && read.MediaKeyState);
+            Assert.True(Ok<List<FunctionSwitch>>(controller.GetAll()).Single(x => x.Device.Handle == keyboard.Handle).FNKeyState);
+            Assert.True(_container.GetInstance<SimulatedMappingsResolver>().FunctionLock(keyboard));
+            Assert.Equal("FunctionSwitchController: Device instance is null.", Error(controller.Get(Unknown)));
+        }
+
+        [Fact]
+        public void PerformanceModePutIsReturnedByGetAndAnUnknownHandleIsAnError()
+        {
+            var controller = _container.GetInstance<PerformanceModeController>();
+            var keyboard = Keyboard();
+            SignIn(_container);
+
+            Assert.True(Ok<bool>(controller.Put(new PerformanceMode { Device = keyboard, Mode = PerformanceModeType.Gaming })));
+
+            Assert.Equal(PerformanceModeType.Gaming, Ok<PerformanceMode>(controller.Get(keyboard.Handle)).Mode);
+            Assert.Equal(PerformanceModeType.Gaming, Ok<List<PerformanceMode>>(controller.GetAll()).Single(x => x.Device.Handle == keyboard.Handle).Mode);
+            Assert.Equal("PerformanceModeController: Device instance is null.", Error(controller.Get(Unknown)));
+        }
+
+        [Fact]
+        public void ScreenRefreshRatePutIsReturnedByGetAndByFeatureWithTheDisplaySetting()
+        {
+            var controller = _container.GetInstance<ScreenRefreshRateController>();
+            var keyboard = Keyboard();
+
+            Assert.True(Ok<bool>(controller.Put(new ScreenRefreshRate { Device = keyboard, RefreshRate = 144 })));
+
+            var read = Ok<ScreenRefreshRate>(controller.Get(keyboard.Handle));
+            Assert.Equal(new uint[] { 144, DisplaySettingUi.Setting }, new[] { read.RefreshRate, read.DisplaySetting });
+            Assert.Equal(144u, Ok<ScreenRefreshRate>(controller.PostGetMappings(new ScreenRefreshRate { Device = keyboard })).RefreshRate);
+            Assert.Equal("Device instance is null.", Error(controller.PostGetMappings(null)));
+            Assert.Equal("ScreenRefreshRateController: Device instance is null.", Error(controller.Get(Unknown)));
+        }
+
+        [Fact]
+        public void SystemLightingPutIsReturnedByGetAndAnUnknownHandleIsAnError()
+        {
+            var controller = _container.GetInstance<SystemLightingController>();
+            var keyboard = Keyboard();
+            SignIn(_container);
+            var item = new SystemLighting { Device = keyboard, IsOn = false, Brightness = 40, LogoEffect = "breathing" };
+
+            Assert.True(Ok<bool>(controller.Put(item)));
+
+            var read = Ok<SystemLighting>(controller.Get(keyboard.Handle));
+            Assert.Equal(new object[] { false, 40u, "breathing" }, new object[] { read.IsOn, read.Brightness, read.LogoEffect });
+            Assert.Equal(40u, Ok<List<SystemLighting>>(controller.GetAll()).Single(x => x.Device.Handle == keyboard.Handle).Brightness);
+            Assert.Equal("SystemLightingController: Device instance is null.", Error(controller.Get(Unknown)));
+        }
+        [Fact]
+        public void DbgProfile()
+        {
+            var keyboard = Keyboard();
+            SignIn(_container);
+            var pr = _container.GetAllInstances<Common.ProfileLib.IDataProfileResolver>().First(r => r.Id == 0);
+            var p = new Profile { Device = keyboard };
+            var ok = pr.Get(ref p);
+            var path = _container.GetInstance<Utility>().GetFeatureStoragePath(keyboard, p.ProfileId.ToString());
+            var w = _container.GetInstance<IServerWriter>().Write(path, "x", new PerformanceMode { Device = keyboard });
+            throw new Exception($"DBG2 {ok} {p.ProfileId} {p.Name} path={path} write={w}\n" + string.Join("\n", Log.Lines.Where(l => l.StartsWith("Error") || l.StartsWith("Warn")).Take(15)));
         }
     }
 }

@@ -11,6 +11,7 @@ using Accounts.Offline;
 using Common.BrisaRia.Accounts;
 using Common.DeviceCallbacks;
 using Common.DeviceDetection;
+using Common.DisplaySettingHandlerLib;
 using Common.GameManager;
 using Common.GlobalAppSettingsLib;
 using Common.Host;
@@ -19,12 +20,17 @@ using Common.MappingsLib;
 using Common.Storage;
 using Contract.Central;
 using Contract.Common;
+using Contract.Feature.Mode;
 using Contract.GameManager;
 using Contract.MappingsLib;
+using Contract.OnBoardMemLib;
 using Contract.UISettingsLib;
 using Controller.GameManagerLib;
 using Controller.GlobalAppSettingsLib;
+using Controller.Feature.Mode;
+using Controller.OnBoardMemLib;
 using Controller.ProfileLib;
+using Controller.UISettingsLib;
 using DeviceSimulator;
 using SimpleInjector;
 using Xunit;
@@ -51,6 +57,15 @@ namespace Program.Tests
             public void MappingSettingsUpdated(long handle) { Updated.Add(handle); }
             public bool ValidateMappings(Device device, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
             public bool ValidateKeymappings(Profile profile, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
+        }
+
+        // The display setting is answered by the client UI over the application events hub; here
+        // it answers at once.
+        class DisplaySettingUi : IGetDisplaySettingImpl
+        {
+            readonly IDisplaySettingInfo _info;
+            public DisplaySettingUi(IDisplaySettingInfo info) { _info = info; }
+            public void GetDisplaySetting() { _info.setting = 2; _info.HasCompleted = true; }
         }
 
         readonly ListLogger _logger = new ListLogger();
@@ -105,6 +120,23 @@ namespace Program.Tests
                 typeof(Common.InterDeviceHandlerLib.InterDeviceHandlerPackage).Assembly,
                 typeof(Common.PowerSettingsHandlerLib.PowerSettingsHandlerPackage).Assembly,
                 typeof(Common.DisplaySettingHandlerLib.DisplaySettingHandlerPackage).Assembly,
+                typeof(Hub.ApplicationEvents.ApplicationEventsHubPackage).Assembly,
+                typeof(Common.ChromaSDKLib.ChromaSDKPackage).Assembly,
+                typeof(Common.ChromaSDKWrapperLib.ChromaSDKWrapperPackage).Assembly,
+                typeof(Resolver.CLightingPackage).Assembly,
+                typeof(ChromaEngine.LightingEnginePackage).Assembly,
+                typeof(Common.ForegroundWindowHandlerLib.ForegroundWindowHandlerPackage).Assembly,
+                typeof(Common.OnScreenDisplayLib.OnScreenDisplayPackage).Assembly,
+                typeof(Resolver.Storage.LedPowerSettingsLib.LedPowerSettingsDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.PowerManagementLib.PowerManagementResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.FunctionSwitchLib.FunctionSwitchDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.PerformanceModeLib.PerformanceModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.SnipeModeLib.SnipeModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.MappingsLib.MappingsDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.DefaultMappingsLib.DefaultMappingsPackage).Assembly,
+                typeof(Common.MacroLib.MacroManagerPackage).Assembly,
+                typeof(Resolver.Storage.MacroLib.MacroResolverPackage).Assembly,
+                typeof(Common.BigData.BigDataPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
             container.AddRegistration(typeof(ISystemStatus), systemEvents);
@@ -114,14 +146,17 @@ namespace Program.Tests
             container.Register<IMappingsChecker, MappingsCheckerSpy>(Lifestyle.Singleton);
             container.Options.AllowOverridingRegistrations = true;
             container.Register<IDummyDeviceManager, NoDummyDevices>(Lifestyle.Singleton);
+            container.Register<IGetDisplaySettingImpl, DisplaySettingUi>(Lifestyle.Singleton);
             _container = container;
 
+            // As the host does at start: every registered service is created, so each one is
+            // listening before the devices are detected and the user signs in.
+            container.Verify(VerificationOption.VerifyOnly);
             container.GetInstance<IDeviceDetection>();
         }
 
         public void Dispose()
         {
-            File.AppendAllLines("/tmp/profile-log.txt", _logger.Lines); // DEBUG
             Environment.SetEnvironmentVariable("GAMESCANNER_DATA", null);
             Environment.SetEnvironmentVariable("GAMESCANNER_FOLDER", null);
             foreach (var folder in _settingsFolders.Concat(new[] { _temp }).Where(Directory.Exists))
@@ -216,6 +251,107 @@ namespace Program.Tests
             Raise(_container.GetInstance<IAccounts>(), nameof(IAccounts.OnPreLoadUserSettings));
             Assert.Equal(2, Ok<int>(controller.GetCount(keyboard.Handle)));
             Assert.Equal(first.ProfileId, Ok<Profile>(controller.Get(keyboard.Handle)).ProfileId);
+        }
+
+        [Fact]
+        public void ProfileRenameRefusesATakenNameAndDeletingTheActiveProfileSwitchesToTheFirst()
+        {
+            var keyboard = Keyboard;
+            FreshDeviceStorage(keyboard);
+            var controller = _container.GetInstance<ProfileController>();
+            SignIn();
+            var first = Ok<Profile>(controller.Post(keyboard));
+            var second = Ok<Profile>(controller.Post(keyboard));
+
+            var rename = second.Clone();
+            rename.Name = first.Name;
+            Assert.StartsWith("Rename failed", Error(controller.PostRenameProfile(rename)));
+            rename.Name = "Renamed";
+            Assert.True(Ok<bool>(controller.PostRenameProfile(rename)));
+
+            var copy = Ok<Profile>(controller.PostDuplicateProfile(rename));
+            Assert.Equal("Renamed (1)", copy.Name);
+            Assert.Equal(copy.ProfileId, Ok<Profile>(controller.Get(keyboard.Handle)).ProfileId);
+
+            Assert.True(Ok<bool>(controller.PostDeleteProfile(copy)));
+            Assert.Equal(first.ProfileId, Ok<Profile>(controller.Get(keyboard.Handle)).ProfileId);
+            Assert.Equal(new[] { first.ProfileId, second.ProfileId }, Ok<List<Profile>>(controller.GetProfiles(keyboard.Handle)).Select(x => x.ProfileId));
+            Assert.Equal(new[] { keyboard.Handle }, ((MappingsCheckerSpy)_container.GetInstance<IMappingsChecker>()).Updated.Distinct());
+        }
+
+        [Fact]
+        public void ProfileControllerKeepsTheLastProfileAndRefusesAnUnknownDevice()
+        {
+            var keyboard = Keyboard;
+            FreshDeviceStorage(keyboard);
+            var controller = _container.GetInstance<ProfileController>();
+            SignIn();
+            var only = Ok<Profile>(controller.Post(keyboard));
+
+            controller.PostDeleteProfile(only);
+
+            Assert.Equal(only.ProfileId, Assert.Single(Ok<List<Profile>>(controller.GetProfiles(keyboard.Handle))).ProfileId);
+            Assert.Equal("Device instance is null.", Error(controller.GetCount(0x7777)));
+        }
+
+        [Fact]
+        public void FeatureModeControllerSetsTheModeOnTheDevice()
+        {
+            var keyboard = Keyboard;
+            var controller = _container.GetInstance<FeatureModeController>();
+
+            Assert.True(Ok<bool>(controller.Put(new FeatureMode { Device = keyboard, Mode = Mode.DRIVER })));
+
+            var applied = new FeatureMode { Device = keyboard };
+            Assert.True(_container.GetInstance<IDeviceFeatureResolver<FeatureMode>>().Get(ref applied));
+            Assert.Equal(Mode.DRIVER, applied.Mode);
+            Assert.EndsWith("Feature instance is null.", Error(controller.Put(null)));
+        }
+
+        [Fact]
+        public void DeviceModeGivesAKeyboardWithoutProfilesADefaultOne()
+        {
+            var keyboard = Keyboard;
+            FreshDeviceStorage(keyboard);
+            var profiles = _container.GetInstance<ProfileController>();
+            SignIn();
+            Assert.Equal(0, Ok<int>(profiles.GetCount(keyboard.Handle)));
+
+            Assert.True(Ok<bool>(_container.GetInstance<FeatureModeController>().Put(new FeatureMode { Device = keyboard, Mode = Mode.DEVICE })));
+
+            Assert.Equal(1, Ok<int>(profiles.GetCount(keyboard.Handle)));
+        }
+
+        [Fact]
+        public void UISettingsControllerAddsChangesAndDeletesASetting()
+        {
+            var keyboard = Keyboard;
+            var controller = _container.GetInstance<UISettingsController>();
+            var added = new UISettings { Device = keyboard, Settings = { new UISetting { Property = "profile-tests.tab", Value = 1 } } };
+            var changed = new UISettings { Device = keyboard, Settings = { new UISetting { Property = "profile-tests.tab", Value = 3 } } };
+
+            Assert.True(Ok<bool>(controller.Post(added)));
+            Assert.True(Ok<bool>(controller.Put(changed)));
+            Assert.Equal(3, Ok<UISettings>(controller.Get(keyboard.Handle)).Settings.Single(x => x.Property == "profile-tests.tab").Value);
+
+            // A property is added once; one that is gone can't be changed.
+            Assert.False(Ok<bool>(controller.Post(added)));
+            Assert.True(Ok<bool>(controller.PostDeleteUISettings(changed)));
+            Assert.StartsWith("Set failed", Error(controller.Put(changed)));
+        }
+
+        [Fact]
+        public void OnBoardMemControllerReturnsWhatWasPutOnTheMouse()
+        {
+            var mouse = Mouse;
+            var controller = _container.GetInstance<OnBoardMemController>();
+
+            Assert.True(Ok<bool>(controller.Put(new OnBoardMem { Device = mouse, MaxProfiles = 5, AvailableMemory = 12.5 })));
+
+            var read = Ok<OnBoardMem>(controller.Get(mouse.Handle));
+            Assert.Equal(5, read.MaxProfiles);
+            Assert.Equal(12.5, read.AvailableMemory);
+            Assert.EndsWith("Device instance is null.", Error(controller.Get(0x7777)));
         }
 
         [Fact]

@@ -26,15 +26,23 @@ namespace DeviceSimulator
             container.AddRegistration(typeof(SimulatedDeviceDetectionManager), managerRegistration);
             container.AddRegistration(typeof(IDeviceDetectionManager), managerRegistration);
 
-            RegisterDeviceFeatureResolvers(container);
-
-            // The keyboard's other device-side modules (334 DeviceCharlotteFeatureImpl).
+            // The device modules. Every one is a fallback, so a package bringing a real one wins
+            // whatever order the packages load in: a single service is served only when no package
+            // registered one, and in a collection the simulated module comes after the registered
+            // ones. Collection consumers pick the first entry whose Id is the device's Product_ID,
+            // else the first with Id 0; the simulated modules have Id 0.
+            var lastInCollection = new Dictionary<Type, Registration>();
             var mappingsRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedMappingsResolver>(container);
-            container.AppendToCollection(typeof(Common.MappingsLib.IDeviceMappingsResolver), mappingsRegistration);
-            container.AppendToCollection(typeof(Common.MappingsLib.IDeviceMappingsFunctionLock), mappingsRegistration);
+            lastInCollection[typeof(Common.MappingsLib.IDeviceMappingsResolver)] = mappingsRegistration;
+            lastInCollection[typeof(Common.MappingsLib.IDeviceMappingsFunctionLock)] = mappingsRegistration;
             var systemRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedSystemResolver>(container);
-            container.AddRegistration(typeof(ISystemPerformanceResolver), systemRegistration);
-            container.AddRegistration(typeof(IDisplayChangedResolver), systemRegistration);
+            var fallbacks = new Dictionary<Type, Registration>
+            {
+                { typeof(ISystemPerformanceResolver), systemRegistration },
+                { typeof(IDisplayChangedResolver), systemRegistration },
+                { typeof(Common.MacroLib.IDeviceMacroResolver), Lifestyle.Singleton.CreateRegistration<SimulatedMacroResolver>(container) },
+            };
+            RegisterFallbacks(container, fallbacks, lastInCollection);
 
             // The simulated mouse, registered the way 334 registers Charlotte.
             var instanceRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedMouseDeviceInstance>(container);
@@ -54,32 +62,46 @@ namespace DeviceSimulator
         }
 
         /// <summary>
-        /// One SimulatedFeatureResolver&lt;T&gt; singleton per feature type serves both ways the
-        /// code asks for device resolvers: a direct IDeviceFeatureResolver&lt;T&gt; (130, 030, 171,
-        /// 126, 320, 165) gets it only when no package registered one, and every
-        /// IEnumerable&lt;IDeviceFeatureResolver&lt;T&gt;&gt; (334 and the simulated mouse) gets it
-        /// appended after the registered ones. Consumers pick the first resolver whose Id is the
-        /// device's Product_ID, else the first with Id 0, so a real resolver (such as 023's
-        /// LightingStateResolver) always wins over this one, whatever order the packages load in.
+        /// Serves the fallbacks, and one SimulatedFeatureResolver&lt;T&gt; singleton per feature
+        /// type for both ways the code asks for device feature resolvers: a direct
+        /// IDeviceFeatureResolver&lt;T&gt; (130, 030, 171, 126, 320, 165) and
+        /// IEnumerable&lt;IDeviceFeatureResolver&lt;T&gt;&gt; (334 and the simulated mouse).
         /// </summary>
-        private static void RegisterDeviceFeatureResolvers(Container container)
+        private static void RegisterFallbacks(Container container, IDictionary<Type, Registration> fallbacks, IDictionary<Type, Registration> lastInCollection)
         {
-            // SimpleInjector resolves IEnumerable<X<T>> only once some collection of X<> exists; these
-            // empty ones make the device and storage resolver collections resolvable (the packages'
-            // AppendToCollection calls add to them) even when no package brings one of that kind.
+            // SimpleInjector resolves IEnumerable<X> only once some collection of X exists; these
+            // empty ones make the collections resolvable (the packages' AppendToCollection calls
+            // add to them) even when no package brings one of that kind.
             container.RegisterCollection(typeof(IDeviceFeatureResolver<>), Type.EmptyTypes);
             container.RegisterCollection(typeof(IDataFeatureResolver<>), Type.EmptyTypes);
+            foreach (var serviceType in lastInCollection.Keys)
+            {
+                container.RegisterCollection(serviceType, Type.EmptyTypes);
+            }
 
-            var registrations = new ConcurrentDictionary<Type, Registration>();
-            Func<Type, Registration> simulated = featureType => registrations.GetOrAdd(featureType, t =>
-                Lifestyle.Singleton.CreateRegistration(typeof(SimulatedFeatureResolver<>).MakeGenericType(t), container));
+            var featureResolvers = new ConcurrentDictionary<Type, Registration>();
+            Func<Type, Registration> simulated = serviceType =>
+            {
+                Registration registration;
+                if (serviceType.IsGenericType && serviceType.GetGenericTypeDefinition() == typeof(IDeviceFeatureResolver<>))
+                {
+                    return featureResolvers.GetOrAdd(serviceType, t => Lifestyle.Singleton.CreateRegistration(
+                        typeof(SimulatedFeatureResolver<>).MakeGenericType(t.GetGenericArguments()), container));
+                }
+                return lastInCollection.TryGetValue(serviceType, out registration) ? registration : null;
+            };
 
             container.ResolveUnregisteredType += (sender, e) =>
             {
-                var featureType = FeatureTypeOf(e.UnregisteredServiceType);
-                if (featureType != null && !e.Handled)
+                Registration registration;
+                if (e.Handled)
                 {
-                    e.Register(simulated(featureType));
+                    return;
+                }
+                if (fallbacks.TryGetValue(e.UnregisteredServiceType, out registration) ||
+                    (registration = simulated(e.UnregisteredServiceType)) != null)
+                {
+                    e.Register(registration);
                 }
             };
 
@@ -91,28 +113,19 @@ namespace DeviceSimulator
                     return;
                 }
 
-                var featureType = FeatureTypeOf(serviceType.GetGenericArguments()[0]);
-                if (featureType != null)
+                var elementType = serviceType.GetGenericArguments()[0];
+                var registration = simulated(elementType);
+                if (registration != null)
                 {
-                    var resolverType = typeof(IDeviceFeatureResolver<>).MakeGenericType(featureType);
-                    var resolver = new InstanceProducer(resolverType, simulated(featureType)).BuildExpression();
-                    var append = typeof(DeviceSimulatorPackage).GetMethod(nameof(AppendSimulated), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                        .MakeGenericMethod(featureType);
-                    e.Expression = Expression.Call(append, e.Expression, Expression.Convert(resolver, resolverType));
+                    var last = new InstanceProducer(elementType, registration).BuildExpression();
+                    var append = typeof(DeviceSimulatorPackage).GetMethod(nameof(AppendLast), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                        .MakeGenericMethod(elementType);
+                    e.Expression = Expression.Call(append, e.Expression, Expression.Convert(last, elementType));
                 }
             };
         }
 
-        private static Type FeatureTypeOf(Type serviceType)
-        {
-            return serviceType.IsGenericType && serviceType.GetGenericTypeDefinition() == typeof(IDeviceFeatureResolver<>)
-                ? serviceType.GetGenericArguments()[0]
-                : null;
-        }
-
-        private static IEnumerable<IDeviceFeatureResolver<TFeature>> AppendSimulated<TFeature>(
-            IEnumerable<IDeviceFeatureResolver<TFeature>> registered, IDeviceFeatureResolver<TFeature> simulated)
-            where TFeature : Contract.Common.IFeature
+        private static IEnumerable<TService> AppendLast<TService>(IEnumerable<TService> registered, TService simulated)
         {
             return registered.Concat(new[] { simulated });
         }
