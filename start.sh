@@ -54,6 +54,8 @@ stop_host() {
     if [ -f "$lockfile" ]; then kill -TERM "$(cat "$lockfile")" 2>/dev/null || true; fi
     for _ in $(seq 20); do kill -0 "-$pgid" 2>/dev/null || break; sleep 1; done
     kill -TERM "-$pgid" 2>/dev/null || true
+    sleep 2
+    kill -KILL "-$pgid" 2>/dev/null || true
   fi
   rm -f "$pidfile" "$lockfile"
 }

@@ -7,7 +7,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Reads the Dolby speaker settings for one device from the local device service.
     /// </summary>
-    public class AudioDolbySpeakerClient
+    public partial class AudioDolbySpeakerClient
     {
         private HttpConnectionHelper _http;
 

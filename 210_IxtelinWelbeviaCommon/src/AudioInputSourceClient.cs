@@ -20,7 +20,7 @@ namespace Ixtelin.Welbevia.Common
         {
             InputSource result = null;
 
-            var httpRespond = await _http.SendHttpGetMessage("api/Audio/InputSource?handle=" + handle);
+            var httpRespond = await _http.SendHttpGetMessage("api/InputSource/getbydevicehandle?handle=" + handle);
 
             // On a null response or an error status, a default InputSource is returned instead of
             // null.

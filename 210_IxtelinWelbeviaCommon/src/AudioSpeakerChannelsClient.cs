@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace Ixtelin.Welbevia.Common
 {
-    public class AudioSpeakerChannelsClient
+    public partial class AudioSpeakerChannelsClient
     {
         private HttpConnectionHelper _http;
 
@@ -20,7 +20,7 @@ namespace Ixtelin.Welbevia.Common
         {
             SpeakerChannels result = null;
 
-            var httpRespond = await _http.SendHttpGetMessage("api/Audio/SpeakerChannels?handle=" + handle);
+            var httpRespond = await _http.SendHttpGetMessage("api/SpeakerChannels/getbydevicehandle?handle=" + handle);
 
             // A failed or missing response yields a default-constructed SpeakerChannels, so
             // callers need no null check.

@@ -3,7 +3,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only an HTTP helper; no requests are issued from this class yet.
     /// </summary>
-    public class BasicLedPowerSettingsClient
+    public partial class BasicLedPowerSettingsClient
     {
         private HttpConnectionHelper _http;
 

@@ -20,7 +20,7 @@ namespace Ixtelin.Welbevia.Common
         {
             Battery result = null;
 
-            var httpRespond = await _http.SendHttpGetMessage("api/Battery?handle=" + handle);
+            var httpRespond = await _http.SendHttpGetMessage("api/Battery/getbydevicehandle?handle=" + handle);
 
             // On a missing or unsuccessful response, an empty Battery is returned in place of
             // null.

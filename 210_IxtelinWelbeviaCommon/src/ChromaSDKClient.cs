@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 namespace Ixtelin.Welbevia.Common
 {
-    public class ChromaSDKClient
+    public partial class ChromaSDKClient
     {
         private HttpConnectionHelper _http;
 
@@ -21,7 +21,7 @@ namespace Ixtelin.Welbevia.Common
         {
             ChromaSDK result = null;
 
-            var httpRespond = await _http.SendHttpGetMessage("api/ChromaSDK");
+            var httpRespond = await _http.SendHttpGetMessage("api/ChromaSDK/getchromasdk");
 
             if (httpRespond != null && httpRespond.IsSuccessStatusCode)
             {
@@ -37,7 +37,7 @@ namespace Ixtelin.Welbevia.Common
         /// </summary>
         public async Task SetGlobalState(bool state)
         {
-            var httpRespond = await _http.SendHttpPutMessage("api/ChromaSDK/GlobalState?state=" + state, string.Empty);
+            var httpRespond = await _http.PostCallAsync("ChromaSDK/setglobalstate", "state=" + state);
         }
     }
 }

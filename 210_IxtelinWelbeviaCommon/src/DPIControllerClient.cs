@@ -12,7 +12,7 @@ namespace Ixtelin.Welbevia.Common
     /// Client for the DPI endpoint of the local background service. No method throws: failures are
     /// logged and show up only in the return value.
     /// </summary>
-    public class DPIControllerClient
+    public partial class DPIControllerClient
     {
         private HttpConnectionHelper _http;
 

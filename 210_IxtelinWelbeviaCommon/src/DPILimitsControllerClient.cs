@@ -9,7 +9,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only a connection helper; this class issues no requests.
     /// </summary>
-    public class DPILimitsControllerClient
+    public partial class DPILimitsControllerClient
     {
         private HttpConnectionHelper _http;
 

@@ -20,7 +20,7 @@ namespace Ixtelin.Welbevia.Common
         {
             DefaultMappings result = null;
 
-            var httpRespond = await _http.SendHttpGetMessage("api/DefaultMappings?handle=" + handle);
+            var httpRespond = await _http.SendHttpGetMessage("api/DefaultMappings/getbydevicehandle?handle=" + handle);
 
             // A failed or null response returns an empty DefaultMappings instead of null.
             if (httpRespond != null && httpRespond.IsSuccessStatusCode)

@@ -6,7 +6,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// The static constructor creates one shared HTTP helper for the whole process.
     /// </summary>
-    public static class DeviceClient
+    public static partial class DeviceClient
     {
         private static HttpConnectionHelper _http;
 

@@ -11,7 +11,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Client for the audio equalizer endpoint. Failures are logged and never rethrown.
     /// </summary>
-    public class EqualizerClient
+    public partial class EqualizerClient
     {
         private HttpConnectionHelper _http;
 

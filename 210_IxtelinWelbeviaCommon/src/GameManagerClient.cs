@@ -10,7 +10,7 @@ namespace Ixtelin.Welbevia.Common
     /// Keeps references to three game lists owned by the caller, so Clear empties the caller's own
     /// instances.
     /// </summary>
-    public class GameManagerClient
+    public partial class GameManagerClient
     {
         private ThreadSafeObservableCollection<GameSignatureInfo> _lINKEDGAMESTOPROFILEDATASOURCE;
         private ThreadSafeObservableCollection<GameSignatureInfo> _aLLGAMESLISTDATASOURCE;

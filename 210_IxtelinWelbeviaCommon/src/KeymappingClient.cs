@@ -10,7 +10,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only a connection helper; this class issues no requests.
     /// </summary>
-    public class KeymappingClient
+    public partial class KeymappingClient
     {
         private HttpConnectionHelper _http;
 

@@ -30,7 +30,7 @@ namespace Ixtelin.Welbevia.Common
             try
             {
                 EndpointConfig config = _http.GetEndpointConfig(_http.GetBaseUrl(), "ledbrightnessregion?");
-                config.Payload = "taskID=" + typeof(LedBrightnessRegion).Name + ".getByDeviceHandle_" + Guid.NewGuid().ToString();
+                config.Payload = "taskID=" + typeof(LedBrightnessRegion).Name + ".getByDeviceHandleAndRegion_" + Guid.NewGuid().ToString();
                 // Both values go out as decimal text, e.g. handle 5 and region 2 give
                 // "&DeviceHandle=5&Region=2".
                 config.Payload += "&DeviceHandle=" + handle + "&Region=" + region;

@@ -11,7 +11,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Client for the LED power settings endpoint. Failures are logged and never rethrown.
     /// </summary>
-    public class LedPowerSettingsClient
+    public partial class LedPowerSettingsClient
     {
         private HttpConnectionHelper _http;
 

@@ -12,7 +12,7 @@ namespace Ixtelin.Welbevia.Common
     /// Client for lighting effect calls to the local service; reads return null or false when the
     /// response status is not a success.
     /// </summary>
-    public class LightingEffectsClient
+    public partial class LightingEffectsClient
     {
         /// <summary>
         /// Connection Variable
@@ -34,9 +34,8 @@ namespace Ixtelin.Welbevia.Common
         /// <returns>List of LedStrip.</returns>
         public async Task<List<LedStrip>> GetStrips(long handle)
         {
-            // The handle is written into the path as "handle=123", not as a query string, so the
-            // route on the service must take that literal form.
-            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetStrips/handle=" + handle);
+            // The handle goes as the query argument of the service's getstrips action.
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/getstrips?handle=" + handle);
 
             if (response.IsSuccessStatusCode)
             {
@@ -90,8 +89,8 @@ namespace Ixtelin.Welbevia.Common
         /// </summary>
         public async Task<bool> SetLastEffect(bool isApplyLightPac)
         {
-            // Unlike the LightingEffects routes, this one passes its flag as a real query string.
-            HttpResponseMessage response = await _http.GetCallAsync("ChromaEffect/SetLastEffect?isApplyLightPac=" + isApplyLightPac);
+            // The flag is passed as a query string.
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/setlasteffect?isApplyLightPac=" + isApplyLightPac);
 
             if (response.IsSuccessStatusCode)
             {
@@ -130,7 +129,7 @@ namespace Ixtelin.Welbevia.Common
         /// <returns>All saved light pacs</returns>
         public async Task<List<LightingEffects>> LoadLightPacs()
         {
-            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetLightPacs");
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/getall");
 
             if (response.IsSuccessStatusCode)
             {
@@ -150,7 +149,7 @@ namespace Ixtelin.Welbevia.Common
         /// <returns>The active light pac</returns>
         public async Task<LightingEffects> GetActiveLightPac()
         {
-            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetActiveLightPac");
+            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/getactive");
 
             if (response.IsSuccessStatusCode)
             {

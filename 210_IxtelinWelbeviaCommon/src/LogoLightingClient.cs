@@ -11,7 +11,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Client for the logo lighting endpoint. Failures are logged and never rethrown.
     /// </summary>
-    public class LogoLightingClient
+    public partial class LogoLightingClient
     {
         private HttpConnectionHelper _http;
 
@@ -29,7 +29,7 @@ namespace Ixtelin.Welbevia.Common
             LogoLightingEffect logoEffect = null;
             try
             {
-                EndpointConfig config = _http.GetEndpointConfig(_http.GetBaseUrl(), "/logolight?");
+                EndpointConfig config = _http.GetEndpointConfig(_http.GetBaseUrl(), "logolightingeffect?");
                 // The GUID suffix makes every taskID unique per request.
                 config.Payload = "taskID=" + typeof(LogoLightingEffect).Name + ".getByDeviceHandle_" + Guid.NewGuid().ToString();
                 config.Payload += "&DeviceHandle=" + handle;

@@ -10,7 +10,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Client that fetches the key mapping for one device from the local service.
     /// </summary>
-    public class MappingClient
+    public partial class MappingClient
     {
         /// <summary>
         /// Connection Variable
@@ -32,8 +32,8 @@ namespace Ixtelin.Welbevia.Common
         /// <returns>Mapping of given device handle</returns>
         public async Task<Mappings> GetByDeviceHandleAsync(long handle)
         {
-            // The handle is sent in the path as "handle=123", as the GetStrips call does.
-            HttpResponseMessage response = await _http.GetCallAsync("Mapping/GetByDeviceHandleBase64/handle=" + handle);
+            // The handle goes as the query argument of the service's getbydevicehandle action.
+            HttpResponseMessage response = await _http.GetCallAsync("Mappings/getbydevicehandle?handle=" + handle);
 
             if (response.IsSuccessStatusCode)
             {

@@ -7,7 +7,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only a connection helper and exposes no calls yet.
     /// </summary>
-    public class MappingStateClient
+    public partial class MappingStateClient
     {
         /// <summary>
         /// Connection Variable

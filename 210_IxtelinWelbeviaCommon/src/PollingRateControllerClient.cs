@@ -6,7 +6,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only a connection helper and has no calls defined yet.
     /// </summary>
-    public class PollingRateControllerClient
+    public partial class PollingRateControllerClient
     {
         private HttpConnectionHelper _http;
 

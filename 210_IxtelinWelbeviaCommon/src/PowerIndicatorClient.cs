@@ -6,7 +6,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only a connection helper and has no calls defined yet.
     /// </summary>
-    public class PowerIndicatorClient
+    public partial class PowerIndicatorClient
     {
         private HttpConnectionHelper _http;
 

@@ -3,7 +3,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only a connection helper and has no calls defined yet.
     /// </summary>
-    public class PowerManagementClient
+    public partial class PowerManagementClient
     {
         private HttpConnectionHelper _http;
 

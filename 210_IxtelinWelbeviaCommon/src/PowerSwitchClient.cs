@@ -3,7 +3,7 @@ namespace Ixtelin.Welbevia.Common
     /// <summary>
     /// Holds only a connection helper and has no calls defined yet.
     /// </summary>
-    public class PowerSwitchClient
+    public partial class PowerSwitchClient
     {
         private HttpConnectionHelper _http;
 

@@ -14,7 +14,7 @@ namespace Ixtelin.Welbevia.Common
     /// Client for the backend's profile endpoints. Failed reads throw an AggregateException built
     /// from the string list in the error body.
     /// </summary>
-    public class ProfileControllerClient
+    public partial class ProfileControllerClient
     {
         private HttpConnectionHelper _http;
 
@@ -27,7 +27,7 @@ namespace Ixtelin.Welbevia.Common
 
         public async Task<Profile> GetActiveProfileByDeviceHandleAsync(long handle)
         {
-            string url = String.Format("api/profile/active/selectbydevicehandle/?handle={0}", handle);
+            string url = String.Format("api/profile/getbydevicehandle?handle={0}", handle);
             var response = await _http.Client.GetAsync(url);
 
             RzLogger.WriteLine(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, response.ToString());
@@ -48,7 +48,7 @@ namespace Ixtelin.Welbevia.Common
 
         public async Task<List<Profile>> GetProfilesByDeviceHandleAsync(long handle)
         {
-            string url = String.Format("api/profile/selectbydevicehandle/?handle={0}", handle);
+            string url = String.Format("api/profile/getprofilesbydevicehandle?handle={0}", handle);
             var response = await _http.Client.GetAsync(url);
             
             RzLogger.WriteLine(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, response.ToString());
@@ -70,11 +70,11 @@ namespace Ixtelin.Welbevia.Common
         /// </summary>
         public async Task<bool> SetAsync(Profile item)
         {
-            string url = "api/profile/create/";
+            string url = "api/profile/putbyfeature";
             // The logging continuation reads t.Result, so a transport failure is rethrown here as
             // an AggregateException. ConfigureAwait(false) means the rest of the method may run
             // off the UI thread.
-            var response = await _http.Client.PostAsJsonAsync(url, item).ContinueWith(t => { RzLogger.WriteLine(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, t.Result.ToString()); return t.Result; }).ConfigureAwait(false);
+            var response = await _http.Client.PutAsJsonAsync(url, item).ContinueWith(t => { RzLogger.WriteLine(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, t.Result.ToString()); return t.Result; }).ConfigureAwait(false);
 
 
             RzLogger.WriteLine("ProfileControllerClient.SetAsync ==> " + response.ToString());

@@ -9,7 +9,7 @@ namespace Ixtelin.Welbevia.Common
   /// <summary>
   /// Holds one HttpConnectionHelper per instance, created in the constructor.
   /// </summary>
-  public class S3ImportExportClient
+  public partial class S3ImportExportClient
   {
     private HttpConnectionHelper _http = null;
 

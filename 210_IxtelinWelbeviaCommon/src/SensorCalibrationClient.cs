@@ -9,7 +9,7 @@ using WebApiContrib.Formatting;
 
 namespace Ixtelin.Welbevia.Common
 {
-  public class SensorCalibrationClient
+  public partial class SensorCalibrationClient
   {
     private HttpConnectionHelper _http = null;
 

@@ -9,7 +9,7 @@ namespace Ixtelin.Welbevia.Common
   /// <summary>
   /// Each instance gets a separate HttpConnectionHelper from the constructor.
   /// </summary>
-  public class SwapMouseButtonsClient
+  public partial class SwapMouseButtonsClient
   {
     private HttpConnectionHelper _http = null;
 

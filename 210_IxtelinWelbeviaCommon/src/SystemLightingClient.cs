@@ -9,7 +9,7 @@ namespace Ixtelin.Welbevia.Common
   /// <summary>
   /// Constructs a private HttpConnectionHelper per instance.
   /// </summary>
-  public class SystemLightingClient
+  public partial class SystemLightingClient
   {
     private HttpConnectionHelper _http = null;
 

@@ -1,15 +1,10 @@
 using Contract.Common;
 using Ixtelin.Welbevia.Common;
-using Ixtelin.Welbevia.ButtonGroupModel;
 using System.Collections.ObjectModel;
 using System;
 using System.IO;
 using System.Reflection;
 using Newtonsoft.Json;
-using Ixtelin.Welbevia.GamingModeModel;
-using Ixtelin.Welbevia.BrightnessModel;
-using Ixtelin.Welbevia.Model.LightingModel;
-using Ixtelin.Welbevia.FunctionKeyModel;
 
 namespace Ixtelin.Welbevia.Model
 {

@@ -644,11 +644,17 @@ namespace Ixtelin.GameManagerClientLib
             {
                 try
                 {
-                    names.Add(process.ProcessName.ToLowerInvariant());
-                    string file = process.MainModule?.FileName;
-                    if (!string.IsNullOrEmpty(file))
+                    string name = process.ProcessName;
+                    names.Add(name.ToLowerInvariant());
+                    // Some systems cut process names short (15 characters on Linux); the module
+                    // file then gives the whole name.
+                    if (name.Length >= 15)
                     {
-                        names.Add(Path.GetFileNameWithoutExtension(file).ToLowerInvariant());
+                        string file = process.MainModule?.FileName;
+                        if (!string.IsNullOrEmpty(file))
+                        {
+                            names.Add(Path.GetFileNameWithoutExtension(file).ToLowerInvariant());
+                        }
                     }
                 }
                 catch (Exception)

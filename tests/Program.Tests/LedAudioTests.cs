@@ -21,6 +21,7 @@ using Contract.Audio.SpeakerChannelsLib;
 using Contract.Audio.SpeakerSoundNormalizationLib;
 using Contract.Central;
 using Contract.Common;
+using Contract.LedBrightnessLib;
 using Contract.LedBrightnessRegionLib;
 using Contract.LedPowerStateLib;
 using Contract.MappingsLib;
@@ -61,9 +62,14 @@ namespace Program.Tests
         public LedAudioTests()
         {
             _container = Compose();
-            // The mouse's stored profiles and features start empty and are removed at the end.
+            FreshStorage(Mouse);
+        }
+
+        // The device's stored profiles and features start empty and are removed at the end.
+        void FreshStorage(Device device)
+        {
             var folder = Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot,
-                _container.GetInstance<Utility>().GetDeviceStoragePath(Mouse));
+                _container.GetInstance<Utility>().GetDeviceStoragePath(device));
             _folders.Add(folder);
             if (Directory.Exists(folder))
                 Directory.Delete(folder, true);
@@ -294,19 +300,123 @@ namespace Program.Tests
         public void LedPowerStatePutReachesTheKeyboardAndAnUnknownHandleOrNoBodyIsAnswered()
         {
             _container = Compose(Keyboard);
-            SignIn();
             var keyboard = _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.CharlotteKeyboard.Handle).Device;
+            FreshStorage(keyboard);
+            SignIn();
             var controller = _container.GetInstance<Controller.LedPowerStateLib.LedPowerStateController>();
             var off = new LedPowerState { Device = keyboard, State = (uint)LedPowerState.PowerState.Off };
 
-            Assert.True(Ok<bool>(controller.Put(off)));
+            var brightness = _container.GetAllInstances<IDeviceFeatureResolver<LedBrightness>>().First(x => x.Id == 0);
+            try
+            {
+                Assert.True(Ok<bool>(controller.Put(off)));
 
-            var held = new LedPowerState { Device = keyboard };
-            Assert.True(_container.GetAllInstances<IDeviceFeatureResolver<LedPowerState>>().First(x => x.Id == 0).Get(ref held));
-            Assert.Equal((uint)LedPowerState.PowerState.Off, held.State);
+                // The keyboard's lighting module (023) darkens the LEDs.
+                var held = new LedBrightness { Device = keyboard };
+                Assert.True(brightness.Get(ref held));
+                Assert.Equal(0u, held.Brightness);
+            }
+            finally
+            {
+                brightness.Set(new LedBrightness { Device = keyboard, State = (uint)LedBrightness.BrightnessState.On, Brightness = 100 });
+            }
             // No configurator holds an unknown device: nothing is written and no error is raised.
             Assert.False(Ok<bool>(controller.Put(new LedPowerState { Device = new Device { Handle = Unknown } })));
             Assert.Equal("LedPowerStateController: Feature instance is null.", Error(controller.Put(null)));
+        }
+    
+        // A configurator of the older Feature.Basic API, serving one device and the features listed.
+        class BasicConfigurator : Contract.Internal.BaseConfigurator
+        {
+            public BasicConfigurator(IDevice device, params Guid[] features) { Device = device; Features.AddRange(features); }
+        }
+
+        class SpeakerVolumeModule : Feature.Basic.SpeakerVolume.IBasicSpeakerVolumeResolver
+        {
+            public Feature.Basic.SpeakerVolume.IBasicSpeakerVolume Held;
+            public bool Accepts = true;
+            public Feature.Basic.SpeakerVolume.IBasicSpeakerVolume GetBasicStereoVolume() => Held;
+            public bool SetBasicStereoVolume(Feature.Basic.SpeakerVolume.IBasicSpeakerVolume vol) { if (Accepts) Held = vol; return Accepts; }
+        }
+
+        [Fact]
+        public void BasicSpeakerVolumeIsWrittenOnlyToItsOwnDeviceAndARefusedWriteIsAnError()
+        {
+            var factory = new Feature.Basic.SpeakerVolume.BasicSpeakerVolumeCommandFactory(new ListLogger());
+            var device = new Device { Handle = 1 };
+            var volume = new Feature.Basic.SpeakerVolume.BasicSpeakerVolume { Device = device, Value = 30 };
+            var module = new SpeakerVolumeModule();
+            var put = factory.PutCommand(volume);
+
+            Assert.False(put.CanExecute(new BasicConfigurator(new Device { Handle = 2 }, volume.Id)));
+            Assert.False(put.CanExecute(new BasicConfigurator(device)));
+            Assert.True(put.CanExecute(new BasicConfigurator(device, volume.Id)));
+            put.Execute(module);
+            Assert.True((bool)put.Result);
+            var get = factory.GetCommand(device);
+            get.Execute(module);
+            Assert.Same(volume, get.Result);
+
+            module.Accepts = false;
+            var refused = factory.PutCommand(volume);
+            refused.Execute(module);
+            Assert.Equal("SetBasicStereoVolume returned false", refused.Error);
+            Assert.Null(factory.PutCommand(device));
+        }
+
+        class BoostModule : Feature.Basic.MicrophoneBoost.IBasicMicrophoneBoostResolver
+        {
+            public Feature.Basic.MicrophoneBoost.IBasicMicrophoneBoost Held;
+            public Feature.Basic.MicrophoneBoost.IBasicMicrophoneBoost GetBasicMicrophoneBoost() => Held;
+            public bool SetBasicMicrophoneBoost(Feature.Basic.MicrophoneBoost.IBasicMicrophoneBoost boost) { Held = boost; return true; }
+        }
+
+        [Fact]
+        public void BasicMicrophoneBoostIsReadOnceAndOnlyFromItsOwnDevice()
+        {
+            var factory = new Feature.Basic.MicrophoneBoost.BasicMicrophoneBoostCommandFactory(new ListLogger());
+            var device = new Device { Handle = 1 };
+            var module = new BoostModule();
+            var configurator = new BasicConfigurator(device, new Feature.Basic.MicrophoneBoost.BasicMicrophoneBoost().Id);
+            var get = factory.GetCommand(device);
+
+            Assert.True(get.CanExecute(configurator));
+            get.Execute(module);
+            Assert.Null(get.Result);
+            Assert.Null(get.Error);
+
+            module.Held = new Feature.Basic.MicrophoneBoost.BasicMicrophoneBoost { Device = device, Value = 6 };
+            get.Execute(module);
+            Assert.Same(module.Held, get.Result);
+            Assert.False(get.CanExecute(configurator));
+            get.Execute(module);
+            Assert.Equal("Execute failed", get.Error);
+            Assert.False(factory.GetCommand(device).CanExecute(new BasicConfigurator(new Device { Handle = 2 }, configurator.Features.ToArray())));
+        }
+
+        class LedModule : Feature.Basic.Led.IBasicLedResolver
+        {
+            public Feature.Basic.Led.IBasicLed Held;
+            public Feature.Basic.Led.IBasicLed GetBasicLed() => Held;
+            public bool SetBasicLed(Feature.Basic.Led.IBasicLed led) { Held = led; return true; }
+        }
+
+        [Fact]
+        public void BasicLedGetAllCollectsTheLedsOfEveryModuleAndAWrongModuleFailsTheRun()
+        {
+            var factory = new Feature.Basic.Led.BasicLedCommandFactory(new ListLogger());
+            var led = new Feature.Basic.Led.BasicLed { Device = new Device { Handle = 1 }, State = 1 };
+            var getAll = factory.GetAllCommand();
+
+            Assert.True(getAll.CanExecute(new BasicConfigurator(led.Device, led.Id)));
+            Assert.False(getAll.CanExecute(new BasicConfigurator(led.Device)));
+            getAll.Execute(new LedModule { Held = led });
+            getAll.Execute(new LedModule());
+            Assert.Equal(new[] { led }, (List<Feature.Basic.Led.IBasicLed>)getAll.Result);
+            Assert.Null(getAll.Error);
+
+            getAll.Execute(new BoostModule());
+            Assert.Equal("Execute failed", getAll.Error);
         }
     }
 }

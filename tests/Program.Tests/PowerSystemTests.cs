@@ -8,6 +8,7 @@ using System.Web.Http;
 using System.Web.Http.Results;
 using Accounts.Offline;
 using Common.BrisaRia.Accounts;
+using Common.Configurator;
 using Common.DeviceCallbacks;
 using Common.DeviceDetection;
 using Common.Host;
@@ -35,6 +36,8 @@ using Contract.System.FunctionSwitchLib;
 using Contract.System.LightingLib;
 using Contract.System.PerformanceModeLib;
 using Contract.System.ScreenRefreshRateLib;
+using Contract.System.SnipeModeLib;
+using Microsoft.Win32;
 using Common.DisplaySettingHandlerLib;
 using DeviceSimulator;
 using SimpleInjector;
@@ -61,7 +64,7 @@ namespace Program.Tests
             public bool ValidateKeymappings(Profile profile, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
         }
 
-        const long Unknown = 0x7777; static ListLogger Log;
+        const long Unknown = 0x7777;
         readonly List<string> _folders = new List<string>();
         readonly Container _container;
 
@@ -92,7 +95,7 @@ namespace Program.Tests
         static Container Compose()
         {
             var container = new Container();
-            Log = new ListLogger(); container.RegisterSingleton<ITextLogger>(Log);
+            container.RegisterSingleton<ITextLogger>(new ListLogger());
             container.RegisterPackages(new[]
             {
                 typeof(DeviceDetectionPackage).Assembly,
@@ -169,6 +172,16 @@ namespace Program.Tests
         Device Mouse() => Mouse(_container);
 
         // The keyboard's stored profiles and features start empty and are removed at the end.
+        // After the sign-in the service refreshes the device's settings, which gives the keyboard
+        // its default profile.
+        Device SignedInKeyboard()
+        {
+            var keyboard = Keyboard();
+            SignIn(_container);
+            Assert.True(_container.GetInstance<IConfiguratorManager>().ExecuteCommand(new RefreshSettingsCommand(_container.GetInstance<ITextLogger>(), keyboard)));
+            return keyboard;
+        }
+
         Device Keyboard()
         {
             var keyboard = _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.CharlotteKeyboard.Handle).Device;
@@ -190,11 +203,12 @@ namespace Program.Tests
             accounts.TryLogin();
             var loaded = accounts.GetType().GetField(nameof(IAccounts.OnPreLoadUserSettings), BindingFlags.Instance | BindingFlags.NonPublic);
             (loaded?.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
+            var completed = accounts.GetType().GetField(nameof(IAccounts.OnCompletedPreLoadUserSettings), BindingFlags.Instance | BindingFlags.NonPublic);
+            (completed?.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
         }
 
         static T Ok<T>(IHttpActionResult result)
         {
-            if (!(result is OkNegotiatedContentResult<T>)) throw new Exception("DBG " + ((result as NegotiatedContentResult<string>)?.Content) + "\n" + string.Join("\n", Log.Lines.Where(l => l.StartsWith("Error") || l.StartsWith("Warn")).Take(15)));
             return Assert.IsType<OkNegotiatedContentResult<T>>(result).Content;
         }
 
@@ -259,7 +273,7 @@ namespace Program.Tests
             var restarted = Compose();
             // The host builds its singletons at start; looking the mouse up builds its configurator
             // and the data resolver before the sign-in.
-            restarted.GetInstance<Common.Configurator.IConfiguratorManager>().FindDevice(Mouse(restarted).Handle);
+            restarted.GetInstance<IConfiguratorManager>().FindDevice(Mouse(restarted).Handle);
             SignIn(restarted);
             Assert.Equal(item, Ok<PowerManagement>(restarted.GetInstance<PowerManagementController>().Get(Mouse(restarted).Handle)));
 
@@ -280,15 +294,14 @@ namespace Program.Tests
         public void FunctionSwitchPutIsReturnedByGetAndWrittenIntoTheKeyboard()
         {
             var controller = _container.GetInstance<FunctionSwitchController>();
-            var keyboard = Keyboard();
-            SignIn(_container);
+            var keyboard = SignedInKeyboard();
 
             Assert.True(Ok<bool>(controller.Put(new FunctionSwitch { Device = keyboard, FNKeyState = true, MediaKeyState = true })));
 
             var read = Ok<FunctionSwitch>(controller.Get(keyboard.Handle));
             Assert.True(read.FNKeyState && read.MediaKeyState);
             Assert.True(Ok<List<FunctionSwitch>>(controller.GetAll()).Single(x => x.Device.Handle == keyboard.Handle).FNKeyState);
-            Assert.True(_container.GetInstance<SimulatedMappingsResolver>().FunctionLock(keyboard));
+            Assert.True(_container.GetAllInstances<IDeviceMappingsFunctionLock>().OfType<SimulatedMappingsResolver>().Single().FunctionLock(keyboard));
             Assert.Equal("FunctionSwitchController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
@@ -296,8 +309,7 @@ namespace Program.Tests
         public void PerformanceModePutIsReturnedByGetAndAnUnknownHandleIsAnError()
         {
             var controller = _container.GetInstance<PerformanceModeController>();
-            var keyboard = Keyboard();
-            SignIn(_container);
+            var keyboard = SignedInKeyboard();
 
             Assert.True(Ok<bool>(controller.Put(new PerformanceMode { Device = keyboard, Mode = PerformanceModeType.Gaming })));
 
@@ -325,8 +337,7 @@ namespace Program.Tests
         public void SystemLightingPutIsReturnedByGetAndAnUnknownHandleIsAnError()
         {
             var controller = _container.GetInstance<SystemLightingController>();
-            var keyboard = Keyboard();
-            SignIn(_container);
+            var keyboard = SignedInKeyboard();
             var item = new SystemLighting { Device = keyboard, IsOn = false, Brightness = 40, LogoEffect = "breathing" };
 
             Assert.True(Ok<bool>(controller.Put(item)));
@@ -336,17 +347,47 @@ namespace Program.Tests
             Assert.Equal(40u, Ok<List<SystemLighting>>(controller.GetAll()).Single(x => x.Device.Handle == keyboard.Handle).Brightness);
             Assert.Equal("SystemLightingController: Device instance is null.", Error(controller.Get(Unknown)));
         }
+    
         [Fact]
-        public void DbgProfile()
+        public void APowerEventReappliesTheSavedSystemLightingToTheKeyboard()
         {
-            var keyboard = Keyboard();
-            SignIn(_container);
-            var pr = _container.GetAllInstances<Common.ProfileLib.IDataProfileResolver>().First(r => r.Id == 0);
-            var p = new Profile { Device = keyboard };
-            var ok = pr.Get(ref p);
-            var path = _container.GetInstance<Utility>().GetFeatureStoragePath(keyboard, p.ProfileId.ToString());
-            var w = _container.GetInstance<IServerWriter>().Write(path, "x", new PerformanceMode { Device = keyboard });
-            throw new Exception($"DBG2 {ok} {p.ProfileId} {p.Name} path={path} write={w}\n" + string.Join("\n", Log.Lines.Where(l => l.StartsWith("Error") || l.StartsWith("Warn")).Take(15)));
+            var keyboard = SignedInKeyboard();
+            Assert.True(Ok<bool>(_container.GetInstance<SystemLightingController>().Put(new SystemLighting { Device = keyboard, Brightness = 40 })));
+            var memory = _container.GetInstance<SimulatedDeviceMemory>();
+            memory.Hold(keyboard.Handle, new SystemLighting { Device = keyboard, Brightness = 90 });
+
+            // 051 hands the host's power event on to the keyboard's configurator.
+            var sw = new StringWriter(); System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(sw));
+            _container.GetInstance<ISystemStatus>().OnPowerEvent(PowerModes.StatusChange);
+            System.Diagnostics.Trace.Flush(); if (sw.ToString().Length > 0) throw new Exception("DBGT " + sw);
+
+            SystemLighting held;
+            Assert.True(memory.TryGet(keyboard.Handle, out held));
+            if (held.Brightness != 40u) throw new Exception("DBG " + string.Join("\n", ((ListLogger)_container.GetInstance<ITextLogger>()).Lines.Where(l => l.StartsWith("Error") || l.StartsWith("Warn")).Reverse().Take(15)));
+        }
+
+        [Fact]
+        public void SnipeModeOfAProfileWithNothingStoredIsOnAndStored()
+        {
+            var keyboard = SignedInKeyboard();
+            var resolver = _container.GetAllInstances<IDataFeatureResolver<SnipeMode>>().Single();
+            var item = new SnipeMode { Device = keyboard, State = SnipeModeState.Off };
+
+            Assert.True(resolver.Get(ref item));
+            Assert.Equal(SnipeModeState.On, item.State);
+
+            item.State = SnipeModeState.Off;
+            item.Scaling = 3;
+            Assert.True(resolver.Set(item));
+            var read = new SnipeMode { Device = keyboard };
+            Assert.True(resolver.Get(ref read));
+            Assert.Equal(new object[] { SnipeModeState.Off, 3u }, new object[] { read.State, read.Scaling });
+        }
+
+        [Fact]
+        public void GpuPowerSwitchAnswersZeroWhereNoGpuPowerControlIsReached()
+        {
+            Assert.Equal(0, new GpuPowerControl.GpuPowerSwitch().SetGPUPowerOn());
         }
     }
 }

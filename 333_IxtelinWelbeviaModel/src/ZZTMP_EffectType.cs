@@ -1,0 +1,1 @@
+namespace Ixtelin.Welbevia.Common { public enum EffectType { None, Static, Spectrum } }
