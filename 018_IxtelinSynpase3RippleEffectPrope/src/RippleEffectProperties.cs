@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Xml.Serialization;
-using Contract.LightingEffectsLib.Brushes;
 using Ixtelin.Welbevia.EffectPropertiesBase;
 
 namespace Ixtelin.Synpase3.RippleEffectProperties

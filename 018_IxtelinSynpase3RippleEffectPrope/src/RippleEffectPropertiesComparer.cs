@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Xml.Serialization;
-using Contract.LightingEffectsLib.Brushes;
 using Ixtelin.Welbevia.EffectPropertiesBase;
 using System.Collections;
 

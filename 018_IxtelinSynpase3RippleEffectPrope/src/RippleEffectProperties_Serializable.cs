@@ -25,8 +25,8 @@ namespace Ixtelin.Synpase3.RippleEffectProperties
         public RippleEffectProperties_Serializable()
         {
             Pattern = new RzPatternItem();
-            PlayBackStart = EffectPlaybackStart.PlaybackStart_Live;
-            PlayBackEnd = EffectPlaybackEnd.PlaybackEnd_Immediately;
+            PlayBackStart = EffectPlaybackStart.Auto;
+            PlayBackEnd = EffectPlaybackEnd.OneCycle;
             Cycle = 1;
         }
 

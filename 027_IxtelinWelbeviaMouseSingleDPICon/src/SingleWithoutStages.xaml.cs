@@ -7,7 +7,6 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
     using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using Contract.Common;
-    using Contract.DPI;
     using Ixtelin.Welbevia.Common;
     using Ixtelin.Welbevia.Model;
 

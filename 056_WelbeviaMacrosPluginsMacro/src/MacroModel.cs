@@ -5,18 +5,12 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Contract.MacroLib;
 using Welbevia.Macros.Common.Log;
-using Contract.Mappings.Input;
 using System.Windows.Input;
-using Contract.Mappings.Delay;
-using Contract.Keymappings.Keyboard;
-using Contract.Mappings.Text;
-using Contract.DefaultMappings;
-using Contract.Keymappings;
 using System.Windows;
-using Contract.Keymappings.Mouse;
 using Welbevia.Macros.Common.Clients;
 using Welbevia.Macros.Common.Utilities;
 using Welbevia.Macros.Plugins.Macro.EventViewModels;
+using MacroClient = Ixtelin.Welbevia.Common.MacroClient;
 
 namespace Welbevia.Macros.Plugins.Macro
 {
@@ -30,7 +24,7 @@ namespace Welbevia.Macros.Plugins.Macro
         MacroClient macroClient;
         bool fetched;
 
-        public MacroModel(Guid guid, string name, MacroType type = MacroType.KeyBind)
+        public MacroModel(Guid guid, string name, MacroType type = MacroType.Normal)
         {
             logger = new MacrosLog();
 
@@ -158,23 +152,23 @@ namespace Welbevia.Macros.Plugins.Macro
             foreach (MacroEvent me in macro.MacroEvents)
             {
                 IMacroEventViewModel item = null;
-                switch (me.Type)
+                switch ((MacroEventType)me.Type)
                 {
-                    case MacroEventType.Keystroke:
+                    case MacroEventType.KeyEvent:
                         item = new KeystrokeViewModel(me.KeyEvent.State);
                         item.LoadContract(me);
 
                         // Presses wait in the pool until their release arrives; events are read in
                         // recorded order, so a release links to a press loaded before it.
-                        if (me.KeyEvent.State == KeystrokeAction.Press)
+                        if (me.KeyEvent.State == (int)ButtonAction.Press)
                             pool.Add(item as KeystrokeViewModel);
                         else
                             LinkedToEvent(pool, item);
                         break;
-                    case MacroEventType.MouseButton:
+                    case MacroEventType.MouseEvent:
                         item = new MouseButtonViewModel(me.MouseEvent.State);
                         item.LoadContract(me);
-                        if (me.MouseEvent.State == MouseButtonAction.Down)
+                        if (me.MouseEvent.State == (int)ButtonAction.Press)
                             pool.Add(item as MouseButtonViewModel);
                         else
                             LinkedToEvent(pool, item);
@@ -194,7 +188,7 @@ namespace Welbevia.Macros.Plugins.Macro
                     case MacroEventType.Loop:
                         item = new LoopViewModel(me.Loop.Type);
                         item.LoadContract(me);
-                        if (me.Loop.Type == LoopType.Begin)
+                        if (me.Loop.Type == (int)LoopCommand.Loop)
                             pool.Add(item as LoopViewModel);
                         else
                             LinkedToEvent(pool, item);

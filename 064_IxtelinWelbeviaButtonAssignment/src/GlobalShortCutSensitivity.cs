@@ -1,6 +1,4 @@
 using Contract.Common;
-using Contract.Common.Command;
-using Contract.Common.Request;
 using Contract.DPIStagesLib;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Model;

@@ -117,7 +117,7 @@ namespace Ixtelin.Welbevia.HueModel
             RzLogger.WriteLine(string.Format("_OnZentevikHueStatusChanged: {0}", args));
 
             // Transient states are dropped so subscribers only see settled statuses.
-            if (args == ZentevikHueStatus.notconfigured || args == ZentevikHueStatus.authenticating)
+            if (args == ZentevikHueStatus.DISCOVER_NEEDED || args == ZentevikHueStatus.PRESS_PUSH_LINK)
             {
                 return;
             }

@@ -44,7 +44,7 @@ namespace Ixtelin.Welbevia.HueModel
             try
             {
                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                dictionary.Add("group", group.Id);
+                dictionary.Add("group", group.ID);
                 var response = await _http.Connection.GetAsync(EndpointHelper._select, dictionary);
             }
             catch (Exception ex)

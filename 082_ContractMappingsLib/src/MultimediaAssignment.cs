@@ -34,5 +34,9 @@ namespace Contract.MappingsLib
         PrevTrack,
         [EnumMember]
         NextTrack,
+        [EnumMember]
+        BrightnessUp,
+        [EnumMember]
+        BrightnessDown,
     }
 }

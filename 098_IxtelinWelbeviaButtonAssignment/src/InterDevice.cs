@@ -3,7 +3,6 @@ using Ixtelin.Welbevia.Model;
 using System.Windows;
 using System.Collections.Generic;
 using Contract.Common;
-using Contract.Common.Event;
 using Ixtelin.Welbevia.Common;
 
 namespace Ixtelin.Welbevia.ButtonAssignment

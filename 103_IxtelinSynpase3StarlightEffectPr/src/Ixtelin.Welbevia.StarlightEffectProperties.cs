@@ -221,7 +221,7 @@ namespace Ixtelin.Synpase3.StarlightEffectProperties
                             if (leds.Count() > 0)
                             {
                                 //Mouse Pad workaround
-                                if (objTempRegion.Cells.Where(p => (p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == (Contract.Common.DeviceType.MousePad))).Count() == 0)
+                                if (objTempRegion.Cells.Where(p => (p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == ((uint)DeviceType.Mousepad))).Count() == 0)
                                 {
                                     objTempRegion.Cells.Add(objDevice, new List<DeviceCell>());
                                 }

@@ -27,7 +27,7 @@ namespace Ixtelin.Synpase3.ReactiveEffectProperties
             // New effects start with a one-second duration, while both colours start as the
             // default Color with all channels zero, which makes them blank when the regions are
             // built.
-            objEffectDuration = EffectDuration.OneSecond;
+            objEffectDuration = EffectDuration.Short;
         }
 
         /// <summary>
@@ -236,11 +236,11 @@ namespace Ixtelin.Synpase3.ReactiveEffectProperties
                             // Compare checks only the two colours and the duration, so every LED
                             // on this device with matching settings joins the region, whichever
                             // LED stood for the group.
-                            var objCurrentEffectLEDs = objSingleDevice.LEDs.FindAll(p => typeof(ReactiveEffectProperties) == p.AssignedEffect.GetType() && p.AssignedEffect.Compare(objDistinctEffect.AssignedEffect, false)).ToList();
+                            var objCurrentEffectLEDs = objSingleDevice.LEDs.FindAll(p => typeof(ReactiveEffectProperties) == p.AssignedEffect.GetType() && ((ReactiveEffectProperties)p.AssignedEffect).Compare(objDistinctEffect.AssignedEffect, false)).ToList();
                             if (objCurrentEffectLEDs.Count() > 0)
                             {
                                 // Create key value pair if the device is not present in region dictionary.
-                                if (objEffectRegion.Cells.Where(p => p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == ((uint)LedGroup.Logo)).Count() == 0)
+                                if (objEffectRegion.Cells.Where(p => p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == ((uint)DeviceType.ChromaAddressableDevice)).Count() == 0)
                                 {
                                     // A fresh Device instance is built for each device and each
                                     // region, so the key is added here before AddCell places the

@@ -210,7 +210,7 @@ namespace Welbevia.Macros.Common.UserControls
             loopIcon.SetValue(Grid.ColumnProperty, 0);
             mainGrid.Children.Add(loopIcon);
 
-            DotIcon dotIcon = new DotIcon();
+            DotsIcon dotIcon = new DotsIcon();
             dotIcon.HorizontalAlignment = HorizontalAlignment.Left;
             dotIcon.SetValue(Grid.ColumnProperty, 1);
             mainGrid.Children.Add(dotIcon);

@@ -10,6 +10,7 @@ using Welbevia.Macros.Common.Clients;
 using Welbevia.Macros.Common.Log;
 using Welbevia.Macros.Common.TranslationHelper;
 using Welbevia.Macros.Common.Utilities;
+using AccountsClient = Ixtelin.Welbevia.Common.AccountsClient;
 
 namespace Welbevia.Macros.Plugins.Main
 {
@@ -55,7 +56,7 @@ namespace Welbevia.Macros.Plugins.Main
         private void PreInitializeComponent()
         {
             logger = new MacrosLog();
-            var accClient = AccountsClient.GetInstance();
+            var accClient = AccountsClient.Instance();
             InternalEvents.OnLanguageChangedEvent += InternalEvents_OnLanguageChangedEvent;
             UiCentralClient.GetInstance().ReadCurrentLanguage();
         }
@@ -84,36 +85,35 @@ namespace Welbevia.Macros.Plugins.Main
             {
                 switch (language)
                 {
-                    case Languages.ChineseSimplified:
+                    case Languages.zh_chinese_simplified:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("zh-CHS");
                         break;
-                    case Languages.ChineseTraditional:
+                    case Languages.zh_chinese_traditional:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("zh-CHT");
                         break;
-                    case Languages.French:
+                    case Languages.fr_french:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("fr-FR");
                         break;
-                    case Languages.German:
+                    case Languages.de_Deutsch:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("de-DE");
                         break;
-                    case Languages.Japanese:
+                    case Languages.ja_japanese:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("ja-JP");
                         break;
-                    case Languages.Korean:
+                    case Languages.ko_korean:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("ko-KR");
                         break;
-                    case Languages.PortuguesePortugal:
+                    case Languages.pt_brazil:
                         // PortuguesePortugal maps to the pt-BR culture here; changing it changes
                         // which resource set is loaded for that choice.
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("pt-BR");
                         break;
-                    case Languages.Russian:
+                    case Languages.ru_russian:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("ru-RU");
                         break;
-                    case Languages.Spanish:
+                    case Languages.es_espanol:
                         TranslationManager.Instance.CurrentLanguage = new System.Globalization.CultureInfo("es-ES");
                         break;
-                    case Languages.System:
                     case Languages.English:
                     default:
                         // System and any unlisted value fall back to en-US, so a new enum member

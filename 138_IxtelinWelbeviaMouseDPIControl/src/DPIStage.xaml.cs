@@ -1,7 +1,6 @@
 using Contract.DPIStagesLib;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Model;
-using Ixtelin.Welbevia.MouseDPI;
 using System;
 using System.ComponentModel;
 using System.Linq;

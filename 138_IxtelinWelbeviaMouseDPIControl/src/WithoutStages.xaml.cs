@@ -269,7 +269,7 @@ namespace Ixtelin.Welbevia.MouseDPIControl
         /// </summary>
         private void SetStagesDPI()
         {
-            DPIStages objStages = objStagesClient.GetByDeviceHandle(GetSetDevice.Handle);
+            Contract.DPIStagesLib.DPIStages objStages = objStagesClient.GetByDeviceHandle(GetSetDevice.Handle);
             if (objStages.Active != -1)
             {
                 objStages.Profile = GetSetProfile;

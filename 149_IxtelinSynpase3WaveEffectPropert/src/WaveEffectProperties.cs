@@ -641,8 +641,8 @@ namespace Ixtelin.Synpase3.WaveEffectProperties
             // When the XML omits them, a file-loaded default starts with an empty pattern,
             // press-to-start, release-to-stop and one cycle.
             Pattern = new RzPatternItem();
-            PlayBackStart = EffectPlaybackStart.OnPress;
-            PlayBackEnd = EffectPlaybackEnd.UntilInputIsReleased;
+            PlayBackStart = EffectPlaybackStart.OnKeyPress;
+            PlayBackEnd = EffectPlaybackEnd.OnKeyPress;
             Cycle = 1;
         }
 

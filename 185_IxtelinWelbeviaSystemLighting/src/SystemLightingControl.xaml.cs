@@ -15,7 +15,6 @@ using Contract.LedPowerSettingsLib;
 using Contract.System.LightingLib;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Logging;
-using Keyboard = Ixtelin.Welbevia.Common.Keyboard;
 using Point = System.Windows.Point;
 using Application = System.Windows.Application;
 using System.Security.AccessControl;

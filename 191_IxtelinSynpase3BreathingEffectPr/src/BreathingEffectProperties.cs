@@ -65,9 +65,9 @@ namespace Ixtelin.Synpase3.BreathingEffectProperties
             // Both colours stay at the default Color, whose alpha is 0, so until they are set
             // GetRegions sends them as blank.
             this.isRandom = false;
-            this.objPlayBackStart = EffectPlaybackStart.App_Startup;
+            this.objPlayBackStart = EffectPlaybackStart.Auto;
             this.objPlayBackEnd = EffectPlaybackEnd.Never;
-            this.objEffectDuration = EffectDuration.MED;
+            this.objEffectDuration = EffectDuration.Medium;
             // Cycle only counts while PlayBackEnd is not Never. In GetRegions a "never" end always
             // sends uint.MaxValue instead.
             this.cycle = 1;
@@ -396,7 +396,7 @@ namespace Ixtelin.Synpase3.BreathingEffectProperties
                                 // A cell list is added only when no key has the same Product_ID
                                 // with keyboard type. Keys are Device objects, so a new Device for
                                 // the same product and type is not added twice through this check.
-                                if (r.Cells.Where(p => p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == (uint)RzDeviceType.DEVICE_TYPE_KEYBOARD).Count() == 0)
+                                if (r.Cells.Where(p => p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == (uint)DeviceType.Keyboard).Count() == 0)
                                 {
                                     r.Cells.Add(objDevice, new List<DeviceCell>());
                                 }

@@ -3,7 +3,6 @@ namespace Ixtelin.Welbevia.ViewModel
     using Model;
     using System.Collections.ObjectModel;
     using ViewModelCommon;
-    using DynamicTabMenu;
 
     /// <summary>
     /// Exposes the plugin list and the current pick to bound controls; each setter raises a change

@@ -43,7 +43,7 @@ namespace Ixtelin.Welbevia.Common
                 {
                     return await response.GetItemAsync<T>().ConfigureAwait(false);
                 }
-                RzLogger.WriteLine("HttpConnectionHelper GET " + url, response.StatusCode.ToString());
+                await LogFailureAsync("GET " + url, response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -62,7 +62,7 @@ namespace Ixtelin.Welbevia.Common
                 {
                     return await response.GetItemAsync<T>().ConfigureAwait(false);
                 }
-                RzLogger.WriteLine("HttpConnectionHelper GET " + url, response.StatusCode.ToString());
+                await LogFailureAsync("GET " + url, response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -82,7 +82,7 @@ namespace Ixtelin.Welbevia.Common
                 HttpResponseMessage response = await SendRequestAsync(method, url, body).ConfigureAwait(false);
                 if (!response.IsSuccessStatusCode)
                 {
-                    RzLogger.WriteLine("HttpConnectionHelper " + method + " " + url, response.StatusCode.ToString());
+                    await LogFailureAsync(method + " " + url, response).ConfigureAwait(false);
                     return false;
                 }
                 string text = response.Content == null ? string.Empty : await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -105,7 +105,7 @@ namespace Ixtelin.Welbevia.Common
                 {
                     return await response.GetItemAsync<T>().ConfigureAwait(false);
                 }
-                RzLogger.WriteLine("HttpConnectionHelper " + method + " " + url, response.StatusCode.ToString());
+                await LogFailureAsync(method + " " + url, response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -124,7 +124,7 @@ namespace Ixtelin.Welbevia.Common
                 {
                     return await response.GetItemAsync<T>().ConfigureAwait(false);
                 }
-                RzLogger.WriteLine("HttpConnectionHelper " + method + " " + url, response.StatusCode.ToString());
+                await LogFailureAsync(method + " " + url, response).ConfigureAwait(false);
             }
             catch (Exception e)
             {
@@ -140,6 +140,21 @@ namespace Ixtelin.Welbevia.Common
         public static T RunSync<T>(Func<Task<T>> call)
         {
             return Task.Run(call).GetAwaiter().GetResult();
+        }
+
+        /// <summary>Logs a call the service refused, with the status and the service's message.</summary>
+        private static async Task LogFailureAsync(string call, HttpResponseMessage response)
+        {
+            string text = string.Empty;
+            try
+            {
+                text = response.Content == null ? string.Empty : await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+            }
+            catch (Exception)
+            {
+                // the status alone is logged
+            }
+            RzLogger.WriteLine("HttpConnectionHelper " + call, (int)response.StatusCode + " " + response.StatusCode + " " + text);
         }
 
         private Task<HttpResponseMessage> SendRequestAsync(HttpMethod method, string url, object body)

@@ -203,7 +203,7 @@ namespace Ixtelin.Synpase3.AudioMeterEffectProperties
                                 // entry with the same Product_ID yet. Devices of any other type
                                 // get Add called on every pass, so a repeat key may throw from
                                 // Add.
-                                if (objRegion.Cells.Where(p => p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == (uint)EffectLib.DeviceType.KEYBOARD).Count() == 0)
+                                if (objRegion.Cells.Where(p => p.Key.Product_ID == objDevice.Product_ID && p.Key.Type == (uint)DeviceType.Keyboard).Count() == 0)
                                     objRegion.Cells.Add(objDevice, new List<DeviceCell>());
                                 foreach (var objLED in ledIndices)
                                 {

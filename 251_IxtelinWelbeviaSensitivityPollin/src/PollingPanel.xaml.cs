@@ -6,13 +6,13 @@ using Contract.Common;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Model;
 using System.Threading.Tasks;
-using Contract.Basic.PollingRate;
+using Feature.Basic.PollingRate;
 using Ixtelin.Welbevia.Logging;
 
 using System;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Contract.Basic.PollingRate;
+using Feature.Basic.PollingRate;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Model;
 

@@ -11,7 +11,7 @@ namespace Ixtelin.Welbevia.MacroKeybindControl
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Media;
-    using Welbevia.Macros.Plugins.IMacroPluginLib;
+    using global::Welbevia.Macros.Plugins.IMacroPluginLib;
 
 
     public partial class KeyBindControl : UserControl
@@ -21,13 +21,13 @@ namespace Ixtelin.Welbevia.MacroKeybindControl
         
         private const int minvalue = 1; // Repetition count default minimum Value
         private const int maxvalue = 99; // Repetition count default Maximum Value
-        public MacroType LocalMacroType = MacroType.PLAYBACK_MACRO;
+        public MacroType LocalMacroType = MacroType.Normal;
 
         private bool setPlayBackEnabelDisable = false;
         public KeyBindControl()
         {
             this.InitializeComponent();
-            this.LocalMacroType = MacroType.PLAYBACK_MACRO;
+            this.LocalMacroType = MacroType.Normal;
             this.Loaded += KeyBindControl_Loaded;
             this.Unloaded += KeyBindControl_Unloaded;
             this.DataContextChanged += KeyBindControl_DataContextChanged;
@@ -63,7 +63,7 @@ namespace Ixtelin.Welbevia.MacroKeybindControl
 
             if (this.DataContext != null && this.DataContext.GetType() == typeof(Keybinds))
             {
-                if (this.LocalMacroType == MacroType.KEYBIND_MACRO)
+                if (this.LocalMacroType == MacroType.Sequence)
                 {
                     ((Keybinds)this.DataContext).MacroModel.PlaybackOptions.Add(new PlaybackOption { Option = Application.Current.TryFindResource("Play_Sequence").ToString(), Id = 4, Key = "Play_Sequence" });
 

@@ -55,7 +55,7 @@ namespace Welbevia.Macros.Plugins.MacroList
             UiServices.SetBusyState();
 
             // Force updates when selection has changed. Must be done this was because we don't know to which property the element is bounded to.
-            _ = MacrosListBox.GetBindingExpression(ListBox.SelectedItemProperty).UpdateSource();
+            MacrosListBox.GetBindingExpression(ListBox.SelectedItemProperty).UpdateSource();
         }
 
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)

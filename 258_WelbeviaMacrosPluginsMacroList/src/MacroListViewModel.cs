@@ -1,4 +1,5 @@
 using Welbevia.Macros.Common.Clients;
+using MacroClient = Ixtelin.Welbevia.Common.MacroClient;
 using Welbevia.Macros.Common.Log;
 using Welbevia.Macros.Common.MVVM;
 using Welbevia.Macros.Common.Utilities;
@@ -355,7 +356,7 @@ namespace Welbevia.Macros.Plugins.MacroList
 
                     foreach (Contract.MappingsLib.Mapping mapping in mappings.MappingList)
                     {
-                        if (!mapping.IsDefault && mapping.MappingGroup == Contract.MappingsLib.MappingGroup.MACROS
+                        if (!mapping.IsDefault && mapping.MappingGroup == Contract.MappingsLib.MappingGroup.Macro
                             && (mapping.MacroGroup.Id == macro.Guid))
                         {
                             targetMappings.MappingList.Add(mapping);
@@ -394,7 +395,7 @@ namespace Welbevia.Macros.Plugins.MacroList
 
                         foreach (Contract.MappingsLib.Mapping mapping in keymapping.MappingList)
                         {
-                            if (!mapping.IsDefault && mapping.MappingGroup == Contract.MappingsLib.MappingGroup.MACROS
+                            if (!mapping.IsDefault && mapping.MappingGroup == Contract.MappingsLib.MappingGroup.Macro
                                 && (mapping.MacroGroup.Id == macro.Guid))
                             {
                                 targetKeymapping.MappingList.Add(mapping);
@@ -463,21 +464,21 @@ namespace Welbevia.Macros.Plugins.MacroList
                         // match.
                         switch (defaultMapping.InputType)
                         {
-                            case Contract.MappingsLib.InputType.DKM:
+                            case Contract.MappingsLib.InputType.DKMInput:
                                 isFound = (defaultMapping.DKMInput == userMapping.DKMInput);
                                 break;
-                            case Contract.MappingsLib.InputType.MOUSE:
+                            case Contract.MappingsLib.InputType.MouseInput:
                                 isFound = (defaultMapping.MouseInput == userMapping.MouseInput);
                                 break;
-                            case Contract.MappingsLib.InputType.KEYBOARD:
+                            case Contract.MappingsLib.InputType.KeyInput:
                                 isFound = (defaultMapping.KeyInput.HID_Page == userMapping.KeyInput.HID_Page
                                     && defaultMapping.KeyInput.HID_Id == userMapping.KeyInput.HID_Id
                                     && defaultMapping.KeyInput.ExtendedKey == userMapping.KeyInput.ExtendedKey);
                                 break;
-                            case Contract.MappingsLib.InputType.XINPUT:
+                            case Contract.MappingsLib.InputType.ControllerInput:
                                 isFound = (defaultMapping.ControllerInput == userMapping.ControllerInput);
                                 break;
-                            case Contract.MappingsLib.InputType.DPAD:
+                            case Contract.MappingsLib.InputType.DPADInput:
                                 isFound = (defaultMapping.DPADInput == userMapping.DPADInput);
                                 break;
                         }
@@ -533,21 +534,21 @@ namespace Welbevia.Macros.Plugins.MacroList
                             bool isFound = false;
                             switch (defaultMapping.InputType)
                             {
-                                case Contract.MappingsLib.InputType.DKM:
+                                case Contract.MappingsLib.InputType.DKMInput:
                                     isFound = (defaultMapping.DKMInput == keymap.DKMInput);
                                     break;
-                                case Contract.MappingsLib.InputType.MOUSE:
+                                case Contract.MappingsLib.InputType.MouseInput:
                                     isFound = (defaultMapping.MouseInput == keymap.MouseInput);
                                     break;
-                                case Contract.MappingsLib.InputType.KEYBOARD:
+                                case Contract.MappingsLib.InputType.KeyInput:
                                     isFound = (defaultMapping.KeyInput.HID_Page == keymap.KeyInput.HID_Page
                                         && defaultMapping.KeyInput.HID_Id == keymap.KeyInput.HID_Id
                                         && defaultMapping.KeyInput.ExtendedKey == keymap.KeyInput.ExtendedKey);
                                     break;
-                                case Contract.MappingsLib.InputType.XINPUT:
+                                case Contract.MappingsLib.InputType.ControllerInput:
                                     isFound = (defaultMapping.ControllerInput == keymap.ControllerInput);
                                     break;
-                                case Contract.MappingsLib.InputType.DPAD:
+                                case Contract.MappingsLib.InputType.DPADInput:
                                     isFound = (defaultMapping.DPADInput == keymap.DPADInput);
                                     break;
                             }

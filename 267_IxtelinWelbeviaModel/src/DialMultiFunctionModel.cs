@@ -57,7 +57,7 @@ namespace Ixtelin.Welbevia.Model
 
         public AssignmentType AssignmentType { get; set; } = AssignmentType.Mouse;
         
-        public MouseAssignment DialAssignment { get; set; } = MouseAssignment.MouseScrollDown;
+        public MouseAssignment DialAssignment { get; set; } = MouseAssignment.ScrollDown;
     }
 
     public class WindowsShortcutFunctionMappingDetails : IDialMultiFunctionModel
@@ -68,7 +68,7 @@ namespace Ixtelin.Welbevia.Model
 
         public WindowsShortcutGroup GetGroupType() { return new WindowsShortcutGroup(); }
 
-        public MappingGroup MappingGroup { get; set; } = MappingGroup.WindowsShortcut;
+        public MappingGroup MappingGroup { get; set; } = MappingGroup.Win8Shortcuts;
 
         public AssignmentType AssignmentType { get; set; } = AssignmentType.WindowsShortcuts;
 
@@ -249,8 +249,8 @@ namespace Ixtelin.Welbevia.Model
                 new MultiMediaFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF15)).GetStringValue(),
-                    DialFunctionName = (MultimediaAssignment.VolumeMute).ToString(),
-                    DialAssignment = MultimediaAssignment.VolumeMute,
+                    DialFunctionName = (MultimediaAssignment.MuteVolume).ToString(),
+                    DialAssignment = MultimediaAssignment.MuteVolume,
                 }
             };
 
@@ -261,8 +261,8 @@ namespace Ixtelin.Welbevia.Model
                 new MultiMediaFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF13)).GetStringValue(),
-                    DialFunctionName = (MultimediaAssignment.MicMute).ToString(),
-                    DialAssignment = MultimediaAssignment.MicMute,
+                    DialFunctionName = (MultimediaAssignment.MuteMic).ToString(),
+                    DialAssignment = MultimediaAssignment.MuteMic,
                 },
 
                 new MultiMediaFunctionMappingDetails
@@ -314,22 +314,22 @@ namespace Ixtelin.Welbevia.Model
                 new MouseFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF13)).GetStringValue(),
-                    DialFunctionName = (MouseAssignment.MouseScrollLeft).ToString(),
-                    DialAssignment = MouseAssignment.MouseScrollLeft,
+                    DialFunctionName = (MouseAssignment.ScrollLeft).ToString(),
+                    DialAssignment = MouseAssignment.ScrollLeft,
                 },
 
                 new MouseFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF14)).GetStringValue(),
-                    DialFunctionName = (MouseAssignment.MouseScrollDown).ToString(),
-                    DialAssignment = MouseAssignment.MouseScrollDown,
+                    DialFunctionName = (MouseAssignment.ScrollDown).ToString(),
+                    DialAssignment = MouseAssignment.ScrollDown,
                 },
 
                 new MouseFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF15)).GetStringValue(),
-                    DialFunctionName = (MouseAssignment.MouseScrollRight).ToString(),
-                    DialAssignment = MouseAssignment.MouseScrollRight,
+                    DialFunctionName = (MouseAssignment.ScrollRight).ToString(),
+                    DialAssignment = MouseAssignment.ScrollRight,
                 }
             };
             
@@ -340,22 +340,22 @@ namespace Ixtelin.Welbevia.Model
                 new MouseFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF13)).GetStringValue(),
-                    DialFunctionName = (MouseAssignment.MouseHscrollleft).ToString(),
-                    DialAssignment = MouseAssignment.MouseHscrollleft,
+                    DialFunctionName = (MouseAssignment.ScrollLeft).ToString(),
+                    DialAssignment = MouseAssignment.ScrollLeft,
                 },
 
                 new MouseFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF14)).GetStringValue(),
-                    DialFunctionName = (MouseAssignment.MouseScrollDown).ToString(),
-                    DialAssignment = MouseAssignment.MouseScrollDown,
+                    DialFunctionName = (MouseAssignment.ScrollDown).ToString(),
+                    DialAssignment = MouseAssignment.ScrollDown,
                 },
 
                 new MouseFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF15)).GetStringValue(),
-                    DialFunctionName = (MouseAssignment.MouseHscrollright).ToString(),
-                    DialAssignment = MouseAssignment.MouseHscrollright,
+                    DialFunctionName = (MouseAssignment.ScrollRight).ToString(),
+                    DialAssignment = MouseAssignment.ScrollRight,
                 }
             };
           
@@ -366,8 +366,8 @@ namespace Ixtelin.Welbevia.Model
                 new WindowsShortcutFunctionMappingDetails
                 {
                     DialFunctionKey = ((ButtonKeyType.KeyF14)).GetStringValue(),
-                    DialFunctionName = (WindowsShortcutAssignment.ChangeApplicationWindow).ToString(),
-                    DialAssignment = WindowsShortcutAssignment.ChangeApplicationWindow,
+                    DialFunctionName = (WindowsShortcutAssignment.SwitchApps).ToString(),
+                    DialAssignment = WindowsShortcutAssignment.SwitchApps,
                 }
             };
 

@@ -78,12 +78,12 @@ namespace Ixtelin.Welbevia.ButtonAssignment
 
         private void btnNextKeymap_Checked(object sender, RoutedEventArgs e)
         {
-            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.NEXT_KEYMAP;
+            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.Next;
         }
 
         private void btnPrevKeymap_Checked(object sender, RoutedEventArgs e)
         {
-            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.PREV_KEYMAP;
+            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.Previous;
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
         /// </summary>
         private void btnSpecificKeymap_Checked(object sender, RoutedEventArgs e)
         {
-            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.SPECIFIC_KEYMAP;
+            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.KeymapSwitch;
         }
 
         private void cmbKeymaps_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -102,12 +102,12 @@ namespace Ixtelin.Welbevia.ButtonAssignment
 
         private void btnCycleDownKeymap_Checked(object sender, RoutedEventArgs e)
         {
-            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.CYCLE_DOWN_KEYMAP;
+            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.CycleDown;
         }
 
         private void btnCycleUpKeymap_Checked(object sender, RoutedEventArgs e)
         {
-            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.CYCLE_UP_KEYMAP;
+            ((Ixtelin.Welbevia.SwitchKeymapModel.SwitchKeymapModel)this.DataContext).KeymapAssignmentTypeProp = KeymapAssignmentType.CycleUp;
         }
     }
 }

@@ -15,7 +15,6 @@ using System.Windows.Interop;
 using Contract.Common;
 using System.Windows.Threading;
 using Contract.LightingEffectsLib;
-using Ixtelin.Welbevia.DynamicTabMenu;
 using Ixtelin.Welbevia.Model;
 using Ixtelin.Welbevia.DynamicTabMenuControl;
 using Ixtelin.Welbevia.ViewModel;

@@ -1,15 +1,8 @@
-using DevicesControl.Interfaces;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Configurator.Plugins;
-using Ixtelin.Welbevia.ConfiguratorWindow.TabMenu;
-using Ixtelin.Welbevia.DynamicTabMenu;
 using Ixtelin.Welbevia.DynamicTabMenuControl;
-using Ixtelin.Welbevia.DynamicTabMenuControlModel;
-using Ixtelin.Welbevia.DynamicTabMenuModel;
-using Ixtelin.Welbevia.DynamicTabMenuModel.GenericModel;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Model;
-using Ixtelin.Welbevia.SettingsModel;
 using Ixtelin.Welbevia.SettingWindow;
 using Ixtelin.Welbevia.ViewModel;
 using System;

@@ -1,25 +1,10 @@
-using AccountManagerClient;
-using AccountManagerCommon;
 using Contract.Common;
-using Ixtelin.Welbevia.Authentication;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Configurator;
 using Ixtelin.Welbevia.Configurator.Plugins;
-using Ixtelin.Welbevia.CoreFunctionality.CustomizeServices;
-using Ixtelin.Welbevia.DeviceService.Command;
-using Ixtelin.Welbevia.DynamicTabMenu;
 using Ixtelin.Welbevia.DynamicTabMenuControl;
-using Ixtelin.Welbevia.DynamicTabMenuViewModel;
-using Ixtelin.Welbevia.Macros.Plugins;
 using Ixtelin.Welbevia.Model;
-using Ixtelin.Welbevia.SettingsModel;
-using Ixtelin.Welbevia.SettingsModel.DOTA2;
-using Ixtelin.Welbevia.SettingsModel.Naga;
-using Ixtelin.Welbevia.SettingsModel.Noluar;
-using Ixtelin.Welbevia.SettingsModel.PowerSwitch;
 using Ixtelin.Welbevia.SettingsViewModel;
-using Ixtelin.Welbevia.SlideInMenuModel;
-using Ixtelin.Welbevia.SlideInMenuViewModel;
 using Ixtelin.Welbevia.ViewModelCommon;
 using System;
 using System.Collections;
@@ -33,7 +18,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using Welbevia.Macros.Common.Utilities;
-using Config;
 namespace Ixtelin.Welbevia
 {
     /// <summary>

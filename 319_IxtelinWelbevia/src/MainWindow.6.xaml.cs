@@ -4,7 +4,6 @@ using Microsoft.Win32;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Configurator;
 using Ixtelin.Welbevia.Configurator.Plugins;
-using Ixtelin.Welbevia.DynamicTabMenu;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Model;
 using Ixtelin.Welbevia.ViewModel;

@@ -4,7 +4,6 @@ namespace Ixtelin.Welbevia.Dashboard
     using Ixtelin.Welbevia.Logging;
     using Ixtelin.Welbevia.Model;
     using Ixtelin.Welbevia.ViewModel;
-    using Ixtelin.Welbevia.Tabmenu;
     using System;
     using System.Collections.Generic;
     using System.Linq;

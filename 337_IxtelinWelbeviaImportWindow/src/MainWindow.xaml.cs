@@ -28,6 +28,7 @@ namespace Ixtelin.Welbevia.ImportWindow
     using System.Windows.Input;
     using Keymapping = Contract.KeymappingsLib.Keymapping;
     using Mapping = Contract.MappingsLib.Mapping;
+    using InputType = Contract.MappingsLib.InputType;
 
     #endregion
 
@@ -458,7 +459,7 @@ namespace Ixtelin.Welbevia.ImportWindow
                 {
                     foreach (Mapping mapping in profileMappings.MappingList)
                     {
-                        if ((mapping.MappingGroup == MappingGroup.LaunchProgram))
+                        if ((mapping.MappingGroup == MappingGroup.Launch))
                         {
                             profile.HasInvalidMappings = true;
                             break;
@@ -495,19 +496,19 @@ namespace Ixtelin.Welbevia.ImportWindow
                         {
                             switch (mapping.InputType)
                             {
-                                case InputType.DKM:
+                                case InputType.DKMInput:
                                     mapping.DKMInput.ToString();
                                     break;
 
-                                case InputType.Mouse:
+                                case InputType.MouseInput:
                                     mapping.MouseInput.ToString();
                                     break;
 
-                                case InputType.Key:
+                                case InputType.KeyInput:
                                     mapping.KeyInput.ToString();
                                     break;
 
-                                case InputType.Controller:
+                                case InputType.ControllerInput:
                                     mapping.ControllerInput.ToString();
                                     break;
                             }
@@ -543,7 +544,7 @@ namespace Ixtelin.Welbevia.ImportWindow
                     {
                         foreach (Mapping mapping in keymapping.MappingList)
                         {
-                            if ((mapping.MappingGroup == MappingGroup.LaunchProgram))
+                            if ((mapping.MappingGroup == MappingGroup.Launch))
                             {
                                 profile.HasInvalidMappings = true;
                                 break;
@@ -578,19 +579,19 @@ namespace Ixtelin.Welbevia.ImportWindow
                             {
                                 switch (mapping.InputType)
                                 {
-                                    case InputType.DKM:
+                                    case InputType.DKMInput:
                                         mapping.DKMInput.ToString();
                                         break;
 
-                                    case InputType.Mouse:
+                                    case InputType.MouseInput:
                                         mapping.MouseInput.ToString();
                                         break;
 
-                                    case InputType.Key:
+                                    case InputType.KeyInput:
                                         mapping.KeyInput.ToString();
                                         break;
 
-                                    case InputType.Controller:
+                                    case InputType.ControllerInput:
                                         mapping.ControllerInput.ToString();
                                         break;
                                 }
@@ -1329,19 +1330,19 @@ namespace Ixtelin.Welbevia.ImportWindow
                                 {
                                     switch (mapping.InputType)
                                     {
-                                        case InputType.DKM:
+                                        case InputType.DKMInput:
                                             mapping.DKMInput.ToString();
                                             break;
 
-                                        case InputType.Mouse:
+                                        case InputType.MouseInput:
                                             mapping.MouseInput.ToString();
                                             break;
 
-                                        case InputType.Key:
+                                        case InputType.KeyInput:
                                             mapping.KeyInput.ToString();
                                             break;
 
-                                        case InputType.Controller:
+                                        case InputType.ControllerInput:
                                             mapping.ControllerInput.ToString();
                                             break;
                                     }
@@ -1385,19 +1386,19 @@ namespace Ixtelin.Welbevia.ImportWindow
                                     {
                                         switch (mapping.InputType)
                                         {
-                                            case InputType.DKM:
+                                            case InputType.DKMInput:
                                                 mapping.DKMInput.ToString();
                                                 break;
 
-                                            case InputType.Mouse:
+                                            case InputType.MouseInput:
                                                 mapping.MouseInput.ToString();
                                                 break;
 
-                                            case InputType.Key:
+                                            case InputType.KeyInput:
                                                 mapping.KeyInput.ToString();
                                                 break;
 
-                                            case InputType.Controller:
+                                            case InputType.ControllerInput:
                                                 mapping.ControllerInput.ToString();
                                                 break;
                                         }

@@ -188,7 +188,7 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                 && objDevice.Product_ID != 106
                 && objDevice.Product_ID != 107)
             {
-                Surface customSurface = new Surface() { Id = Guid.NewGuid(), IsCalibrated = false, SurfaceID = SurfaceID.None };
+                Surface customSurface = new Surface() { Id = Guid.NewGuid(), IsCalibrated = false, SurfaceID = SurfaceID.Custom };
                 surfaceCollection.Add(customSurface);
                 matcollection.Add(new ZalriNo()
                 {
@@ -196,7 +196,7 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                     LanguageKey = "customMAT",
                     MatImage = "pack://application:,,,/Ixtelin.Welbevia.CommonResources;component/Images/IxtelinMats/default-mat.png",
                     MatType = MatType.Custom.ToString(),
-                    MatNameID = SurfaceID.None.ToString(),
+                    MatNameID = SurfaceID.Custom.ToString(),
                     MatID = customSurface.Id
                 });
             }
@@ -321,9 +321,9 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                         // second COMPLETE in a row is treated as a failure. On that failure the
                         // surface just added is removed, unless this is a recalibration of an
                         // existing surface.
-                        if (Status == CalibrationStatus.COMPLETE)
+                        if (Status == CalibrationStatus.Started)
                         {
-                            if (previousstatus == CalibrationStatus.COMPLETE)
+                            if (previousstatus == CalibrationStatus.Started)
                             {
                                 btnClose.IsEnabled = true;
                                 previousstatus = Status;
@@ -344,7 +344,7 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                         }
 
 
-                        else if ((int)previousstatus == -1 && Status == CalibrationStatus.MOTION_OUT_OF_RANGE)
+                        else if ((int)previousstatus == -1 && Status == CalibrationStatus.Halted)
                         {
                             btnClose.IsEnabled = true;
                             previousstatus = Status;
@@ -355,19 +355,19 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                             }
                             ShowCalibrationFailed();
                         }
-                        else if ((int)previousstatus == -1 && (Status == CalibrationStatus.CALIBRATING || Status == CalibrationStatus.MOTION_OVERSPEED))
+                        else if ((int)previousstatus == -1 && (Status == CalibrationStatus.NormalSpeed || Status == CalibrationStatus.OverSpeed))
                         {
                             previousstatus = Status;
                             Start();
                         }
 
-                        else if ((previousstatus == CalibrationStatus.COMPLETE || previousstatus == CalibrationStatus.CALIBRATING || previousstatus == CalibrationStatus.MOTION_OVERSPEED) && Status == CalibrationStatus.MOTION_OUT_OF_RANGE)
+                        else if ((previousstatus == CalibrationStatus.Started || previousstatus == CalibrationStatus.NormalSpeed || previousstatus == CalibrationStatus.OverSpeed) && Status == CalibrationStatus.Halted)
                         {
                             btnClose.IsEnabled = true;
                             previousstatus = Status;
                             ShowCompletionWindow();
                         }
-                        else if ((previousstatus == CalibrationStatus.COMPLETE || previousstatus == CalibrationStatus.CALIBRATING || previousstatus == CalibrationStatus.MOTION_OVERSPEED) && (int)Status == -1)
+                        else if ((previousstatus == CalibrationStatus.Started || previousstatus == CalibrationStatus.NormalSpeed || previousstatus == CalibrationStatus.OverSpeed) && (int)Status == -1)
                         {
                             btnClose.IsEnabled = true;
                             previousstatus = Status;
@@ -378,7 +378,7 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                             }
                             ShowCalibrationFailed();
                         }
-                        else if (Status == CalibrationStatus.UNCOMPLETE)
+                        else if (Status == CalibrationStatus.Reset)
                         {
                             btnClose.IsEnabled = true;
                             previousstatus = Status;
@@ -389,19 +389,19 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                                 SelectDefault();
                             }
                         }
-                        else if (Status == CalibrationStatus.MOTION_OVERSPEED)
+                        else if (Status == CalibrationStatus.OverSpeed)
                         {
                             previousstatus = Status;
                             messageOverspeed.IsOpen = true;
                             Mouse.OverrideCursor = Cursors.None;
                         }
-                        else if (previousstatus == CalibrationStatus.MOTION_OVERSPEED && Status == CalibrationStatus.CALIBRATING)
+                        else if (previousstatus == CalibrationStatus.OverSpeed && Status == CalibrationStatus.NormalSpeed)
                         {
                             previousstatus = Status;
                             messageOverspeed.IsOpen = false;
                             Mouse.OverrideCursor = Cursors.None;
                         }
-                        else if (Status == CalibrationStatus.NONE)
+                        else if (Status == CalibrationStatus.Stopped)
                         {
                             previousstatus = Status;
                             if (isRecalibrationCall == false)
@@ -1148,7 +1148,7 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
             // before calling Start, so a later COMPLETE event is handled as a repeat.
             if ((MatStack.Children[0] as StackPanel).Name == "IxtelinLeftClickStack" && objDevice.Product_ID == 90)
             {
-                previousstatus = CalibrationStatus.COMPLETE;
+                previousstatus = CalibrationStatus.Started;
                 Start();
             }
         }

@@ -19,6 +19,8 @@ using System.Windows;
 
 namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
 {
+    using EffectPropertiesBase = Ixtelin.Welbevia.EffectPropertiesBase.EffectPropertiesBase;
+
     /// <summary>
     /// This static class holds utilities used by modules which involve Chroma Effects as well as the Chroma Studio module.
     /// </summary>
@@ -178,7 +180,7 @@ namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
             XmlSerializer objReaderSerializer;
             switch (objType)
             {
-                case EffectType.STATIC:
+                case EffectType.Static:
                     objReaderSerializer = new XmlSerializer(typeof(StaticEffectProperties));
                     // The file name is appended with a leading backslash, so the settings path is
                     // expected without a trailing separator.
@@ -187,28 +189,28 @@ namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
                     objPropS = new StaticEffectProperties();
                     propRes = (StaticEffectProperties)objReaderSerializer.Deserialize(objReader);
                     break;
-                case EffectType.BREATHING:
+                case EffectType.Breathing:
                     objReaderSerializer = new XmlSerializer(typeof(BreathingEffectProperties));
                     objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Breathing_Default.xml");
                     BreathingEffectProperties objPropB;
                     objPropB = new BreathingEffectProperties();
                     propRes = (BreathingEffectProperties)objReaderSerializer.Deserialize(objReader);
                     break;
-                case EffectType.FIRE:
+                case EffectType.Fire:
                     objReaderSerializer = new XmlSerializer(typeof(FireEffectProperties));
                     objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Fire_Default.xml");
                     FireEffectProperties objPropF;
                     objPropF = new FireEffectProperties();
                     propRes = (FireEffectProperties)objReaderSerializer.Deserialize(objReader);
                     break;
-                case EffectType.REACTIVE:
+                case EffectType.Reactive:
                     objReaderSerializer = new XmlSerializer(typeof(ReactiveEffectProperties));
                     objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Reactive_Default.xml");
                     ReactiveEffectProperties objPropRE;
                     objPropRE = new ReactiveEffectProperties();
                     propRes = (ReactiveEffectProperties)objReaderSerializer.Deserialize(objReader);
                     break;
-                case EffectType.RIPPLE:
+                case EffectType.Ripple:
                     // Ripple, starlight and wave defaults are stored in a separate serializable
                     // form. They are read into that form first. MappingOnRefresh then copies them
                     // onto a new live settings object, and that object is returned.
@@ -221,14 +223,14 @@ namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
                     objPropR.MappingOnRefresh(objSerializableR);
                     propRes = objPropR;
                     break;
-                case EffectType.SPECTRUM:
+                case EffectType.Spectrum:
                     objReaderSerializer = new XmlSerializer(typeof(SpectrumEffectProperties));
                     objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Spectrum_Default.xml");
                     SpectrumEffectProperties objPropSp;
                     objPropSp = new SpectrumEffectProperties();
                     propRes = (SpectrumEffectProperties)objReaderSerializer.Deserialize(objReader);
                     break;
-                case EffectType.STARLIGHT:
+                case EffectType.Starlight:
                     objReaderSerializer = new XmlSerializer(typeof(StarlightEffectProperties_Serializable));
                     objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Starlight_Default.xml");
                     StarlightEffectProperties_Serializable objSerializableS;
@@ -238,7 +240,7 @@ namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
                     objPropSt.MappingOnRefresh(objSerializableS);
                     propRes = objPropSt;
                     break;
-                case EffectType.AUDIOMETER:
+                case EffectType.AudioMeter:
                     objReaderSerializer = new XmlSerializer(typeof(AudioMeterEffectProperties_Serializable));
                     objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Starlight_Default.xml");
                     StarlightEffectProperties_Serializable objSerializableA;
@@ -248,7 +250,7 @@ namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
                     objPropA.MappingOnRefresh(objSerializableA);
                     propRes = objPropA;
                     break;
-                case EffectType.WAVE:
+                case EffectType.Wave:
                     objReaderSerializer = new XmlSerializer(typeof(WaveEffectPoperties_Serializable));
                     objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Wave_Default.xml");
                     WaveEffectPoperties_Serializable objSerializable;
@@ -276,31 +278,31 @@ namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
             List<DeviceLED> listLEDResult = new List<DeviceLED>();
             switch (objType)
             {
-                case EffectType.STATIC:
+                case EffectType.Static:
                     listLEDResult = listLED.Distinct(new StaticEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.BREATHING:
+                case EffectType.Breathing:
                     listLEDResult = listLED.Distinct(new BreathingEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.FIRE:
+                case EffectType.Fire:
                     listLEDResult = listLED.Distinct(new FireEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.REACTIVE:
+                case EffectType.Reactive:
                     listLEDResult = listLED.Distinct(new ReactiveEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.RIPPLE:
+                case EffectType.Ripple:
                     listLEDResult = listLED.Distinct(new RippleEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.SPECTRUM:
+                case EffectType.Spectrum:
                     listLEDResult = listLED.Distinct(new SpectrumEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.STARLIGHT:
+                case EffectType.Starlight:
                     listLEDResult = listLED.Distinct(new StarlightEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.AUDIOMETER:
+                case EffectType.AudioMeter:
                     listLEDResult = listLED.Distinct(new AudioMeterEffectPropertiesComparer()).ToList();
                     break;
-                case EffectType.WAVE:
+                case EffectType.Wave:
                     listLEDResult = listLED.Distinct(new WaveEffectPropertiesComparer()).ToList();
                     break;
             }

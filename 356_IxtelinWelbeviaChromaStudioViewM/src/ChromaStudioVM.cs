@@ -191,7 +191,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             // "spectrum" is mapped directly because its enum name is compared
                             // separately. Other names are upper-cased on the first letter and
                             // parsed case-insensitively, so "breathing" becomes BREATHING.
-                            tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.SPECTRUM : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
+                            tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.Spectrum : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
                             tt.UniqueEffectString = tt.EffectType.ToString();
 
                             tt.EffectName = UtilityFunctions.GetLocalizedValue(tt.EffectType);
@@ -418,14 +418,14 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
         /// </summary>
         private bool IsValidEffect(string effect)
         {
-            if ((effect.ToLower() == EffectType.BREATHING.ToString().ToLower()) || 
-                 (effect.ToLower() == EffectType.STATIC.ToString().ToLower()) ||
-                 (effect.ToLower() == EffectType.NONE.ToString().ToLower()) ||
-                  (effect.ToLower() == EffectType.REACTIVE.ToString().ToLower()) ||
-                 (effect.ToLower() == EffectType.RIPPLE.ToString().ToLower()) ||
-                 (effect.ToLower() == EffectType.SPECTRUM.ToString().ToLower()) ||
-                 (effect.ToLower() == EffectType.STARLIGHT.ToString().ToLower()) ||
-                 (effect.ToLower() == EffectType.WAVE.ToString().ToLower()))
+            if ((effect.ToLower() == EffectType.Breathing.ToString().ToLower()) || 
+                 (effect.ToLower() == EffectType.Static.ToString().ToLower()) ||
+                 (effect.ToLower() == EffectType.None.ToString().ToLower()) ||
+                  (effect.ToLower() == EffectType.Reactive.ToString().ToLower()) ||
+                 (effect.ToLower() == EffectType.Ripple.ToString().ToLower()) ||
+                 (effect.ToLower() == EffectType.Spectrum.ToString().ToLower()) ||
+                 (effect.ToLower() == EffectType.Starlight.ToString().ToLower()) ||
+                 (effect.ToLower() == EffectType.Wave.ToString().ToLower()))
                 
             {
                 return true;
@@ -678,7 +678,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             LightingEffectsModel.LightingEffects effect = new LightingEffectsModel.LightingEffects();
                             effect.EffectName = effect_item.Effect == "spectrum" ? "Spectrum Cycling" : UtilityFunctions.UppercaseFirst(effect_item.Effect);
 
-                            effect.EffectType = (EffectType)(effect.EffectName == "Spectrum Cycling" ? EffectType.SPECTRUM : Enum.Parse(typeof(EffectType),  UtilityFunctions.UppercaseFirst(effect.EffectName), true));
+                            effect.EffectType = (EffectType)(effect.EffectName == "Spectrum Cycling" ? EffectType.Spectrum : Enum.Parse(typeof(EffectType),  UtilityFunctions.UppercaseFirst(effect.EffectName), true));
 
                             // Version 1 pacs stored "0" for an unnamed layer, and empty or null
                             // names are also treated as unnamed. All of these get the localized
@@ -793,7 +793,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                         // chosen after that.
                         effect.EffectName = effect_item.Effect == "spectrum" ? "Spectrum Cycling" : UtilityFunctions.UppercaseFirst(effect_item.Effect);
 
-                        effect.EffectType = (EffectType)(effect.EffectName == "Spectrum Cycling" ? EffectType.SPECTRUM : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.EffectName), true));
+                        effect.EffectType = (EffectType)(effect.EffectName == "Spectrum Cycling" ? EffectType.Spectrum : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.EffectName), true));
 
                         if ((pac.Version < 2 && effect_item.Name == "0") || (effect_item.Name == string.Empty) || (effect_item.Name == null))
                             effect.EffectName = UtilityFunctions.GetLocalizedValue(effect.EffectType);
@@ -895,7 +895,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                     LightingEffectsModel.LightingEffects effect = new LightingEffectsModel.LightingEffects();
                     effect.EffectName = effect_item.Effect == "spectrum" ? "Spectrum Cycling" : UtilityFunctions.UppercaseFirst(effect_item.Effect);
 
-                    effect.EffectType = (EffectType)(effect.EffectName == "Spectrum Cycling" ? EffectType.SPECTRUM : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.EffectName), true));
+                    effect.EffectType = (EffectType)(effect.EffectName == "Spectrum Cycling" ? EffectType.Spectrum : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.EffectName), true));
 
 
                     if ((item.Version < 2 && effect_item.Name == "0") || (effect_item.Name == string.Empty) || (effect_item.Name == null))
@@ -1032,7 +1032,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                 case EffectPlaybackEnd.Never:
                     return "Never";
 
-                case EffectPlaybackEnd.After1Cycle:
+                case EffectPlaybackEnd.OneCycle:
                     return "after 1 cycle";
 
                 default:
@@ -1101,7 +1101,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             if (effect != null && effect.Effect != "none")
                             {
 
-                                tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.SPECTRUM : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
+                                tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.Spectrum : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
                                 tt.UniqueEffectString = tt.EffectType.ToString();
 
                                 tt.EffectName = UtilityFunctions.GetLocalizedValue(tt.EffectType);
@@ -1319,7 +1319,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             if (effect != null && effect.Effect != "none")
                             {
 
-                                tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.SPECTRUM : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
+                                tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.Spectrum : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
                                 tt.UniqueEffectString = tt.EffectType.ToString();
 
                                 tt.EffectName = UtilityFunctions.GetLocalizedValue(tt.EffectType);
@@ -1621,7 +1621,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             {
                                 effect.Effect = "spectrum";
                             }
-                            tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.SPECTRUM : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
+                            tt.EffectType = (EffectType)(effect.Effect == "spectrum" ? EffectType.Spectrum : Enum.Parse(typeof(EffectType), UtilityFunctions.UppercaseFirst(effect.Effect), true));
                             tt.UniqueEffectString = tt.EffectType.ToString();
                             tt.EffectName = UtilityFunctions.GetLocalizedValue(tt.EffectType);
 

@@ -280,7 +280,7 @@ namespace Ixtelin.Welbevia.Performance
                 FanSpeedSlider.Value = Model.UltrabookFanRpm;
 
             }
-            else if (Model.Mode == PerformanceModeType.Prod)
+            else if (Model.Mode == PerformanceModeType.Productivity)
             {
                 listModes.SelectedItem = itemProductivity;
 
@@ -300,7 +300,7 @@ namespace Ixtelin.Welbevia.Performance
                 FanSpeedSlider.Maximum = 5000;
                 FanSpeedSlider.Value = Model.ProductivityFanRpm;
             }
-            else if (Model.Mode == PerformanceModeType.Game)
+            else if (Model.Mode == PerformanceModeType.Gaming)
             {
                 listModes.SelectedItem = itemGaming;
 
@@ -664,7 +664,7 @@ namespace Ixtelin.Welbevia.Performance
             }
             else if (listBox.SelectedItem == itemProductivity)
             {
-                Model.Mode = PerformanceModeType.Prod;
+                Model.Mode = PerformanceModeType.Productivity;
                 autoRB.IsChecked = Model.ProductivityFanMode == 0 ? false : true;
                 manualRB.IsChecked = stkFanSpeed.IsEnabled = !autoRB.IsChecked.Value;
                 FanSpeedSlider.Style = res["IxtelinSliderForFanProduct"] as Style;
@@ -676,7 +676,7 @@ namespace Ixtelin.Welbevia.Performance
             }
             else if (listBox.SelectedItem == itemGaming)
             {
-                Model.Mode = PerformanceModeType.Game;
+                Model.Mode = PerformanceModeType.Gaming;
                 autoRB.IsChecked = Model.GamingFanMode == 0 ? false : true;
                 manualRB.IsChecked = stkFanSpeed.IsEnabled = !autoRB.IsChecked.Value;
                 FanSpeedSlider.Style = res["IxtelinSliderForFanGame"] as Style;
@@ -688,7 +688,7 @@ namespace Ixtelin.Welbevia.Performance
             }
             else
             {
-                Model.Mode = PerformanceModeType.Balance;
+                Model.Mode = PerformanceModeType.Balanced;
                 autoRB.IsChecked = Model.BalancedFanMode == 0 ? false : true;
                 manualRB.IsChecked = stkFanSpeed.IsEnabled = !autoRB.IsChecked.Value;
                 FanSpeedSlider.Style = res["IxtelinSliderForFanBalanced"] as Style;

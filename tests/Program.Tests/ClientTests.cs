@@ -27,20 +27,106 @@ namespace Program.Tests
         [Fact]
         public void DeviceClient_ReadsTheDevicesTheHostHasConnected()
         {
-            int port = FreePort();
             var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ClientTests-" + Guid.NewGuid().ToString("N"))).FullName;
             try
             {
-                var probe = ClientProbe.InDomain(root, "http://127.0.0.1:" + port);
-
-                var seen = probe.DevicesThroughDeviceClient();
-
-                Assert.Equal("1 Test Blade", seen);
+                var config = ClientConfig(root, "http://127.0.0.1:" + FreePort());
+                var host = InDomain<HostSide>(config, "Host");
+                var client = InDomain<ClientSide>(config, "Client");
+                host.Start("Test Blade");
+                try
+                {
+                    Assert.Equal("1 Test Blade", client.Devices());
+                }
+                finally
+                {
+                    host.Stop();
+                }
             }
             finally
             {
                 Directory.Delete(root, true);
             }
+        }
+
+        [Fact]
+        public void HueClient_PairsWithTheBridgeAndReadsItThroughTheServiceRoutes()
+        {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ClientTests-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                var config = ClientConfig(root, "http://127.0.0.1:" + FreePort());
+                var host = InDomain<HostSide>(config, "Host");
+                var client = InDomain<ClientSide>(config, "Client");
+                host.Start("Test Blade");
+                try
+                {
+                    var bridge = client.HueBridgeBeforeAndAfterDiscover();
+
+                    Assert.Equal("none", bridge.Item1);
+                    Assert.Equal("Simulated Hue bridge: Entertainment area 1 (3)", bridge.Item2);
+                }
+                finally
+                {
+                    host.Stop();
+                }
+            }
+            finally
+            {
+                //DBG Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void EndpointConfig_SendsACentralTaskToTheServicesControllerAction()
+        {
+            var get = new Ixtelin.Welbevia.Network.EndpointConfig("http://127.0.0.1:54235/", "dpi?")
+            {
+                Payload = "taskID=DPI.getByDeviceHandle_6f1c&DeviceHandle=5"
+            };
+            var set = new Ixtelin.Welbevia.Network.EndpointConfig("http://127.0.0.1:54235/", "dpi?")
+            {
+                Payload = "taskID=DPI.set_6f1c"
+            };
+
+            Assert.Equal("http://127.0.0.1:54235/api/dpi/getbydevicehandle?taskID=DPI.getByDeviceHandle_6f1c&handle=5", get.ToUri().ToString());
+            Assert.Equal("http://127.0.0.1:54235/api/dpi/putbyfeature?taskID=DPI.set_6f1c", set.ToUri().ToString());
+        }
+
+        /// <summary>
+        /// This test assembly's config with the appSettings the host and the client read: the
+        /// service address, the SignalR route, the UI log file and the host's runtime folder.
+        /// </summary>
+        private static string ClientConfig(string root, string uri)
+        {
+            var config = Path.Combine(root, "client.config");
+            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
+            doc.Root.Elements("appSettings").Remove();
+            doc.Root.AddFirst(new XElement("appSettings",
+                Setting("uri", uri),
+                Setting("signalr_route", "/signalr"),
+                Setting("log_filepath", Path.Combine(root, "Log", "ui.log")),
+                Setting("runtime_binary_path", Path.Combine(root, "Bin"))));
+            doc.Save(config);
+            return config;
+        }
+
+        /// <summary>
+        /// The host and the client each get an app domain: the host's Web API takes its controllers
+        /// from every assembly loaded in its domain, and the client's (WPF) assembly cannot be
+        /// loaded under Mono.
+        /// </summary>
+        private static T InDomain<T>(string config, string name) where T : MarshalByRefObject
+        {
+            var domain = AppDomain.CreateDomain("ClientTests-" + name + "-" + Guid.NewGuid().ToString("N"), null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
+        }
+
+        private static XElement Setting(string key, string value)
+        {
+            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
         }
 
         private static int FreePort()
@@ -53,66 +139,69 @@ namespace Program.Tests
         }
     }
 
-    /// <summary>
-    /// Runs in an app domain whose appSettings give the client the host's address (uri,
-    /// signalr_route) and a log file, and the host a runtime folder.
-    /// </summary>
-    public class ClientProbe : MarshalByRefObject
+    /// <summary>The host, serving at App.config's uri with one connected device and the simulated Hue bridge.</summary>
+    public class HostSide : MarshalByRefObject
     {
-        private string _uri;
+        private IDisposable _app;
 
-        public static ClientProbe InDomain(string root, string uri)
-        {
-            var config = Path.Combine(root, "client.config");
-            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
-            doc.Root.Elements("appSettings").Remove();
-            doc.Root.AddFirst(new XElement("appSettings",
-                Setting("uri", uri),
-                Setting("signalr_route", "/signalr"),
-                Setting("log_filepath", Path.Combine(root, "Log", "ui.log")),
-                Setting("runtime_binary_path", Path.Combine(root, "Bin"))));
-            doc.Save(config);
-
-            var domain = AppDomain.CreateDomain("ClientTests-" + Path.GetFileName(root), null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            var probe = (ClientProbe)domain.CreateInstanceAndUnwrap(typeof(ClientProbe).Assembly.FullName, typeof(ClientProbe).FullName);
-            probe.SetUri(uri);
-            return probe;
-        }
-
-        public void SetUri(string uri)
-        {
-            _uri = uri;
-        }
-
-        /// <summary>
-        /// The host with one connected device; the client's DeviceCount and GetAll, as
-        /// "count name,name...".
-        /// </summary>
-        public string DevicesThroughDeviceClient()
+        public void Start(string deviceName)
         {
             var container = BootStrapper.Instance.Container;
             container.RegisterPackages(new[]
             {
                 typeof(DeviceDetectionPackage).Assembly,
                 typeof(DeviceControllerPackage).Assembly,
-                typeof(OfflineAccountsPackage).Assembly
+                typeof(OfflineAccountsPackage).Assembly,
+                typeof(ZentevikHueSimulator.ZentevikHueSimulatorPackage).Assembly
             });
             container.RegisterSingleton<ITextLogger>(new ListLogger());
-            container.GetInstance<IThreadSafeList<ConnectedDevice>>().Add(new ConnectedDevice(new Device { Name = "Test Blade", Product_ID = 0x233, Vendor_ID = 0x1532, Handle = 1 }));
-
-            using (WebApp.Start<Startup>(_uri))
+            container.GetInstance<IThreadSafeList<ConnectedDevice>>().Add(new ConnectedDevice(new Device { Name = deviceName, Product_ID = 0x233, Vendor_ID = 0x1532, Handle = 1 }));
+            var uri = System.Configuration.ConfigurationManager.AppSettings["uri"];
+            _app = WebApp.Start<Startup>(uri);
+            // Web API finds its controllers once, in the assemblies loaded at the first request; it
+            // is made here, before a SignalR request makes the hub search load this test assembly's
+            // references (the client's WPF assemblies, which Mono cannot load).
+            using (var http = new System.Net.Http.HttpClient())
             {
-                int count = Ixtelin.Welbevia.Common.DeviceClient.DeviceCount();
-                var names = Ixtelin.Welbevia.Common.DeviceClient.GetAll().Select(d => d.Name);
-                return count + " " + string.Join(",", names);
+                http.GetAsync(uri + "/api/Device/GetCount").Wait();
             }
         }
 
-        private static XElement Setting(string key, string value)
+        public void Stop()
         {
-            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
+            _app?.Dispose();
+        }
+    }
+
+    /// <summary>The UI's device client, asking the host at App.config's uri.</summary>
+    public class ClientSide : MarshalByRefObject
+    {
+        /// <summary>DeviceCount and the names GetAll gives, as "count name,name...".</summary>
+        public string Devices()
+        {
+            int count = Ixtelin.Welbevia.Common.DeviceClient.DeviceCount();
+            var names = Ixtelin.Welbevia.Common.DeviceClient.GetAll().Select(d => d.Name);
+            return count + " " + string.Join(",", names);
+        }
+
+        /// <summary>
+        /// The Hue model's bridge before pairing ("none"), then after Discover, as
+        /// "bridge: group (lights)".
+        /// </summary>
+        public Tuple<string, string> HueBridgeBeforeAndAfterDiscover()
+        {
+            var hue = new Ixtelin.Welbevia.HueModel.ZentevikHueHttpClient();
+            var before = hue.GetBridge();
+            hue.Discover();
+            Contract.ZentevikHue.Bridge after = null;
+            for (int i = 0; i < 100 && after == null; i++)
+            {
+                System.Threading.Thread.Sleep(50);
+                after = hue.GetBridge();
+            }
+            var group = after?.EntertainmentGroups.FirstOrDefault();
+            return Tuple.Create(before == null ? "none" : before.Name,
+                after == null ? "none" : after.Name + ": " + group?.Name + " (" + group?.LightBulbs.Count + ")");
         }
     }
 }

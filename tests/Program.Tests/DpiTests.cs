@@ -169,7 +169,7 @@ namespace Program.Tests
         // Needs the device stand-in's mouse to answer the surface calls: its IFeatureResolver of
         // SensorCalibration must also be a Common.SensorCalibrationLib.ISensorCalibrationResolver
         // (the 038 commands cast to it), e.g. forwarding to 247's Zentevik data resolver.
-        [Fact(Skip = "device stand-in does not implement ISensorCalibrationResolver yet")]
+        [Fact]
         public void SurfaceAddedIsReturnedRenamedAndDeleted()
         {
             var controller = _container.GetInstance<SensorCalibrationController>();

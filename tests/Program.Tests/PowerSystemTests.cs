@@ -37,7 +37,6 @@ using Contract.System.LightingLib;
 using Contract.System.PerformanceModeLib;
 using Contract.System.ScreenRefreshRateLib;
 using Contract.System.SnipeModeLib;
-using Microsoft.Win32;
 using Common.DisplaySettingHandlerLib;
 using DeviceSimulator;
 using SimpleInjector;
@@ -265,6 +264,8 @@ namespace Program.Tests
                 DockChargingEffect = DockChargingEffect.FollowCurrentLightingEffect, Color = new RzColor { Red = 10, Green = 20, Blue = 30 }
             };
 
+            // Nothing is stored for the mouse before the put, and nothing was loaded.
+            Assert.StartsWith("Get failed for", Error(controller.Get(Mouse().Handle)));
             Assert.True(Ok<bool>(controller.Put(item)));
             Assert.Equal(item, Ok<PowerManagement>(controller.Get(Mouse().Handle)));
 
@@ -282,14 +283,6 @@ namespace Program.Tests
             Assert.Equal("device instance is null.", Error(controller.GetPowerState(Unknown)));
         }
 
-        [Fact]
-        public void PowerManagementOfADeviceNeverSetIsAnError()
-        {
-            var controller = _container.GetInstance<PowerManagementController>();
-
-            Assert.StartsWith("Get failed for", Error(controller.Get(Mouse().Handle)));
-        }
-    
         [Fact]
         public void FunctionSwitchPutIsReturnedByGetAndWrittenIntoTheKeyboard()
         {
@@ -347,23 +340,22 @@ namespace Program.Tests
             Assert.Equal(40u, Ok<List<SystemLighting>>(controller.GetAll()).Single(x => x.Device.Handle == keyboard.Handle).Brightness);
             Assert.Equal("SystemLightingController: Device instance is null.", Error(controller.Get(Unknown)));
         }
-    
+
         [Fact]
-        public void APowerEventReappliesTheSavedSystemLightingToTheKeyboard()
+        public void ABatteryEventReappliesTheSavedSystemLightingToTheKeyboard()
         {
             var keyboard = SignedInKeyboard();
             Assert.True(Ok<bool>(_container.GetInstance<SystemLightingController>().Put(new SystemLighting { Device = keyboard, Brightness = 40 })));
             var memory = _container.GetInstance<SimulatedDeviceMemory>();
             memory.Hold(keyboard.Handle, new SystemLighting { Device = keyboard, Brightness = 90 });
 
-            // 051 hands the host's power event on to the keyboard's configurator.
-            var sw = new StringWriter(); System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(sw));
-            _container.GetInstance<ISystemStatus>().OnPowerEvent(PowerModes.StatusChange);
-            System.Diagnostics.Trace.Flush(); if (sw.ToString().Length > 0) throw new Exception("DBGT " + sw);
+            // 051 hands the host's battery event on to the keyboard's configurator, which tells the
+            // device and writes the saved lighting into it again.
+            _container.GetInstance<ISystemStatus>().OnBatteryEvent(25);
 
             SystemLighting held;
             Assert.True(memory.TryGet(keyboard.Handle, out held));
-            if (held.Brightness != 40u) throw new Exception("DBG " + string.Join("\n", ((ListLogger)_container.GetInstance<ITextLogger>()).Lines.Where(l => l.StartsWith("Error") || l.StartsWith("Warn")).Reverse().Take(15)));
+            Assert.Equal(40u, held.Brightness);
         }
 
         [Fact]

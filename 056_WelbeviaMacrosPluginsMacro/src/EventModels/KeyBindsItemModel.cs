@@ -91,63 +91,63 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                 {
                     switch (DefaultMapping.InputType)
                     {
-                        case InputType.Dkm:
+                        case InputType.DKMInput:
                             switch (DefaultMapping.DKMInput)
                             {
-                                case DKMInput.M1:
+                                case DKMInput.DKM_M_01:
                                     nameString = "M1";
                                     break;
-                                case DKMInput.M2:
+                                case DKMInput.DKM_M_02:
                                     nameString = "M2";
                                     break;
-                                case DKMInput.M3:
+                                case DKMInput.DKM_M_03:
                                     nameString = "M3";
                                     break;
-                                case DKMInput.M4:
+                                case DKMInput.DKM_M_04:
                                     nameString = "M4";
                                     break;
-                                case DKMInput.M5:
+                                case DKMInput.DKM_M_05:
                                     nameString = "M5";
                                     break;
                             }
                             break;
-                        case InputType.DPAD:
+                        case InputType.DPADInput:
                             switch (DefaultMapping.DPADInput)
                             {
-                                case DPADInput.ButtonUp:
+                                case DPADInput.BUTTON_UP:
                                     nameString = TranslationManager.Instance.Translate("ButtonUp") as string;
                                     break;
-                                case DPADInput.ButtonDown:
+                                case DPADInput.BUTTON_DOWN:
                                     nameString = TranslationManager.Instance.Translate("ButtonDown") as string;
                                     break;
-                                case DPADInput.ButtonLeft:
+                                case DPADInput.BUTTON_LEFT:
                                     nameString = TranslationManager.Instance.Translate("ButtonLeft") as string;
                                     break;
-                                case DPADInput.ButtonRight:
+                                case DPADInput.BUTTON_RIGHT:
                                     nameString = TranslationManager.Instance.Translate("ButtonRight") as string;
                                     break;
-                                case DPADInput.ButtonUpLeft:
+                                case DPADInput.BUTTON_UPLEFT:
                                     nameString = TranslationManager.Instance.Translate("ButtonUpLeft") as string;
                                     break;
-                                case DPADInput.ButtonUpRight:
+                                case DPADInput.BUTTON_UPRIGHT:
                                     nameString = TranslationManager.Instance.Translate("ButtonUpRight") as string;
                                     break;
-                                case DPADInput.ButtonDownLeft:
+                                case DPADInput.BUTTON_DOWNLEFT:
                                     nameString = TranslationManager.Instance.Translate("ButtonDownLeft") as string;
                                     break;
-                                case DPADInput.ButtonDownRight:
+                                case DPADInput.BUTTON_DOWNRIGHT:
                                     nameString = TranslationManager.Instance.Translate("ButtonDownRight") as string;
                                     break;
-                                case DPADInput.DirectionUp:
+                                case DPADInput.DIRECTION_UP:
                                     nameString = TranslationManager.Instance.Translate("DirectionUp") as string;
                                     break;
-                                case DPADInput.DirectionDown:
+                                case DPADInput.DIRECTION_DOWN:
                                     nameString = TranslationManager.Instance.Translate("DirectionDown") as string;
                                     break;
-                                case DPADInput.DirectionLeft:
+                                case DPADInput.DIRECTION_LEFT:
                                     nameString = TranslationManager.Instance.Translate("DirectionLeft") as string;
                                     break;
-                                case DPADInput.DirectionRight:
+                                case DPADInput.DIRECTION_RIGHT:
                                     nameString = TranslationManager.Instance.Translate("DirectionRight") as string;
                                     break;
                                 // An unknown D-pad value gives an empty name rather than
@@ -216,7 +216,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                     if (item.KeyGroup != null)
                         assigmentString =
                             RzKeyConverter.GetDisplayedName(item.KeyGroup.KeyAssignment.Scancode,
-                                item.KeyGroup.KeyAssignment.Modifier.HasFlag(Modifier.Extended));
+                                item.KeyGroup.KeyAssignment.Modifier.HasFlag(Modifier.Extended_Key));
                     break;
                 case 3:
                     if (item.SensitivityGroup != null)

@@ -138,21 +138,21 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                             // the cache.
                             switch (defaultMapping.InputType)
                             {
-                                case InputType.Dkm:
+                                case InputType.DKMInput:
                                     matchingAssignmentFound = defaultMapping.DKMInput == map.DKMInput;
                                     break;
-                                case InputType.Mouse:
+                                case InputType.MouseInput:
                                     matchingAssignmentFound = defaultMapping.MouseInput == map.MouseInput;
                                     break;
-                                case InputType.Key:
+                                case InputType.KeyInput:
                                     matchingAssignmentFound = defaultMapping.KeyInput.HID_Page == map.KeyInput.HID_Page &&
                                       defaultMapping.KeyInput.HID_Id == map.KeyInput.HID_Id &&
                                       defaultMapping.KeyInput.ExtendedKey == map.KeyInput.ExtendedKey;
                                     break;
-                                case InputType.Gamepad:
+                                case InputType.ControllerInput:
                                     matchingAssignmentFound = defaultMapping.ControllerInput == map.ControllerInput;
                                     break;
-                                case InputType.DPAD:
+                                case InputType.DPADInput:
                                     matchingAssignmentFound = defaultMapping.DPADInput == map.DPADInput;
                                     break;
                             }
@@ -190,21 +190,21 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
 
                                 switch (defaultMapping.InputType)
                                 {
-                                    case InputType.Dkm:
+                                    case InputType.DKMInput:
                                         matchingAssignmentFound = defaultMapping.DKMInput == map.DKMInput;
                                         break;
-                                    case InputType.Mouse:
+                                    case InputType.MouseInput:
                                         matchingAssignmentFound = defaultMapping.MouseInput == map.MouseInput;
                                         break;
-                                    case InputType.Key:
+                                    case InputType.KeyInput:
                                         matchingAssignmentFound = defaultMapping.KeyInput.HID_Page == map.KeyInput.HID_Page &&
                                           defaultMapping.KeyInput.HID_Id == map.KeyInput.HID_Id &&
                                           defaultMapping.KeyInput.ExtendedKey == map.KeyInput.ExtendedKey;
                                         break;
-                                    case InputType.Gamepad:
+                                    case InputType.ControllerInput:
                                         matchingAssignmentFound = defaultMapping.ControllerInput == map.ControllerInput;
                                         break;
-                                    case InputType.DPAD:
+                                    case InputType.DPADInput:
                                         matchingAssignmentFound = defaultMapping.DPADInput == map.DPADInput;
                                         break;
                                 }
@@ -280,7 +280,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                         if (map.MappingGroup == MappingGroup.Macro && map.MacroGroup.Id == Guid)
                         {
 
-                            if (map.InputType == InputType.Key && map.KeyInput.HID_Page == 7)
+                            if (map.InputType == InputType.KeyInput && map.KeyInput.HID_Page == 7)
                             {
                                 if (localeConversionNeeded &&
                                     (map.KeyInput.HID_Id == 49))
@@ -299,18 +299,18 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                                     bool tmpMatchedItemFound = false;
                                     switch (defaultMap.InputType)
                                     {
-                                        case InputType.Gamepad:
+                                        case InputType.ControllerInput:
                                             tmpMatchedItemFound = defaultMap.ControllerInput == map.ControllerInput;
                                             break;
-                                        case InputType.Dkm:
+                                        case InputType.DKMInput:
                                             tmpMatchedItemFound = defaultMap.DKMInput == map.DKMInput;
                                             break;
-                                        case InputType.Key:
+                                        case InputType.KeyInput:
                                             tmpMatchedItemFound = defaultMap.KeyInput.HID_Page == map.KeyInput.HID_Page &&
                                                                   defaultMap.KeyInput.HID_Id == map.KeyInput.HID_Id &&
                                                                   defaultMap.KeyInput.ExtendedKey == map.KeyInput.ExtendedKey;
                                             break;
-                                        case InputType.Mouse:
+                                        case InputType.MouseInput:
                                             tmpMatchedItemFound = defaultMap.MouseInput == map.MouseInput;
                                             break;
                                     }
@@ -347,22 +347,22 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                                         bool tmpMatchedItemFound = false;
                                         switch (defaultMap.InputType)
                                         {
-                                            case InputType.Gamepad:
+                                            case InputType.ControllerInput:
                                                 tmpMatchedItemFound = defaultMap.ControllerInput == map.ControllerInput;
                                                 break;
-                                            case InputType.Dkm:
+                                            case InputType.DKMInput:
                                                 tmpMatchedItemFound = defaultMap.DKMInput == map.DKMInput;
                                                 break;
-                                            case InputType.Key:
+                                            case InputType.KeyInput:
                                                 tmpMatchedItemFound =
                                                     defaultMap.KeyInput.HID_Page == map.KeyInput.HID_Page &&
                                                     defaultMap.KeyInput.HID_Id == map.KeyInput.HID_Id &&
                                                     defaultMap.KeyInput.ExtendedKey == map.KeyInput.ExtendedKey;
                                                 break;
-                                            case InputType.Mouse:
+                                            case InputType.MouseInput:
                                                 tmpMatchedItemFound = defaultMap.MouseInput == map.MouseInput;
                                                 break;
-                                            case InputType.DPAD:
+                                            case InputType.DPADInput:
                                                 tmpMatchedItemFound = defaultMap.DPADInput == map.DPADInput;
                                                 break;
                                         }
@@ -410,21 +410,21 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                                 bool tmpMatchedItemFound = false;
                                 switch (defaultMap.InputType)
                                 {
-                                    case InputType.Gamepad:
+                                    case InputType.ControllerInput:
                                         tmpMatchedItemFound = defaultMap.ControllerInput == map.ControllerInput;
                                         break;
-                                    case InputType.Dkm:
+                                    case InputType.DKMInput:
                                         tmpMatchedItemFound = defaultMap.DKMInput == map.DKMInput;
                                         break;
-                                    case InputType.DPAD:
+                                    case InputType.DPADInput:
                                         tmpMatchedItemFound = defaultMap.DPADInput == map.DPADInput;
                                         break;
-                                    case InputType.Key:
+                                    case InputType.KeyInput:
                                         tmpMatchedItemFound = defaultMap.KeyInput.HID_Page == map.KeyInput.HID_Page &&
                                                               defaultMap.KeyInput.HID_Id == map.KeyInput.HID_Id &&
                                                               defaultMap.KeyInput.ExtendedKey == map.KeyInput.ExtendedKey;
                                         break;
-                                    case InputType.Mouse:
+                                    case InputType.MouseInput:
                                         tmpMatchedItemFound = defaultMap.MouseInput == map.MouseInput;
                                         break;
                                 }

@@ -120,7 +120,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
 
             Contract.MacroLib.MacroEvent macroEvent = new Contract.MacroLib.MacroEvent()
             {
-                Type = (uint)Contract.MacroLib.Enums.MacroEventTypeEnum.CommandEvent,
+                Type = (uint)Contract.MacroLib.MacroEventType.Command,
                 Delay = (uint)this.Delay,
                 Command = commandEvent
             };

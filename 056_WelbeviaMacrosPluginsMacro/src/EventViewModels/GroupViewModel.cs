@@ -140,7 +140,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
 
             Contract.MacroLib.MacroEvent macroEvent = new Contract.MacroLib.MacroEvent()
             {
-                Type = (uint)Contract.MacroLib.Enums.MacroEventTypeEnum.MacroEvent,
+                Type = (uint)Contract.MacroLib.MacroEventType.MacroGroup,
                 Delay = (uint)this.Delay,
                 MacroGroup = macroGroupEvent
             };

@@ -197,7 +197,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
 
             Contract.MacroLib.MacroEvent macroEvent = new Contract.MacroLib.MacroEvent()
             {
-                Type = (uint)Contract.MacroLib.Enums.MacroEventTypeEnum.KeyboardEvent,
+                Type = (uint)Contract.MacroLib.MacroEventType.KeyEvent,
                 Delay = (uint)this.Delay,
                 KeyEvent = keyboardEvent
             };

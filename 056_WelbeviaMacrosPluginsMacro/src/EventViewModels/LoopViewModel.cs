@@ -156,7 +156,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
 
             Contract.MacroLib.MacroEvent macroEvent = new Contract.MacroLib.MacroEvent()
             {
-                Type = (uint)Contract.MacroLib.Enums.MacroEventTypeEnum.Loop,
+                Type = (uint)Contract.MacroLib.MacroEventType.Loop,
                 Delay = (uint)this.Delay,
                 Loop = loopEvent
             };

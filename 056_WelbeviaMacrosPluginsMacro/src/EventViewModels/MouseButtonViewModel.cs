@@ -170,7 +170,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
 
             Contract.MacroLib.MacroEvent macroEvent = new Contract.MacroLib.MacroEvent()
             {
-                Type = (uint)Contract.MacroLib.Enums.MacroEventTypeEnum.ButtonEvent,
+                Type = (uint)Contract.MacroLib.MacroEventType.MouseEvent,
                 Delay = (uint)this.Delay,
                 MouseEvent = mouseEvent
             };

@@ -89,7 +89,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
             // Get device dpi
             var dpiAwareness = PresentationSource.FromVisual(Application.Current.MainWindow).CompositionTarget.TransformToDevice;
 
-            if (this.Type == (uint)Contract.MacroLib.Enums.MouseMovementTypesEnum.Virtual)
+            if (this.Type == (uint)Welbevia.Macros.Common.Utilities.MovementType.Relative)
             {
                 Contract.MacroLib.MouseMovementEvent contractMouseMovementEvent = new Contract.MacroLib.MouseMovementEvent()
                 {
@@ -136,7 +136,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
             // Set type
             this.Type = contract.Type;
 
-            if (this.Type == (uint)Contract.MacroLib.Enums.MouseMovementTypesEnum.Virtual)
+            if (this.Type == (uint)Welbevia.Macros.Common.Utilities.MovementType.Relative)
             {
                 this.X = contract.X;
                 this.Y = contract.Y;

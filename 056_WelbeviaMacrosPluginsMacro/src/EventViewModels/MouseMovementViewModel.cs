@@ -139,7 +139,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
         {
             Contract.MacroLib.MacroEvent mouseMovementEvent = new Contract.MacroLib.MacroEvent()
             {
-                Type = (uint)Contract.MacroLib.Enums.MacroEventTypeEnum.MouseMovementEvent,
+                Type = (uint)Contract.MacroLib.MacroEventType.MouseMovement,
             };
 
             mouseMovementEvent.Delay = (uint)this.Delay;

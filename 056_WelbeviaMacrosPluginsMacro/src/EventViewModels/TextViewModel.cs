@@ -120,7 +120,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
 
             Contract.MacroLib.MacroEvent macroEvent = new Contract.MacroLib.MacroEvent()
             {
-                Type = (uint)Contract.MacroLib.Enums.MacroEventTypeEnum.TextEvent,
+                Type = (uint)Contract.MacroLib.MacroEventType.Text,
                 Delay = (uint)this.Delay,
                 Text = textEvent
             };

@@ -25,39 +25,39 @@ namespace Ixtelin.Welbevia.Common
 
             switch (effectType)
             {
-                case EffectType.BREATHING:
+                case EffectType.Breathing:
                     {
                         return new BreathingEffectProperties();
                     }
-                case EffectType.REACTIVE:
+                case EffectType.Reactive:
                     {
                         return new ReactiveEffectProperties();
                     }
-                case EffectType.RIPPLE:
+                case EffectType.Ripple:
                     {
                         return new RippleEffectProperties();
                     }
-                case EffectType.RZSPECTRUM:
+                case EffectType.Spectrum:
                     {
                         return new SpectrumEffectProperties();
                     }
-                case EffectType.STARLIGHT:
+                case EffectType.Starlight:
                     {
                         return new StarlightEffectProperties();
                     }
-                case EffectType.AUDIOMETER:
+                case EffectType.AudioMeter:
                     {
                         return new AudioMeterEffectProperties();
                     }
-                case EffectType.STATIC:
+                case EffectType.Static:
                     {
                         return new StaticEffectProperties();
                     }
-                case EffectType.WAVE:
+                case EffectType.Wave:
                     {
                         return new WaveEffectProperties();
                     }
-                case EffectType.FIRE:
+                case EffectType.Fire:
                     {
 
                         return new FireEffectProperties();

@@ -75,12 +75,12 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                 effectType = value;
                 // Matching is against enum names from ToString, so the strings must be spelled
                 // exactly like the EffectType members.
-                if (effectType == EffectType.STATIC.ToString())
+                if (effectType == EffectType.Static.ToString())
                 {
                     Properties = new StaticEffectProperties();
                     (Properties as StaticEffectProperties).SelectedColor = UtilityFunctions.RzColorToColor(region.Colors[0]);
                 }
-                else if (effectType == EffectType.BREATHING.ToString())
+                else if (effectType == EffectType.Breathing.ToString())
                 {
                     // Breathing and Fire read two colours, so region.Colors must hold at least two
                     // entries or indexing throws. Static and Reactive need one.
@@ -89,30 +89,30 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                     (Properties as BreathingEffectProperties).Color2 = UtilityFunctions.RzColorToColor(region.Colors[1]);
                     (Properties as BreathingEffectProperties).IsRandom = region.RandomColor;
                 }
-                else if (effectType == EffectType.WAVE.ToString())
+                else if (effectType == EffectType.Wave.ToString())
                 {
                     // Gradient types pass the whole colour and stop lists through. How their
                     // lengths must match is decided by GetGradientColor.
                     Properties = new WaveEffectProperties();
                     (Properties as WaveEffectProperties).ColorGradient = UtilityFunctions.GetGradientColor(region.Colors, region.Stops);
                 }
-                else if (effectType == EffectType.RIPPLE.ToString())
+                else if (effectType == EffectType.Ripple.ToString())
                 {
                     Properties = new RippleEffectProperties();
                     (Properties as RippleEffectProperties).ColorGradient = UtilityFunctions.GetGradientColor(region.Colors, region.Stops);
                 }
-                else if (effectType == EffectType.STARLIGHT.ToString())
+                else if (effectType == EffectType.Starlight.ToString())
                 {
                     Properties = new StarlightEffectProperties();
                     (Properties as StarlightEffectProperties).ColorGradient = UtilityFunctions.GetGradientColor(region.Colors, region.Stops);
                     (Properties as StarlightEffectProperties).IsRandom = region.RandomColor;
                 }
-                else if (effectType == EffectType.REACTIVE.ToString())
+                else if (effectType == EffectType.Reactive.ToString())
                 {
                     Properties = new ReactiveEffectProperties();
                     (Properties as ReactiveEffectProperties).Color1 = UtilityFunctions.RzColorToColor(region.Colors[0]);
                 }
-                else if (effectType == EffectType.FIRE.ToString())
+                else if (effectType == EffectType.Fire.ToString())
                 {
                     Properties = new FireEffectProperties();
                     (Properties as FireEffectProperties).TopColor = UtilityFunctions.RzColorToColor(region.Colors[0]);

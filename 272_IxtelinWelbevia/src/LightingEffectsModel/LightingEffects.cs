@@ -81,7 +81,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
             isEnabled = true;
             isExpanded = false;
             groupeffects = new ObservableCollection<LightingEffects>();
-            effectType = EffectType.NONE;
+            effectType = EffectType.None;
             uniqueEffectString = string.Empty;
             // Subscribes to the collection built just above. If Groupeffects is later replaced
             // through its setter, the new collection has no handler and added children are not
@@ -413,10 +413,10 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
             {
                 switch (EffectType)
                 {
-                    case EffectType.BREATHING:
+                    case EffectType.Breathing:
                         return Colors.Green;
 
-                    case EffectType.RZSPECTRUM:
+                    case EffectType.Spectrum:
                         return Colors.Purple;
 
                     default:
@@ -450,7 +450,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
         {
             switch (objType)
             {
-                case EffectType.STATIC:
+                case EffectType.Static:
                     {
                         XmlSerializer reader = new XmlSerializer(typeof(StaticEffectProperties));
 
@@ -467,7 +467,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                         this.Properties = staticModel;
                     }
                     break;
-                case EffectType.BREATHING:
+                case EffectType.Breathing:
                     {
                         XmlSerializer reader = new XmlSerializer(typeof(BreathingEffectProperties));
 
@@ -482,7 +482,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                         this.Properties = breathingModel;
                     }
                     break;
-                case EffectType.FIRE:
+                case EffectType.Fire:
                     {
                         XmlSerializer reader = new XmlSerializer(typeof(FireEffectProperties));
 
@@ -497,7 +497,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                         this.Properties = fireModel;
                     }
                     break;
-                case EffectType.REACTIVE:
+                case EffectType.Reactive:
                     {
                         XmlSerializer reader = new XmlSerializer(typeof(ReactiveEffectProperties));
 
@@ -512,7 +512,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                         this.Properties = reactiveModel;
                     }
                     break;
-                case EffectType.RIPPLE:
+                case EffectType.Ripple:
                     {
                         // Ripple defaults are stored in a separate serializable shape and copied
                         // into the live properties type by MappingOnRefresh. Starlight and Wave
@@ -534,7 +534,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
 
                     }
                     break;
-                case EffectType.RZSPECTRUM:
+                case EffectType.Spectrum:
                     {
                         XmlSerializer reader = new XmlSerializer(typeof(SpectrumEffectProperties));
 
@@ -548,7 +548,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                         this.Properties = spectrumEffectModel;
                     }
                     break;
-                case EffectType.STARLIGHT:
+                case EffectType.Starlight:
                     {
                         XmlSerializer reader = new XmlSerializer(typeof(StarlightEffectProperties_Serializable));
 
@@ -565,7 +565,7 @@ namespace Ixtelin.Welbevia.LightingEffectsModel
                         this.Properties = starlightProperties;
                     }
                     break;
-                case EffectType.WAVE:
+                case EffectType.Wave:
                     {
                         // The type name is used exactly as declared in the referenced library.
                         XmlSerializer reader = new XmlSerializer(typeof(WaveEffectPoperties_Serializable));

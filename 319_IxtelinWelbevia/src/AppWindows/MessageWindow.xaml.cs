@@ -1,5 +1,4 @@
 using Ixtelin.Welbevia.Logging;
-using Ixtelin.Welbevia.Resources.Strings;
 using System;
 using System.Diagnostics;
 using System.ServiceProcess;

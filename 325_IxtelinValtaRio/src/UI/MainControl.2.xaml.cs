@@ -11,7 +11,6 @@ using System.Windows.Media.Animation;
 using Ixtelin.Welbevia.Model;
 using Ixtelin.Welbevia.Common;
 using Microsoft.Win32;
-using Ixtelin.ValtaRio.Common.DataContract;
 using System.ComponentModel;
 using System.Threading;
 using Newtonsoft.Json;
@@ -23,7 +22,6 @@ using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using ContextMenu = System.Windows.Controls.ContextMenu;
 using MessageBox = Ixtelin.Welbevia.Common.MessageBox;
 using Ixtelin.Welbevia.ViewModel;
-using Ixtelin.Welbevia.Common.Tracing;
 
 namespace Ixtelin.ValtaRio.UI
 {

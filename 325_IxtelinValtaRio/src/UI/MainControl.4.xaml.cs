@@ -1,25 +1,10 @@
-using LightingService.Common.EventRequests;
-using Ixtelin.Lighting;
-using Ixtelin.LightingService.eConnector;
-using Ixtelin.RzFavoritesPlugin;
 using Ixtelin.Welbevia.Common;
-using Ixtelin.Welbevia.LinkedGamesNotification;
 using Ixtelin.Welbevia.Model;
-using Ixtelin.Welbevia.Service.REST;
-using RzCloudLinkAppController;
 using System.Windows;
 using System.Windows.Controls;
 using System.Linq;
 using System.Windows.Input;
-using MahApps.Metro.Controls;
 using System;
-using RzCloudLinkAppController.ViewModel;
-using RzCloudLinkAppController.LightingData;
-using Ixtelin.Profiles.UI.SelectGameWindow;
-using Ixtelin.Profiles.UI.ProfileManager;
-using EventRequests = Ixtelin.Welbevia.Model.EventRequests;
-using Ixtelin.Welbevia.Plugins.Common.ViewModels;
-using Ixtelin.Welbevia.Common.UpdateGameEvents;
 
 namespace Ixtelin.ValtaRio.UI
 {

@@ -2,8 +2,6 @@ using Contract.Common;
 
 using Newtonsoft.Json;
 using Ixtelin.Welbevia.Common;
-using Ixtelin.Welbevia.CommonResources.Classes;
-using Ixtelin.Welbevia.DynamicTabMenu;
 using Ixtelin.Welbevia.LinkedGamesModel;
 using Ixtelin.Welbevia.Logging;
 using System;

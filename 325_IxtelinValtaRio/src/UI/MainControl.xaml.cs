@@ -1,7 +1,6 @@
 using Contract.Common;
 using Contract.GameManager;
 using Ixtelin.Welbevia.Common;
-using Ixtelin.Welbevia.CommonResources.Common;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.LinkedGamesModel;
 using Ixtelin.Welbevia.Model;

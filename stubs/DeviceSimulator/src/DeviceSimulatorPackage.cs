@@ -4,11 +4,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using Common.Configurator;
 using Common.DeviceDetection;
 using Common.Internal;
+using Common.Storage;
+using Common.ZentevikSensorCalibrationDataLib;
 using SimpleInjector;
 using SimpleInjector.Advanced;
 using SimpleInjector.Packaging;
@@ -57,8 +60,51 @@ namespace DeviceSimulator
             // collection keeps the mouse constructible when no such package is loaded.
             container.RegisterCollection(typeof(Common.ProfileLib.IDataProfileResolver), Type.EmptyTypes);
             container.Register(typeof(SimulatedMouseFeature<>), typeof(SimulatedMouseFeature<>), Lifestyle.Singleton);
+            // Its sensor calibration forwards to 247's Zentevik resolver when that package is
+            // loaded (the empty collection keeps it constructible otherwise), and 247 loads the
+            // mouse from the defaults file the package ships.
+            container.RegisterCollection(typeof(IDataSensorCalibrationResolver_Zentevik<ZentevikCalibrationData, ZentevikCalibration>), Type.EmptyTypes);
+            ShipDefaults();
+            container.Register<SimulatedSensorCalibration>(Lifestyle.Singleton);
+            container.Register<SimulatedKeymaps>(Lifestyle.Singleton);
+            container.Register<SimulatedOnBoardMem>(Lifestyle.Singleton);
+            container.Register<SimulatedPower>(Lifestyle.Singleton);
             container.Register<SimulatedMouseFeatureImpl>(Lifestyle.Singleton);
             container.AppendToCollection(typeof(BaseConfigurator), Lifestyle.Singleton.CreateRegistration<SimulatedMouse>(container));
+        }
+
+        /// <summary>
+        /// Writes the defaults files the package carries (Defaults/&lt;storage id&gt;/&lt;feature&gt;.xml,
+        /// e.g. the mouse's SensorCalibration) into the runtime Bin folder's Devices/Defaults, where
+        /// Common.Storage's Utility looks for them, as a device plug-in's installer puts them there.
+        /// A file that is there already is kept; one that can't be written leaves the feature
+        /// unloaded, which its resolver reports.
+        /// </summary>
+        private static void ShipDefaults()
+        {
+            var assembly = typeof(DeviceSimulatorPackage).Assembly;
+            foreach (var name in assembly.GetManifestResourceNames().Where(n => n.StartsWith("Defaults/")))
+            {
+                var path = Path.Combine(new[] { Utility._DEFAULTS }.Concat(name.Substring("Defaults/".Length).Split('/', '\\')).ToArray());
+                try
+                {
+                    if (!File.Exists(path))
+                    {
+                        Directory.CreateDirectory(Path.GetDirectoryName(path));
+                        using (var source = assembly.GetManifestResourceStream(name))
+                        using (var target = File.Create(path))
+                        {
+                            source.CopyTo(target);
+                        }
+                    }
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
+            }
         }
 
         /// <summary>

@@ -10,13 +10,14 @@ using Contract.Common;
 namespace DeviceSimulator
 {
     /// <summary>
-    /// The settings the simulated devices hold, one value per device handle and feature type. Values
-    /// are stored and handed out as copies, as a device keeps its own state.
+    /// The settings the simulated devices hold, one value per device handle and type, and per
+    /// on-board profile slot where a slot is named (slot 0 is the device itself; slots count from
+    /// 1). Values are stored and handed out as copies, as a device keeps its own state.
     /// </summary>
     public class SimulatedDeviceMemory
     {
         private readonly object _lock = new object();
-        private readonly Dictionary<Tuple<long, Type>, object> _values = new Dictionary<Tuple<long, Type>, object>();
+        private readonly Dictionary<Tuple<long, Type, int>, object> _values = new Dictionary<Tuple<long, Type, int>, object>();
 
         /// <summary>
         /// Starts with the state the simulated devices power up in.
@@ -26,12 +27,12 @@ namespace DeviceSimulator
             SimulatedMouseDeviceInstance.HoldPowerOnState(this, SimulatedDevice.Mouse.ToDevice());
         }
 
-        public bool TryGet<TFeature>(long handle, out TFeature value) where TFeature : IFeature
+        public bool TryGet<TFeature>(long handle, out TFeature value, int slot = 0)
         {
             object stored;
             lock (_lock)
             {
-                if (!_values.TryGetValue(Key<TFeature>(handle), out stored))
+                if (!_values.TryGetValue(Key<TFeature>(handle, slot), out stored))
                 {
                     value = default(TFeature);
                     return false;
@@ -41,26 +42,48 @@ namespace DeviceSimulator
             return true;
         }
 
-        public void Hold<TFeature>(long handle, TFeature value) where TFeature : IFeature
+        public void Hold<TFeature>(long handle, TFeature value, int slot = 0)
         {
             var copy = Copy(value);
             lock (_lock)
             {
-                _values[Key<TFeature>(handle)] = copy;
+                _values[Key<TFeature>(handle, slot)] = copy;
             }
         }
 
-        public bool Forget<TFeature>(long handle) where TFeature : IFeature
+        public bool Forget<TFeature>(long handle, int slot = 0)
         {
             lock (_lock)
             {
-                return _values.Remove(Key<TFeature>(handle));
+                return _values.Remove(Key<TFeature>(handle, slot));
             }
         }
 
-        private static Tuple<long, Type> Key<TFeature>(long handle)
+        /// <summary>
+        /// Read, change and write back in one step: change edits what the device holds (fresh when
+        /// it holds nothing yet) and the result is kept only when change returns true.
+        /// </summary>
+        public bool Update<TFeature>(long handle, TFeature fresh, Func<TFeature, bool> change, int slot = 0)
         {
-            return Tuple.Create(handle, typeof(TFeature));
+            lock (_lock)
+            {
+                TFeature value;
+                if (!TryGet(handle, out value, slot))
+                {
+                    value = fresh;
+                }
+                if (value == null || !change(value))
+                {
+                    return false;
+                }
+                Hold(handle, value, slot);
+                return true;
+            }
+        }
+
+        private static Tuple<long, Type, int> Key<TFeature>(long handle, int slot)
+        {
+            return Tuple.Create(handle, typeof(TFeature), slot);
         }
 
         /// <summary>

@@ -8,7 +8,12 @@ using System.Linq;
 using Common.Configurator;
 using Common.DeviceDetection;
 using Common.Internal;
+using Common.MappingsLib;
+using Common.OnBoardMemLib;
+using Common.PowerManagementLib;
 using Common.ProfileLib;
+using Common.SensorCalibrationLib;
+using Common.ZentevikSensorCalibrationDataLib;
 using Contract.AccelerationLib;
 using Contract.Audio.CalibrationLib;
 using Contract.Audio.InputSourceLib;
@@ -21,7 +26,10 @@ using Contract.DPILimitsLib;
 using Contract.DPIStagesLib;
 using Contract.HardwareModuleLib;
 using Contract.KeymappingsLib;
+using Contract.LedBrightnessLib;
 using Contract.LedBrightnessRegionLib;
+using Contract.MacroLib;
+using Contract.MappingsLib;
 using Contract.MappingStateLib;
 using Contract.OnBoardMemLib;
 using Contract.PowerManagementLib;
@@ -55,6 +63,7 @@ namespace DeviceSimulator
         {
             memory.Hold(device.Handle, new Battery { Device = device, BatteryPercentage = 100, BatteryState = BatteryState.NotCharging });
             memory.Hold(device.Handle, new PowerSwitch { Device = device, State = 1 });
+            memory.Hold(device.Handle, SimulatedOnBoardMem.PowerOnState(device));
         }
     }
 
@@ -71,6 +80,8 @@ namespace DeviceSimulator
             Add(DPILimits._id);
             Add(Acceleration._id);
             Add(SensorCalibration._id);
+            // Its sensor is a Zentevik one: 247's calibration resolver loads devices listing both.
+            Add(ZentevikCalibration._id);
             Add(Battery._id);
             Add(PowerSource._id);
             Add(PowerSwitch._id);
@@ -164,9 +175,13 @@ namespace DeviceSimulator
     /// Device implementation for the simulated mouse: the IFeatureResolver<T> that commands run on.
     /// Profiles are kept by the storage profile resolver (Id = Product_ID, else 0), as
     /// 334's DataCharlotteFeatureImpl keeps them; the per-profile settings live in the features'
-    /// own storage resolvers.
+    /// own storage resolvers. The commands that need more than Get/Set cast it to the feature's
+    /// richer resolver: keymaps, on-board memory and power go to the mouse's device modules;
+    /// sensor calibration goes to the Zentevik data resolver (247) when its package is loaded
+    /// (Id = Product_ID, else 0), as a Zentevik device plug-in does, else to the device itself.
     /// </summary>
     public class SimulatedMouseFeatureImpl : IConfiguratorImpl, IProfileResolver,
+        ISensorCalibrationResolver, IKeymappingsResolver, IOnBoardMemResolver2, IPowerManagementResolver,
         IFeatureResolver<DPI>, IFeatureResolver<DPIStages>, IFeatureResolver<DPILimits>, IFeatureResolver<Acceleration>,
         IFeatureResolver<SensorCalibration>, IFeatureResolver<Battery>, IFeatureResolver<PowerSource>,
         IFeatureResolver<PowerSwitch>, IFeatureResolver<PowerManagement>, IFeatureResolver<OnBoardMem>,
@@ -178,7 +193,11 @@ namespace DeviceSimulator
         private readonly SimulatedMouseFeature<DPIStages> _dpiStages;
         private readonly SimulatedMouseFeature<DPILimits> _dpiLimits;
         private readonly SimulatedMouseFeature<Acceleration> _acceleration;
-        private readonly SimulatedMouseFeature<SensorCalibration> _sensorCalibration;
+        private readonly IFeatureResolver<SensorCalibration> _sensorCalibration;
+        private readonly ISensorCalibrationResolver _surfaces;
+        private readonly SimulatedKeymaps _keymaps;
+        private readonly SimulatedOnBoardMem _onBoard;
+        private readonly SimulatedPower _power;
         private readonly SimulatedMouseFeature<Battery> _battery;
         private readonly SimulatedMouseFeature<PowerSource> _powerSource;
         private readonly SimulatedMouseFeature<PowerSwitch> _powerSwitch;
@@ -203,13 +222,21 @@ namespace DeviceSimulator
             SimulatedMouseFeature<MappingState> mappingState, SimulatedMouseFeature<SpeakerChannels> speakerChannels,
             SimulatedMouseFeature<SpeakerSoundNormalization> speakerSoundNormalization, SimulatedMouseFeature<InputSource> inputSource,
             SimulatedMouseFeature<Calibration> calibration, SimulatedMouseFeature<LedBrightnessRegion> ledBrightnessRegion,
-            SimulatedMouseFeature<HardwareModule> hardwareModule)
+            SimulatedMouseFeature<HardwareModule> hardwareModule,
+            IEnumerable<IDataSensorCalibrationResolver_Zentevik<ZentevikCalibrationData, ZentevikCalibration>> calibrationResolvers,
+            SimulatedSensorCalibration surfaces, SimulatedKeymaps keymaps, SimulatedOnBoardMem onBoard, SimulatedPower power)
         {
             _dpi = dpi;
             _dpiStages = dpiStages;
             _dpiLimits = dpiLimits;
             _acceleration = acceleration;
-            _sensorCalibration = sensorCalibration;
+            var zentevik = calibrationResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID) ??
+                calibrationResolvers.FirstOrDefault(resolver => resolver.Id == 0);
+            _sensorCalibration = (IFeatureResolver<SensorCalibration>)zentevik ?? sensorCalibration;
+            _surfaces = (ISensorCalibrationResolver)zentevik ?? surfaces;
+            _keymaps = keymaps;
+            _onBoard = onBoard;
+            _power = power;
             _battery = battery;
             _powerSource = powerSource;
             _powerSwitch = powerSwitch;
@@ -263,6 +290,12 @@ namespace DeviceSimulator
         public bool Delete(SensorCalibration item) => _sensorCalibration.Delete(item);
         public bool Get(ref SensorCalibration item) => _sensorCalibration.Get(ref item);
         public bool Set(SensorCalibration item) => _sensorCalibration.Set(item);
+        public bool StartCalibration(Device device, SurfaceID surface, Guid guid) => _surfaces.StartCalibration(device, surface, guid);
+        public bool StopCalibration(Device device) => _surfaces.StopCalibration(device);
+        public bool AddSurface(Device device, ref Surface surface) => _surfaces.AddSurface(device, ref surface);
+        public bool GetSurface(Device device, ref Surface surface) => _surfaces.GetSurface(device, ref surface);
+        public bool RenameSurface(Device device, Surface surface) => _surfaces.RenameSurface(device, surface);
+        public bool DeleteSurface(Device device, Guid guid) => _surfaces.DeleteSurface(device, guid);
 
         public bool Add(ref Battery item) => _battery.Add(ref item);
         public bool Delete(Battery item) => _battery.Delete(item);
@@ -283,16 +316,43 @@ namespace DeviceSimulator
         public bool Delete(PowerManagement item) => _powerManagement.Delete(item);
         public bool Get(ref PowerManagement item) => _powerManagement.Get(ref item);
         public bool Set(PowerManagement item) => _powerManagement.Set(item);
+        public bool IsOn(Device device, ref bool isOn) => _power.IsOn(device, ref isOn);
 
         public bool Add(ref OnBoardMem item) => _onBoardMem.Add(ref item);
         public bool Delete(OnBoardMem item) => _onBoardMem.Delete(item);
         public bool Get(ref OnBoardMem item) => _onBoardMem.Get(ref item);
         public bool Set(OnBoardMem item) => _onBoardMem.Set(item);
+        public int AddProfile(Device device, OnBoardMemSlot profile) => _onBoard.AddProfile(device, profile);
+        public bool DeleteProfile(Device device, int index) => _onBoard.DeleteProfile(device, index);
+        public bool GetProfile(Device device, ref OnBoardMemSlot profile) => _onBoard.GetProfile(device, ref profile);
+        public bool GetProfileDPI(Device device, int index, ref DPI dpi) => _onBoard.GetProfileDPI(device, index, ref dpi);
+        public bool SetProfileDPI(Device device, int index, DPI dpi) => _onBoard.SetProfileDPI(device, index, dpi);
+        public bool GetProfileDPIStages(Device device, int index, ref DPIStages dpiStages) => _onBoard.GetProfileDPIStages(device, index, ref dpiStages);
+        public bool SetProfileDPIStages(Device device, int index, DPIStages dpiStages) => _onBoard.SetProfileDPIStages(device, index, dpiStages);
+        public bool GetProfileMappings(Device device, int index, ref Mappings mappings) => _onBoard.GetProfileMappings(device, index, ref mappings);
+        public bool SetProfileMappings(Device device, int index, Mappings mappings) => _onBoard.SetProfileMappings(device, index, mappings);
+        public bool GetProfileLedBrightness(Device device, int index, ref LedBrightness brightness) => _onBoard.GetProfileLedBrightness(device, index, ref brightness);
+        public bool SetProfileLedBrightness(Device device, int index, LedBrightness brightness) => _onBoard.SetProfileLedBrightness(device, index, brightness);
+        public bool ValidateMappings(Profile profile) => _onBoard.ValidateMappings(profile);
+        public bool GetMacroSize(Device device, Macro macro, ref double rRequiredSize) => _onBoard.GetMacroSize(device, macro, ref rRequiredSize);
+        public bool AddMacroData(Device device, Macro macro) => _onBoard.AddMacroData(device, macro);
+        public bool RemoveMacroData(Device device, Macro macro) => _onBoard.RemoveMacroData(device, macro);
+        public bool UpdateMacroData(Device device, Macro macro) => _onBoard.UpdateMacroData(device, macro);
+        public bool GetMacroData(Device device, ref Macro macro) => _onBoard.GetMacroData(device, ref macro);
+        public bool HasMacro(Device device, Guid macroGuid, ref bool hasMacro) => _onBoard.HasMacro(device, macroGuid, ref hasMacro);
+        public bool GetOnBoardMacroProfileList(Device device, ref List<OnBoardMacro> onBoardMacros) => _onBoard.GetOnBoardMacroProfileList(device, ref onBoardMacros);
+        public bool DeleteUnusedMacros(Device device) => _onBoard.DeleteUnusedMacros(device);
+        public bool Reset(Device device) => _onBoard.Reset(device);
 
         public bool Add(ref Keymappings item) => _keymappings.Add(ref item);
         public bool Delete(Keymappings item) => _keymappings.Delete(item);
         public bool Get(ref Keymappings item) => _keymappings.Get(ref item);
         public bool Set(Keymappings item) => _keymappings.Set(item);
+        public bool AddKeymap(Device device, ref Keymapping item) => _keymaps.AddKeymap(device, ref item);
+        public bool DuplicateKeymap(Device device, ref Keymapping item) => _keymaps.DuplicateKeymap(device, ref item);
+        public bool DeleteKeymap(Device device, Guid guid) => _keymaps.DeleteKeymap(device, guid);
+        public bool RenameKeymap(Device device, Keymapping item) => _keymaps.RenameKeymap(device, item);
+        public bool SwitchKeymap(Keymappings item) => _keymaps.SwitchKeymap(item);
 
         public bool Add(ref MappingState item) => _mappingState.Add(ref item);
         public bool Delete(MappingState item) => _mappingState.Delete(item);

@@ -1,0 +1,11 @@
+namespace Ixtelin.Welbevia.Model
+{
+    /// <summary>
+    /// Backing fields of the properties declared in the class's other file.
+    /// </summary>
+    public partial class VolumeLevelModel
+    {
+        private bool isEnabled;
+        private int level;
+    }
+}

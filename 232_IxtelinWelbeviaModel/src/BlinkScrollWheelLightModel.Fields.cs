@@ -1,0 +1,10 @@
+namespace Ixtelin.Welbevia.Model
+{
+    /// <summary>
+    /// Backing fields of the properties declared in the class's other file.
+    /// </summary>
+    public partial class BlinkScrollWheelLightModel
+    {
+        private uint powerLevelValue;
+    }
+}

@@ -1,1 +1,0 @@
-namespace Ixtelin.Welbevia.Common { public enum EffectType { None, Static, Spectrum } }

@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Xml.Linq;
+using Accounts.Offline;
+using Common.BrisaRia.Accounts;
+using Common.Configurator;
+using Common.DeviceCallbacks;
+using Common.DeviceDetection;
+using Common.DisplaySettingHandlerLib;
+using Common.Host;
+using Common.Internal;
+using Common.MappingsLib;
+using Common.Storage;
+using Contract.Central;
+using Contract.Common;
+using Contract.MappingsLib;
+using Contract.PowerManagementLib;
+using Contract.System.PerformanceModeLib;
+using Controller.DeviceLib;
+using Controller.PowerManagementLib;
+using Controller.System.PerformanceModeLib;
+using DeviceSimulator;
+using Microsoft.Owin.Hosting;
+using SimpleInjector;
+using SimpleInjector.Packaging;
+using Welbevia.Host;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The client's device controls (WPF, so not run here) set a device's setting through a service
+    /// client of 210 and the host's route. These tests send what a control sends, through that
+    /// client, to the host started in process, and read it back as the control reads it on load.
+    /// </summary>
+    [Collection("Lighting engine")]
+    public class DeviceControlTests
+    {
+        // Performance tab (371): a mode picked and a mode's fan set to manual at a speed; the tab
+        // sends the whole snapshot and reads it back when it is shown again.
+        [Fact]
+        public void PerformanceTabModeAndManualFanSpeedAreKeptByTheService()
+        {
+            Assert.Equal("True Gaming manual 2500", DeviceControlHost.Run((c, keyboard, mouse) => c.PerformanceRoundTrip(keyboard)));
+        }
+
+        // Low-battery and docked-charging controls (242, 255, 367): the warning level is changed and
+        // the rest of the device's power settings are sent back as they were read.
+        [Fact]
+        public void LowBatteryLevelIsChangedAndTheOtherPowerSettingsAreKept()
+        {
+            Assert.Equal("True 25 300 FollowCurrentLightingEffect", DeviceControlHost.Run((c, keyboard, mouse) => c.LowBatteryLevelChange(mouse)));
+        }
+    }
+
+    /// <summary>
+    /// The host with the power and system parts (as PowerSystemTests joins them) and the simulated
+    /// keyboard and mouse, serving at a free port in an app domain of its own; the client's side
+    /// runs in another, since Web API looks for controllers in every assembly its domain has loaded
+    /// and the client's (WPF) assembly cannot be loaded under Mono.
+    /// </summary>
+    public class DeviceControlHost : MarshalByRefObject
+    {
+        private class NoDummyDevices : IDummyDeviceManager
+        {
+            public IEnumerable<Device> DummyDevices => new Device[0];
+        }
+
+        private class NoMappingsCheck : IMappingsChecker
+        {
+            public event OnMappingsUpdated MappingsUpdatedEvent;
+            public void MappingSettingsUpdated(long handle) { }
+            public bool ValidateMappings(Device device, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
+            public bool ValidateKeymappings(Profile profile, ref List<Mapping> mappings, List<Mapping> defaultmappings) => true;
+        }
+
+        private Container container;
+        private IDisposable app;
+        private readonly List<string> written = new List<string>();
+
+        /// <summary>Runs a client job (with the keyboard's and the mouse's handles) against a fresh host.</summary>
+        public static string Run(Func<DeviceControlClient, long, long, string> job)
+        {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "DeviceControlTests-" + Guid.NewGuid().ToString("N"))).FullName;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string uri = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var config = Path.Combine(root, "client.config");
+            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
+            doc.Root.Elements("appSettings").Remove();
+            doc.Root.AddFirst(new XElement("appSettings",
+                Setting("uri", uri),
+                Setting("signalr_route", "/signalr"),
+                Setting("log_filepath", Path.Combine(root, "Log", "ui.log")),
+                Setting("runtime_binary_path", Path.Combine(root, "Bin"))));
+            doc.Save(config);
+
+            var hostDomain = NewDomain(root, config, "Host");
+            var clientDomain = NewDomain(root, config, "Client");
+            try
+            {
+                var host = (DeviceControlHost)hostDomain.CreateInstanceAndUnwrap(typeof(DeviceControlHost).Assembly.FullName, typeof(DeviceControlHost).FullName);
+                var client = (DeviceControlClient)clientDomain.CreateInstanceAndUnwrap(typeof(DeviceControlClient).Assembly.FullName, typeof(DeviceControlClient).FullName);
+                host.Start(uri);
+                try
+                {
+                    return job(client, SimulatedDevice.CharlotteKeyboard.Handle, SimulatedDevice.Mouse.Handle);
+                }
+                finally
+                {
+                    host.Stop();
+                }
+            }
+            finally
+            {
+                AppDomain.Unload(clientDomain);
+                AppDomain.Unload(hostDomain);
+                Directory.Delete(root, true);
+            }
+        }
+
+        private static AppDomain NewDomain(string root, string config, string name)
+        {
+            return AppDomain.CreateDomain(Path.GetFileName(root) + "-" + name, null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+        }
+
+        /// <summary>
+        /// The host's container with the parts of these jobs, signed in, the keyboard with its
+        /// default profile and the mouse with no power settings stored, serving at uri.
+        /// </summary>
+        public void Start(string uri)
+        {
+            container = BootStrapper.Instance.Container;
+            container.RegisterSingleton<ITextLogger>(new ListLogger());
+            container.RegisterPackages(new[]
+            {
+                typeof(DeviceDetectionPackage).Assembly,
+                typeof(DeviceCallbacksPackage).Assembly,
+                typeof(ConfiguratorPackage).Assembly,
+                typeof(Hub.DeviceEvents.DeviceEventsHubPackage).Assembly,
+                typeof(Configurator.NoDevice.NoDevicePackage).Assembly,
+                typeof(DeviceSimulatorPackage).Assembly,
+                typeof(OfflineAccountsPackage).Assembly,
+                typeof(StoragePackage).Assembly,
+                typeof(Common.Storage.Basic.BasicStoragePackage).Assembly,
+                typeof(Common.GlobalAppSettingsLib.GlobalAppSettingsManagerPackage).Assembly,
+                typeof(Common.LightingLib.LightingPackage).Assembly,
+                typeof(Resolver.Storage.Lighting.LightingDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.BasicLighting.BasicLightingDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.LogoLighting.LogoLightingDataResolverPackage).Assembly,
+                typeof(Common.LightPacSwitchHandlerLib.LightPacEventHandlerPackage).Assembly,
+                typeof(Common.ProfileEventHandlerLib.ProfileEventHandlerPackage).Assembly,
+                typeof(Common.Feature.ModeLib.FeatureModeEventsPackage).Assembly,
+                typeof(Resolver.Storage.ProfileLib.ProfileResolverPackage).Assembly,
+                typeof(Resolver.Storage.LinkedGameLib.LinkedGamesResolverPackage).Assembly,
+                typeof(Resolver.Storage.GamingModeLib.GamingModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.UISettingsLib.UISettingsDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.LedPowerSettingsLib.LedPowerSettingsDataResolverPackage).Assembly,
+                typeof(Common.GameManager.GameManagerPackage).Assembly,
+                typeof(Configurator.Charlotte.CharlottePackage).Assembly,
+                typeof(Common.ApplicationLauncherLib.ApplicationLauncherPackage).Assembly,
+                typeof(Common.TextBlockHandlerLib.TextBlockHandlerPackage).Assembly,
+                typeof(Common.SwitchKeymapHandlerLib.SwitchKeymapHandlerPackage).Assembly,
+                typeof(Common.InterDeviceHandlerLib.InterDeviceHandlerPackage).Assembly,
+                typeof(Common.PowerSettingsHandlerLib.PowerSettingsHandlerPackage).Assembly,
+                typeof(DisplaySettingHandlerPackage).Assembly,
+                typeof(Hub.ApplicationEvents.ApplicationEventsHubPackage).Assembly,
+                typeof(Common.ChromaSDKLib.ChromaSDKPackage).Assembly,
+                typeof(Common.ChromaSDKWrapperLib.ChromaSDKWrapperPackage).Assembly,
+                typeof(Resolver.CLightingPackage).Assembly,
+                typeof(ChromaEngine.LightingEnginePackage).Assembly,
+                typeof(Common.ForegroundWindowHandlerLib.ForegroundWindowHandlerPackage).Assembly,
+                typeof(Common.OnScreenDisplayLib.OnScreenDisplayPackage).Assembly,
+                typeof(Resolver.Storage.MappingsLib.MappingsDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.DefaultMappingsLib.DefaultMappingsPackage).Assembly,
+                typeof(Resolver.Storage.PowerManagementLib.PowerManagementResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.PerformanceModeLib.PerformanceModeDataResolverPackage).Assembly,
+                typeof(DeviceControllerPackage).Assembly,
+                typeof(PowerManagementControllerPackage).Assembly,
+                typeof(PerformanceModeControllerPackage).Assembly,
+            });
+            var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
+            container.AddRegistration(typeof(ISystemStatus), systemEvents);
+            container.AddRegistration(typeof(ISystemEvents), systemEvents);
+            container.Register<IServiceStatus, ServiceStatusHandler>(Lifestyle.Singleton);
+            container.Register<IProcessExtensions, ProcessExtensions>(Lifestyle.Singleton);
+            container.Register<IMappingsChecker, NoMappingsCheck>(Lifestyle.Singleton);
+            container.Options.AllowOverridingRegistrations = true;
+            container.Register<IDummyDeviceManager, NoDummyDevices>(Lifestyle.Singleton);
+
+            container.GetInstance<IDeviceDetection>();
+            // The account service signs in and then announces the user's settings; the offline
+            // stand-in does not announce them, so the host does as the service does.
+            var accounts = container.GetInstance<IAccounts>();
+            accounts.TryLogin();
+            foreach (var name in new[] { nameof(IAccounts.OnPreLoadUserSettings), nameof(IAccounts.OnCompletedPreLoadUserSettings) })
+            {
+                var field = accounts.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                (field.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
+            }
+            var root = ((OfflineAccounts)accounts).SettingsRoot;
+            var utility = container.GetInstance<Utility>();
+            var keyboard = Connected(SimulatedDevice.CharlotteKeyboard.Handle);
+            var mouse = Connected(SimulatedDevice.Mouse.Handle);
+            written.Add(Path.Combine(root, utility.GetDeviceStoragePath(keyboard)));
+            written.Add(Path.Combine(root, utility.GetPowerManagementFilePath(mouse)));
+            Clean();
+            // After the sign-in the service refreshes the keyboard's settings, which gives it its
+            // default profile.
+            container.GetInstance<IConfiguratorManager>().ExecuteCommand(new RefreshSettingsCommand(container.GetInstance<ITextLogger>(), keyboard));
+            app = WebApp.Start<Startup>(uri);
+        }
+
+        /// <summary>Stops serving and removes what the job stored.</summary>
+        public void Stop()
+        {
+            app?.Dispose();
+            Clean();
+        }
+
+        private void Clean()
+        {
+            foreach (var path in written)
+            {
+                if (Directory.Exists(path)) Directory.Delete(path, true);
+                else if (File.Exists(path)) File.Delete(path);
+            }
+        }
+
+        private Device Connected(long handle)
+        {
+            return container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == handle).Device;
+        }
+
+        private static XElement Setting(string key, string value)
+        {
+            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
+        }
+    }
+
+    /// <summary>
+    /// The client's side: the device as the client has it (from the host's device list) and the
+    /// service clients the controls call, with the values the controls send.
+    /// </summary>
+    public class DeviceControlClient : MarshalByRefObject
+    {
+        private static Device Device(long handle)
+        {
+            return Ixtelin.Welbevia.Common.DeviceClient.GetAll().Single(d => d.Handle == handle);
+        }
+
+        /// <summary>"sent Mode ultrabook-fan rpm" as the Performance tab reads it back.</summary>
+        public string PerformanceRoundTrip(long keyboard)
+        {
+            var client = new Ixtelin.Welbevia.Common.PerformanceModeClient();
+            var sent = new PerformanceMode { Device = Device(keyboard), Mode = PerformanceModeType.Gaming };
+            sent.UltrabookSetting.Auto = 0;
+            sent.UltrabookSetting.FanRPM = 2500;
+
+            bool taken = client.Set(sent).Result;
+
+            var read = client.GetByDeviceHandle(keyboard);
+            return taken + " " + read.Mode + " " + (read.UltrabookSetting.Auto == 0 ? "manual " : "auto ") + read.UltrabookSetting.FanRPM;
+        }
+
+        /// <summary>
+        /// The mouse's power settings stored, then read and sent back with only the low-battery
+        /// level changed, as the slider does: "taken level sleep dock-effect".
+        /// </summary>
+        public string LowBatteryLevelChange(long mouse)
+        {
+            var client = new Ixtelin.Welbevia.Common.PowerManagementClient();
+            var device = Device(mouse);
+            bool stored = client.Set(new PowerManagement
+            {
+                Device = device, SleepModeInSeconds = 300, BlinkLedPercentage = 10,
+                DockChargingEffect = DockChargingEffect.FollowCurrentLightingEffect, Color = new RzColor { Red = 0, Green = 255, Blue = 0 }
+            }).Result;
+
+            var power = client.GetByDeviceHandle(mouse);
+            power.Device = device;
+            power.BlinkLedPercentage = 25;
+            bool taken = stored && client.Set(power).Result;
+
+            var read = client.GetByDeviceHandle(mouse);
+            return taken + " " + read.BlinkLedPercentage + " " + read.SleepModeInSeconds + " " + read.DockChargingEffect;
+        }
+    }
+}

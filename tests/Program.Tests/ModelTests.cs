@@ -1,0 +1,48 @@
+using System;
+using Contract.Common;
+using Ixtelin.Welbevia.Model;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The client's models (Ixtelin.Welbevia.Model) as the button-assignment screens use them; these
+    /// run without WPF.
+    /// </summary>
+    public class ModelTests
+    {
+        // The button editor (188 MainControl) asks the edited assignment whether it still equals
+        // the button's saved one (IBaseModel.Compare) before it offers to save: a profile switch
+        // is unchanged only while it targets the same profile.
+        [Fact]
+        public void ProfileSwitchIsUnchangedOnlyForTheSameProfile()
+        {
+            var saved = new SwitchProfileModel { SelectedProfile = new Profile { ProfileId = Guid.NewGuid(), Name = "Work" } };
+            var same = new SwitchProfileModel { SelectedProfile = new Profile { ProfileId = saved.SelectedProfile.ProfileId, Name = "Work" } };
+            var other = new SwitchProfileModel { SelectedProfile = new Profile { ProfileId = Guid.NewGuid(), Name = "Work" } };
+
+            Assert.True(same.Compare(saved));
+            Assert.False(other.Compare(saved));
+            Assert.False(same.Compare(new DisableModel()));
+            Assert.False(same.Compare(null));
+        }
+
+        // The turbo editor copies the button's turbo settings into a local model: a speed is kept
+        // only while turbo is on, except the default speed, which is always taken.
+        [Fact]
+        public void TurboSpeedChangesOnlyWhileTurboIsOn()
+        {
+            var turbo = new TurboModeModel();
+            turbo.TurboSpeed = 12;
+            Assert.Equal(7, turbo.TurboSpeed);
+
+            turbo.IsEnabled = true;
+            turbo.TurboSpeed = 12;
+            Assert.Equal(12, turbo.TurboSpeed);
+
+            turbo.IsEnabled = false;
+            turbo.TurboSpeed = 7;
+            Assert.Equal(7, turbo.TurboSpeed);
+        }
+    }
+}
