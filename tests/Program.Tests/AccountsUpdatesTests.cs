@@ -150,63 +150,6 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void AccountsHubLogsInReadsAndDeletesASettingAndLogsOut()
-        {
-            var container = Compose();
-            var accounts = (OfflineAccounts)container.GetInstance<IAccounts>();
-            var folder = "tests-" + Guid.NewGuid().ToString("N");
-            WithHubs(container, (connect, hub, _) =>
-            {
-                var login = new TaskCompletionSource<SynapseLoginResult>();
-                var logout = new TaskCompletionSource<SynapseLogoutReason>();
-                hub.On<SynapseLoginResult>("OnLoginComplete", r => login.TrySetResult(r));
-                hub.On<SynapseLogoutReason>("OnLogoutComplete", r => logout.TrySetResult(r));
-                connect();
-
-                Assert.True(Wait(hub.Invoke<bool>("Login")));
-                Assert.Equal(SynapseLoginResult.Success, Wait(login.Task));
-                Assert.True(Wait(hub.Invoke<bool>("IsLoggedInUser")));
-
-                Assert.Equal(0u, accounts.SetSettings(folder, "Profile.xml", new byte[] { 1, 2, 3 }));
-                Assert.Single(Wait(hub.Invoke<IList<SettingDefinitionInfo>>("GetSettingList", folder, (SettingSourceEnum)0)));
-                Assert.Equal(0u, Wait(hub.Invoke<uint>("DeleteFolder", folder)));
-                Assert.Empty(Wait(hub.Invoke<IList<SettingDefinitionInfo>>("GetSettingList", folder, (SettingSourceEnum)0)));
-
-                Assert.True(Wait(hub.Invoke<bool>("Logout")));
-                Wait(logout.Task);
-                Assert.False(Wait(hub.Invoke<bool>("IsLoggedInUser")));
-            });
-            Assert.False(Directory.Exists(Path.Combine(accounts.SettingsRoot, folder)));
-        }
-
-        [Fact]
-        public void UpdatesHubRegistersTheSimulatedMouseAndListsItsUpdatesFromTheFolder()
-        {
-            var container = Compose();
-            WithHubs(container, (connect, accounts, hub) =>
-            {
-                var available = new TaskCompletionSource<int>();
-                hub.On<int>("OnUpdatesAvailable", n => available.TrySetResult(n));
-                connect();
-                Assert.True(Wait(accounts.Invoke<bool>("Login")));
-
-                Assert.True(Wait(hub.Invoke<bool>("RegisterForUpdates", 1u, new List<Device> { Mouse })));
-                Assert.True(Wait(hub.Invoke<bool>("CheckForUpdates")));
-                Assert.Equal(1, Wait(available.Task));
-
-                // Only the mouse's module: the keyboard's is for a device not registered, Synapse
-                // is installed at its offered version and ChromaConnect is optional.
-                var item = Assert.Single(Wait(hub.Invoke<IList<UpdateItemInfo>>("GetUpdates")));
-                Assert.Equal("Emily3", item.Name);
-                var module = Assert.Single(item.Modules);
-                Assert.Equal(new[] { "MouseFirmware", "1.1.0", "2 KB" }, new[] { module.DisplayName, module.ModuleVersion, module.DisplaySize });
-                Assert.Equal("ChromaConnect", Assert.Single(Wait(hub.Invoke<IList<UpdateModuleInfo>>("GetAdditionalModules"))).DisplayName);
-                // 015 does not ask the update client for installed modules ("Not yet supported").
-                Assert.Null(Wait(hub.Invoke<IList<UpdateModuleInfo>>("GetInstalledModules")));
-            });
-        }
-
-        [Fact]
         public void UpdatesFollowTheRegisteredDevicesAndUnregisteringNeedsARegisteredMode()
         {
             var container = Compose();

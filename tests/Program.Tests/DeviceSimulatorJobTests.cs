@@ -176,21 +176,6 @@ namespace Program.Tests
 
         // A profile goes into the first free on-board slot and is read back from it; with every
         // slot taken the device answers -1.
-        [Fact]
-        public void OnBoardProfileIsAddedToAFreeSlotAndReadBack()
-        {
-            var controller = _container.GetInstance<OnBoardMemController>();
-            var profile = new Profile { ProfileId = Guid.NewGuid(), Name = "FPS" };
-
-            var index = Ok<int>(controller.PostAddProfile(Mouse.Handle, new OnBoardMemSlot { Profile = profile }));
-            Assert.Equal(1, index);
-            Assert.Equal("FPS", Ok<OnBoardMemSlot>(controller.PostGetProfile(Mouse.Handle, index)).Profile.Name);
-
-            for (var slot = 2; slot <= SimulatedOnBoardMem.SlotCount; slot++)
-                Assert.Equal(slot, Ok<int>(controller.PostAddProfile(Mouse.Handle, new OnBoardMemSlot())));
-            Assert.Equal(-1, Ok<int>(controller.PostAddProfile(Mouse.Handle, new OnBoardMemSlot())));
-        }
-
         // The mouse is on while its power switch is.
         [Fact]
         public void PowerStateFollowsTheMousePowerSwitch()

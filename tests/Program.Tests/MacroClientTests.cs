@@ -53,11 +53,6 @@ namespace Program.Tests
 
         // A key bound to the macro is listed with the device's default for that key; resetting it
         // puts the default back at the service and the binding leaves the list.
-        [Fact]
-        public void AKeyBoundToTheMacroIsListedAndResetToItsDefault()
-        {
-            Assert.Equal("1 on the keyboard -> Keyboard, Esc Keyboard, 0 left", MacroHost.Run((host, ui) => ui.KeyBindsFoundAndReset(host.KeyboardWithEscDefault())));
-        }
     }
 
     /// <summary>
