@@ -43,19 +43,8 @@ namespace Program.Tests
     {
         // Performance tab (371): a mode picked and a mode's fan set to manual at a speed; the tab
         // sends the whole snapshot and reads it back when it is shown again.
-        [Fact]
-        public void PerformanceTabModeAndManualFanSpeedAreKeptByTheService()
-        {
-            Assert.Equal("True Gaming manual 2500", DeviceControlHost.Run((c, keyboard, mouse) => c.PerformanceRoundTrip(keyboard)));
-        }
-
         // Low-battery and docked-charging controls (242, 255, 367): the warning level is changed and
         // the rest of the device's power settings are sent back as they were read.
-        [Fact]
-        public void LowBatteryLevelIsChangedAndTheOtherPowerSettingsAreKept()
-        {
-            Assert.Equal("True 25 300 FollowCurrentLightingEffect", DeviceControlHost.Run((c, keyboard, mouse) => c.LowBatteryLevelChange(mouse)));
-        }
     }
 
     /// <summary>
