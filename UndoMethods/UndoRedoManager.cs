@@ -99,7 +99,9 @@ namespace UndoMethods
                 Trim(undoStack);
                 redoStack.Clear();
             }
-            RaiseStatus();
+            // A step pushed by a running undo/redo is announced when that undo/redo ends.
+            if (!undoing && !redoing)
+                RaiseStatus();
         }
 
         /// <summary>Runs the newest undo step; what it pushes becomes the redo step.</summary>

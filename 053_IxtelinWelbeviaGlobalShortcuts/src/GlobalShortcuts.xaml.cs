@@ -28,6 +28,7 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using MouseFunction = Ixtelin.Welbevia.ButtonAssignment.MouseFunction;
 using Windows8Charms = Ixtelin.Welbevia.ButtonAssignment.Windows8Charms;
+using InputType = Contract.MappingsLib.InputType;
 
 namespace Ixtelin.Welbevia.GlobalShortcuts
 {
@@ -182,13 +183,13 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				objShortcut.AssignmentType = Application.Current.TryFindResource("Function_MOUSE_FUNCTION").ToString().ToUpper();
 				switch (objMapping.MouseGroup.MouseAssignment)
 				{
-				case MouseAssignment.LeftClick:
+				case MouseAssignment.Click:
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MouseAssignmentType.LeftClick);
 					break;
-				case MouseAssignment.RightClick:
+				case MouseAssignment.Menu:
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MouseAssignmentType.RightClick);
 					break;
-				case MouseAssignment.MiddleClick:
+				case MouseAssignment.ScrollClick:
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MiddleClick);
 					break;
 				case MouseAssignment.ScrollDown:
@@ -200,10 +201,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				case MouseAssignment.DpiCycle:
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MouseAssignmentType.DPICycle);
 					break;
-				case MouseAssignment.BackClick:
+				case MouseAssignment.Previous:
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MouseAssignmentType.BackClick);
 					break;
-				case MouseAssignment.ForwardClick:
+				case MouseAssignment.Next:
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MouseAssignmentType.ForwardClick);
 					break;
 				case MouseAssignment.ScrollLeft:
@@ -217,34 +218,34 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 			else if (objMapping.MappingGroup == MappingGroup.Sensitivity)
 			{
 				objShortcut.AssignmentType = Application.Current.TryFindResource("GlobalShortCutsSensitivityType").ToString().ToUpper();
-				if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.AdjustSensitivity)
+				if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_OnTheFLy)
 				{
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.AdjustSensitivity);
 				}
-				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.IncreaseSensitivity)
+				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_Up)
 				{
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.IncreaseSensitivity);
 				}
-				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DecreaseSensitivity)
+				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_Down)
 				{
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.DecreaseSensitivity);
 				}
-				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.SensitivityCycle)
+				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_CycleUp)
 				{
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.SensitivityCycle);
 				}
-				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.SensitivityLoop)
+				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_CycleDown)
 				{
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.SensitivityLoop);
 				}
-				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.SensitivityClutch)
+				else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_Clutch)
 				{
 					objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.SensitivityClutch);
 				}
 			}
 			else
 			{
-				if (objMapping.MappingGroup == MappingGroup.WindowsCharms)
+				if (objMapping.MappingGroup == MappingGroup.Win8Charms)
 				{
 					objShortcut.AssignmentType = Application.Current.TryFindResource("Function_WINDOWS_8_CHARMS").ToString().ToUpper();
 					switch (objMapping.Windows8CharmsGroup.Windows8CharmsAssignment)
@@ -261,13 +262,13 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					case Windows8CharmsAssignment.Device:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.Device);
 						break;
-					case Windows8CharmsAssignment.Settings:
+					case Windows8CharmsAssignment.Setting:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.Settings);
 						break;
 					case Windows8CharmsAssignment.LockPc:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.LockPC);
 						break;
-					case Windows8CharmsAssignment.AllAppCommands:
+					case Windows8CharmsAssignment.AppBar:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.AllAppCommands);
 						break;
 					case Windows8CharmsAssignment.AllChamrs:
@@ -290,7 +291,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 						break;
 					}
 				}
-				else if (objMapping.MappingGroup == MappingGroup.KeyboardFunction)
+				else if (objMapping.MappingGroup == MappingGroup.Keyboard)
 				{
 					objShortcut.AssignmentType = Application.Current.TryFindResource("Function_KEYBOARD_FUNCTION").ToString().ToUpper();
 					string empty = string.Empty;
@@ -299,7 +300,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 						// The displayed key is the modifier name followed by the key name, in the
 						// same way the recorder shows it.
 						empty = RzKeyConverter.GetRzModifierName((int)objMapping.KeyGroup.KeyAssignment.Modifier);
-						empty += _keyLib.GetKeyName(objMapping.KeyGroup.KeyAssignment.Scancode, objMapping.KeyGroup.KeyAssignment.Modifier.HasFlag(Modifier.Extended), objMapping.KeyGroup.KeyAssignment.VirtualKey);
+						empty += _keyLib.GetKeyName(objMapping.KeyGroup.KeyAssignment.Scancode, objMapping.KeyGroup.KeyAssignment.Modifier.HasFlag(Modifier.Extended_Key), objMapping.KeyGroup.KeyAssignment.VirtualKey);
 					}
 					objShortcut.AssignmentValue = empty;
 				}
@@ -312,16 +313,16 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					objShortcut.AssignmentValue = macro.Name;
 					switch (objMapping.MacroGroup.MacroPlaybackOption)
 					{
-					case MacroPlaybackOption.Press:
+					case MacroPlaybackOption.Once:
 						objShortcut.AssignmentSubValue = UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.PRESS);
 						break;
-					case MacroPlaybackOption.Hold:
+					case MacroPlaybackOption.ContinuousHeld:
 						objShortcut.AssignmentSubValue = UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.HOLD);
 						break;
-					case MacroPlaybackOption.Toggle:
+					case MacroPlaybackOption.ContinuousToggle:
 						objShortcut.AssignmentSubValue = UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.TOGGLE);
 						break;
-					case MacroPlaybackOption.PressRelease:
+					case MacroPlaybackOption.NTimes:
 						objShortcut.AssignmentSubValue = UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.PRESS_RELEASE);
 						break;
 					case MacroPlaybackOption.Sequence:
@@ -340,25 +341,25 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					case MultimediaAssignment.VolumeDown:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.VolumeDown);
 						break;
-					case MultimediaAssignment.MediaPlay:
+					case MultimediaAssignment.Play:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.MediaPlay);
 						break;
-					case MultimediaAssignment.MediaStop:
+					case MultimediaAssignment.Stop:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.MediaStop);
 						break;
-					case MultimediaAssignment.MediaPrevious:
+					case MultimediaAssignment.PrevTrack:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.PreviousTrack);
 						break;
-					case MultimediaAssignment.MediaNext:
+					case MultimediaAssignment.NextTrack:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.NextTrack);
 						break;
-					case MultimediaAssignment.MediaPause:
+					case MultimediaAssignment.Pause:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.MediaPause);
 						break;
 					case MultimediaAssignment.MediaUnmute:
 					// Mute and unmute share one label, so the list does not show which of the two
 					// is stored.
-					case MultimediaAssignment.MediaMute:
+					case MultimediaAssignment.MuteVolume:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.Mute);
 						break;
 					case MultimediaAssignment.HomeBrowserLaunch:
@@ -369,7 +370,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 						break;
 					}
 				}
-				else if (objMapping.MappingGroup == MappingGroup.WindowsShortcuts)
+				else if (objMapping.MappingGroup == MappingGroup.Win8Shortcuts)
 				{
 					objShortcut.AssignmentType = Application.Current.TryFindResource("Function_WINDOWS_SHORTCUTS").ToString().ToUpper();
 					switch (objMapping.WindowsShortcutGroup.WindowsShortcutAssignment)
@@ -380,10 +381,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					case WindowsShortcutAssignment.MaximizeRestoreApp:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.MaximizeRestoreApp);
 						break;
-					case WindowsShortcutAssignment.RunDialog:
+					case WindowsShortcutAssignment.Run:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.RunDialog);
 						break;
-					case WindowsShortcutAssignment.LockMachine:
+					case WindowsShortcutAssignment.LockPC:
 						objShortcut.AssignmentValue = UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.LockMachine);
 						break;
 					case WindowsShortcutAssignment.MouseLeftButton:
@@ -423,7 +424,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					objShortcut.AssignmentType = Application.Current.TryFindResource("Function_Text").ToString().ToUpper();
 					objShortcut.AssignmentValue = objMapping.TextBlockGroup.Text;
 				}
-				else if (objMapping.MappingGroup == MappingGroup.LaunchPrograms)
+				else if (objMapping.MappingGroup == MappingGroup.Launch)
 				{
 					objShortcut.AssignmentType = Application.Current.TryFindResource("Function_LAUNCH_PROGRAM").ToString().ToUpper();
 					// The path wins when both are set. Only the file name after the last '\' is
@@ -438,7 +439,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 						objShortcut.AssignmentValue = objMapping.LaunchGroup.Url;
 					}
 				}
-				else if (objMapping.MappingGroup == MappingGroup.Lightpacs)
+				else if (objMapping.MappingGroup == MappingGroup.Lightpac)
 				{
 					objShortcut.AssignmentType = Application.Current.TryFindResource("Function_Switch").ToString().ToUpper();
 					objShortcut.AssignmentValue = objMapping.LightpacGroup.Name;
@@ -904,10 +905,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				globalShortcut.Mapping.InputType = _globalShortcutTrigger.Mapping.InputType;
 				switch (globalShortcut.Mapping.InputType)
 				{
-				case InputType.Mouse:
+				case InputType.MouseInput:
 					globalShortcut.Mapping.MouseInput = _globalShortcutTrigger.Mapping.MouseInput;
 					break;
-				case InputType.Key:
+				case InputType.KeyInput:
 					// The key input is cloned, so editing _globalShortcutTrigger later does not
 					// change the shortcut object that was saved.
 					globalShortcut.Mapping.KeyInput = _globalShortcutTrigger.Mapping.KeyInput.Clone();
@@ -948,11 +949,11 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				objShortcut.Mapping.MouseGroup.TurboMode.KeysPerSecond = ((TurboModeModel)TurboModeControl.DataContext).TurboSpeed;
 				if (((MouseFunctionModel)GetSetObjIBaseModel).SelectedFunction.Function.ToUpper() == UtilityFunctions.GetLocalizedValue(MouseAssignmentType.LeftClick).ToUpper())
 				{
-					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.LeftClick;
+					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.Click;
 				}
 				else if (((MouseFunctionModel)GetSetObjIBaseModel).SelectedFunction.Function.ToUpper() == UtilityFunctions.GetLocalizedValue(MouseAssignmentType.RightClick).ToUpper())
 				{
-					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.RightClick;
+					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.Menu;
 				}
 				else if (((MouseFunctionModel)GetSetObjIBaseModel).SelectedFunction.Function.ToUpper() == UtilityFunctions.GetLocalizedValue(MouseAssignmentType.ScrollLeft).ToUpper())
 				{
@@ -972,15 +973,15 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				}
 				else if (((MouseFunctionModel)GetSetObjIBaseModel).SelectedFunction.Function.ToUpper() == UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MiddleClick).ToUpper())
 				{
-					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.MiddleClick;
+					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.ScrollClick;
 				}
 				else if (((MouseFunctionModel)GetSetObjIBaseModel).SelectedFunction.Function.ToUpper() == UtilityFunctions.GetLocalizedValue(MouseAssignmentType.BackClick).ToUpper())
 				{
-					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.BackClick;
+					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.Previous;
 				}
 				else if (((MouseFunctionModel)GetSetObjIBaseModel).SelectedFunction.Function.ToUpper() == UtilityFunctions.GetLocalizedValue(MouseAssignmentType.ForwardClick).ToUpper())
 				{
-					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.ForwardClick;
+					objShortcut.Mapping.MouseGroup.MouseAssignment = MouseAssignment.Next;
 				}
 				else if (((MouseFunctionModel)GetSetObjIBaseModel).SelectedFunction.Function.ToUpper() == UtilityFunctions.GetLocalizedValue(MouseAssignmentType.ScrollDown).ToUpper())
 				{
@@ -1002,42 +1003,42 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				objShortcut.Mapping.SensitivityGroup = new SensitivityGroup();
 				if (((SensitivityModel)GetSetObjIBaseModel).SelectedType.Type.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.AdjustSensitivity).ToUpper())
 				{
-					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.AdjustSensitivity;
+					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.DPI_OnTheFLy;
 					objShortcut.Mapping.SensitivityGroup.Independent = ((GlobalShortCutSensitivityType)ButtonAssignmentContent.Content).GetMouseDPIModel.IsXYSensitivity;
 					objShortcut.Mapping.SensitivityGroup.X = Convert.ToUInt32(((GlobalShortCutSensitivityType)ButtonAssignmentContent.Content).GetMouseDPIModel.X);
 					objShortcut.Mapping.SensitivityGroup.Y = Convert.ToUInt32(((GlobalShortCutSensitivityType)ButtonAssignmentContent.Content).GetMouseDPIModel.Y);
 				}
 				else if (((SensitivityModel)GetSetObjIBaseModel).SelectedType.Type.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.IncreaseSensitivity).ToUpper())
 				{
-					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.IncreaseSensitivity;
+					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.DPI_Up;
 				}
 				else if (((SensitivityModel)GetSetObjIBaseModel).SelectedType.Type.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.DecreaseSensitivity).ToUpper())
 				{
-					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.DecreaseSensitivity;
+					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.DPI_Down;
 				}
 				else if (((SensitivityModel)GetSetObjIBaseModel).SelectedType.Type.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.SensitivityCycle).ToUpper())
 				{
-					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.SensitivityCycle;
+					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.DPI_CycleUp;
 				}
 				else if (((SensitivityModel)GetSetObjIBaseModel).SelectedType.Type.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.SensitivityLoop).ToUpper())
 				{
-					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.SensitivityLoop;
+					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.DPI_CycleDown;
 				}
 				else if (((SensitivityModel)GetSetObjIBaseModel).SelectedType.Type.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.SensitivityClutch).ToUpper())
 				{
-					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.SensitivityClutch;
+					objShortcut.Mapping.SensitivityGroup.SensitivityAssignment = SensitivityAssignment.DPI_Clutch;
 				}
 			}
 			else
 			{
 				if (GetSetObjIBaseModel.GetType() == typeof(KeyboardFunctionModel))
 				{
-					objShortcut.Mapping.MappingGroup = MappingGroup.KeyboardFunction;
+					objShortcut.Mapping.MappingGroup = MappingGroup.Keyboard;
 					objShortcut.Mapping.IsDefault = false;
 					// When no key has been captured since the last reset (all four values at zero
 					// or none), the values are taken from the mapping's existing KeyGroup. After
 					// that, the KeyGroup is rebuilt from the captured fields.
-					if (scanCode_keyboardfunction == 0 && virtualKey_keyboardfunction == 0 && extendedKey_keyboardfunction == ExtendedKey.None && modifier_keyboardfunction == Modifier.NONE)
+					if (scanCode_keyboardfunction == 0 && virtualKey_keyboardfunction == 0 && extendedKey_keyboardfunction == ExtendedKey.None && modifier_keyboardfunction == Modifier.None)
 					{
 						scanCode_keyboardfunction = objShortcut.Mapping.KeyGroup.KeyAssignment.Scancode;
 						virtualKey_keyboardfunction = objShortcut.Mapping.KeyGroup.KeyAssignment.VirtualKey;
@@ -1064,15 +1065,15 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					objShortcut.Mapping.MacroGroup.RepeatCount = macrosConfigrationModel.RepeatCount;
 					if (macrosConfigrationModel.SelectedPlybackOption.Option.ToUpper() == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.HOLD).ToUpper())
 					{
-						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.Hold;
+						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.ContinuousHeld;
 					}
 					else if (macrosConfigrationModel.SelectedPlybackOption.Option.ToUpper() == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.PRESS).ToUpper())
 					{
-						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.Press;
+						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.Once;
 					}
 					else if (macrosConfigrationModel.SelectedPlybackOption.Option.ToUpper() == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.PRESS_RELEASE).ToUpper())
 					{
-						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.PressRelease;
+						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.NTimes;
 					}
 					else if (macrosConfigrationModel.SelectedPlybackOption.Option.ToUpper() == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.SEQUENCE).ToUpper())
 					{
@@ -1080,7 +1081,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					}
 					else if (macrosConfigrationModel.SelectedPlybackOption.Option.ToUpper() == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.TOGGLE).ToUpper())
 					{
-						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.Toggle;
+						objShortcut.Mapping.MacroGroup.MacroPlaybackOption = MacroPlaybackOption.ContinuousToggle;
 					}
 				}
 				else if (GetSetObjIBaseModel.GetType() == typeof(MultimediaModel))
@@ -1090,7 +1091,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					objShortcut.Mapping.MultimediaGroup = new MultimediaGroup();
 					if (((MultimediaModel)GetSetObjIBaseModel).SelectedFunction.Function.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.MediaPlay).ToUpper())
 					{
-						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MediaPlay;
+						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.Play;
 					}
 					else if (((MultimediaModel)GetSetObjIBaseModel).SelectedFunction.Function.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.VolumeDown).ToUpper())
 					{
@@ -1102,31 +1103,31 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					}
 					else if (((MultimediaModel)GetSetObjIBaseModel).SelectedFunction.Function.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.MediaStop).ToUpper())
 					{
-						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MediaStop;
+						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.Stop;
 					}
 					else if (((MultimediaModel)GetSetObjIBaseModel).SelectedFunction.Function.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.NextTrack).ToUpper())
 					{
-						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MediaNext;
+						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.NextTrack;
 					}
 					else if (((MultimediaModel)GetSetObjIBaseModel).SelectedFunction.Function.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.PreviousTrack).ToUpper())
 					{
-						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MediaPrevious;
+						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.PrevTrack;
 					}
 					else if (((MultimediaModel)GetSetObjIBaseModel).SelectedFunction.Function.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.MediaPause).ToUpper())
 					{
-						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MediaPause;
+						objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.Pause;
 					}
 					else if (((MultimediaModel)GetSetObjIBaseModel).SelectedFunction.Function.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.Mute).ToUpper())
 					{
 						if (objShortcut.Mapping.MultimediaGroup != null)
 						{
-							if (objShortcut.Mapping.MultimediaGroup.MultimediaAssignment == MultimediaAssignment.MediaMute)
+							if (objShortcut.Mapping.MultimediaGroup.MultimediaAssignment == MultimediaAssignment.MuteVolume)
 							{
 								objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MediaUnmute;
 							}
 							else
 							{
-								objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MediaMute;
+								objShortcut.Mapping.MultimediaGroup.MultimediaAssignment = MultimediaAssignment.MuteVolume;
 							}
 						}
 					}
@@ -1142,7 +1143,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				else if (GetSetObjIBaseModel.GetType() == typeof(Windows8CharmsModel))
 				{
 					objShortcut.Mapping.IsDefault = false;
-					objShortcut.Mapping.MappingGroup = MappingGroup.WindowsCharms;
+					objShortcut.Mapping.MappingGroup = MappingGroup.Win8Charms;
 					objShortcut.Mapping.Windows8CharmsGroup = new Windows8CharmsGroup();
 					if (((Windows8CharmsModel)GetSetObjIBaseModel).SelectedCharm.Name.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.Search).ToUpper())
 					{
@@ -1162,7 +1163,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					}
 					if (((Windows8CharmsModel)GetSetObjIBaseModel).SelectedCharm.Name.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.Settings).ToUpper())
 					{
-						objShortcut.Mapping.Windows8CharmsGroup.Windows8CharmsAssignment = Windows8CharmsAssignment.Settings;
+						objShortcut.Mapping.Windows8CharmsGroup.Windows8CharmsAssignment = Windows8CharmsAssignment.Setting;
 					}
 					if (((Windows8CharmsModel)GetSetObjIBaseModel).SelectedCharm.Name.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.LockPC).ToUpper())
 					{
@@ -1170,7 +1171,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					}
 					if (((Windows8CharmsModel)GetSetObjIBaseModel).SelectedCharm.Name.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.AllAppCommands).ToUpper())
 					{
-						objShortcut.Mapping.Windows8CharmsGroup.Windows8CharmsAssignment = Windows8CharmsAssignment.AllAppCommands;
+						objShortcut.Mapping.Windows8CharmsGroup.Windows8CharmsAssignment = Windows8CharmsAssignment.AppBar;
 					}
 					if (((Windows8CharmsModel)GetSetObjIBaseModel).SelectedCharm.Name.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.AllCharms).ToUpper())
 					{
@@ -1200,7 +1201,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				else if (GetSetObjIBaseModel.GetType() == typeof(WindowsShortcutsModel))
 				{
 					objShortcut.Mapping.IsDefault = false;
-					objShortcut.Mapping.MappingGroup = MappingGroup.WindowsShortcuts;
+					objShortcut.Mapping.MappingGroup = MappingGroup.Win8Shortcuts;
 					objShortcut.Mapping.WindowsShortcutGroup = new WindowsShortcutGroup();
 					if (((WindowsShortcutsModel)GetSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.MinimizeApp).ToUpper())
 					{
@@ -1212,11 +1213,11 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					}
 					else if (((WindowsShortcutsModel)GetSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.RunDialog).ToUpper())
 					{
-						objShortcut.Mapping.WindowsShortcutGroup.WindowsShortcutAssignment = WindowsShortcutAssignment.RunDialog;
+						objShortcut.Mapping.WindowsShortcutGroup.WindowsShortcutAssignment = WindowsShortcutAssignment.Run;
 					}
 					else if (((WindowsShortcutsModel)GetSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.LockMachine).ToUpper())
 					{
-						objShortcut.Mapping.WindowsShortcutGroup.WindowsShortcutAssignment = WindowsShortcutAssignment.LockMachine;
+						objShortcut.Mapping.WindowsShortcutGroup.WindowsShortcutAssignment = WindowsShortcutAssignment.LockPC;
 					}
 					else if (((WindowsShortcutsModel)GetSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.MouseLeftButton).ToUpper())
 					{
@@ -1272,7 +1273,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					if (GetSetObjIBaseModel.GetType() == typeof(LaunchProgramsModel))
 					{
 						objShortcut.Mapping.IsDefault = false;
-						objShortcut.Mapping.MappingGroup = MappingGroup.LaunchPrograms;
+						objShortcut.Mapping.MappingGroup = MappingGroup.Launch;
 						objShortcut.Mapping.LaunchGroup = new LaunchGroup();
 						objShortcut.Mapping.LaunchGroup.Id = Guid.NewGuid();
 						if (((LaunchProgramsModel)GetSetObjIBaseModel).SelectedProgram)
@@ -1296,7 +1297,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					}
 					else if (GetSetObjIBaseModel.GetType() == typeof(SwitchLightingModel))
 					{
-						objShortcut.Mapping.MappingGroup = MappingGroup.Lightpacs;
+						objShortcut.Mapping.MappingGroup = MappingGroup.Lightpac;
 						objShortcut.Mapping.IsDefault = false;
 						objShortcut.Mapping.LightpacGroup = ((SwitchLightingModel)GetSetObjIBaseModel).SelectedLightpac;
 					}
@@ -1378,19 +1379,19 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					virtualKey_keyboardfunction = (ushort)e.KeyCode;
 					int rzModifier = RzKeyConverter.GetRzModifier((int)e.KeyCode);
 					modifier_keyboardfunction = (Modifier)rzModifier;
-					// Extended keys are stored as ExtendedKey.RightAlt with the Extended modifier
+					// Extended keys are stored as ExtendedKey.Extended_00 with the Extended modifier
 					// flag set, and GetKeyName uses that flag to choose the key's name.
 					if (e.IsExtended)
 					{
-						extendedKey_keyboardfunction = ExtendedKey.RightAlt;
-						modifier_keyboardfunction |= Modifier.Extended;
+						extendedKey_keyboardfunction = ExtendedKey.Extended_00;
+						modifier_keyboardfunction |= Modifier.Extended_Key;
 					}
 					else
 					{
 						extendedKey_keyboardfunction = ExtendedKey.None;
 					}
 					string rzModifierName = RzKeyConverter.GetRzModifierName(rzModifier);
-					string text = rzModifierName + _keyLib.GetKeyName(scanCode_keyboardfunction, modifier_keyboardfunction.HasFlag(Modifier.Extended), virtualKey_keyboardfunction);
+					string text = rzModifierName + _keyLib.GetKeyName(scanCode_keyboardfunction, modifier_keyboardfunction.HasFlag(Modifier.Extended_Key), virtualKey_keyboardfunction);
 					// Held modifiers are read from WPF's keyboard state at the time of the hook
 					// event, not from the event itself. Each check skips names already present in
 					// the text.
@@ -1560,21 +1561,21 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				modifier = (Modifier)rzModifier;
 				// The lookup's NONE is turned into the library's None, so that the check for
 				// "None" in btnSave_Click matches a trigger that has no modifier.
-				if (modifier == Modifier.NONE)
+				if (modifier == Modifier.None)
 				{
 					modifier = Modifier.None;
 				}
 				if (e.IsExtended)
 				{
-					extendedKey = ExtendedKey.RightAlt;
-					modifier |= Modifier.Extended;
+					extendedKey = ExtendedKey.Extended_00;
+					modifier |= Modifier.Extended_Key;
 				}
 				else
 				{
 					extendedKey = ExtendedKey.None;
 				}
 				string rzModifierName = RzKeyConverter.GetRzModifierName(rzModifier);
-				string text = rzModifierName + _keyLib.GetKeyName(scanCode, modifier.HasFlag(Modifier.Extended), virtualKey);
+				string text = rzModifierName + _keyLib.GetKeyName(scanCode, modifier.HasFlag(Modifier.Extended_Key), virtualKey);
 				if (Keyboard.IsKeyDown(Key.LeftShift) && !pressedKeyName.Contains("Shift"))
 				{
 					pressedKeyName += "Shift + ";
@@ -1628,7 +1629,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				originalCombination = pressedKeyName;
 				// Every accepted key press overwrites the trigger, so the last key down before
 				// saving decides the stored combination.
-				_globalShortcutTrigger.Mapping.InputType = InputType.Key;
+				_globalShortcutTrigger.Mapping.InputType = InputType.KeyInput;
 				_globalShortcutTrigger.Mapping.KeyGroup.KeyAssignment.VirtualKey = (ushort)e.KeyCode;
 				_globalShortcutTrigger.Modifier = modifier;
 				ushort HIDPage = 0;
@@ -1641,7 +1642,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					_globalShortcutTrigger.Mapping.KeyInput.HID_Id = HIDId;
 					if (e.IsExtended)
 					{
-						_globalShortcutTrigger.Mapping.KeyInput.ExtendedKey = ExtendedKey.RightAlt;
+						_globalShortcutTrigger.Mapping.KeyInput.ExtendedKey = ExtendedKey.Extended_00;
 					}
 					else
 					{
@@ -1736,10 +1737,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 			case MappingGroup.Mouse:
 				text = Application.Current.TryFindResource("Function_MOUSE_FUNCTION").ToString();
 				break;
-			case MappingGroup.WindowsCharms:
+			case MappingGroup.Win8Charms:
 				text = Application.Current.TryFindResource("Function_WINDOWS_8_CHARMS").ToString();
 				break;
-			case MappingGroup.KeyboardFunction:
+			case MappingGroup.Keyboard:
 				text = Application.Current.TryFindResource("Function_KEYBOARD_FUNCTION").ToString();
 				break;
 			case MappingGroup.Macro:
@@ -1748,16 +1749,16 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 			case MappingGroup.Multimedia:
 				text = Application.Current.TryFindResource("Function_MULTIMEDIA").ToString();
 				break;
-			case MappingGroup.WindowsShortcuts:
+			case MappingGroup.Win8Shortcuts:
 				text = Application.Current.TryFindResource("Function_WINDOWS_SHORTCUTS").ToString();
 				break;
 			case MappingGroup.TextBlock:
 				text = Application.Current.TryFindResource("Function_Text").ToString();
 				break;
-			case MappingGroup.LaunchPrograms:
+			case MappingGroup.Launch:
 				text = Application.Current.TryFindResource("Function_LAUNCH_PROGRAM").ToString();
 				break;
-			case MappingGroup.Lightpacs:
+			case MappingGroup.Lightpac:
 				text = Application.Current.TryFindResource("Function_Switch").ToString();
 				break;
 			}
@@ -1783,10 +1784,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					TurboModeControl.Visibility = Visibility.Visible;
 					break;
 				}
-				case MappingGroup.WindowsCharms:
+				case MappingGroup.Win8Charms:
 					UpdateAssignmentUI(Application.Current.TryFindResource("Function_WINDOWS_8_CHARMS").ToString(), globalShortcutObject.AssignmentValue);
 					break;
-				case MappingGroup.KeyboardFunction:
+				case MappingGroup.Keyboard:
 					UpdateAssignmentUI(Application.Current.TryFindResource("Function_KEYBOARD_FUNCTION").ToString(), globalShortcutObject.AssignmentValue);
 					break;
 				case MappingGroup.Macro:
@@ -1797,16 +1798,16 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				case MappingGroup.Multimedia:
 					UpdateAssignmentUI(Application.Current.TryFindResource("Function_MULTIMEDIA").ToString(), globalShortcutObject.AssignmentValue);
 					break;
-				case MappingGroup.WindowsShortcuts:
+				case MappingGroup.Win8Shortcuts:
 					UpdateAssignmentUI(Application.Current.TryFindResource("Function_WINDOWS_SHORTCUTS").ToString(), globalShortcutObject.AssignmentValue);
 					break;
 				case MappingGroup.TextBlock:
 					UpdateAssignmentUI(Application.Current.TryFindResource("Function_Text").ToString(), globalShortcutObject.AssignmentValue);
 					break;
-				case MappingGroup.LaunchPrograms:
+				case MappingGroup.Launch:
 					UpdateAssignmentUI(Application.Current.TryFindResource("Function_LAUNCH_PROGRAM").ToString(), globalShortcutObject.AssignmentValue);
 					break;
-				case MappingGroup.Lightpacs:
+				case MappingGroup.Lightpac:
 					UpdateAssignmentUI(Application.Current.TryFindResource("Function_Switch").ToString(), globalShortcutObject.AssignmentValue);
 					break;
 				}
@@ -1836,10 +1837,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 			_globalShortcutTrigger.Mapping.InputType = globalShortcutObject.Backend_GlobalShortcutItem.Mapping.InputType;
 			switch (globalShortcutObject.Backend_GlobalShortcutItem.Mapping.InputType)
 			{
-			case InputType.Mouse:
+			case InputType.MouseInput:
 				_globalShortcutTrigger.Mapping.MouseInput = globalShortcutObject.Backend_GlobalShortcutItem.Mapping.MouseInput;
 				break;
-			case InputType.Key:
+			case InputType.KeyInput:
 				// The key input is cloned so that recording a new trigger does not change the
 				// stored item before it is saved.
 				_globalShortcutTrigger.Mapping.KeyInput = globalShortcutObject.Backend_GlobalShortcutItem.Mapping.KeyInput.Clone();
@@ -1858,10 +1859,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				globalShortcutObject.Backend_GlobalShortcutItem.Mapping.InputType = _globalShortcutTrigger.Mapping.InputType;
 				switch (globalShortcutObject.Backend_GlobalShortcutItem.Mapping.InputType)
 				{
-				case InputType.Mouse:
+				case InputType.MouseInput:
 					globalShortcutObject.Backend_GlobalShortcutItem.Mapping.MouseInput = _globalShortcutTrigger.Mapping.MouseInput;
 					break;
-				case InputType.Key:
+				case InputType.KeyInput:
 					globalShortcutObject.Backend_GlobalShortcutItem.Mapping.KeyInput = _globalShortcutTrigger.Mapping.KeyInput.Clone();
 					break;
 				}

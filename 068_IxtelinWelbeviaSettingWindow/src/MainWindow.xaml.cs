@@ -350,53 +350,53 @@ namespace Ixtelin.Welbevia.SettingWindow
             // This is the same description matching used by the selection handler. It must run
             // after PopulateLanguages has set SelectedItem, otherwise selectedValue is null and
             // ToString throws.
-            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.en_US)) //en-US
+            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English)) //en-US
             {
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.fr_FR)) //fr-FR
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French)) //fr-FR
             {
               
                 this.linePath1.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.de_DE)) //de-DE
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German)) //de-DE
             {             
                 this.linePath1.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ja_JP)) //ja-JP
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese)) //ja-JP
             {             
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ko_KR)) //ko-KR
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean)) //ko-KR
             {            
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.pt_BR)) //pt-BR
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
             {               
                 this.linePath1.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.es_ES)) //es-ES
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish)) //es-ES
             {             
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ru_RU)) //ru-RU
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian)) //ru-RU
             {                
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHS)) //zh-CHS
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
             {              
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHT)) //'zh-CHT'
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
             {
                 this.linePath.Visibility = Visibility.Visible;
                 return;
@@ -432,99 +432,99 @@ namespace Ixtelin.Welbevia.SettingWindow
                             // Languages are matched by the Description text shown in the combo
                             // box, not by enum value. Two languages with the same description
                             // would make the first branch win.
-                            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.en_US)) //en-US
+                            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English)) //en-US
                             {
                                 // Each branch keeps the stored culture string, the index, the
                                 // window dictionary, the thread culture and the account-service
                                 // language in step.
                                 this.linePath.Visibility = Visibility.Visible;
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "en-US";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.en_US;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.English;
                                 this.SetLanguageDictionary("en-US");
-                                SetCulture(UtilityFunctions.Languages.en_US);
+                                SetCulture(UtilityFunctions.Languages.English);
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.English);
 
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.fr_FR)) //fr-FR
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French)) //fr-FR
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "fr-FR";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.fr_FR;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.French;
                                 this.SetLanguageDictionary("fr-FR");
-                                SetCulture(UtilityFunctions.Languages.fr_FR);
+                                SetCulture(UtilityFunctions.Languages.French);
                                 this.linePath1.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.fr_french);
 
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.de_DE)) //de-DE
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German)) //de-DE
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "de-DE";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.de_DE;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.German;
                                 this.SetLanguageDictionary("de-DE");
-                                SetCulture(UtilityFunctions.Languages.de_DE);
+                                SetCulture(UtilityFunctions.Languages.German);
                                 this.linePath1.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.de_Deutsch);
 
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ja_JP)) //ja-JP
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese)) //ja-JP
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ja-JP";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ja_JP;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Japanese;
                                 this.SetLanguageDictionary("ja-JP");
-                                SetCulture(UtilityFunctions.Languages.ja_JP);
+                                SetCulture(UtilityFunctions.Languages.Japanese);
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.ja_japanese);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ko_KR)) //ko-KR
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean)) //ko-KR
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ko-KR";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ko_KR;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Korean;
                                 this.SetLanguageDictionary("ko-KR");
-                                SetCulture(UtilityFunctions.Languages.ko_KR);
+                                SetCulture(UtilityFunctions.Languages.Korean);
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.ko_korean);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.pt_BR)) //pt-BR
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "pt-BR";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.pt_BR;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.PortugueseBrazil;
                                 this.SetLanguageDictionary("pt-BR");
-                                SetCulture(UtilityFunctions.Languages.pt_BR);
+                                SetCulture(UtilityFunctions.Languages.PortugueseBrazil);
                                 this.linePath1.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.pt_brazil);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.es_ES)) //es-ES
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish)) //es-ES
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "es-ES";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.es_ES;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Spanish;
                                 this.SetLanguageDictionary("es-ES");
-                                SetCulture(UtilityFunctions.Languages.es_ES);
+                                SetCulture(UtilityFunctions.Languages.Spanish);
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.es_espanol);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ru_RU)) //ru-RU
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian)) //ru-RU
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ru-RU";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ru_RU;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Russian;
                                 this.SetLanguageDictionary("ru-RU");
-                                SetCulture(UtilityFunctions.Languages.ru_RU);
+                                SetCulture(UtilityFunctions.Languages.Russian);
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.ru_russian);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHS)) //zh-CHS
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHS";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.zh_CHS;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseSimplified;
                                 this.SetLanguageDictionary("zh-CHS");
-                                SetCulture(UtilityFunctions.Languages.zh_CHS);
+                                SetCulture(UtilityFunctions.Languages.ChineseSimplified);
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.zh_chinese_simplified);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHT)) //'zh-CHT'
+                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHT";
-                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.zh_CHT;
+                                ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseTraditional;
                                 this.SetLanguageDictionary("zh-CHT");
-                                SetCulture(UtilityFunctions.Languages.zh_CHT);
+                                SetCulture(UtilityFunctions.Languages.ChineseTraditional);
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.zh_chinese_traditional);
                             }
@@ -569,34 +569,34 @@ namespace Ixtelin.Welbevia.SettingWindow
             CultureInfo currentCulture = new CultureInfo("en-US");
             switch (lang)
             {
-                case UtilityFunctions.Languages.en_US:
+                case UtilityFunctions.Languages.English:
                     currentCulture = new CultureInfo("en-US");
                     break;
-                case UtilityFunctions.Languages.zh_CHS:
+                case UtilityFunctions.Languages.ChineseSimplified:
                     currentCulture = new CultureInfo("zh-CHS");
                     break;
-                case UtilityFunctions.Languages.zh_CHT:
+                case UtilityFunctions.Languages.ChineseTraditional:
                     currentCulture = new CultureInfo("zh-CHT");
                     break;
-                case UtilityFunctions.Languages.fr_FR:
+                case UtilityFunctions.Languages.French:
                     currentCulture = new CultureInfo("fr-FR");
                     break;
-                case UtilityFunctions.Languages.de_DE:
+                case UtilityFunctions.Languages.German:
                     currentCulture = new CultureInfo("de-DE");
                     break;
-                case UtilityFunctions.Languages.ko_KR:
+                case UtilityFunctions.Languages.Korean:
                     currentCulture = new CultureInfo("ko-KR");
                     break;
-                case UtilityFunctions.Languages.ja_JP:
+                case UtilityFunctions.Languages.Japanese:
                     currentCulture = new CultureInfo("ja-JP");
                     break;
-                case UtilityFunctions.Languages.es_ES:
+                case UtilityFunctions.Languages.Spanish:
                     currentCulture = new CultureInfo("es-ES");
                     break;
-                case UtilityFunctions.Languages.pt_BR:
+                case UtilityFunctions.Languages.PortugueseBrazil:
                     currentCulture = new CultureInfo("pt-BR");
                     break;
-                case UtilityFunctions.Languages.ru_RU:
+                case UtilityFunctions.Languages.Russian:
                     currentCulture = new CultureInfo("ru-RU");
                     break;
                 default:
@@ -734,44 +734,44 @@ namespace Ixtelin.Welbevia.SettingWindow
             // A file suffix is appended to the base URL according to the selected language. For
             // example, a base ".../guide_" with Korean selected gives ".../guide_kr.pdf". When no
             // language matches, the base URL is returned unchanged.
-            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.en_US)) //en-US
+            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English)) //en-US
             {
                 masterGuideURL += "en.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.fr_FR)) //fr-FR
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French)) //fr-FR
             {
                 masterGuideURL += "fr.pdf";
 
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.de_DE)) //de-DE
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German)) //de-DE
             {
                 masterGuideURL += "de.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ja_JP)) //ja-JP
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese)) //ja-JP
             {
                 masterGuideURL += "ja.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ko_KR)) //ko-KR
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean)) //ko-KR
             {
                 masterGuideURL += "kr.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.pt_BR)) //pt-BR
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
             {
                 masterGuideURL += "pt-BR.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.es_ES)) //es-ES
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish)) //es-ES
             {
                 masterGuideURL += "es.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ru_RU)) //ru-RU
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian)) //ru-RU
             {
                 masterGuideURL += "ru.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHS)) //zh-CHS
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
             {
                 masterGuideURL += "zh-CN.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHT)) //'zh-CHT'
+            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
             {
                 masterGuideURL += "zh-TW.pdf";
             }
@@ -806,77 +806,77 @@ namespace Ixtelin.Welbevia.SettingWindow
             {
                 // Closing applies the last language chosen in this window to the whole
                 // application. Until now, only this window's resources had been switched.
-                if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.en_US))
+                if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "en-US";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.en_US;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.English;
                     this.SetLanguageDictionaryGlobal("en-US");
-                    SetCulture(UtilityFunctions.Languages.en_US);
+                    SetCulture(UtilityFunctions.Languages.English);
 
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.fr_FR))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "fr-FR";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.fr_FR;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.French;
                     this.SetLanguageDictionaryGlobal("fr-FR");
-                    SetCulture(UtilityFunctions.Languages.fr_FR);
+                    SetCulture(UtilityFunctions.Languages.French);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.de_DE))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "de-DE";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.de_DE;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.German;
                     this.SetLanguageDictionaryGlobal("de-DE");
-                    SetCulture(UtilityFunctions.Languages.de_DE);
+                    SetCulture(UtilityFunctions.Languages.German);
                 }
 
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ja_JP))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ja-JP";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ja_JP;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Japanese;
                     this.SetLanguageDictionaryGlobal("ja-JP");
-                    SetCulture(UtilityFunctions.Languages.ja_JP);
+                    SetCulture(UtilityFunctions.Languages.Japanese);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ko_KR))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ko-KR";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ko_KR;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Korean;
                     this.SetLanguageDictionaryGlobal("ko-KR");
-                    SetCulture(UtilityFunctions.Languages.ko_KR);
+                    SetCulture(UtilityFunctions.Languages.Korean);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.pt_BR))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "pt-BR";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.pt_BR;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.PortugueseBrazil;
                     this.SetLanguageDictionaryGlobal("pt-BR");
-                    SetCulture(UtilityFunctions.Languages.pt_BR);
+                    SetCulture(UtilityFunctions.Languages.PortugueseBrazil);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.es_ES))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "es-ES";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.es_ES;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Spanish;
                     this.SetLanguageDictionaryGlobal("es-ES");
-                    SetCulture(UtilityFunctions.Languages.es_ES);
+                    SetCulture(UtilityFunctions.Languages.Spanish);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ru_RU))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ru-RU";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ru_RU;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Russian;
                     this.SetLanguageDictionaryGlobal("ru-RU");
-                    SetCulture(UtilityFunctions.Languages.ru_RU);
+                    SetCulture(UtilityFunctions.Languages.Russian);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHS))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHS";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.zh_CHS;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseSimplified;
                     this.SetLanguageDictionaryGlobal("zh-CHS");
-                    SetCulture(UtilityFunctions.Languages.zh_CHS);
+                    SetCulture(UtilityFunctions.Languages.ChineseSimplified);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.zh_CHT))
+                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHT";
-                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.zh_CHT;
+                    ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseTraditional;
                     this.SetLanguageDictionaryGlobal("zh-CHT");
-                    SetCulture(UtilityFunctions.Languages.zh_CHT);
+                    SetCulture(UtilityFunctions.Languages.ChineseTraditional);
                 }
                 UtilityFunctions.UpdateSetting();
                 BrisaRiaClientUI.Instance().SetDeviceBasedOnCulture();

@@ -10,6 +10,8 @@ using System.Xml.Serialization;
 
 namespace Ixtelin.Synpase3.SpectrumEffectPropertiesControl
 {
+    using SpectrumEffectProperties = Ixtelin.Synpase3.SpectrumEffectProperties.SpectrumEffectProperties;
+
     /// <summary>
     /// Interaction logic for SpectrumPropertiesCtrl.xaml
     /// </summary>

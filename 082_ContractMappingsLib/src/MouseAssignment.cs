@@ -34,7 +34,10 @@ namespace Contract.MappingsLib
         ScrollLeft,
         [EnumMember]
         ScrollRight,
-
+        [EnumMember]
+        DpiCycle,
+        [EnumMember]
+        DpiLoop,
     }
 
     /// <summary>

@@ -38,5 +38,11 @@ namespace Contract.MappingsLib
         BrightnessUp,
         [EnumMember]
         BrightnessDown,
+        [EnumMember]
+        MediaUnmute,
+        [EnumMember]
+        HomeBrowserLaunch,
+        [EnumMember]
+        EmailLaunch,
     }
 }

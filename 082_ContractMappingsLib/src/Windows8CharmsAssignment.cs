@@ -37,5 +37,19 @@ namespace Contract.MappingsLib
         Device,
         [EnumMember]
         Setting,
+        [EnumMember]
+        LockPc,
+        [EnumMember]
+        AllChamrs,
+        [EnumMember]
+        StartScreen,
+        [EnumMember]
+        HideWindow,
+        [EnumMember]
+        ZoomIn,
+        [EnumMember]
+        ZoomComplete,
+        [EnumMember]
+        Zoom,
     }
 }

@@ -72,5 +72,27 @@ namespace Contract.MappingsLib
         OfficeZoomIn,
         [EnumMember]
         OfficeZoomOut,
+        [EnumMember]
+        MinimizeApp,
+        [EnumMember]
+        MaximizeRestoreApp,
+        [EnumMember]
+        MouseLeftButton,
+        [EnumMember]
+        MouseRigthButton,
+        [EnumMember]
+        MouseMiddleButton,
+        [EnumMember]
+        MouseScrollDown,
+        [EnumMember]
+        MouseScrollUp,
+        [EnumMember]
+        SnapAppLeft,
+        [EnumMember]
+        SnapAppRight,
+        [EnumMember]
+        MaximizeAllWindows,
+        [EnumMember]
+        RestoreAllWindows,
     }
 }

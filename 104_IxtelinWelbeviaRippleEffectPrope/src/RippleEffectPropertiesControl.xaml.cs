@@ -131,23 +131,23 @@ namespace Ixtelin.Welbevia.RippleEffectPropertiesControl
             {
                 // Items are compared as localized text, so this check only matches when both
                 // strings come from the current language.
-                if ((string)comboBox.SelectedItem != UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackStart.Restart))
+                if ((string)comboBox.SelectedItem != UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackStart.OnKeyPress))
                 {
                     // A start choice other than Restart offers Time and Cycle as end options and
                     // defaults to Cycle.
                     playbackendoptions.Clear();
-                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Time));
-                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Cycle));
+                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle));
+                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Never));
                     // Setting SelectedItem raises PlaybackEndCombo_SelectionChanged, which sets
                     // the cycle spinner's visibility.
-                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Cycle);
+                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Never);
                 }
                 else
                 {
                     // Restart leaves Time as the only end option.
                     playbackendoptions.Clear();
-                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Time));
-                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Time);
+                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle));
+                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle);
                 }
             }
         }
@@ -160,7 +160,7 @@ namespace Ixtelin.Welbevia.RippleEffectPropertiesControl
                 if (comboBox.SelectedItem != null)
                 {
                     string selectedItem = (string)comboBox.SelectedItem;
-                    string endValue = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Time);
+                    string endValue = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle);
                     if (selectedItem == endValue)
                     {
                         // Under the Time end option, a Cycle value above 100 is reset to 1; values

@@ -198,8 +198,8 @@ namespace Ixtelin.Welbevia.WaveEffectPropertiesControl
                 {
                     string OnKeyPresss = (string)comb.SelectedItem;
 
-                    string onKeyPress_Localized_Start = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackStart.onKeyPress);
-                    string onKeyPress_Localized_End = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.keyPressTimes);
+                    string onKeyPress_Localized_Start = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackStart.OnKeyPress);
+                    string onKeyPress_Localized_End = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.OnKeyPress);
                     // Any start mode other than on-key-press takes the key-press-times end option
                     // out of the list. If that option was selected, the selection moves to
                     // continuous so the end combo never points at a removed entry.
@@ -209,7 +209,7 @@ namespace Ixtelin.Welbevia.WaveEffectPropertiesControl
                         {
                             string str = playbackendoptions.Where(p => p == onKeyPress_Localized_End).FirstOrDefault();
                             playbackendoptions.Remove(str);
-                            PlaybackEndCombo.SelectedItem = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.continuous);
+                            PlaybackEndCombo.SelectedItem = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.Never);
                         }
                     }
                     else
@@ -241,7 +241,7 @@ namespace Ixtelin.Welbevia.WaveEffectPropertiesControl
                 if (comb.SelectedItem != null)
                 {
                     string endMode = (string)comb.SelectedItem;
-                    string localizedOneCycle = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.oneCycle);
+                    string localizedOneCycle = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.OneCycle);
                     if (endMode == localizedOneCycle)
                     {
                         // Switching to one-cycle resets any cycle count above 100 to 1, so the

@@ -37,6 +37,8 @@ using UndoMethods;
 
 namespace EffectsLayer
 {
+    using LightingEffects = Ixtelin.Welbevia.LightingEffectsModel.LightingEffects;
+
     /// <summary>
     /// Interaction logic for EffectsList.xaml
     /// </summary>

@@ -44,7 +44,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
             {
                 ((MacrosConfigrationModel)this.DataContext).SelectedMacro = (Macro)e.AddedItems[0];
                 // A Create-type entry has nothing to play, so playback choice is disabled.
-                if (((MacrosConfigrationModel)this.DataContext).SelectedMacro.Type == MacroType.Create)
+                if (((MacrosConfigrationModel)this.DataContext).SelectedMacro.Type == MacroType.Invalid)
                 {
                     this.ddlPlayback.IsEnabled = false;
                 }

@@ -9,6 +9,8 @@ using System.IO;
 
 namespace Ixtelin.Synpase3.ReactiveEffectPropertiesControl
 {
+    using ReactiveEffectProperties = Ixtelin.Synpase3.ReactiveEffectProperties.ReactiveEffectProperties;
+
     /// <summary>
     /// Interaction logic for ReactiveEffectPropertiesControl.xaml
     /// </summary>

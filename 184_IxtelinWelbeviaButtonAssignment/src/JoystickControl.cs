@@ -30,9 +30,9 @@ namespace Ixtelin.Welbevia.ButtonAssignment {
 
                 // Both radio buttons share one parent panel, so checking one unchecks the other.
                 // Any other mode value leaves the current selection as it is.
-                if (jMode == Contract.MappingsLib.JoystickMode.Simple)
+                if (jMode == Contract.MappingsLib.JoystickMode.BUTTON)
                     btnButtons.IsChecked = true;
-                else if (jMode == Contract.MappingsLib.JoystickMode.Direction)
+                else if (jMode == Contract.MappingsLib.JoystickMode.DIRECTION)
                     btnDirection.IsChecked = true;
             }
         }
@@ -55,14 +55,14 @@ namespace Ixtelin.Welbevia.ButtonAssignment {
             JoystickModel objJoystickModel = ((JoystickModel)DataContext);
 
             if (objJoystickModel != null)
-                objJoystickModel.JoystickModeProp = Contract.MappingsLib.JoystickMode.Simple;
+                objJoystickModel.JoystickModeProp = Contract.MappingsLib.JoystickMode.BUTTON;
         }
 
         private void btnDirection_Checked(object sender, RoutedEventArgs e) {
             JoystickModel objJoystickModel = ((JoystickModel)DataContext);
 
             if (objJoystickModel != null)
-                objJoystickModel.JoystickModeProp = Contract.MappingsLib.JoystickMode.Direction;
+                objJoystickModel.JoystickModeProp = Contract.MappingsLib.JoystickMode.DIRECTION;
         }
     }
 

@@ -61,7 +61,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
         /// <summary>
         /// create Stage list from backend.
         /// </summary>
-        private DPIStages objBackendStagesListLocal;
+        private Contract.DPIStagesLib.DPIStages objBackendStagesListLocal;
 
         public SensitivityType()
         {

@@ -42,5 +42,19 @@ namespace Ixtelin.Welbevia.ViewModel
             }
         }
 
+        private double pointX;
+        public double PointX
+        {
+            get
+            {
+                return this.pointX;
+            }
+            set
+            {
+                this.pointX = value;
+                this.OnPropertyChanged("PointX");
+            }
+        }
+
     }
 }

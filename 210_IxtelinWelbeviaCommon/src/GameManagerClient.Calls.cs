@@ -37,6 +37,22 @@ namespace Ixtelin.Welbevia.Common
             return executables;
         }
 
+        /// <summary>The games linked to the profile (getgameslinkedtoprofile); also fills the linked-games list.</summary>
+        public List<GameSignatureInfo> GetLinkedGamestoProfile(Guid profileId)
+        {
+            var games = HttpConnectionHelper.RunSync(() => _http.GetAsync<List<GameSignatureInfo>>("api/GameManager/getgameslinkedtoprofile?profileId=" + profileId)) ?? new List<GameSignatureInfo>();
+            Fill(_lINKEDGAMESTOPROFILEDATASOURCE, games);
+            return games;
+        }
+
+        /// <summary>The games linked to the light pac (getgameslinkedtolightpack); also fills the linked-games list.</summary>
+        public List<GameSignatureInfo> GetLinkedGamestoLightPac(Guid effectId)
+        {
+            var games = HttpConnectionHelper.RunSync(() => _http.GetAsync<List<GameSignatureInfo>>("api/GameManager/getgameslinkedtolightpack?effectId=" + effectId)) ?? new List<GameSignatureInfo>();
+            Fill(_lINKEDGAMESTOPROFILEDATASOURCE, games);
+            return games;
+        }
+
         /// <summary>Adds a program to the user's game list (addgametousergamelist).</summary>
         public bool AddGameToUserList(string filePath)
         {

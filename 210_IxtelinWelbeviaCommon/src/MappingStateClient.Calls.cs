@@ -10,7 +10,12 @@ namespace Ixtelin.Welbevia.Common
     {
         public bool Enable(bool enable)
         {
-            var state = new MappingState { State = enable ? 1u : 0u };
+            return Set(new MappingState { State = enable ? 1u : 0u });
+        }
+
+        /// <summary>Sends the state (1 mappings on, 0 off).</summary>
+        public bool Set(MappingState state)
+        {
             return HttpConnectionHelper.RunSync(() => _http.PutByFeatureAsync("MappingState", state));
         }
     }

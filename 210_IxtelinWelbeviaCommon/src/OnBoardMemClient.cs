@@ -67,8 +67,8 @@ namespace Ixtelin.Welbevia.Common
             {
                 RzLogger.WriteLine("OnBoardMem DeleteProfile Called: Handle=" + handle + " slot=" + slotIndex);
 
-                // The razerid parameter is always sent with an empty value.
-                string url = String.Format("api/OnBoardMem/deleteprofile/?handle={0}&index={1}&razerid=", handle, slotIndex);
+                // The ixtelinID parameter is always sent with an empty value.
+                string url = String.Format("api/OnBoardMem/deleteprofile/?handle={0}&index={1}&ixtelinID=", handle, slotIndex);
                 var response = _http.Client.PostAsync(url, null).Result;
 
                 RzLogger.WriteLine(String.Format("{0}.{1}", System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.FullName, System.Reflection.MethodBase.GetCurrentMethod().Name) + " Backend response: "

@@ -23,6 +23,12 @@ namespace Ixtelin.Welbevia.Common
                 ?? new List<Profile>();
         }
 
+        /// <summary>How many profiles the device has (api/Profile/getcountbydevicehandle); 0 when the call fails.</summary>
+        public int GetCountByDeviceHandle(long handle)
+        {
+            return HttpConnectionHelper.RunSync(() => _http.GetValueAsync("api/Profile/getcountbydevicehandle?handle=" + handle, 0));
+        }
+
         /// <summary>Makes the profile the device's active one and saves it (api/Profile/putbyfeature).</summary>
         public bool Set(Profile item)
         {

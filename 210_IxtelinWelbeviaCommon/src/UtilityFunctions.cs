@@ -150,7 +150,7 @@ namespace Ixtelin.Welbevia.Common
         /// </summary>
         /// <param name="input">Input string.</param>
         /// <returns></returns>
-        public static string FirstCharToUpper(string input)
+        public static string FirstCharToUpper(this string input)
     {
       if (!string.IsNullOrEmpty(input))
       {
@@ -1275,7 +1275,7 @@ namespace Ixtelin.Welbevia.Common
     /// <typeparam name="childItem"></typeparam>
     /// <param name="obj"></param>
     /// <returns></returns>
-    public static childItem FindVisualChild<childItem>(DependencyObject obj)
+    public static childItem FindVisualChild<childItem>(this DependencyObject obj)
             where childItem : DependencyObject
     {
       // This returns the first element of the type, depth-first. Unlike FindVisualChildren, it
@@ -1803,7 +1803,7 @@ namespace Ixtelin.Welbevia.Common
       }
     }
 
-    public static T FindDescendant<T>(DependencyObject obj) where T : DependencyObject
+    public static T FindDescendant<T>(this DependencyObject obj) where T : DependencyObject
     {
       if (obj is T)
       {

@@ -137,7 +137,7 @@ namespace Ixtelin.Synpase3.BreathingEffectPropertiesControl
                     {
                         string SelectedStartPlaybackItem = (string)((sender) as ComboBox).SelectedItem;
                         string onKeyPress_Localized_Start = EffectPlaybackStart.OnKeyPress.GetLocalizedValue();
-                        string onKeyPress_Localized_End = EffectPlaybackEnd.OnKeyRelease.GetLocalizedValue();
+                        string onKeyPress_Localized_End = EffectPlaybackEnd.OnKeyPress.GetLocalizedValue();
                         // Any start other than OnKeyPress drops the OnKeyRelease end option and
                         // moves the end selection to Infinite, so a release-based end is only
                         // offered together with a key-press start.
@@ -147,7 +147,7 @@ namespace Ixtelin.Synpase3.BreathingEffectPropertiesControl
                             {
                                 var item = playbackendoptions.Where(p => p == onKeyPress_Localized_End).FirstOrDefault();
                                 playbackendoptions.Remove(item);
-                                PlaybackEndCombo.SelectedItem = EffectPlaybackEnd.Infinite.GetLocalizedValue();
+                                PlaybackEndCombo.SelectedItem = EffectPlaybackEnd.Never.GetLocalizedValue();
                             }
                         }
                         else
@@ -175,7 +175,7 @@ namespace Ixtelin.Synpase3.BreathingEffectPropertiesControl
                 if (((sender) as ComboBox).SelectedItem != null)
                 {
                     string SelectedItem = (string)((sender) as ComboBox).SelectedItem;
-                    string cycles = EffectPlaybackEnd.Cycles.GetLocalizedValue();
+                    string cycles = EffectPlaybackEnd.OneCycle.GetLocalizedValue();
                     if (SelectedItem == cycles)
                     {
                         // A cycle count above 100 is reset to 1 when Cycles is picked, keeping the

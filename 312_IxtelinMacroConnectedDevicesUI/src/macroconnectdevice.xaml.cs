@@ -7,7 +7,6 @@ using Ixtelin.Welbevia.Dashboard;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Model;
 using Ixtelin.Welbevia.MacroKeybindControl;
-using Ixtelin.Welbevia.MacroKeybindModel;
 using Ixtelin.Welbevia.ViewModel;
 using Ixtelin.Welbevia.ViewModelCommon;
 using System;
@@ -26,7 +25,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows;
 using Welbevia.Macros.Plugins.IMacroPluginLib;
-using Ixtelin.Welbevia.Navigation;
 using Ixtelin.Welbevia.CommonResources;
 using System.CodeDom.Compiler;
 using System.Diagnostics;
@@ -341,7 +339,7 @@ namespace Ixtelin.MacroConnectedDevices.UI
                 String[] macroInfo = Tag.ToString().Split('|');
                 ((MainControl)ucPlugin).objMacro.Name = macroInfo[0];
                 ((MainControl)ucPlugin).objMacro.Guid = Guid.Parse(macroInfo[1]);
-                ((MainControl)ucPlugin).objMacro.Type = macroInfo[2] == "Normal" ? MacroType.Normal : MacroType.GameMode;
+                ((MainControl)ucPlugin).objMacro.Type = macroInfo[2] == "Normal" ? MacroType.Normal : MacroType.Sequence;
 
                 ApplicationSetting.GetApplicationSettingInstance().MacroName = macroInfo[0];
                 ApplicationSetting.GetApplicationSettingInstance().MacroID = Guid.Parse(macroInfo[1]);
@@ -538,7 +536,7 @@ namespace Ixtelin.MacroConnectedDevices.UI
                             // Only Mouse, KLM, MousePad and Headphone types are listed.
                             // Plugin1.Type holds the numeric device type as a string, so
                             // Convert.ToInt32 throws if it holds anything else.
-                            if (Convert.ToInt32(plugin1.Type) == (int)PluginType.Mouse || Convert.ToInt32(plugin1.Type) == (int)PluginType.KLM || Convert.ToInt32(plugin1.Type) == (int)PluginType.MousePad || Convert.ToInt32(plugin1.Type) == (int)PluginType.Headphone)
+                            if (Convert.ToInt32(plugin1.Type) == (int)DeviceType.Mouse || Convert.ToInt32(plugin1.Type) == (int)DeviceType.Keyboard || Convert.ToInt32(plugin1.Type) == (int)DeviceType.Mousepad || Convert.ToInt32(plugin1.Type) == (int)DeviceType.Headset)
                             {
                                 if (plugin1.ProductID == 89)
                                 {

@@ -449,7 +449,7 @@ namespace Ixtelin.Welbevia
             {
                 culture = new CultureInfo("ko-KR");
             }
-            else if (language.Equals(UtilityFunctions.Languages.Brazilian.ToString()) ||
+            else if (language.Equals(UtilityFunctions.Languages.PortugueseBrazil.ToString()) ||
                      language.Equals("Portuguese"))
             {
                 culture = new CultureInfo("pt-BR");
@@ -462,12 +462,12 @@ namespace Ixtelin.Welbevia
             {
                 culture = new CultureInfo("ru-RU");
             }
-            else if (language.Equals(UtilityFunctions.Languages.Chinese_Simplified.ToString()) ||
+            else if (language.Equals(UtilityFunctions.Languages.ChineseSimplified.ToString()) ||
                      language.Equals("Chinese_Simplified"))
             {
                 culture = new CultureInfo("zh-CHS");
             }
-            else if (language.Equals(UtilityFunctions.Languages.Chinese_Traditional.ToString()) ||
+            else if (language.Equals(UtilityFunctions.Languages.ChineseTraditional.ToString()) ||
                      language.Equals("Chinese_Traditional"))
             {
                 culture = new CultureInfo("zh-CHT");

@@ -23,6 +23,7 @@ namespace Ixtelin.Macros.Customize.UI
     using Contract.KeymappingsLib;
     using Ixtelin.Welbevia.DynamicTabMenuControl;
     using Ixtelin.Welbevia.MacroKeybindControl;
+    using Ixtelin.Welbevia.ProfileControl;
     using Ixtelin.Welbevia.ViewModel;
     using System.ComponentModel;
     using System.Windows;
@@ -231,9 +232,9 @@ namespace Ixtelin.Macros.Customize.UI
         {
             // objMacro is still a new, empty Macro at this point, so this check only sees the type
             // that Macro sets by default.
-            if (objMacro.Type == Contract.MacroLib.MacroType.InGameMacro)
+            if (objMacro.Type == Contract.MacroLib.MacroType.Sequence)
             {
-                keyBindCtrl.LocalMacroType = Contract.MacroLib.MacroType.InGameMacro;
+                keyBindCtrl.LocalMacroType = Contract.MacroLib.MacroType.Sequence;
             }
 
             Window window = Window.GetWindow(this);
@@ -1157,12 +1158,12 @@ namespace Ixtelin.Macros.Customize.UI
                         if (objMapping.Count() > 0)
                         {
                             objMapping.FirstOrDefault().IsDefault = false;
-                            objMapping.FirstOrDefault().MappingGroup = Contract.MappingsLib.MappingGroup.Macroes;
+                            objMapping.FirstOrDefault().MappingGroup = Contract.MappingsLib.MappingGroup.Macro;
                             objMapping.FirstOrDefault().MacroGroup = new Contract.MappingsLib.MacroGroup();
                             objMapping.FirstOrDefault().MacroGroup.Id = objMacro.Guid;
                             // The playback option is always written as PlayOnce here, whatever was
                             // picked in the key list.
-                            objMapping.FirstOrDefault().MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.PlayOnce;
+                            objMapping.FirstOrDefault().MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.Once;
                             if (isDualModeEnabled == true)
                             {
                                 objMapping.FirstOrDefault().IsHyperShift = true;

@@ -68,7 +68,7 @@ namespace Ixtelin.Welbevia.DockedChargingEffectControl
 					case Contract.PowerManagementLib.DockChargingEffect.BatteryLevelIndicator:
 						Btn.IsChecked = true;
 						break;
-					case Contract.PowerManagementLib.DockChargingEffect.CurrentLightingEffect:
+					case Contract.PowerManagementLib.DockChargingEffect.FollowCurrentLightingEffect:
 						Btn1.IsChecked = true;
 						break;
 					case Contract.PowerManagementLib.DockChargingEffect.None:
@@ -152,7 +152,7 @@ namespace Ixtelin.Welbevia.DockedChargingEffectControl
 							power.DockChargingEffect = Contract.PowerManagementLib.DockChargingEffect.BatteryLevelIndicator;
 							break;
 						case "Btn1":
-							power.DockChargingEffect = Contract.PowerManagementLib.DockChargingEffect.CurrentLightingEffect;
+							power.DockChargingEffect = Contract.PowerManagementLib.DockChargingEffect.FollowCurrentLightingEffect;
 							break;
 						case "Btn2":
 							power.DockChargingEffect = Contract.PowerManagementLib.DockChargingEffect.None;

@@ -208,7 +208,7 @@ namespace GongSolutions.Wpf.DragDrop
                     leave();
             }
             e.Effects = dropInfo.Effects;
-            e.Handled = true;
+            // Left unhandled so the target's own Drop handler still runs after the move.
         }
 
         private static void ShowAdorner(DropInfo dropInfo)

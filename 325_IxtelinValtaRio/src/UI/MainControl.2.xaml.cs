@@ -20,7 +20,6 @@ using Contract.GameManager;
 using Frame = System.Windows.Controls.Frame;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using ContextMenu = System.Windows.Controls.ContextMenu;
-using MessageBox = Ixtelin.Welbevia.Common.MessageBox;
 using Ixtelin.Welbevia.ViewModel;
 
 namespace Ixtelin.ValtaRio.UI
