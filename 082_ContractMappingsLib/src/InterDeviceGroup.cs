@@ -62,6 +62,9 @@ namespace Contract.MappingsLib
         [DefaultValue(false)]
         public bool Independent { get; set; }
 
+        [DataMember(Order = 8)]
+        public string DeviceName { get; set; }
+
 
 
         /// <summary>

@@ -21,5 +21,11 @@ namespace Contract.MappingsLib
         ContinuousHeld,
         [EnumMember]
         Sequence,
+        [EnumMember]
+        HoldAndRepeat,
+        [EnumMember]
+        WhilePressed,
+        [EnumMember]
+        Loop,
     }
 }

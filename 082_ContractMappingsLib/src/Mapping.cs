@@ -251,6 +251,10 @@ namespace Contract.MappingsLib
             return false;
         }
 
+        [DataMember(Order = 24)]
+        [DefaultValue(false)]
+        public bool IsHypershiftMapping { get; set; }
+
         /// <summary>
         /// Reset sets every reference member to a new empty instance, so no group is null after
         /// construction.

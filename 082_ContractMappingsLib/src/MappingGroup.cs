@@ -45,5 +45,7 @@ namespace Contract.MappingsLib
         HyperShift,
         [EnumMember]
         Lightpac,
+        [EnumMember]
+        HypershiftMapping,
     }
 }

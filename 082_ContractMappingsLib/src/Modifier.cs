@@ -36,5 +36,7 @@ namespace Contract.MappingsLib
         Left_Win = 1 << 8,
         [EnumMember]
         No_Repeat = 1 << 9,
+        [EnumMember]
+        FN = 1 << 10,
     }
 }

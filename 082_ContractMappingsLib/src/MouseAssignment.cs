@@ -38,6 +38,16 @@ namespace Contract.MappingsLib
         DpiCycle,
         [EnumMember]
         DpiLoop,
+        [EnumMember]
+        MouseScrollLock,
+        [EnumMember]
+        MouseDpiCycleUp,
+        [EnumMember]
+        MouseDpiCycleDown,
+        [EnumMember]
+        MouseCyclePollingRateUp,
+        [EnumMember]
+        MouseCyclePollingRateDown,
     }
 
     /// <summary>

@@ -44,5 +44,21 @@ namespace Contract.MappingsLib
         HomeBrowserLaunch,
         [EnumMember]
         EmailLaunch,
+        [EnumMember]
+        ShowDesktop,
+        [EnumMember]
+        Sleep,
+        [EnumMember]
+        SettingsMenu,
+        [EnumMember]
+        Lock,
+        [EnumMember]
+        Bluray,
+        [EnumMember]
+        OpenMediaPlayer,
+        [EnumMember]
+        OpenMail,
+        [EnumMember]
+        OpenCalculator,
     }
 }

@@ -23,5 +23,19 @@ namespace Contract.MappingsLib
         DPI_CycleUp,
         [EnumMember]
         DPI_CycleDown,
+        [EnumMember]
+        DPI_LOCK,
+        [EnumMember]
+        DPI_Cycle_Up_Down,
+        [EnumMember]
+        DPI_Cycle_Down_Up,
+        [EnumMember]
+        IncreaseX,
+        [EnumMember]
+        DecreaseX,
+        [EnumMember]
+        IncreaseY,
+        [EnumMember]
+        DecreaseY,
     }
 }

@@ -51,5 +51,21 @@ namespace Contract.MappingsLib
         ZoomComplete,
         [EnumMember]
         Zoom,
+        [EnumMember]
+        Favorites,
+        [EnumMember]
+        PinchIn,
+        [EnumMember]
+        PinchOut,
+        [EnumMember]
+        SwipeDown,
+        [EnumMember]
+        SwipeLeft,
+        [EnumMember]
+        SwipeRight,
+        [EnumMember]
+        SwipeUp,
+        [EnumMember]
+        ZoomOut,
     }
 }

@@ -94,5 +94,43 @@ namespace Contract.MappingsLib
         MaximizeAllWindows,
         [EnumMember]
         RestoreAllWindows,
+        [EnumMember]
+        MaximizeOrMinimizeWindow,
+        [EnumMember]
+        WinMinimize,
+        [EnumMember]
+        NextWindow,
+        [EnumMember]
+        PreviousWindow,
+        [EnumMember]
+        OpenMediaCenter,
+        [EnumMember]
+        Logout,
+        [EnumMember]
+        Charm,
+        [EnumMember]
+        Devices,
+        [EnumMember]
+        Search,
+        [EnumMember]
+        Settings,
+        [EnumMember]
+        Share,
+        [EnumMember]
+        Start,
+        [EnumMember]
+        AllApps,
+        [EnumMember]
+        VirtualDesktop,
+        [EnumMember]
+        Action,
+        [EnumMember]
+        Copilot,
+        [EnumMember]
+        Speak,
+        [EnumMember]
+        Dictate,
+        [EnumMember]
+        Screenshot,
     }
 }

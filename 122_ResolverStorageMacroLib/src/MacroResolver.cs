@@ -301,8 +301,8 @@ namespace Resolver.Storage.MacroLib
             try
             {
                 string folderName = System.IO.Path.GetFileNameWithoutExtension(path);
-                string extractPath = System.IO.Path.GetTempPath() + folderName + @"\";
-                string macroPath = extractPath + @"Macros";
+                string extractPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), folderName);
+                string macroPath = System.IO.Path.Combine(extractPath, "Macros");
                 if (System.IO.Directory.Exists(macroPath))
                     System.IO.Directory.Delete(extractPath, true);
 

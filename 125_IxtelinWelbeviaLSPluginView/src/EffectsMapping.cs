@@ -25,6 +25,7 @@ using Ixtelin.Synpase3.BreathingEffectProperties;
 namespace Ixtelin.Welbevia.LS.PluginView
 {
     using EffectPropertiesBase = Ixtelin.Welbevia.EffectPropertiesBase.EffectPropertiesBase;
+    using LightingEffects = Ixtelin.Welbevia.LightingEffectsModel.LightingEffects;
 
     public partial class EffectsMapping
     {
@@ -575,7 +576,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
             if (((ChromaStudioVM)DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.objDevices.Count() > 0)
             {
 
-                List<EffectRegion> regionsList = getDeviceRegions(((ChromaStudioVM)DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.Properties, ((ChromaStudioVM)DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.objDevices, DataContext);
+                List<EffectRegion> regionsList = getDeviceRegions(((ChromaStudioVM)DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.Properties, ((ChromaStudioVM)DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.objDevices);
 
                 ((ChromaStudioVM)DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList = regionsList;
             }

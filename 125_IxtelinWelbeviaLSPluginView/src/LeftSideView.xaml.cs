@@ -6,6 +6,14 @@ using System.Windows.Data;
 
 namespace Ixtelin.Welbevia.LS.PluginView
 {
+	public partial class LeftSideView : UserControl
+	{
+		public LeftSideView()
+		{
+			InitializeComponent();
+		}
+	}
+
 	public class HalfValueConverter : IMultiValueConverter
 	{
 		private const double ItemMargin = 50;

@@ -42,12 +42,12 @@ namespace Ixtelin.Welbevia.LS.PluginView
             ToolBarState _toolBarState = (this.DataContext as ChromaStudioVM).ToolBarState;
             switch (_toolBarState)
             {
-                case ToolBarState.SelectionTool:
+                case ToolBarState.Select:
                     // Selection only acts when a non-main-group effect is active; the main group
                     // is never edited from the canvas.
                     if ((this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile != null && (this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect != null && !(this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.IsMainGroup)
                     {
-                        objSelectionHelper.CheckPluginSelection(canvasItems, rectSelection, mousePos, ToolBarState.SelectionTool);
+                        objSelectionHelper.CheckPluginSelection(canvasItems, rectSelection, mousePos, ToolBarState.Select);
                         (this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties = objEffectMapping.LoadEffectsFromLED(canvasItems, this.DataContext);
                         // The handler is removed before it is added so that repeated selections
                         // never attach it twice.
@@ -71,7 +71,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                         // does not yet carry the current spectrum effect. The
                                         // update re-applies the effect to all selected plugins, so
                                         // it can run once per mismatched LED.
-                                        if (dl.AssignedEffect.GetType() == typeof(string) || dl.AssignedEffect == string.Empty || !dl.AssignedEffect.Compare((object)(this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties, false))
+                                        if (dl.AssignedEffect.GetType() == typeof(string) || dl.AssignedEffect == string.Empty || !((Ixtelin.Welbevia.EffectPropertiesBase.EffectPropertiesBase)dl.AssignedEffect).Compare((object)(this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties, false))
                                         {
                                             objEffectMapping.UpdateEffectOnSelectedPlugin(canvasItems, this.DataContext);
                                             (this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.IsCommitted = false;
@@ -104,7 +104,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                     }
                     break;
 
-                case ToolBarState.FillTool:
+                case ToolBarState.Paint:
                     if (mouseDown)
                     {
                         if ((this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile != null && (this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect != null && !(this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.IsMainGroup)
@@ -154,7 +154,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
 
         private void PluginView_Loaded(object sender, RoutedEventArgs e)
         {
-            mainGridLS.Cursor = GetCursor(ToolBarState.SelectionTool);
+            mainGridLS.Cursor = GetCursor(ToolBarState.Select);
             //on LightingStudioModel property change.
             (this.DataContext as ChromaStudioVM).StudioModel.PropertyChanged -= new PropertyChangedEventHandler(StudioModel_PropertyChanged);
             (this.DataContext as ChromaStudioVM).StudioModel.PropertyChanged += new PropertyChangedEventHandler(StudioModel_PropertyChanged);
@@ -195,7 +195,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
         {
             // Mouse-enter hooks are attached only once a device's control has fully loaded,
             // matched by device id.
-            foreach (UserControl cotrl in canvasItems.Children.OfType<UserControl>().Where(q => (q as ControlInterface).objDeviceInfo.id == e.id))
+            foreach (UserControl cotrl in canvasItems.Children.OfType<UserControl>().Where(q => (q as ControlInterface).objDeviceInfo.Handle == e.Handle))
             {
                 SubscribeMouseEnterEvent(cotrl);
             }

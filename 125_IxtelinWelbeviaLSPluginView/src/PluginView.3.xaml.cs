@@ -8,7 +8,6 @@ using Ixtelin.Welbevia.CustomProperties;
 using Ixtelin.Welbevia.EffectPropertiesBase;
 using Ixtelin.Welbevia.LightingEffectsModel;
 using Ixtelin.Welbevia.Logging;
-using Ixtelin.Welbevia.LS.PluginView.ViewModel;
 using Ixtelin.Welbevia.LightpacExportWindow;
 using Ixtelin.Welbevia.LightpacImportWindow;
 using Ixtelin.Welbevia.LigthingStudioModel;
@@ -27,6 +26,8 @@ using System.Threading.Tasks;
 
 namespace Ixtelin.Welbevia.LS.PluginView
 {
+    using LightingEffects = Ixtelin.Welbevia.LightingEffectsModel.LightingEffects;
+    using App = System.Windows.Application;
     /// <summary>
     ///     Interaction logic for PluginView.xaml
     /// </summary>
@@ -35,12 +36,6 @@ namespace Ixtelin.Welbevia.LS.PluginView
 
         #region Implementations
 
-        private string LastPropertyName = null;
-        bool callFromAutomaticSelectionChange = false;
-        int UndoRedoCount = 0;
-        PositioningHelper objPositioning;
-        public EffectsMapping objEffectMapping;
-        LightingEffectsClient _lightingClient;
        
        
         private void SelectedLightingProfile_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -186,7 +181,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                     // Snapshot devices and regions before the change is applied on the canvas.
                     // Deep copies keep later edits to the live effect from altering the stored
                     // state.
-                    AssignDeviceRegionsForUndoRedo(((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.SelectedLightingProfile.SelectedEffect.objDevices.DeepCopy(), ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList.XMLDeepCopy(), false);
+                    AssignDeviceRegionsForUndoRedo(((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.SelectedLightingProfile.SelectedEffect.objDevices.DeepCopy(), UtilityFunctions.XMLDeepCopy(((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList), false);
 
                 }
                 callfromEffectTypeChange = false;
@@ -238,7 +233,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                         // and pushed under the same name. That gives the opposite stack something
                         // to return to, so undo and redo can keep swapping.
                         List<DeviceInfo> listDevices = ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.SelectedLightingProfile.SelectedEffect.objDevices.DeepCopy();
-                        List<EffectRegion> regions = ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList.XMLDeepCopy();
+                        List<EffectRegion> regions = UtilityFunctions.XMLDeepCopy(((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList);
 
                         UndoRedoManager.Instance().Push(new UndoRedoOperation<PluginView>((PluginView a) => this.AssignDeviceRegionsForUndoRedo(listDevices, regions, true)), this, string.Format(LastPropertyName + "." + UndoRedoCount.ToString()));
 

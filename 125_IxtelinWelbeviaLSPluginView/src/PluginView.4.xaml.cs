@@ -1,12 +1,10 @@
 using Ixtelin.Welbevia.ChromaStudio.ControlInterface;
 using Ixtelin.Welbevia.ChromaStudio.PluginFactory;
 using Ixtelin.Welbevia.ChromaStudioViewModel;
-using Ixtelin.Welbevia.ChromaStudio.Common;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.CustomProperties;
 using Ixtelin.Welbevia.LigthingStudioModel;
 using Ixtelin.Welbevia.Logging;
-using Ixtelin.Welbevia.LS.VisualEffects.Migration;
 using Ixtelin.Welbevia.SaveRemappedButton;
 using Ixtelin.Synpase3.BreathingEffectProperties;
 using Ixtelin.Synpase3.FireEffectProperties;
@@ -26,18 +24,13 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Contract.Common;
 using Ixtelin.Welbevia.ChromaStudio.LayoutInterface;
-using Ixtelin.Welbevia.ChromaStudio.Effects;
-using Ixtelin.Welbevia.LightingEffectsBase;
 using Ixtelin.Welbevia.LightingEffectsModel;
-using Contract.LightingEffects;
 using Ixtelin.Welbevia.EffectPropertiesBase;
 using Ixtelin.Synpase3.AudioMeterEffectProperties;
 using Ixtelin.Synpase3.StarlightEffectProperties;
 using UndoMethods;
 using Ixtelin.Welbevia.PresetGroups;
-using Ixtelin.Synpase3.ButtonPresets;
-using Ixtelin.Welbevia.LS.PluginModel;
-using GradientBackground;
+using Ixtelin.Welbevia.ButtonPresets;
 using System.Windows.Markup;
 
 namespace Ixtelin.Welbevia.LS.PluginView {
@@ -266,7 +259,7 @@ namespace Ixtelin.Welbevia.LS.PluginView {
         /// </summary>
         /// <param name="propertyName">Selected Proeprty name</param>
         /// <param name="assignValues">Flag to check whether just selecting the property or unselecting the property</param>
-        private void AssignEffectProperties(EffectPropertiesBase properties, string propertyName, bool assignValues, List<DeviceInfo> listOfDevices)
+        private void AssignEffectProperties(Ixtelin.Welbevia.EffectPropertiesBase.EffectPropertiesBase properties, string propertyName, bool assignValues, List<DeviceInfo> listOfDevices)
         {
             try
             {
@@ -544,7 +537,7 @@ namespace Ixtelin.Welbevia.LS.PluginView {
             {
                 // For LED matrix devices, the answer comes from the first canvas control whose
                 // cnvMousePlacement holds exactly one child, whatever product that child is.
-                if(objDevice.Type==(uint)DeviceType.LEDMATRIX)
+                if(objDevice.Type==(uint)DeviceType.Mouse)
                 {
                     Canvas objCanvas = (Canvas)objLED.FindName("cnvMousePlacement");
                     if(objCanvas!=null && objCanvas.Children.Count==1)

@@ -25,6 +25,7 @@ using System.Diagnostics;
 
 namespace Ixtelin.Welbevia.LS.PluginView
 {
+    using LightingEffects = Ixtelin.Welbevia.LightingEffectsModel.LightingEffects;
     /// <summary>
     /// Interaction logic for PluginView.xaml
     /// </summary>

@@ -28,6 +28,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
     using System.Windows.Threading;
     using Ixtelin.Welbevia.ChromaStudioViewModel;
     using System.Xml.Serialization;
+    using LightingEffects = Ixtelin.Welbevia.LightingEffectsModel.LightingEffects;
 
     #endregion references
 
@@ -229,7 +230,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                 // later edits to the live effect do not change the saved state.
                 AssignDeviceRegionsForUndoRedo(
                         UtilityFunctions.DeepCopy(((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.objDevices),
-                        UtilityFunctions.XMLDeepCopy(((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList));
+                        UtilityFunctions.XMLDeepCopy(((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList), false);
                  
                 objEffectMapping.UpdateEffectOnSelectedPlugin(canvasItems, this.DataContext);
                 ((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.IsCommitted = false;

@@ -78,7 +78,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
 
             // Under the Pointer tool a double-click also triggers this highlight, as
             // canvasItems_MouseLeftButtonDown does.
-            if ((e.ClickCount == 2) && (((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Pointer))
+            if ((e.ClickCount == 2) && (((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Select))
             {
                 HighlightLEDs();
             }
@@ -172,7 +172,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
             {
 
                 if (objSelectionHelper.CheckClickOnPlugin(canvasItems, rectSelection) &&
-                   ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Pointer
+                   ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Select
                     )
                 {
                     objSelectionHelper.CheckPluginSelection(canvasItems, rectSelection, e.GetPosition(sender as Grid)
@@ -194,7 +194,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                 }
             }
 
-            if (e.ChangedButton == MouseButton.Right && ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Pointer)
+            if (e.ChangedButton == MouseButton.Right && ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Select)
             {
                 // Right CLick Context Menu
                 System.Windows.Point tempPoint = Mouse.GetPosition(sender as Grid);
@@ -384,7 +384,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                         e.Handled = true;
                     }
                 }
-                else if (((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Pointer || ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Move || ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Eyedropper)
+                else if (((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Select || ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Move || ((ChromaStudioVM)(this.DataContext)).ToolBarState == ToolBarState.Eyedropper)
                 {
 
                     // Left and width are picked by drag direction so the width never goes

@@ -228,14 +228,14 @@ namespace Ixtelin.Welbevia.LS.PluginView
             // must be touched on the dispatcher.
             Dispatcher.Invoke(() =>
             {
-                if (obj == ZentevikHueStatus.SetupComplete)
+                if (obj == ZentevikHueStatus.DONE_COMPLETED)
                 {
                     // After setup completes, the devices are rebuilt through RefreshChromaDevices.
                     // Every other status except TurnedOn and Change removes the product 769
                     // devices.
                     this.RefreshChromaDevices();
                 }
-                else if (obj != ZentevikHueStatus.TurnedOn && obj != ZentevikHueStatus.Change)
+                else if (obj != ZentevikHueStatus.CONNECTED && obj != ZentevikHueStatus.ALL_OK)
                 {
                     //remove Light Strip device
                     if (DataContext is ChromaStudioVM)

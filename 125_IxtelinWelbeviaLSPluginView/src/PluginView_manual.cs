@@ -1,21 +1,14 @@
 using Contract.Common;
-using Contract.LightingEffects;
-using Contract.LightingEffects.ProtocolDesigner.Plugin;
 using Ixtelin.Welbevia.ChromaStudio.ControlInterface;
 using Ixtelin.Welbevia.ChromaStudioViewModel;
 using Ixtelin.Welbevia.CS.Common;
 using Ixtelin.Welbevia.EffectPropertiesBase;
 using Ixtelin.Welbevia.ChromaStudio.GridBackground;
 using Ixtelin.Welbevia.Common;
-using Ixtelin.Welbevia.CustomProperties.Converters;
 using Ixtelin.Welbevia.HueModel;
 using Ixtelin.Welbevia.LigthingStudioModel;
 using Ixtelin.Welbevia.Logging;
-using Ixtelin.Synpase3.MassiveExportWindow;
-using Ixtelin.Synpase3.MassiveImportWindow;
 using Ixtelin.Welbevia.PreviewEffectUtilities;
-using Ixtelin.Welbevia.IxtelinChromaStudio;
-using Ixtelin.Welbevia.UndoMethods;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,9 +16,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using UndoMethodCreator;
 using Contract.ZentevikHue;
-using HueModel;
 using Ixtelin.Welbevia.ChromaStudio.ChromaUtilities;
 using Ixtelin.Welbevia.ChromaStudio.PluginFactory;
 using Ixtelin.Welbevia.ChromaStudio.LayoutInterface;
@@ -62,7 +53,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
             }
 
             //when going from move to something else we will change the controls state since in move mode they have other behavior
-            ChangeControlsState(isValid: true);
+            ChangeControlsState(state: true);
 
             // chosenButton is null when no radio button in stcToolbar is checked, which happens
             // while one button is unchecked before another is checked; this switch then throws, so
@@ -72,7 +63,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                 case "btnLS_Selector":
                     if ((ChromaStudioVM)DataContext != null)
                     {
-                        ((ChromaStudioVM)DataContext).ToolBarState = ToolBarState.Selector;
+                        ((ChromaStudioVM)DataContext).ToolBarState = ToolBarState.Select;
                         ((ChromaStudioVM)DataContext).PropertiesPanelEnabled = false;
                         // Resetting to factory properties when returning to the selector means the
                         // properties panel starts from the defaults for the effect type instead of
@@ -83,7 +74,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                         }
                     }
                     if (mainGridLS != null)
-                        this.mainGridLS.Cursor = GetCursor(ToolBarState.Selector);
+                        this.mainGridLS.Cursor = GetCursor(ToolBarState.Select);
                     break;
                 case "btnLS_Pen":
                     if ((ChromaStudioVM)DataContext != null)
@@ -183,7 +174,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                     }
                     // Controls are disabled in move mode so that clicks move devices instead of
                     // editing them; every tool switch re-enables them above.
-                    ChangeControlsState(isValid: false);
+                    ChangeControlsState(state: false);
 
 
                     break;
@@ -229,35 +220,35 @@ namespace Ixtelin.Welbevia.LS.PluginView
         {
             if (properties.GetType() == typeof(Ixtelin.Synpase3.StaticEffectProperties.StaticEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.StaticEffectProperties.StaticEffectProperties(), isNeedToConsiderColorgrpProperty: false);
+                return properties.Compare(new Ixtelin.Synpase3.StaticEffectProperties.StaticEffectProperties(), compareNullGradients: false);
             }
             else if (properties.GetType() == typeof(Ixtelin.Synpase3.BreathingEffectProperties.BreathingEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.BreathingEffectProperties.BreathingEffectProperties(), isNeedToConsiderColorgrpProperty: false);
+                return properties.Compare(new Ixtelin.Synpase3.BreathingEffectProperties.BreathingEffectProperties(), compareNullGradients: false);
             }
             else if (properties.GetType() == typeof(Ixtelin.Synpase3.ReactiveEffectProperties.ReactiveEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.ReactiveEffectProperties.ReactiveEffectProperties(), isNeedToConsiderColorgrpProperty: false);
+                return properties.Compare(new Ixtelin.Synpase3.ReactiveEffectProperties.ReactiveEffectProperties(), compareNullGradients: false);
             }
             else if (properties.GetType() == typeof(Ixtelin.Synpase3.RippleEffectProperties.RippleEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.RippleEffectProperties.RippleEffectProperties(), isNeedToConsiderColorgrpProperty: true);
+                return properties.Compare(new Ixtelin.Synpase3.RippleEffectProperties.RippleEffectProperties(), compareNullGradients: true);
             }
             else if (properties.GetType() == typeof(Ixtelin.Synpase3.WaveEffectProperties.WaveEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.WaveEffectProperties.WaveEffectProperties(), isNeedToConsiderColorgrpProperty: true);
+                return properties.Compare(new Ixtelin.Synpase3.WaveEffectProperties.WaveEffectProperties(), compareNullGradients: true);
             }
             else if (properties.GetType() == typeof(Ixtelin.Synpase3.FireEffectProperties.FireEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.FireEffectProperties.FireEffectProperties(), isNeedToConsiderColorgrpProperty: false);
+                return properties.Compare(new Ixtelin.Synpase3.FireEffectProperties.FireEffectProperties(), compareNullGradients: false);
             }
             else if (properties.GetType() == typeof(Ixtelin.Synpase3.SpectrumEffectProperties.SpectrumEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.SpectrumEffectProperties.SpectrumEffectProperties(), isNeedToConsiderColorgrpProperty: false);
+                return properties.Compare(new Ixtelin.Synpase3.SpectrumEffectProperties.SpectrumEffectProperties(), compareNullGradients: false);
             }
             else if (properties.GetType() == typeof(Ixtelin.Synpase3.StarlightEffectProperties.StarlightEffectProperties))
             {
-                return properties.Compare(new Ixtelin.Synpase3.StarlightEffectProperties.StarlightEffectProperties(), isNeedToConsiderColorgrpProperty: true);
+                return properties.Compare(new Ixtelin.Synpase3.StarlightEffectProperties.StarlightEffectProperties(), compareNullGradients: true);
             }
             return false;
         }
@@ -474,7 +465,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                 case ToolBarState.Remove:
                     break;
 
-                case ToolBarState.Selector:
+                case ToolBarState.Select:
                 default:
                     switch ((DataContext as ChromaStudioVM).DpiPixelSize)
                     {

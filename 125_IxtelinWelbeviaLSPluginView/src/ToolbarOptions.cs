@@ -24,7 +24,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
             Rect selectRect = new Rect(Canvas.GetLeft(area), Canvas.GetTop(area), area.Width, area.Height);
             // Only visible canvases flagged as device roots take part, so hidden devices can never
             // be hit.
-            var devices = parentCanvas.FindVisualChildren<Canvas>().Where(p => p.Visibility == Visibility.Visible && Convert.ToBoolean(p.GetValue(LED.IsParentCanvas)));
+            var devices = UtilityFunctions.FindVisualChildren<Canvas>(parentCanvas).Where(p => p.Visibility == Visibility.Visible && Convert.ToBoolean(p.GetValue(LED.IsParentCanvas)));
 
             // The layout canvas is centred inside the grid, and the selection rectangle is in grid
             // coordinates, so each left edge is shifted by half the spare width. For example, a
@@ -35,7 +35,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                 var controlArea = new Rect();
                 // Keypad canvases sit inside a positioned parent, so their parent's Left and Top
                 // are added. Other devices use their own position directly.
-                if (Convert.ToInt16(((Canvas)control.Parent).GetValue(LED.ProductType)) != (int)DeviceType.KeyPad)
+                if (Convert.ToInt16(((Canvas)control.Parent).GetValue(LED.ProductType)) != (int)DeviceType.Keypad)
                 {
                     controlArea = new Rect(offset + Canvas.GetLeft(control), Canvas.GetTop(control), control.Width, control.Height);
                 }
@@ -49,12 +49,12 @@ namespace Ixtelin.Welbevia.LS.PluginView
                     DeviceInstance deviceInstance = GetDeviceInstance(Convert.ToUInt16(control.GetValue(LED.ProductId)));
                     if (deviceInstance.IsRegionBased)
                     {
-                        foreach (WrapPanel wrapPannel in control.FindVisualChildren<WrapPanel>())
+                        foreach (WrapPanel wrapPannel in UtilityFunctions.FindVisualChildren<WrapPanel>(control))
                         {
                             // This value is never used, so changing it has no effect on the
                             // result.
                             var wrapArea = new Rect(offset + Canvas.GetLeft(control), Canvas.GetTop(control) + Canvas.GetTop((Canvas)wrapPannel.Parent), control.Width + wrapPannel.ActualWidth, wrapPannel.ActualHeight);
-                            wrapPannel.FindVisualChildren<Path>().Where(c => Convert.ToBoolean(c.GetValue(LED.IsLEDProperty))).ToList().ForEach(p => allDeviceLED.Add(p));
+                            UtilityFunctions.FindVisualChildren<Path>(wrapPannel).Where(c => Convert.ToBoolean(c.GetValue(LED.IsLEDProperty))).ToList().ForEach(p => allDeviceLED.Add(p));
                         }
                     }
                     else
@@ -95,14 +95,14 @@ namespace Ixtelin.Welbevia.LS.PluginView
                     return false;
 
                 Rect selectRect = new Rect(Canvas.GetLeft(area), Canvas.GetTop(area), area.Width, area.Height);
-                var devices = parentCanvas.FindVisualChildren<Canvas>().Where(p => p.Visibility == Visibility.Visible && Convert.ToBoolean(p.GetValue(LED.IsParentCanvas)));
+                var devices = UtilityFunctions.FindVisualChildren<Canvas>(parentCanvas).Where(p => p.Visibility == Visibility.Visible && Convert.ToBoolean(p.GetValue(LED.IsParentCanvas)));
 
                 var offset = (objGrid.ActualWidth - parentCanvas.ActualWidth) / 2;
 
                 foreach (Canvas control in devices)
                 {
                     var controlArea = new Rect();
-                    if (Convert.ToInt16(((Canvas)control.Parent).GetValue(LED.ProductType)) != (int)DeviceType.KeyPad)
+                    if (Convert.ToInt16(((Canvas)control.Parent).GetValue(LED.ProductType)) != (int)DeviceType.Keypad)
                     {
                         controlArea = new Rect(offset + Canvas.GetLeft(control), Canvas.GetTop(control), control.Width, control.Height);
                     }
@@ -117,10 +117,10 @@ namespace Ixtelin.Welbevia.LS.PluginView
                         DeviceInstance deviceInstance = GetDeviceInstance(Convert.ToUInt16(control.GetValue(LED.ProductId)));
                         if (deviceInstance.IsRegionBased)
                         {
-                            foreach (WrapPanel wrapPannel in control.FindVisualChildren<WrapPanel>())
+                            foreach (WrapPanel wrapPannel in UtilityFunctions.FindVisualChildren<WrapPanel>(control))
                             {
                                 var wrapArea = new Rect(offset + Canvas.GetLeft(control), Canvas.GetTop(control) + Canvas.GetTop((Canvas)wrapPannel.Parent), control.Width + wrapPannel.ActualWidth, wrapPannel.ActualHeight);
-                                wrapPannel.FindVisualChildren<Path>().Where(c => Convert.ToBoolean(c.GetValue(LED.IsLEDProperty))).ToList().ForEach(p => allDeviceLED.Add(p));
+                                UtilityFunctions.FindVisualChildren<Path>(wrapPannel).Where(c => Convert.ToBoolean(c.GetValue(LED.IsLEDProperty))).ToList().ForEach(p => allDeviceLED.Add(p));
                             }
                         }
                         else
@@ -161,7 +161,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                                 else
                                                     objLED.Stroke = new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#3B3B3B"));
                                             }
-                                            else if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.KeyPad || (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.CustomDevice)
+                                            else if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.Keypad || (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.ChromaAddressableDevice)
                                                 objLED.Stroke = Convert.ToBoolean(objLED.GetValue(LED.IsMapped)) ? new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#415b00")) : new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#1E1E1E"));
                                         }
                                         else
@@ -172,8 +172,8 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                             // their outline draws on top.
                                             Panel.SetZIndex(objLED, 2);
                                             if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.Keyboard ||
-                                               (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.KeyPad ||
-                                               (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.CustomDevice)
+                                               (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.Keypad ||
+                                               (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.ChromaAddressableDevice)
                                                 objLED.Stroke = new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#99E505"));
                                         }
                                         objLED.SetValue(LED.IsControlPressed, true);
@@ -185,8 +185,8 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                     objLED.SetValue(LED.IsSelectedProperty, true);
                                     Panel.SetZIndex(objLED, 2);
                                     if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.Keyboard ||
-                                      (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.KeyPad ||
-                                      (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.CustomDevice)
+                                      (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.Keypad ||
+                                      (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.ChromaAddressableDevice)
                                         objLED.Stroke = new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#99E505"));
                                 }
                             }
@@ -201,7 +201,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                     else
                                         objLED.Stroke = new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#3B3B3B"));
                                 }
-                                else if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.KeyPad || (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.CustomDevice)
+                                else if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.Keypad || (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.ChromaAddressableDevice)
                                     objLED.Stroke = Convert.ToBoolean(objLED.GetValue(LED.IsMapped)) ? new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#415b00")) : new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#1E1E1E"));
                             }
                         }
@@ -211,7 +211,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                         // For devices outside the rectangle, Ctrl keeps selected lights as they
                         // are. Without Ctrl, every light of the device is deselected and its
                         // outline restored.
-                        foreach (Path objLED in control.FindVisualChildren<Path>().Where(c => Convert.ToBoolean(c.GetValue(LED.IsLEDProperty))))
+                        foreach (Path objLED in UtilityFunctions.FindVisualChildren<Path>(control).Where(c => Convert.ToBoolean(c.GetValue(LED.IsLEDProperty))))
                         {
                             if ((Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)))
                             {
@@ -231,7 +231,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                 else
                                     objLED.Stroke = new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#3B3B3B"));
                             }
-                            if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.KeyPad || (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.CustomDevice)
+                            if ((uint)control.GetValue(LED.ProductType) == (uint)DeviceType.Keypad || (uint)control.GetValue(LED.ProductType) == (uint)DeviceType.ChromaAddressableDevice)
                                 objLED.Stroke = Convert.ToBoolean(objLED.GetValue(LED.IsMapped)) ? new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#415b00")) : new SolidColorBrush(UtilityFunctions.ConvertStringToColor("#1E1E1E"));
                         }
                     }
@@ -287,7 +287,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
             }
             else
             {
-                if (Convert.ToInt16(((Canvas)objCanvas.Parent).GetValue(LED.ProductType)) != (int)DeviceType.KeyPad)
+                if (Convert.ToInt16(((Canvas)objCanvas.Parent).GetValue(LED.ProductType)) != (int)DeviceType.Keypad)
                 {
                     return Canvas.GetLeft(objCanvas);
                 }
@@ -320,12 +320,12 @@ namespace Ixtelin.Welbevia.LS.PluginView
         {
             bool isAnyPluginSelected = false;
             Rect selectRect = new Rect(Canvas.GetLeft(area), Canvas.GetTop(area), area.Width, area.Height);
-            var devices = parentCanvas.FindVisualChildren<Canvas>().Where(p => p.Visibility == Visibility.Visible && Convert.ToBoolean(p.GetValue(LED.IsParentCanvas)));
+            var devices = UtilityFunctions.FindVisualChildren<Canvas>(parentCanvas).Where(p => p.Visibility == Visibility.Visible && Convert.ToBoolean(p.GetValue(LED.IsParentCanvas)));
             var offset = (objGrid.ActualWidth - parentCanvas.ActualWidth) / 2;
             foreach (Canvas control in devices)
             {
                 var controlArea = new Rect();
-                if (Convert.ToInt16(((Canvas)control.Parent).GetValue(LED.ProductType)) != (int)DeviceType.KeyPad)
+                if (Convert.ToInt16(((Canvas)control.Parent).GetValue(LED.ProductType)) != (int)DeviceType.Keypad)
                 {
                     controlArea = new Rect(offset + Canvas.GetLeft(control), Canvas.GetTop(control), control.Width, control.Height);
                 }

@@ -11,24 +11,16 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media.Animation;
-using Ixtelin.Welbevia.ButtonAssignmentBaseModel;
 using Contract.MappingsLib;
 using Contract.MacroLib;
-using Ixtelin.Welbevia.DefaultButtonAssignment;
-using Ixtelin.Welbevia.AdvancedLightingEffects;
 using Ixtelin.Welbevia.CombinedLightingEffects;
 using Contract.GamingModeLib;
-using Ixtelin.Welbevia.ButtonModel;
 using Ixtelin.Welbevia.GamingModeControl;
 using Ixtelin.Welbevia.CommonResources.Common;
 using System.Windows.Markup;
 using System.Runtime.CompilerServices;
 using Contract.Common;
-using Ixtelin.Welbevia.CharlotteModel;
-using Ixtelin.Welbevia.CharlotteViewModel;
 using Ixtelin.Welbevia.CommonResources;
-using Ixtelin.Welbevia.DefaultModel;
-using Ixtelin.Welbevia.MacroModel;
 using Ixtelin.Welbevia.ProfileControl;
 using Ixtelin.Welbevia.SaveRemappedButton;
 using Ixtelin.Welbevia.ScreenRefresh;
@@ -227,8 +219,8 @@ namespace Ixtelin.Charlotte.UI
             foreach (var plugin in viewmodelTabMenu.GetAllPlugins.Select(s => new
             {
                 Name = s.Name,
-                Handle = s.DeviceHandle,
-                ProductID = s.DevicePID
+                Handle = s.Handle,
+                ProductID = s.ProductID
             }).Where(respond => (exceptionList.Contains(respond.Name.ToUpper()) == false)).ToList())
             {
                 connectedDevices.Add(new Device()
@@ -329,7 +321,7 @@ namespace Ixtelin.Charlotte.UI
                 // in PlaybackOptions.
                 UpdateMacroPaybackSettings(MacroList.FirstOrDefault(), macroConfiguratinModel.PlaybackOptions);
                 // A sequence macro always gets playback id 4, whatever id field 1 holds.
-                if (MacroList.FirstOrDefault().Type != MacroType.MacroSequece)
+                if (MacroList.FirstOrDefault().Type != MacroType.Sequence)
                 {
                     macroConfiguratinModel.SelectedPlybackOption = playbackList.FirstOrDefault();
                 }
@@ -345,7 +337,7 @@ namespace Ixtelin.Charlotte.UI
                 {
                     macroConfiguratinModel.SelectedMacro = macroConfiguratinModel.AvailableMacros.FirstOrDefault();
                     UpdateMacroPaybackSettings(macroConfiguratinModel.SelectedMacro, macroConfiguratinModel.PlaybackOptions);
-                    if (macroConfiguratinModel.SelectedMacro.Type == MacroType.MacroSequece)
+                    if (macroConfiguratinModel.SelectedMacro.Type == MacroType.Sequence)
                     {
                         macroConfiguratinModel.SelectedPlybackOption = macroConfiguratinModel.PlaybackOptions.Where(p => p.Id == 4).FirstOrDefault();
                     }
@@ -378,7 +370,7 @@ namespace Ixtelin.Charlotte.UI
         {
             // Option id 4 ("Play_Sequence") exists only while a sequence macro is handled. Any
             // other macro type removes it, so the list never holds it twice.
-            if (objMacro.Type == MacroType.MacroSequece)
+            if (objMacro.Type == MacroType.Sequence)
             {
                 //Check if play sequence option is already added in MacroPlaybackOptions
                 if (options.Where(t => t.Option.Equals(Application.Current.TryFindResource("Play_Sequence").ToString())).Count() > 0)

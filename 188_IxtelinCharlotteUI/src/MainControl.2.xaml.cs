@@ -1,19 +1,11 @@
 using Gma.System.MouseKeyHook;
 using Microsoft.Win32;
-using Ixtelin.Welbevia.BasicModeModel;
 using Ixtelin.Welbevia.ButtonAssignment;
-using Ixtelin.Welbevia.ButtonAssignmentBaseModel;
-using Ixtelin.Welbevia.ButtonAssignmentFactory;
 using Ixtelin.Welbevia.ButtonAssignmentFunctionHelper;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.CommonResources;
-using Ixtelin.Welbevia.CommonResources.HelpPageHandler;
-using Ixtelin.Welbevia.CustomMessageWindow;
-using Ixtelin.Welbevia.CustomUserControl;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Model;
-using Ixtelin.Welbevia.PlayBackSpeed;
-using Ixtelin.Welbevia.UserControls;
 using Ixtelin.Welbevia.ViewModel;
 using Welbevia.Macros.Common;
 using Welbevia.Macros.Common.Utilities;
@@ -37,30 +29,13 @@ namespace Ixtelin.Charlotte.UI
     using System.Windows.Markup;
     using System.Windows.Threading;
     using Contract.Common;
-    using Contract.Constants;
-    using Contract.Constants.UserProfile;
-    using Contract.MappingState;
     using Contract.MappingsLib;
     using Ixtelin.Welbevia.Common;
-    using Ixtelin.Welbevia.CombinedLightingEffects.UserControls;
     using Ixtelin.Welbevia.CommonResources;
-    using Ixtelin.Welbevia.CommonResources.HelpPageHandler;
-    using Ixtelin.Welbevia.ComponentModel;
     using Ixtelin.Welbevia.Configurator.Plugins;
-    using Ixtelin.Welbevia.CustomMessageWindow;
-    using Ixtelin.Welbevia.DynamicTabCtrl;
-    using Ixtelin.Welbevia.IPC;
-    using Ixtelin.Welbevia.PlayBackSpeed;
-    using Ixtelin.Welbevia.Sensitivity;
     using Ixtelin.Welbevia.TurboMode;
-    using Ixtelin.Welbevia.WindowsShortcuts;
-    using Ixtelin.Welbevia.InteractiveTutorial;
     using Ixtelin.Welbevia.LightingEffects;
     using UtilityFunctions = Ixtelin.Welbevia.Common.UtilityFunctions;
-    using Ixtelin.Welbevia.BasicModeModel;
-    using Ixtelin.Welbevia.Configurator.Common;
-    using Ixtelin.Welbevia.PluginModules.IPC;
-    using Contract.Mappings;
     using Gma.System.MouseKeyHook;
 
     /// <summary>The main control xaml.cs is used to handle all the event functions</summary>
@@ -77,7 +52,7 @@ namespace Ixtelin.Charlotte.UI
         {
             RzLogger.UIPerformanceTimeLog("MainControl_Loaded Start");
             //Ixtelin Charlotte View Added to Control
-            (this.FindName("MainStack") as StackPanel).Children.Insert(0, this.CharlotteCustomizeViewControl);
+            (this.FindName("MainStack") as StackPanel).Children.Insert(0, (UIElement)this.CharlotteCustomizeViewControl);
 
             this.GamingModeControl.UpdateDisableKeys += this.GamingModeControl_UpdateDisableKeys;
             this.FunctionKeyControl.FunctionKeyModeChanged += this.FunctionKeyControl_FunctionKeyModeChanged;
@@ -308,12 +283,12 @@ namespace Ixtelin.Charlotte.UI
                     this.modifier = (Modifier)modifierVal;
                     if (e.IsExtended)
                     {
-                        this.extendedKey = ExtendedKey.ExtendedKey_Extended;
-                        this.modifier |= Modifier.Modifier_Extended;
+                        this.extendedKey = ExtendedKey.Extended_00;
+                        this.modifier |= Modifier.Extended_Key;
                     }
                     else
                     {
-                        this.extendedKey = ExtendedKey.ExtendedKey_Default;
+                        this.extendedKey = ExtendedKey.None;
                     }
 
                     // Get key name if Alt, Ctrl, Shift keys are pressed
@@ -323,7 +298,7 @@ namespace Ixtelin.Charlotte.UI
                         // Append modifier name if Alt, Ctrl, or Shift key is pressed
                         modifierName, 
                         // Append key name
-                        this._keyLib.GetKeyName(this.scanCode, this.modifier.HasFlag(Modifier.Modifier_Extended), this.virtualKey));
+                        this._keyLib.GetKeyName(this.scanCode, this.modifier.HasFlag(Modifier.Extended_Key), this.virtualKey));
 
                     // Prepend other key to key name
                     if (Keyboard.IsKeyDown(Key.LeftShift) &&
@@ -750,7 +725,7 @@ namespace Ixtelin.Charlotte.UI
                 }
 
                 // Charlotte load , default TopView image                
-                this.objCharlotteVM.GetCharlotte.SelectedProfile.GetSetButtonGroup[0].GroupImage = this.topViewImage;
+                this.objCharlotteVM.GetCharlotte.SelectedProfile.GetSetButtonGroup[0].GroupImage = topViewImage;
                 // Both panels are closed so the new profile opens with the top view and nothing
                 // selected. Each one is only animated if it was open.
                 if (((CharlotteVM)this.DataContext).GetCharlotte.IsButtonListVisible)

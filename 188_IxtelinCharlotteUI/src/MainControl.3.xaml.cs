@@ -13,6 +13,7 @@ using Ixtelin.Welbevia.TurboMode;
 using Ixtelin.Welbevia.ViewModel;
 using Contract.Common;
 using Ixtelin.Welbevia.ProfileControl;
+using MouseFunction = Ixtelin.Welbevia.ButtonAssignment.MouseFunction;
 
 namespace Ixtelin.Charlotte.UI
 {

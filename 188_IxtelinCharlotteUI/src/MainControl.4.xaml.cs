@@ -7,6 +7,7 @@ using System.Windows.Media.Animation;
 using Ixtelin.Welbevia.ButtonAssignment;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Model;
+using SensitivityType = Ixtelin.Welbevia.ButtonAssignment.SensitivityType;
 
 namespace Ixtelin.Charlotte.UI
 {
@@ -113,7 +114,7 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.IsMapped = true;
                 newSelectedBtn.AssignmentValue = ((SwitchProfileModel)this.getSetObjIBaseModel).SelectedProfile.Name;
                 this.UpdateAssignmentBinding(newSelectedBtn);
-                newMapping.MappingGroup =  Contract.MappingsLib.MappingGroup.ProfileGroup;
+                newMapping.MappingGroup =  Contract.MappingsLib.MappingGroup.Profile;
                 newMapping.IsDefault = false;
                 newMapping.ProfileGroup = ((SwitchProfileModel)this.getSetObjIBaseModel).SelectedProfile;
             }
@@ -123,7 +124,7 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.IsMapped = true;
                 newSelectedBtn.AssignmentValue = ((SwitchLightingModel)this.getSetObjIBaseModel).SelectedLightpac.Name;
                 this.UpdateAssignmentBinding(newSelectedBtn);
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.LightpacGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Lightpac;
                 newMapping.IsDefault = false;
                 newMapping.LightpacGroup = ((SwitchLightingModel)this.getSetObjIBaseModel).SelectedLightpac;
             }
@@ -133,7 +134,7 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.IsMapped = true;
                 newSelectedBtn.AssignmentValue = ((TextFunctionModel)this.getSetObjIBaseModel).TextValue;
                 this.UpdateAssignmentBinding(newSelectedBtn);
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.TextBlockGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.TextBlock;
                 newMapping.TextBlockGroup.Text = newSelectedBtn.AssignmentValue;
                 newMapping.TextBlockGroup.Id = Guid.NewGuid();
                 newMapping.IsDefault = false;
@@ -144,7 +145,7 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.IsMapped = true;
                 newSelectedBtn.AssignmentValue = ((KeyboardFunctionModel)this.getSetObjIBaseModel).RebindKeyTo;
                 this.UpdateAssignmentBinding(newSelectedBtn);
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.KeyGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Keyboard;
                 newMapping.IsDefault = false;
 
                 //Added to cache the assignment of scanCode in case of key assignment again for JP mode
@@ -187,7 +188,7 @@ namespace Ixtelin.Charlotte.UI
                 this.UpdateAssignmentBinding(newSelectedBtn);
                 newMapping.IsDefault = false;
                 newMapping.MouseGroup = new Contract.MappingsLib.MouseGroup();
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.MouseGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Mouse;
 
                 // The mouse turbo state is written to a MouseGroup just created, as is the local
                 // mouse model.
@@ -202,40 +203,40 @@ namespace Ixtelin.Charlotte.UI
                 // value from the new MouseGroup.
                 if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_MIDDLE_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.MiddleMouseClick;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.ScrollClick;
                 }
 
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_RIGHT_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.RightMouseClick;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Menu;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_PRIMARY_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.LeftMouseClick;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Click;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_MOVEMENT_WHEEL_DOWN).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.WheelScrollDown;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.ScrollDown;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_MOVEMENT_WHEEL_UP).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.WheelScrollUp;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.ScrollUp;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_BACK_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.MouseBackClick;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Previous;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_FORWARD_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.MouseForwardClick;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Next;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_HORIZONTAL_WHEEL_TILT_LEFT).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.MouseWheelHorizontalLeft;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.ScrollLeft;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_HORIZONTAL_WHEEL_TILT_RIGHT).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.MouseWheelHorizontalRight;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.ScrollRight;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_SCROLL_LOCK).ToUpper()))
                 {
@@ -243,11 +244,11 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_BUTTON5_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.WheelScrollDown;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.ScrollDown;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_BUTTON4_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.LeftMouseClick;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Click;
                 }
             }
             else if (getSetObjIBaseModel.GetType() == typeof(SensitivityModel))
@@ -257,7 +258,7 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.AssignmentValue = ((SensitivityModel)this.getSetObjIBaseModel).SelectedType.Type;
                 this.UpdateAssignmentBinding(newSelectedBtn);
                 newMapping.IsDefault = false;
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.SensitivityGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Sensitivity;
                 newMapping.SensitivityGroup = new Contract.MappingsLib.SensitivityGroup();
                 // The sensitivity types are matched against localized text after trimming and
                 // upper-casing. Only DPI carries values: the X and Y values from the sensitivity
@@ -265,7 +266,7 @@ namespace Ixtelin.Charlotte.UI
                 // separately.
                 if (((SensitivityModel)this.getSetObjIBaseModel).SelectedType.Type.Trim().ToUpper().Equals(UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.DPI).ToUpper()))
                 {
-                    newMapping.SensitivityGroup.SensitivityAssignment = Contract.MappingsLib.SensitivityAssignment.DPI;
+                    newMapping.SensitivityGroup.SensitivityAssignment = Contract.MappingsLib.SensitivityAssignment.DPI_OnTheFLy;
                     // This cast requires ButtonAssignmentContent to be showing a SensitivityType
                     // when DPI is selected.
                     newMapping.SensitivityGroup.Independent = ((SensitivityType)this.ButtonAssignmentContent.Content).GetMouseDPIModel.IsXYSensitivity;
@@ -278,11 +279,11 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((SensitivityModel)this.getSetObjIBaseModel).SelectedType.Type.Trim().ToUpper().Equals(UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.DPI_CYCLE_UP).ToUpper()))
                 {
-                    newMapping.SensitivityGroup.SensitivityAssignment = Contract.MappingsLib.SensitivityAssignment.DPI_Cycle_Up;
+                    newMapping.SensitivityGroup.SensitivityAssignment = Contract.MappingsLib.SensitivityAssignment.DPI_CycleUp;
                 }
                 else if (((SensitivityModel)this.getSetObjIBaseModel).SelectedType.Type.Trim().ToUpper().Equals(UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.DPI_CYCLE_DOWN).ToUpper()))
                 {
-                    newMapping.SensitivityGroup.SensitivityAssignment = Contract.MappingsLib.SensitivityAssignment.DPI_Cycle_Down;
+                    newMapping.SensitivityGroup.SensitivityAssignment = Contract.MappingsLib.SensitivityAssignment.DPI_CycleDown;
                 }
                 else if (((SensitivityModel)this.getSetObjIBaseModel).SelectedType.Type.Trim().ToUpper().Equals(UtilityFunctions.GetLocalizedValue(SensitivityAssignmentType.DPI_CYCLE_UP_DOWN).ToUpper()))
                 {
@@ -299,8 +300,8 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.IsMapped = true;
                 newSelectedBtn.AssignmentValue = ((InterdeviceModel)this.getSetObjIBaseModel).SelectedProfile.Name;
                 this.UpdateAssignmentBinding(newSelectedBtn);
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.InterDeviceGroup;
-                newMapping.InterDeviceGroup.InterDeviceType = Contract.MappingsLib.InterDeviceType.Device;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Interdevice;
+                newMapping.InterDeviceGroup.InterDeviceType = Contract.MappingsLib.InterDeviceType.SwitchProfile;
                 newMapping.InterDeviceGroup.PID = ((InterdeviceModel)this.getSetObjIBaseModel).SelectedDevice.Product_ID;
                 newMapping.InterDeviceGroup.Guid = ((InterdeviceModel)this.getSetObjIBaseModel).SelectedProfile.ProfileId;
                 newMapping.IsDefault = false;
@@ -313,21 +314,21 @@ namespace Ixtelin.Charlotte.UI
                 // default.
                 MacrosConfigrationModel macromodel = this.getSetObjIBaseModel as MacrosConfigrationModel;
                 newMapping.IsDefault = false;
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.MacroGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Macro;
                 newMapping.MacroGroup = new Contract.MappingsLib.MacroGroup();
                 newMapping.MacroGroup.Id = macromodel.SelectedMacro.Guid;
                 newMapping.MacroGroup.RepeatCount = macromodel.RepeatCount;
                 if (macromodel.SelectedPlybackOption.Option == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.Repeat))
                 {
-                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.Repeat;
+                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.NTimes;
                 }
                 else if (macromodel.SelectedPlybackOption.Option == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.Hold))
                 {
-                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.Hold;
+                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.ContinuousHeld;
                 }
                 else if (macromodel.SelectedPlybackOption.Option == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.RepeatWhileHeld))
                 {
-                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.RepeatWhileHeld;
+                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.ContinuousHeld;
                 }
                 else if (macromodel.SelectedPlybackOption.Option == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.HoldAndRepeat))
                 {
@@ -335,7 +336,7 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (macromodel.SelectedPlybackOption.Option == UtilityFunctions.GetLocalizedValue(PlayBackOptionsEnum.ToggleOnOff))
                 {
-                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.ToggleOnOff;                    
+                    newMapping.MacroGroup.MacroPlaybackOption = Contract.MappingsLib.MacroPlaybackOption.ContinuousToggle;                    
                 }
 
             }
@@ -373,7 +374,7 @@ namespace Ixtelin.Charlotte.UI
                     ((LaunchProgramsModel)this.getSetObjIBaseModel).FileName = newMapping.LaunchGroup.Path;
                 }
                 newMapping.IsDefault = false;
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.LaunchGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Launch;
                 newMapping.LaunchGroup = new Contract.MappingsLib.LaunchGroup();
                 newMapping.LaunchGroup.Id = Guid.NewGuid();
                 // Program and website are exclusive. The unused field is set to empty, so a saved
@@ -404,13 +405,13 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.AssignmentValue = ((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function;
                 this.UpdateAssignmentBinding(newSelectedBtn);
                 newMapping.IsDefault = false;
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.MultimediaGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Multimedia;
                 newMapping.MultimediaGroup = new Contract.MappingsLib.MultimediaGroup();
                 // The multimedia functions are compared to localized text after trimming, ignoring
                 // case in the invariant culture.
                 if (((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function.Trim().Equals(UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.MUTE), StringComparison.InvariantCultureIgnoreCase))
                 {
-                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.Mute;
+                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.MuteVolume;
                 }
                 else if (((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function.Trim().Equals(UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.PREVIOUS_TRACK), StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -418,7 +419,7 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function.Trim().Equals(UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.PLAY_PAUSE), StringComparison.InvariantCultureIgnoreCase))
                 {
-                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.PlayPause;
+                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.Play;
                 }
                 else if (((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function.Trim().Equals(UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.NEXT_TRACK), StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -430,11 +431,11 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function.Trim().Equals(UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.EMAIL_CLIENT), StringComparison.InvariantCultureIgnoreCase))
                 {
-                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.Email;
+                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.EmailLaunch;
                 }
                 else if (((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function.Trim().Equals(UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.INTERNET_BROWSER), StringComparison.InvariantCultureIgnoreCase))
                 {
-                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.WebBrowser;
+                    newMapping.MultimediaGroup.MultimediaAssignment = Contract.MappingsLib.MultimediaAssignment.HomeBrowserLaunch;
                 }
                 else if (((MultimediaModel)this.getSetObjIBaseModel).SelectedFunction.Function.Trim().Equals(UtilityFunctions.GetLocalizedValue(MultimediaAssignmentType.SETTINGS), StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -468,14 +469,14 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.AssignmentValue = ((Windows8CharmsModel)this.getSetObjIBaseModel).SelectedCharm.Name;
                 this.UpdateAssignmentBinding(newSelectedBtn);
                 newMapping.IsDefault = false;
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Windows8CharmsGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Win8Charms;
                 newMapping.Windows8CharmsGroup = new Contract.MappingsLib.Windows8CharmsGroup();
                 // These are separate ifs, not else-ifs, so every comparison runs. The last match
                 // wins. The comparison is exact after trimming, so letter case matters here,
                 // unlike in the other groups.
                 if (((Windows8CharmsModel)this.getSetObjIBaseModel).SelectedCharm.Name.Trim() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.CHARM))
                 {
-                    newMapping.Windows8CharmsGroup.Windows8CharmsAssignment = Contract.MappingsLib.Windows8CharmsAssignment.Charm;
+                    newMapping.Windows8CharmsGroup.Windows8CharmsAssignment = Contract.MappingsLib.Windows8CharmsAssignment.AllChamrs;
                 }
                 if (((Windows8CharmsModel)this.getSetObjIBaseModel).SelectedCharm.Name.Trim() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.FAVORITES))
                 {
@@ -483,7 +484,7 @@ namespace Ixtelin.Charlotte.UI
                 }
                 if (((Windows8CharmsModel)this.getSetObjIBaseModel).SelectedCharm.Name.Trim() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.FULL_SCREEN_START))
                 {
-                    newMapping.Windows8CharmsGroup.Windows8CharmsAssignment = Contract.MappingsLib.Windows8CharmsAssignment.FullScreenStart;
+                    newMapping.Windows8CharmsGroup.Windows8CharmsAssignment = Contract.MappingsLib.Windows8CharmsAssignment.StartScreen;
                 }
                 if (((Windows8CharmsModel)this.getSetObjIBaseModel).SelectedCharm.Name.Trim() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.SEARCH))
                 {
@@ -491,7 +492,7 @@ namespace Ixtelin.Charlotte.UI
                 }
                 if (((Windows8CharmsModel)this.getSetObjIBaseModel).SelectedCharm.Name.Trim() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.SETTINGS))
                 {
-                    newMapping.Windows8CharmsGroup.Windows8CharmsAssignment = Contract.MappingsLib.Windows8CharmsAssignment.Settings;
+                    newMapping.Windows8CharmsGroup.Windows8CharmsAssignment = Contract.MappingsLib.Windows8CharmsAssignment.Setting;
                 }
                 if (((Windows8CharmsModel)this.getSetObjIBaseModel).SelectedCharm.Name.Trim() == UtilityFunctions.GetLocalizedValue(Windows8CharmsAssignmentType.SHARE))
                 {
@@ -536,13 +537,13 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.AssignmentValue = ((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut;
                 this.UpdateAssignmentBinding(newSelectedBtn);
                 newMapping.IsDefault = false;
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.WindowsShortcutGroup;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Win8Shortcuts;
                 newMapping.WindowsShortcutGroup = new Contract.MappingsLib.WindowsShortcutGroup();
                 // The shortcut text is trimmed and upper-cased, then compared to upper-cased
                 // localized names. If nothing matches, the new group's default assignment stays.
                 if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_CLOSE).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.CloseWindow;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.CloseWindows;
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.MAXIMIZE_MINIMIZE_WINDOW).ToUpper())
                 {
@@ -550,19 +551,19 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.MAXIMIZE_WINDOW).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.MaximizeWindow;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.MaximizeRestoreApp;
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.MINIMIZE_WINDOW).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.MinimizeWindow;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.MinimizeApp;
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_LEFT_ARROW).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.WinLeftArrow;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.SnapAppLeft;
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_LOCK).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.WinLock;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.LockPC;
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_MINIMIZE_ALL).ToUpper())
                 {
@@ -578,11 +579,11 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_RIGHT_ARROW).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.RightArrow;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.SnapAppRight;
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_SHOW_HIDE_DESKTOP).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.ShowHideDesktop;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.ShowDesktop;
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_OPEN_MEDIA_CENTER).ToUpper())
                 {
@@ -594,7 +595,7 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((WindowsShortcutsModel)this.getSetObjIBaseModel).SelectedShortcut.Shourtcut.Trim().ToUpper() == UtilityFunctions.GetLocalizedValue(WindowsShortcutAssignmentType.WIN_OPEN_TASK_MANAGER).ToUpper())
                 {
-                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.OpenTaskManager;
+                    newMapping.WindowsShortcutGroup.WindowsShortcutAssignment = Contract.MappingsLib.WindowsShortcutAssignment.LaunchTaskManager;
                 }
 
             }
@@ -617,7 +618,7 @@ namespace Ixtelin.Charlotte.UI
                 newSelectedBtn.AssignmentValue = UtilityFunctions.GetStringValue(HyperShiftAssignmentType.ENABLED);
                 this.UpdateAssignmentBinding(newSelectedBtn);
                 newMapping.IsDefault = false;
-                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.Hypershift;
+                newMapping.MappingGroup = Contract.MappingsLib.MappingGroup.HyperShift;
             }
 
             // Any open dirty-changes popup is closed, because the pending changes are now being
@@ -665,7 +666,7 @@ namespace Ixtelin.Charlotte.UI
 
                 MappingByHIDs2 = objKeyMappingList.MappingList.Where(p => p.KeyInput.HID_Id == Convert.ToUInt16(newSelectedBtn.HID) &&
                                     p.KeyInput.HID_Page == Convert.ToUInt16(newSelectedBtn.PageID) && p.IsHyperShift);
-                MappingByHIDs2.FirstOrDefault<Contract.MappingsLib.Mapping>().MappingGroup = Contract.MappingsLib.MappingGroup.KeyGroup;
+                MappingByHIDs2.FirstOrDefault<Contract.MappingsLib.Mapping>().MappingGroup = Contract.MappingsLib.MappingGroup.Keyboard;
                 MappingByHIDs2.FirstOrDefault<Contract.MappingsLib.Mapping>().IsDefault = true;
                 MappingByHIDs2.FirstOrDefault<Contract.MappingsLib.Mapping>().IsHyperShift = true;
 
@@ -679,7 +680,7 @@ namespace Ixtelin.Charlotte.UI
             // with IsHyperShift set, which adds a second copy of the new mapping on that layer.
             // Otherwise the existing secondary entry is switched to Hypershift in place.
             if (!objCharlotteVM.GetCharlotte.SelectedProfile.IsDualMode
-                && newMapping.MappingGroup == Contract.MappingsLib.MappingGroup.Hypershift
+                && newMapping.MappingGroup == Contract.MappingsLib.MappingGroup.HyperShift
                 )
             {
                 IEnumerable<Contract.MappingsLib.Mapping> MappingByHIDs1 = new List<Contract.MappingsLib.Mapping>();
@@ -700,7 +701,7 @@ namespace Ixtelin.Charlotte.UI
                     // on Count having found at least one entry, so the edits land on the same
                     // object before the full list is written back.
                     MappingByHIDs1.FirstOrDefault<Contract.MappingsLib.Mapping>().IsDefault = false;
-                    MappingByHIDs1.FirstOrDefault<Contract.MappingsLib.Mapping>().MappingGroup = Contract.MappingsLib.MappingGroup.Hypershift;
+                    MappingByHIDs1.FirstOrDefault<Contract.MappingsLib.Mapping>().MappingGroup = Contract.MappingsLib.MappingGroup.HyperShift;
                     this.objMappingClient.Set(objKeyMappingList);
                     objKeyMappingList = this.objMappingClient.GetByDeviceHandle(((Contract.Common.Device) ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
                 }

@@ -12,29 +12,12 @@ using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.Model;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
-using Ixtelin.Welbevia.UI;
-using Ixtelin.Welbevia.Model.Global;
-using Ixtelin.Welbevia.Common.Cache;
-using Ixtelin.Welbevia.Configurator.Plugins.HyperShift;
-using Ixtelin.Welbevia.HyperShift.Model;
-using MappingMenuItemText = Ixtelin.Welbevia.Common.MappingMenuItem.MappingMenuItemText;
 using Contract.MacroLib;
-using FunctionKey = Ixtelin.Welbevia.Common.FunctionKey;
 using FuncHelper = Ixtelin.Welbevia.Common.UtilityFunctions;
-using Ixtelin.Welbevia.TextAssignment;
-using Ixtelin.Welbevia.ButtonAssignmentInterface;
 using Contract.MappingsLib;
-using Ixtelin.Welbevia.LaunchProgram;
-using Ixtelin.Welbevia.MouseFunction.Common;
-using Ixtelin.Welbevia.InterdeviceModel;
 using Contract;
 using Welbevia.Macros.Common.Utilities;
-using Ixtelin.Welbevia.ButtonAssignmentBaseModel;
-using Contract.DefaultMappings;
-using Contract.Mappings;
-using EventTypes = Contract.MappingsLib.EventTypes;
 using MappingGroup = Contract.MappingsLib.MappingGroup;
-using Contract.MappingState;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 
@@ -115,7 +98,7 @@ namespace Ixtelin.Charlotte.UI
                                     // Inside a default mapping, the Default group is shown as
                                     // Disable and receives a DefaultModel rather than a
                                     // DisableModel. IsDisabled is not set here.
-                                    if(objMapping.MappingGroup == MappingGroup.Default)
+                                    if(objMapping.MappingGroup == MappingGroup.Disable)
                                     {
                                         lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(DisableAssignmentType.Disable);
                                         lstSelectedFunction.FirstOrDefault().IsSelected = true;
@@ -137,11 +120,11 @@ namespace Ixtelin.Charlotte.UI
                                 {
                                     // The branches are exclusive. An assignment outside the six
                                     // listed values keeps the button's previous label.
-                                    if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.IncreaseSensitivity)
+                                    if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_Up)
                                     {
                                         lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(SensitivityAssignmentType.IncreaseSensitivity);
                                     }
-                                    else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DecreaseSensitivity)
+                                    else if (objMapping.SensitivityGroup.SensitivityAssignment == SensitivityAssignment.DPI_Down)
                                     {
                                         lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(SensitivityAssignmentType.DecreaseSensitivity);
                                     }
@@ -197,15 +180,15 @@ namespace Ixtelin.Charlotte.UI
                                     // below.
                                     switch (objMapping.MouseGroup.MouseAssignment)
                                     {
-                                        case MouseAssignment.RightButton:
+                                        case MouseAssignment.Menu:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MouseAssignmentType.RightClick);
                                             break;
 
-                                        case MouseAssignment.LeftButton:
+                                        case MouseAssignment.Click:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MouseAssignmentType.LeftClick);
                                             break;
 
-                                        case MouseAssignment.MiddleButton:
+                                        case MouseAssignment.ScrollClick:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MouseAssignmentType.MiddleButton);
                                             break;
 
@@ -229,11 +212,11 @@ namespace Ixtelin.Charlotte.UI
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MouseAssignmentType.CyclePollingRateDown);
                                             break;
 
-                                        case MouseAssignment.BackSide:
+                                        case MouseAssignment.Previous:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MouseAssignmentType.BackSide);
                                             break;
 
-                                        case MouseAssignment.FrontSide:
+                                        case MouseAssignment.Next:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MouseAssignmentType.FrontSide);
                                             break;
                                     }
@@ -244,7 +227,7 @@ namespace Ixtelin.Charlotte.UI
                                     lstButtons.FirstOrDefault().TurboModeMouse.TurboSpeed = objMapping.MouseGroup.TurboMode.KeysPerSecond;
                                     lstButtons.FirstOrDefault().AssignmentValue = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(lstButtons.FirstOrDefault().AssignmentValue);
                                 }
-                                else if (objMapping.MappingGroup == MappingGroup.WindowsShortcutMapping)
+                                else if (objMapping.MappingGroup == MappingGroup.Win8Shortcuts)
                                 {
                                     if (objMapping.WindowsShortcutGroup.WindowsShortcutAssignment == WindowsShortcutAssignment.Charm)
                                     {
@@ -298,7 +281,7 @@ namespace Ixtelin.Charlotte.UI
                                     {
                                         lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(WindowsShortcutAssignmentType.Screenshot);
                                     }
-                                    else if (objMapping.WindowsShortcutGroup.WindowsShortcutAssignment == WindowsShortcutAssignment.Snip)
+                                    else if (objMapping.WindowsShortcutGroup.WindowsShortcutAssignment == WindowsShortcutAssignment.Snipping_Tool)
                                     {
                                         lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(WindowsShortcutAssignmentType.Snip);
                                     }
@@ -311,7 +294,7 @@ namespace Ixtelin.Charlotte.UI
                                     lstButtons.FirstOrDefault().Assignment = FuncHelper.GetStringValue(AssignmentType.WindowsShortcuts);
                                     lstButtons.FirstOrDefault().AssignmentValue = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(lstButtons.FirstOrDefault().AssignmentValue);
                                 }
-                                else if (objMapping.MappingGroup == MappingGroup.InterDevice)
+                                else if (objMapping.MappingGroup == MappingGroup.Interdevice)
                                 {
                                     InterdeviceModel objInter = new InterdeviceModel();
                                     objInter.ConnectedDevices = GetConnectedDevices();
@@ -323,7 +306,7 @@ namespace Ixtelin.Charlotte.UI
                                     // The saved ProfileId has to exist among that device's
                                     // profiles. The profile's Name is read on the next line
                                     // without a null check.
-                                    objInter.SelectedProfile = objInter.DeviceProfiles.Find(profile => profile.Guid == objMapping.InterDeviceGroup.ProfileId);
+                                    objInter.SelectedProfile = objInter.DeviceProfiles.Find(profile => profile.ProfileId == objMapping.InterDeviceGroup.ProfileGuid);
                                     lstButtons.FirstOrDefault().AssignmentValue = objInter.SelectedProfile.Name;
                                     foreach (var function in lstButtons.FirstOrDefault().FunctionList)
                                     {
@@ -332,7 +315,7 @@ namespace Ixtelin.Charlotte.UI
                                     lstButtons.FirstOrDefault().ButtonAssignmentModel = objInter;
                                     lstButtons.FirstOrDefault().Assignment = FuncHelper.GetStringValue(AssignmentType.InterDevice);
                                 }
-                                else if (objMapping.MappingGroup == MappingGroup.Text)
+                                else if (objMapping.MappingGroup == MappingGroup.TextBlock)
                                 {
                                     TextFunctionModel objText = new TextFunctionModel();
                                     foreach (var function in lstButtons.FirstOrDefault().FunctionList)
@@ -389,16 +372,16 @@ namespace Ixtelin.Charlotte.UI
 
                                     switch (objMapping.MacroGroup.MacroPlaybackOption)
                                     {
-                                        case MacroPlaybackOption.Toggle:
+                                        case MacroPlaybackOption.ContinuousToggle:
                                             objMacrosConfigrationModel.SelectedPlybackOption.Option = FuncHelper.GetStringValue(PlayBackOptionsEnum.Toggle);
                                             break;
-                                        case MacroPlaybackOption.Hold:
+                                        case MacroPlaybackOption.ContinuousHeld:
                                             objMacrosConfigrationModel.SelectedPlybackOption.Option = FuncHelper.GetStringValue(PlayBackOptionsEnum.Hold);
                                             break;
                                         case MacroPlaybackOption.WhilePressed:
                                             objMacrosConfigrationModel.SelectedPlybackOption.Option = FuncHelper.GetStringValue(PlayBackOptionsEnum.WhilePressed);
                                             break;
-                                        case MacroPlaybackOption.RepeatCount:
+                                        case MacroPlaybackOption.NTimes:
                                             objMacrosConfigrationModel.SelectedPlybackOption.Option = FuncHelper.GetStringValue(PlayBackOptionsEnum.RepeatCount);
                                             break;
                                         case MacroPlaybackOption.Loop:
@@ -431,15 +414,15 @@ namespace Ixtelin.Charlotte.UI
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MultimediaAssignmentType.NextTrack);
                                             break;
 
-                                        case MultimediaAssignment.PreviousTrack:
+                                        case MultimediaAssignment.PrevTrack:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MultimediaAssignmentType.PreviousTrack);
                                             break;
 
-                                        case MultimediaAssignment.StopTrack:
+                                        case MultimediaAssignment.Stop:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MultimediaAssignmentType.StopTrack);
                                             break;
 
-                                        case MultimediaAssignment.PlayPauseTrack:
+                                        case MultimediaAssignment.Play:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MultimediaAssignmentType.PlayPauseTrack);
                                             break;
 
@@ -447,7 +430,7 @@ namespace Ixtelin.Charlotte.UI
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MultimediaAssignmentType.OpenMediaPlayer);
                                             break;
 
-                                        case MultimediaAssignment.OpenEmailClient:
+                                        case MultimediaAssignment.EmailLaunch:
                                         // Both mail assignments show the same localized OpenEmail
                                         // label.
                                         case MultimediaAssignment.OpenMail:
@@ -458,7 +441,7 @@ namespace Ixtelin.Charlotte.UI
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MultimediaAssignmentType.OpenCalculator);
                                             break;
 
-                                        case MultimediaAssignment.OpenWebBrowser:
+                                        case MultimediaAssignment.HomeBrowserLaunch:
                                             lstButtons.FirstOrDefault().AssignmentValue = FuncHelper.GetLocalizedValue(MultimediaAssignmentType.OpenWebBrowser);
                                             break;
                                     }
@@ -495,7 +478,7 @@ namespace Ixtelin.Charlotte.UI
                                     lstButtons.FirstOrDefault().TurboModeKeyboard.IsEnabled = objMapping.KeyGroup.TurboMode.IsTurbo;
                                     lstButtons.FirstOrDefault().TurboModeKeyboard.TurboSpeed = objMapping.KeyGroup.TurboMode.KeysPerSecond;
                                 }
-                                else if (objMapping.MappingGroup == MappingGroup.Default)
+                                else if (objMapping.MappingGroup == MappingGroup.Disable)
                                 {
                                     // A non-default Default-group mapping is the disable case. It
                                     // is the only branch here that sets IsDisabled apart from
@@ -539,7 +522,7 @@ namespace Ixtelin.Charlotte.UI
                                     lstButtons.FirstOrDefault().ButtonAssignmentModel = objModel;
                                     lstButtons.FirstOrDefault().Assignment = FuncHelper.GetStringValue(AssignmentType.LaunchProgram);
                                 }
-                                else if (objMapping.MappingGroup == MappingGroup.Hypershift)
+                                else if (objMapping.MappingGroup == MappingGroup.HyperShift)
                                 {
                                     // This label comes from GetStringValue, not GetLocalizedValue,
                                     // unlike the disable and sensitivity labels.

@@ -1,5 +1,4 @@
 using Ixtelin.Welbevia.Model;
-using Ixtelin.Welbevia.Model.Interface;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.ViewModel;
 using System;
@@ -10,23 +9,11 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
-using Ixtelin.Welbevia.Test;
 using Ixtelin.Welbevia.ButtonAssignment;
 using System.ComponentModel;
 using Ixtelin.Welbevia.Logging;
 using Contract.MappingsLib;
-using Contract.DynamicTabMenuLib;
-using Contract.GameModeLib;
-using Contract.BrightnessLib;
-using Contract.SystemLightingLib;
-using Contract.PerformanceLib;
-using Contract.ScreenRefreshLib;
-using Contract.ProfilesLib;
-using Ixtelin.Welbevia.Common.Interfaces;
-using Contract.LightingEffects;
-using Contract.SystemBrightnessLib;
 using Newtonsoft.Json;
-using Ixtelin.Welbevia.Configurator.Plugins.Interfaces;
 
 namespace Ixtelin.Charlotte.UI
 {
@@ -234,7 +221,7 @@ namespace Ixtelin.Charlotte.UI
                 // option in the list, which therefore must not be empty.
                 if (((MacrosConfigrationModel)sender).SelectedMacro.Type == Contract.MacroLib.MacroType.Sequence)
                 {
-                    ((MacrosConfigrationModel)sender).SelectedPlybackOption = ((MacrosConfigrationModel)sender).PlaybackOptions.Where(p => p.Id == (int)Contract.MappingsLib.MacroPlaybackOption.PlayOnce).FirstOrDefault();
+                    ((MacrosConfigrationModel)sender).SelectedPlybackOption = ((MacrosConfigrationModel)sender).PlaybackOptions.Where(p => p.Id == (int)Contract.MappingsLib.MacroPlaybackOption.Once).FirstOrDefault();
                 }
                 else
                 {

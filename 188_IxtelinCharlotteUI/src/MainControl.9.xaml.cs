@@ -11,7 +11,6 @@ namespace Ixtelin.Charlotte.UI
     {
         #region variable declaration
 
-        private ButtonModel lastSelectedButtonModel;
 
         #endregion
 

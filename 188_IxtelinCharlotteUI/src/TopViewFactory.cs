@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.Caching;
 using System.Windows;
 using Ixtelin.Welbevia.Common;
+using Ixtelin.Welbevia.Configurator.Plugins;
 using Ixtelin.Welbevia.Logging;
 using Ixtelin.Welbevia.CharlotteCustomizeView;
 

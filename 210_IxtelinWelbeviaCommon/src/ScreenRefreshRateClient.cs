@@ -17,5 +17,17 @@ namespace Ixtelin.Welbevia.Common
     {
       _http = new HttpConnectionHelper();
     }
+
+    /// <summary>The device's screen refresh rate at the service (api/ScreenRefreshRate/getbydevicehandle); null when the service cannot give it.</summary>
+    public Contract.System.ScreenRefreshRateLib.ScreenRefreshRate GetByDeviceHandle(long handle)
+    {
+      return HttpConnectionHelper.RunSync(() => _http.GetByDeviceHandleAsync<Contract.System.ScreenRefreshRateLib.ScreenRefreshRate>("ScreenRefreshRate", handle));
+    }
+
+    /// <summary>Sends the chosen rate (api/ScreenRefreshRate/putbyfeature); true when the service set it.</summary>
+    public System.Threading.Tasks.Task<bool> Set(Contract.System.ScreenRefreshRateLib.ScreenRefreshRate item)
+    {
+      return _http.PutByFeatureAsync("ScreenRefreshRate", item);
+    }
   }
 }

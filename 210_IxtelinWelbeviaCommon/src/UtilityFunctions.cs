@@ -74,6 +74,18 @@ namespace Ixtelin.Welbevia.Common
       { "MOUSE+MAT", 11 }
     };
 
+    /// <summary>
+    /// Kinds of tiles that are not devices, by their value in pluginListDictionary: installed
+    /// software modules (MODULE), the online-service links (CUSTOM) and the compatible-devices link
+    /// (COMPATIBLE DEVICES).
+    /// </summary>
+    public enum PluginTypeEnum
+    {
+      SOFTWARE_SETTINGS = 21,
+      ONLINE_SERVICES = 22,
+      BRISARIA_LINKS = 23,
+    }
+
     public enum DeviceID
     {
       BlackWidowChroma = 515,

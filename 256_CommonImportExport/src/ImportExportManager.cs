@@ -1545,6 +1545,11 @@ namespace Common.ImportExport
 			{
 				return false;
 			}
+			catch (PlatformNotSupportedException)
+			{
+				// No ACLs to read here (Mono): the zip write itself tells.
+				return true;
+			}
 		}
 
 		/// <summary>

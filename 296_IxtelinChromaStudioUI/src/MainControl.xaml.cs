@@ -6,9 +6,7 @@ namespace Ixtelin.ChromaStudio.UI
     using Ixtelin.Welbevia.Common;
     using Ixtelin.Welbevia.Configurator;
     using Ixtelin.Welbevia.Configurator.Plugins;
-    using Ixtelin.Welbevia.DynamicTabMenu;
     using Ixtelin.Welbevia.DynamicTabMenuControl;
-    using Ixtelin.Welbevia.DynamicTabMenuViewModel;
     using Ixtelin.Welbevia.EffectPropertiesBase;
     using Ixtelin.Welbevia.LightingEffectsModel;
     using Ixtelin.Welbevia.Model;

@@ -487,7 +487,7 @@ namespace Ixtelin.Welbevia.ChromaApps
                     // list, so the result is APP entries that are also enabled when disabled ones
                     // are hidden.
                     this.ObjChromaAppsVM.GetChromaApps.ChromaApplications = new ObservableCollection<ChromaApp>(from x in this.ObjChromaAppsVM.GetChromaApps.ChromaApplications
-                                                                                                                where x.AppType == Contract.ChromaSDKLib.ApplicationType.APP
+                                                                                                                where x.AppType == Contract.ChromaSDKLib.ApplicationType.Application
                                                                                                                 select x);
                     if (this.disabledCB.IsChecked == false)
                     {
@@ -536,7 +536,7 @@ namespace Ixtelin.Welbevia.ChromaApps
                         }
                         // Same order as the Apps branch, using GAME instead of APP.
                         this.ObjChromaAppsVM.GetChromaApps.ChromaApplications = new ObservableCollection<ChromaApp>(from x in this.ObjChromaAppsVM.GetChromaApps.ChromaApplications
-                                                                                                                    where x.AppType == Contract.ChromaSDKLib.ApplicationType.GAME
+                                                                                                                    where x.AppType == Contract.ChromaSDKLib.ApplicationType.Game
                                                                                                                     select x);
                         if (this.disabledCB.IsChecked == false)
                         {

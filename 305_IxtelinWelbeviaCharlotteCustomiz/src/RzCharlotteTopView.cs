@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Ixtelin.Welbevia.CharlotteViewModel;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Configurator.Plugins;
 

@@ -553,7 +553,7 @@ namespace Ixtelin.Welbevia
                 Application.Current.Resources.MergedDictionaries.Add(defaultResourceDictionary);
                 // Other views are notified only after the dictionaries have changed, so any
                 // lookups they make see the new theme.
-                UtilityFunctions.RaiseThemeChangedEvent(theme);
+                UtilityFunctions.RaiseThemeChangedEvent((SynapseUiTheme)theme);
             });
         }
 

@@ -179,7 +179,7 @@ namespace Ixtelin.Welbevia
                     RzLogger.FunctionExecutionTimeLog("OnDevicePlugout Start");
                     // A module device is only removed from the plugged list; the tab bar and
                     // overflow collections are left untouched.
-                    if (device.GetDeviceInstance().IsModule)
+                    if (DeviceHelper.GetDeviceInstance(device).IsModule)
                     {
                         Common.ApplicationSetting._instance.PlugedDevices.Remove(device);
                         return;

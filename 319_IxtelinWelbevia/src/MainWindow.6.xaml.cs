@@ -486,7 +486,7 @@ namespace Ixtelin.Welbevia
         /// already shown, is not the settings window, and the requested tab is above 0. Every other
         /// case does a full reload.
         /// </summary>
-        private void ProfilesPlugin(int SelectedTab)
+        private void ProfilesPlugin(int SelectedTab = 0)
         {
             try
             {

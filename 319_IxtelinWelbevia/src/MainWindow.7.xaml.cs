@@ -27,7 +27,7 @@ namespace Ixtelin.Welbevia
         /// <summary>
         /// Method to load synapse plugin into synapse
         /// </summary>
-        private void SynapsePlugin(int SelectedTab, Boolean IsFirstRun)
+        private void SynapsePlugin(int SelectedTab = 0, Boolean IsFirstRun = false)
         {
             try
             {

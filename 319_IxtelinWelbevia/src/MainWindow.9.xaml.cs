@@ -476,24 +476,10 @@ namespace Ixtelin.Welbevia
             }
         }
 
-        struct POINT
+        public struct POINT
         {
             public int x;
             public int y;
-        }
-
-        /// <summary>
-        /// Sequential layout keeps the field order of the native MINMAXINFO, which holds five
-        /// POINTs. Reordering these fields would misread the native struct.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential)]
-        struct MINMAXINFO
-        {
-            public POINT ptReserved;
-            public POINT ptMaxSize;
-            public POINT ptMaxPosition;
-            public POINT ptMinTrackSize;
-            public POINT ptMaxTrackSize;
         }
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]

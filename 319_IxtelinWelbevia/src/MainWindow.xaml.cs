@@ -121,7 +121,7 @@ namespace Ixtelin.Welbevia
 
                 objAccManagerClient = new Ixtelin.AccountManager.AccountManagerClient(String.Empty, String.Empty);
                 objAccManagerClient.UILanguageChanged += ObjAccManagerClient_UILanguageChanged;
-                _theme = objAccManagerClient.GetUITheme();
+                _theme = (SynapseUiTheme)objAccManagerClient.GetUITheme();
                 kAppWindowWidthMinimum = ApplicationSetting.GetApplicationSettingInstance().MinimumAppWidth;
                 kAppWindowHeightMinimum = ApplicationSetting.GetApplicationSettingInstance().MinimumAppHeight;
 

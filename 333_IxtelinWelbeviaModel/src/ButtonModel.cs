@@ -48,6 +48,12 @@ namespace Ixtelin.Welbevia.Model
         public bool IsInvalidForOBM { get; set; }
 
         /// <summary>
+        /// The key's own HID usage code, as read with the button list; unlike HID, it tells apart
+        /// keys that share one HID_Id (the JIS backslash and yen keys).
+        /// </summary>
+        public int PrimaryHIDCode { get; set; }
+
+        /// <summary>
         /// Every notifying setter below follows the same pattern: it compares, stores, then calls
         /// OnPropertyChanged with the old and new values. No notice is raised when the value is
         /// unchanged.

@@ -213,7 +213,7 @@ namespace Configurator.Charlotte
                         // taken from the event. Any line status other than Offline, including
                         // Unknown, is treated as AC. This means INVALID is never reached, and the
                         // check below always passes.
-                        PowerLineStatus powerLineStatus = SystemInformation.PowerStatus.PowerLineStatus;
+                        PowerLineStatus powerLineStatus = PowerLine();
                         PowerStatusEnum powerStatusEnum = PowerStatusEnum.Invalid;
                         if (PowerLineStatus.Offline == powerLineStatus)
                         {
@@ -301,6 +301,16 @@ namespace Configurator.Charlotte
         }
 
         /// <summary>
+        /// The machine's power line; Unknown where the platform cannot tell (Mono implements no
+        /// SystemInformation.PowerStatus and throws).
+        /// </summary>
+        private static PowerLineStatus PowerLine()
+        {
+            try { return SystemInformation.PowerStatus.PowerLineStatus; }
+            catch (NotImplementedException) { return PowerLineStatus.Unknown; }
+        }
+
+        /// <summary>
         /// Answers whether battery-level lighting shutoff currently applies. That is true only if
         /// shutoff is enabled, the battery is at or below the saved threshold, and the laptop is
         /// unplugged. For example, with a threshold of 20, a reading of 20 on battery gives true,
@@ -330,7 +340,7 @@ namespace Configurator.Charlotte
                             continue;
                         }
 
-                        PowerLineStatus powerLineStatus = SystemInformation.PowerStatus.PowerLineStatus;
+                        PowerLineStatus powerLineStatus = PowerLine();
 
                         powerStatus = systemLighting.TurnOffOnBatteryLevel.State && batteryPercent <= systemLighting.TurnOffOnBatteryLevel.Percentage
                             && powerLineStatus == PowerLineStatus.Offline;

@@ -13,5 +13,12 @@ namespace Ixtelin.Welbevia.CS.Common
         EffectExtender,
         Move,
         Remove,
+        // Studio states the canvas (125 PluginView) also tests for: the colour picker, device
+        // placement, the light pac view, effect playback, and no tool at all.
+        Eyedropper,
+        Positioning,
+        LightPac,
+        Play,
+        None,
     }
 }

@@ -326,11 +326,14 @@ namespace Accounts.Offline
 
         /// <summary>
         /// Joins the settings path (backslash or slash separated, as the callers build it) and
-        /// file name under the account's root. Rooted paths, drive names and ".." are refused, so
-        /// nothing outside the root is reached.
+        /// file name under the account's root; ".." and drive names inside it are refused. A path in
+        /// the system's temp folder is used as it is (the light pack manager writes its export
+        /// folder there this way).
         /// </summary>
         private string Resolve(string path, string filename = null)
         {
+            if (path != null && path.StartsWith(Path.GetTempPath()))
+                return filename == null ? path : Path.Combine(path, filename);
             var parts = new List<string>();
             foreach (var piece in new[] { path, filename })
             {

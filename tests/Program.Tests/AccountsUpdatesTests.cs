@@ -5,7 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Accounts.Offline;
 using Common.BrisaRia.Accounts;
 using Common.BrisaRia.Updates;
@@ -17,11 +19,8 @@ using Contract.Common;
 using DeviceSimulator;
 using Hub.BrisaRia.Accounts;
 using Hub.BrisaRia.Updates;
-using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Client;
-using Microsoft.AspNet.SignalR.Hubs;
 using Microsoft.Owin.Hosting;
-using Owin;
 using SimpleInjector;
 using Welbevia.Host;
 using Xunit;
@@ -36,18 +35,6 @@ namespace Program.Tests
         class SimulatedDummyDevices : IDummyDeviceManager
         {
             public IEnumerable<Device> DummyDevices => SimulatedDevice.All.Select(d => d.ToDevice());
-        }
-
-        public class HubStartup
-        {
-            public static Container Container;
-
-            public void Configuration(IAppBuilder app)
-            {
-                var activator = new SimpleInjectorHubActivator(Container);
-                GlobalHost.DependencyResolver.Register(typeof(IHubActivator), () => activator);
-                app.MapSignalR("/signalr", new HubConfiguration());
-            }
         }
 
         static readonly Device Mouse = SimulatedDevice.Mouse.ToDevice();
@@ -83,7 +70,13 @@ namespace Program.Tests
         Container Compose()
         {
             var container = new Container();
-            container.RegisterSingleton<ITextLogger>(_logger);
+            Join(container, _logger);
+            return container;
+        }
+
+        internal static void Join(Container container, ITextLogger logger)
+        {
+            container.RegisterSingleton<ITextLogger>(logger);
             container.RegisterPackages(new[]
             {
                 typeof(OfflineAccountsPackage).Assembly,
@@ -102,44 +95,67 @@ namespace Program.Tests
             container.Register<IServiceStatus, ServiceStatusHandler>(Lifestyle.Singleton);
             container.Options.AllowOverridingRegistrations = true;
             container.Register<IDummyDeviceManager, SimulatedDummyDevices>(Lifestyle.Singleton);
-            container.Register<IUpdates>(() => new UpdatesManager(_logger, container.GetInstance<IAccounts>(),
+            container.Register<IUpdates>(() => new UpdatesManager(logger, container.GetInstance<IAccounts>(),
                 container.GetInstance<IServiceStatus>(), container.GetInstance<ISystemEvents>(),
                 container.GetInstance<IDeviceDetection>(), container.GetInstance<IThreadSafeList<PluggedDevice>>(), null),
                 Lifestyle.Singleton);
-            return container;
         }
 
-        // Serves the container's hubs at /signalr and connects a SignalR client to them.
-        static void WithHubs(Container container, Action<Action, IHubProxy, IHubProxy> use)
+        // The host (326's BootStrapper container and Startup) serving the joined packages in an
+        // app domain of its own, as the other host tests run it, and a SignalR client for its
+        // AccountsHub and UpdatesHub; connect() starts the client once the test's handlers are on.
+        static void WithHubs(Action<HubsHostSide, Action, IHubProxy, IHubProxy> use)
         {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hubs-" + Guid.NewGuid().ToString("N"))).FullName;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-
-            var previous = GlobalHost.DependencyResolver.GetService(typeof(IHubActivator));
-            HubStartup.Container = container;
+            var config = Path.Combine(root, "hubs.config");
+            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
+            doc.Root.Elements("appSettings").Remove();
+            doc.Root.AddFirst(new XElement("appSettings",
+                new XElement("add", new XAttribute("key", "uri"), new XAttribute("value", url)),
+                new XElement("add", new XAttribute("key", "signalr_route"), new XAttribute("value", "/signalr")),
+                new XElement("add", new XAttribute("key", "runtime_binary_path"), new XAttribute("value", Path.Combine(root, "Bin")))));
+            doc.Save(config);
+            // Under Mono a new domain lists the assemblies that the test assembly references and
+            // that another domain has loaded, the client's WPF ones among them, and the hub search
+            // of the SignalR stand-in fails on their types (HubLocator.Scan, a 500 on negotiate).
+            // Shadow-copied into a folder of its own, the test assembly is a new image whose
+            // references this domain resolves itself. The domain is not unloaded (see HostDomain).
+            var domain = AppDomain.CreateDomain("AccountsUpdatesTests-" + Path.GetFileName(root), null,
+                new AppDomainSetup
+                {
+                    ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                    ConfigurationFile = config,
+                    ApplicationName = Path.GetFileName(root),
+                    ShadowCopyFiles = "true",
+                    CachePath = Path.Combine(root, "Shadow"),
+                });
+            var host = (HubsHostSide)domain.CreateInstanceAndUnwrap(typeof(HubsHostSide).Assembly.FullName, typeof(HubsHostSide).FullName);
+            host.Start();
             try
             {
-                using (WebApp.Start<HubStartup>(url))
                 using (var connection = new HubConnection(url + "/signalr", false))
                 {
                     var accounts = connection.CreateHubProxy("AccountsHub");
                     var updates = connection.CreateHubProxy("UpdatesHub");
-                    use(() =>
+                    use(host, () =>
                     {
-                        Wait(connection.Start().ContinueWith(t => t.Exception == null));
+                        var started = Wait(connection.Start().ContinueWith(t => t.Exception?.GetBaseException().ToString()));
+                        Assert.True(started == null, started + "\n" + host.Log());
                         // The hubs' OnConnected may run after Start returns: wait until both
                         // managers list the client, so their events reach it.
-                        Assert.True(System.Threading.SpinWait.SpinUntil(() =>
-                            container.GetInstance<IThreadSafeList<AccountsClient>>().Count > 0 &&
-                            container.GetInstance<IThreadSafeList<UpdatesClient>>().Count > 0, 10000));
+                        Assert.True(host.ClientsListed(), host.Log());
                     }, accounts, updates);
                 }
             }
             finally
             {
-                GlobalHost.DependencyResolver.Register(typeof(IHubActivator), () => previous);
+                host.Stop();
+                Directory.Delete(root, true);
             }
         }
 
@@ -147,6 +163,57 @@ namespace Program.Tests
         {
             Assert.True(task.Wait(TimeSpan.FromSeconds(20)), "no answer from the hub");
             return task.Result;
+        }
+
+        [Fact]
+        public void AccountsHubLogsInReadsAndDeletesASettingAndLogsOut()
+        {
+            var folder = "tests-" + Guid.NewGuid().ToString("N");
+            WithHubs((host, connect, hub, _) =>
+            {
+                var login = new TaskCompletionSource<SynapseLoginResult>();
+                var logout = new TaskCompletionSource<SynapseLogoutReason>();
+                hub.On<SynapseLoginResult>("OnLoginComplete", r => login.TrySetResult(r));
+                hub.On<SynapseLogoutReason>("OnLogoutComplete", r => logout.TrySetResult(r));
+                connect();
+
+                Assert.True(Wait(hub.Invoke<bool>("Login")));
+                Assert.Equal(SynapseLoginResult.Success, Wait(login.Task));
+                Assert.Equal(0u, host.SetSetting(folder, "Profile.xml"));
+                Assert.Single(Wait(hub.Invoke<IList<SettingDefinitionInfo>>("GetSettingList", folder, (SettingSourceEnum)0)));
+                Assert.Equal(0u, Wait(hub.Invoke<uint>("DeleteFolder", folder)));
+                Assert.Empty(Wait(hub.Invoke<IList<SettingDefinitionInfo>>("GetSettingList", folder, (SettingSourceEnum)0)));
+
+                Assert.True(Wait(hub.Invoke<bool>("Logout")));
+                Wait(logout.Task);
+                Assert.False(Wait(hub.Invoke<bool>("IsLoggedInUser")));
+            });
+        }
+
+        [Fact]
+        public void UpdatesHubRegistersTheSimulatedMouseAndListsItsUpdatesFromTheFolder()
+        {
+            WithHubs((host, connect, accounts, hub) =>
+            {
+                var available = new TaskCompletionSource<int>();
+                hub.On<int>("OnUpdatesAvailable", n => available.TrySetResult(n));
+                connect();
+                Assert.True(Wait(accounts.Invoke<bool>("Login")));
+
+                Assert.True(Wait(hub.Invoke<bool>("RegisterForUpdates", 1u, new List<Device> { Mouse })));
+                Assert.True(Wait(hub.Invoke<bool>("CheckForUpdates")));
+                Assert.Equal(1, Wait(available.Task));
+
+                // Only the mouse's module: the keyboard's is for a device not registered, Synapse
+                // is installed at its offered version and ChromaConnect is optional.
+                var item = Assert.Single(Wait(hub.Invoke<IList<UpdateItemInfo>>("GetUpdates")));
+                Assert.Equal("Emily3", item.Name);
+                var module = Assert.Single(item.Modules);
+                Assert.Equal(new[] { "MouseFirmware", "1.1.0", "2 KB" }, new[] { module.DisplayName, module.ModuleVersion, module.DisplaySize });
+                Assert.Equal("ChromaConnect", Assert.Single(Wait(hub.Invoke<IList<UpdateModuleInfo>>("GetAdditionalModules"))).DisplayName);
+                // 015 does not ask the update client for installed modules ("Not yet supported").
+                Assert.Null(Wait(hub.Invoke<IList<UpdateModuleInfo>>("GetInstalledModules")));
+            });
         }
 
         [Fact]
@@ -311,5 +378,61 @@ namespace Program.Tests
                 Directory.Delete(root, true);
             }
         }
+    }
+
+    /// <summary>
+    /// The host in its own app domain: 326's BootStrapper container with the accounts and updates
+    /// packages joined as in AccountsUpdatesTests.Join, served by 326's Startup at App.config's uri.
+    /// </summary>
+    public class HubsHostSide : MarshalByRefObject
+    {
+        // Hub calls log from several threads at once.
+        class LockedLogger : ITextLogger
+        {
+            readonly ListLogger _lines = new ListLogger();
+            public string Text { get { lock (_lines) return string.Join("\n", _lines.Lines.Where(x => !x.EndsWith("ClientList items"))); } }
+            void Add(Action<ListLogger> add) { lock (_lines) add(_lines); }
+            public void Trace(string message) => Add(l => l.Trace(message));
+            public void Trace(string format, params object[] args) => Add(l => l.Trace(format, args));
+            public void Debug(string message) => Add(l => l.Debug(message));
+            public void Debug(string format, params object[] args) => Add(l => l.Debug(format, args));
+            public void Info(string message) => Add(l => l.Info(message));
+            public void Info(string format, params object[] args) => Add(l => l.Info(format, args));
+            public void Warn(string message) => Add(l => l.Warn(message));
+            public void Warn(string format, params object[] args) => Add(l => l.Warn(format, args));
+            public void Error(string message) => Add(l => l.Error(message));
+            public void Error(string format, params object[] args) => Add(l => l.Error(format, args));
+            public void Fatal(string message) => Add(l => l.Fatal(message));
+            public void Fatal(string format, params object[] args) => Add(l => l.Fatal(format, args));
+        }
+
+        readonly LockedLogger _logger = new LockedLogger();
+        // What the host's web server and SignalR trace (a failed request, a failed hub call).
+        readonly StringWriter _trace = new StringWriter();
+        IDisposable _app;
+
+        public void Start()
+        {
+            Trace.Listeners.Add(new TextWriterTraceListener(_trace));
+            AccountsUpdatesTests.Join(BootStrapper.Instance.Container, _logger);
+            _app = WebApp.Start<Startup>(System.Configuration.ConfigurationManager.AppSettings["uri"]);
+        }
+
+        public bool ClientsListed()
+        {
+            var container = BootStrapper.Instance.Container;
+            return SpinWait.SpinUntil(() =>
+                container.GetInstance<IThreadSafeList<AccountsClient>>().Count > 0 &&
+                container.GetInstance<IThreadSafeList<UpdatesClient>>().Count > 0, 10000);
+        }
+
+        public uint SetSetting(string folder, string file)
+        {
+            return BootStrapper.Instance.Container.GetInstance<IAccounts>().SetSettings(folder, file, new byte[] { 1, 2, 3 });
+        }
+
+        public string Log() => _logger.Text + "\n" + _trace;
+
+        public void Stop() => _app?.Dispose();
     }
 }

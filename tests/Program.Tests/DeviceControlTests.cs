@@ -43,8 +43,35 @@ namespace Program.Tests
     {
         // Performance tab (371): a mode picked and a mode's fan set to manual at a speed; the tab
         // sends the whole snapshot and reads it back when it is shown again.
+        [Fact]
+        public void PerformanceTabModeAndManualFanSpeedAreKeptByTheService()
+        {
+            Assert.Equal("True Gaming manual 2500", DeviceControlHost.Run((c, keyboard, mouse) => c.PerformanceRoundTrip(keyboard)));
+        }
+
+        // Function-key control (170): the keys switched between function and multimedia mode; the
+        // state read on load is flipped and sent back.
+        [Fact]
+        public void FunctionKeyModeIsSwitchedAndReadBack()
+        {
+            Assert.Equal("True False True", DeviceControlHost.Run((c, keyboard, mouse) => c.FunctionKeyToggle(keyboard)));
+        }
+
+        // System brightness (178): the plugged-in brightness, toggle and logo effect are changed;
+        // the rest of the setting is read again and sent as it was.
+        [Fact]
+        public void PluggedInBrightnessIsChangedAndTheRestOfTheSystemLightingKept()
+        {
+            Assert.Equal("True on 35 static | 60 breathing", DeviceControlHost.Run((c, keyboard, mouse) => c.PluggedInBrightnessChange(keyboard)));
+        }
+
         // Low-battery and docked-charging controls (242, 255, 367): the warning level is changed and
         // the rest of the device's power settings are sent back as they were read.
+        [Fact]
+        public void LowBatteryLevelIsChangedAndTheOtherPowerSettingsAreKept()
+        {
+            Assert.Equal("True 25 300 FollowCurrentLightingEffect", DeviceControlHost.Run((c, keyboard, mouse) => c.LowBatteryLevelChange(mouse)));
+        }
     }
 
     /// <summary>
@@ -110,8 +137,8 @@ namespace Program.Tests
             }
             finally
             {
-                AppDomain.Unload(clientDomain);
-                AppDomain.Unload(hostDomain);
+                // The domains are left loaded, as in WindowTests: with them unloaded after a job,
+                // the test process crashed under Mono at the next test.
                 Directory.Delete(root, true);
             }
         }
@@ -173,9 +200,13 @@ namespace Program.Tests
                 typeof(Resolver.Storage.DefaultMappingsLib.DefaultMappingsPackage).Assembly,
                 typeof(Resolver.Storage.PowerManagementLib.PowerManagementResolverPackage).Assembly,
                 typeof(Resolver.Storage.System.PerformanceModeLib.PerformanceModeDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.FunctionSwitchLib.FunctionSwitchDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.System.LightingLib.SystemLightingDataResolverPackage).Assembly,
                 typeof(DeviceControllerPackage).Assembly,
                 typeof(PowerManagementControllerPackage).Assembly,
                 typeof(PerformanceModeControllerPackage).Assembly,
+                typeof(Controller.System.FunctionSwitchLib.FunctionSwitchControllerPackage).Assembly,
+                typeof(Controller.System.LightingLib.SystemLightingControllerPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
             container.AddRegistration(typeof(ISystemStatus), systemEvents);
@@ -185,6 +216,9 @@ namespace Program.Tests
             container.Register<IMappingsChecker, NoMappingsCheck>(Lifestyle.Singleton);
             container.Options.AllowOverridingRegistrations = true;
             container.Register<IDummyDeviceManager, NoDummyDevices>(Lifestyle.Singleton);
+            // Web API's controller search skips the client's (WPF) types an earlier test's client
+            // domain has loaded, as in WindowTests.
+            container.RegisterSingleton<System.Web.Http.Dispatcher.IHttpControllerTypeResolver>(new WindowsHostSide.LoadableControllerTypes());
 
             container.GetInstance<IDeviceDetection>();
             // The account service signs in and then announces the user's settings; the offline
@@ -259,6 +293,56 @@ namespace Program.Tests
 
             var read = client.GetByDeviceHandle(keyboard);
             return taken + " " + read.Mode + " " + (read.UltrabookSetting.Auto == 0 ? "manual " : "auto ") + read.UltrabookSetting.FanRPM;
+        }
+
+        /// <summary>
+        /// 170 SetAndLoadDevice, then UpdateKeyState for the other mode's button (fnState is the
+        /// inverse of the backend flag): "taken before after" of the keyboard's FNKeyState.
+        /// </summary>
+        public string FunctionKeyToggle(long keyboard)
+        {
+            var client = new Ixtelin.Welbevia.Common.FunctionSwitchClient();
+            var read = client.GetByDeviceHandle(keyboard);
+            bool before = read.FNKeyState;
+            bool fnState = before;
+            read.FNKeyState = !fnState;
+            bool taken = client.Set(read).Result;
+            return taken + " " + before + " " + client.GetByDeviceHandle(keyboard).FNKeyState;
+        }
+
+        /// <summary>
+        /// 178: the keyboard's system lighting stored with battery values, then
+        /// btnBrightnessToggle1_Click with the plugged-in toggle on at 35 and the static logo;
+        /// "taken on|off plugged-in-brightness effect | on-battery-brightness effect".
+        /// </summary>
+        public string PluggedInBrightnessChange(long keyboard)
+        {
+            var client = new Ixtelin.Welbevia.Common.SystemLightingClient();
+            var device = Device(keyboard);
+            var stored = new Contract.System.LightingLib.SystemLighting { Device = device };
+            stored.OnBatteryBrightness.Brightness = 60;
+            stored.OnBatteryBrightness.LogoEffect = "breathing";
+            bool taken = client.Set(stored).Result;
+
+            var getter = client.GetByDeviceHandle(keyboard);
+            var setting = new Contract.System.LightingLib.SystemLighting { Device = device };
+            setting.PluggedInBrightness.IsOn = true;
+            setting.PluggedInBrightness.Brightness = 35;
+            setting.PluggedInBrightness.LogoEffect = "static";
+            setting.OnBatteryBrightness.IsOn = getter.OnBatteryBrightness.IsOn;
+            setting.OnBatteryBrightness.Brightness = getter.OnBatteryBrightness.Brightness;
+            setting.OnBatteryBrightness.LogoEffect = getter.OnBatteryBrightness.LogoEffect;
+            setting.IsOn = getter.IsOn;
+            setting.Brightness = getter.Brightness;
+            setting.LogoEffect = getter.LogoEffect;
+            setting.IsLinked = getter.IsLinked;
+            setting.TurnOffOnBatteryLevel.Percentage = getter.TurnOffOnBatteryLevel.Percentage;
+            setting.TurnOffOnBatteryLevel.State = getter.TurnOffOnBatteryLevel.State;
+            taken = taken && client.Set(setting).Result;
+
+            var read = client.GetByDeviceHandle(keyboard);
+            return taken + " " + (read.PluggedInBrightness.IsOn ? "on " : "off ") + read.PluggedInBrightness.Brightness + " " + read.PluggedInBrightness.LogoEffect
+                + " | " + read.OnBatteryBrightness.Brightness + " " + read.OnBatteryBrightness.LogoEffect;
         }
 
         /// <summary>

@@ -174,8 +174,6 @@ namespace Program.Tests
             Assert.StartsWith("Delete keymap failed", Error(controller.PostDeleteKeymap(Mouse.Handle, second.Id)));
         }
 
-        // A profile goes into the first free on-board slot and is read back from it; with every
-        // slot taken the device answers -1.
         // The mouse is on while its power switch is.
         [Fact]
         public void PowerStateFollowsTheMousePowerSwitch()

@@ -161,6 +161,8 @@ namespace Program.Tests
 
         Device Mouse => _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.Mouse.Handle).Device;
 
+        Device Headset => _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.Headset.Handle).Device;
+
         static T Ok<T>(IHttpActionResult result)
         {
             return Assert.IsType<OkNegotiatedContentResult<T>>(result).Content;
@@ -193,18 +195,23 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SpeakerChannelPutIsReturnedByGetAndAnUnknownHandleIsAnError()
+        public void SpeakerChannelPutIsReturnedByGetAndAnUnknownHandleOrChannelIsAnError()
         {
             var controller = _container.GetInstance<SpeakerChannelsController>();
-            var channel = new SpeakerChannel { ID = "FrontLeft", Value = 70 };
+            var channel = new SpeakerChannel { ID = "SubWoofer", Value = 70 };
 
-            Assert.True(Ok<bool>(controller.Put(Mouse.Handle, channel)));
+            Assert.True(Ok<bool>(controller.Put(Headset.Handle, channel)));
 
-            Assert.Equal(new[] { channel }, Ok<SpeakerChannels>(controller.Get(Mouse.Handle)).SpeakerChannelList);
-            Assert.Equal(new[] { channel }, Ok<List<SpeakerChannels>>(controller.GetAll()).Single(x => x.Device.Handle == Mouse.Handle).SpeakerChannelList);
+            // The headset reports all its channels, the one put at its new level.
+            var read = Ok<SpeakerChannels>(controller.Get(Headset.Handle)).SpeakerChannelList;
+            Assert.Equal(SimulatedHeadsetAudio.Channels, read.Select(x => x.ID));
+            Assert.Equal(channel, read.Single(x => x.ID == channel.ID));
+            Assert.Contains(channel, Ok<List<SpeakerChannels>>(controller.GetAll()).Single(x => x.Device.Handle == Headset.Handle).SpeakerChannelList);
             Assert.Equal("SpeakerChannelsController: Device instance is null.", Error(controller.Get(Unknown)));
             // A put for an unknown handle reaches no configurator: nothing is written and no error is raised.
             Assert.False(Ok<bool>(controller.Put(Unknown, channel)));
+            // A channel the headset does not have is refused.
+            Assert.StartsWith("Set failed", Error(controller.Put(Headset.Handle, new SpeakerChannel { ID = "Overhead", Value = 10 })));
         }
 
         [Fact]
@@ -212,22 +219,24 @@ namespace Program.Tests
         {
             var controller = _container.GetInstance<SpeakerSoundNormalizationController>();
 
-            Assert.True(Ok<bool>(controller.Put(new SpeakerSoundNormalization { Device = Mouse, State = 1 })));
+            Assert.True(Ok<bool>(controller.Put(new SpeakerSoundNormalization { Device = Headset, State = 1 })));
 
-            Assert.Equal(1u, Ok<SpeakerSoundNormalization>(controller.Get(Mouse.Handle)).State);
-            Assert.Equal(1u, Ok<List<SpeakerSoundNormalization>>(controller.GetAll()).Single(x => x.Device.Handle == Mouse.Handle).State);
+            Assert.Equal(1u, Ok<SpeakerSoundNormalization>(controller.Get(Headset.Handle)).State);
+            Assert.Equal(1u, Ok<List<SpeakerSoundNormalization>>(controller.GetAll()).Single(x => x.Device.Handle == Headset.Handle).State);
             Assert.Equal("SpeakerSoundNormalizationController: Device instance is null.", Error(controller.Get(Unknown)));
             Assert.Equal("SpeakerSoundNormalizationController: Feature instance is null.", Error(controller.Put(null)));
         }
 
         [Fact]
-        public void InputSourcePutIsReturnedByGetAndAnUnknownHandleIsAnError()
+        public void InputSourcePutIsReturnedByGetAlsoAfterARestartAndAnUnknownHandleIsAnError()
         {
+            Assert.True(Ok<bool>(_container.GetInstance<InputSourceController>().Put(new InputSource { Device = Headset, InputSourceMode = InputSourceMode.OPTICAL })));
+
+            // The headset keeps its settings while the service restarts.
+            _container = Compose();
             var controller = _container.GetInstance<InputSourceController>();
 
-            Assert.True(Ok<bool>(controller.Put(new InputSource { Device = Mouse, InputSourceMode = InputSourceMode.OPTICAL })));
-
-            Assert.Equal(InputSourceMode.OPTICAL, Ok<InputSource>(controller.Get(Mouse.Handle)).InputSourceMode);
+            Assert.Equal(InputSourceMode.OPTICAL, Ok<InputSource>(controller.Get(Headset.Handle)).InputSourceMode);
             Assert.Equal("InputSourceController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
@@ -235,15 +244,15 @@ namespace Program.Tests
         public void CalibrationPutIsReturnedByGetAndAnUnknownHandleIsAnError()
         {
             var controller = _container.GetInstance<CalibrationController>();
-            var item = new Calibration { Device = Mouse, FrontGain = 3, SubwooferGain = -2 };
+            var item = new Calibration { Device = Headset, FrontGain = 3, SubwooferGain = -2 };
             item.Speakers.Add(new Speaker { SpeakerID = "Rear", Angle = 110 });
 
             Assert.True(Ok<bool>(controller.Put(item)));
 
-            var read = Ok<Calibration>(controller.Get(Mouse.Handle));
+            var read = Ok<Calibration>(controller.Get(Headset.Handle));
             Assert.Equal(new[] { 3, -2 }, new[] { read.FrontGain, read.SubwooferGain });
             Assert.Equal(110f, read.Speakers.Single().Angle);
-            Assert.Equal(new[] { 3 }, Ok<List<Calibration>>(controller.GetAll()).Where(x => x.Device.Handle == Mouse.Handle).Select(x => x.FrontGain));
+            Assert.Equal(new[] { 3 }, Ok<List<Calibration>>(controller.GetAll()).Where(x => x.Device.Handle == Headset.Handle).Select(x => x.FrontGain));
             Assert.Equal("CalibrationController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
@@ -331,37 +340,29 @@ namespace Program.Tests
             public BasicConfigurator(IDevice device, params Guid[] features) { Device = device; Features.AddRange(features); }
         }
 
-        class SpeakerVolumeModule : Feature.Basic.SpeakerVolume.IBasicSpeakerVolumeResolver
-        {
-            public Feature.Basic.SpeakerVolume.IBasicSpeakerVolume Held;
-            public bool Accepts = true;
-            public Feature.Basic.SpeakerVolume.IBasicSpeakerVolume GetBasicStereoVolume() => Held;
-            public bool SetBasicStereoVolume(Feature.Basic.SpeakerVolume.IBasicSpeakerVolume vol) { if (Accepts) Held = vol; return Accepts; }
-        }
-
         [Fact]
         public void BasicSpeakerVolumeIsWrittenOnlyToItsOwnDeviceAndARefusedWriteIsAnError()
         {
             var factory = new Feature.Basic.SpeakerVolume.BasicSpeakerVolumeCommandFactory(new ListLogger());
-            var device = new Device { Handle = 1 };
-            var volume = new Feature.Basic.SpeakerVolume.BasicSpeakerVolume { Device = device, Value = 30 };
-            var module = new SpeakerVolumeModule();
+            var headset = _container.GetInstance<SimulatedHeadsetBasicAudio>();
+            var volume = new Feature.Basic.SpeakerVolume.BasicSpeakerVolume { Device = Headset, Value = 30 };
             var put = factory.PutCommand(volume);
 
             Assert.False(put.CanExecute(new BasicConfigurator(new Device { Handle = 2 }, volume.Id)));
-            Assert.False(put.CanExecute(new BasicConfigurator(device)));
-            Assert.True(put.CanExecute(new BasicConfigurator(device, volume.Id)));
-            put.Execute(module);
+            Assert.False(put.CanExecute(new BasicConfigurator(Headset)));
+            Assert.True(put.CanExecute(headset));
+            put.Execute(headset);
             Assert.True((bool)put.Result);
-            var get = factory.GetCommand(device);
-            get.Execute(module);
-            Assert.Same(volume, get.Result);
+            var get = factory.GetCommand(Headset);
+            Assert.True(get.CanExecute(headset));
+            get.Execute(headset);
+            Assert.Equal(30u, ((Feature.Basic.SpeakerVolume.IBasicSpeakerVolume)get.Result).Value);
 
-            module.Accepts = false;
-            var refused = factory.PutCommand(volume);
-            refused.Execute(module);
+            // The headset's levels are 0..100.
+            var refused = factory.PutCommand(new Feature.Basic.SpeakerVolume.BasicSpeakerVolume { Device = Headset, Value = 101 });
+            refused.Execute(headset);
             Assert.Equal("SetBasicStereoVolume returned false", refused.Error);
-            Assert.Null(factory.PutCommand(device));
+            Assert.Null(factory.PutCommand(Headset));
         }
 
         class BoostModule : Feature.Basic.MicrophoneBoost.IBasicMicrophoneBoostResolver

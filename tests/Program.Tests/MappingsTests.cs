@@ -108,6 +108,22 @@ namespace Program.Tests
         {
             Directory.CreateDirectory(_temp);
             _cleanup.Add(_temp);
+            _container = Host();
+            // Each device starts with empty storage and one profile, as after the user adds one.
+            foreach (var device in new[] { Keyboard, Mouse })
+            {
+                var folder = Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot,
+                    _container.GetInstance<Utility>().GetDeviceStoragePath(device));
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                _cleanup.Add(folder);
+                Assert.IsType<System.Web.Http.Results.OkNegotiatedContentResult<Profile>>(_container.GetInstance<Controller.ProfileLib.ProfileController>().Post(device));
+            }
+        }
+
+        // The host as it starts: its container, the devices detected, the user signed in (a
+        // second call is the host started again over the same storage).
+        Container Host()
+        {
             var container = new Container();
             container.RegisterSingleton<ITextLogger>(_logger);
             container.RegisterPackages(new[]
@@ -180,19 +196,12 @@ namespace Program.Tests
             container.RegisterSingleton<ITextBlockEventImpl>(_ui);
             container.RegisterSingleton<IGetForegroundWindowImpl>(_ui);
             container.RegisterSingleton<IOTFMacroRecorderImpl>(_ui);
-            _container = container;
 
+            // As the host does, Verify creates every singleton (the button handlers among them).
+            container.Verify();
             container.GetInstance<IDeviceDetection>();
-            SignIn();
-            // Each device starts with empty storage and one profile, as after the user adds one.
-            foreach (var device in new[] { Keyboard, Mouse })
-            {
-                var folder = Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot,
-                    _container.GetInstance<Utility>().GetDeviceStoragePath(device));
-                if (Directory.Exists(folder)) Directory.Delete(folder, true);
-                _cleanup.Add(folder);
-                Assert.IsType<System.Web.Http.Results.OkNegotiatedContentResult<Profile>>(_container.GetInstance<Controller.ProfileLib.ProfileController>().Post(device));
-            }
+            SignIn(container);
+            return container;
         }
 
         public void Dispose()
@@ -206,9 +215,9 @@ namespace Program.Tests
 
         // The account service signs in and then loads the user's settings; the offline stand-in
         // signs in without announcing the load, so the test announces it as the service does.
-        void SignIn()
+        static void SignIn(Container container)
         {
-            var accounts = _container.GetInstance<IAccounts>();
+            var accounts = container.GetInstance<IAccounts>();
             accounts.TryLogin();
             foreach (var name in new[] { nameof(IAccounts.OnPreLoadUserSettings), nameof(IAccounts.OnCompletedPreLoadUserSettings) })
             {
@@ -259,6 +268,7 @@ namespace Program.Tests
 
         static T Ok<T>(IHttpActionResult result)
         {
+            Assert.False(result is NegotiatedContentResult<string>, (result as NegotiatedContentResult<string>)?.Content);
             return Assert.IsType<OkNegotiatedContentResult<T>>(result).Content;
         }
 
@@ -269,21 +279,23 @@ namespace Program.Tests
             return content.Content;
         }
 
+        // 244/062: mappings put on the keyboard are stored, so the host started again reads them
+        // back by handle, by feature and in getall.
         [Fact]
-        public void MappingsPutIsReturnedByGetAndAnUnknownHandleIsAnError()
+        public void MappingsPutAreReadBackAfterARestartAndAnUnknownHandleIsAnError()
         {
             var keyboard = Keyboard;
             ShipDefaultMappings(keyboard);
-            var controller = _container.GetInstance<MappingsController>();
             var text = EscKey(MappingGroup.TextBlock);
             text.TextBlockGroup = new TextBlockGroup { Id = Guid.NewGuid(), Text = "gg" };
-
             var put = new Mappings { Device = keyboard };
             put.MappingList.Add(text);
-            Assert.True(Ok<bool>(controller.Put(put)));
+            Assert.True(Ok<bool>(_container.GetInstance<MappingsController>().Put(put)));
 
-            var read = Ok<Mappings>(controller.Get(keyboard.Handle));
-            Assert.Equal("gg", read.MappingList.Single().TextBlockGroup.Text);
+            var controller = Host().GetInstance<MappingsController>();
+            Assert.Equal("gg", Ok<Mappings>(controller.Get(keyboard.Handle)).MappingList.Single().TextBlockGroup.Text);
+            Assert.Equal("gg", Ok<Mappings>(controller.PostGetMappings(new Mappings { Device = keyboard })).MappingList.Single().TextBlockGroup.Text);
+            Assert.Contains(Ok<List<Mappings>>(controller.GetAll()), m => m.MappingList.Any(x => x.TextBlockGroup?.Text == "gg"));
             Assert.Equal("MappingsController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
@@ -296,6 +308,7 @@ namespace Program.Tests
 
             var read = Ok<DefaultMappings>(controller.Get(keyboard.Handle));
             Assert.Equal((ushort)0x29, read.MappingList.Single().KeyInput.HID_Id);
+            Assert.Contains(Ok<List<DefaultMappings>>(controller.GetAll()), d => d.MappingList.Count == 1);
             Assert.Equal("DefaultMappingsController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
@@ -329,13 +342,57 @@ namespace Program.Tests
             Assert.Equal("KeymappingsController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
+        // 293: keymaps are added (also into a slot), renamed, duplicated, switched and deleted
+        // through the controller, and getbyfeature and getall read what the device then holds.
         [Fact]
-        public void GlobalShortcutsGetAnswersAndANullShortcutIsAnError()
+        public void KeymapsAreAddedRenamedDuplicatedSwitchedAndDeletedThroughTheController()
+        {
+            var mouse = Mouse;
+            var controller = _container.GetInstance<KeymappingsController>();
+
+            var first = Ok<Keymapping>(controller.PostAddKeymap(mouse));
+            var slotted = Ok<Keymapping>(controller.PostAddKeymapToSlot(2, mouse));
+            Assert.Equal(2, slotted.Slot);
+            Assert.True(Ok<bool>(controller.PostRenameKeymap(mouse.Handle, new Keymapping { Id = first.Id, Name = "Game" })));
+            var copy = Ok<Keymapping>(controller.PostDuplicateKeymap(mouse.Handle, first));
+            Assert.True(Ok<bool>(controller.PostSwitchActiveKeymap(new Keymappings { Device = mouse, ActiveKeymapId = first.Id })));
+            Assert.True(Ok<bool>(controller.PostDeleteKeymap(mouse.Handle, slotted.Id)));
+
+            var read = Ok<Keymappings>(controller.PostGetKeymappings(new Keymappings { Device = mouse }));
+            Assert.Equal(first.Id, read.ActiveKeymapId);
+            Assert.Equal(new[] { first.Id, copy.Id }, read.KeymapList.Select(k => k.Id));
+            Assert.Equal("Game copy", copy.Name);
+            Assert.Contains(Ok<List<Keymappings>>(controller.GetAll()), k => k.KeymapList.Count == 2);
+            Assert.Equal("device instance is null.", Error(controller.PostDeleteKeymap(Unknown, first.Id)));
+        }
+
+        // 152: a button mapped to a keymap makes it the device's active keymap.
+        [Fact]
+        public void AKeymapButtonMakesItsKeymapTheActiveOne()
+        {
+            var mouse = Mouse;
+            var controller = _container.GetInstance<KeymappingsController>();
+            var first = Ok<Keymapping>(controller.PostAddKeymap(mouse));
+            Ok<Keymapping>(controller.PostAddKeymap(mouse));
+
+            _container.GetInstance<IKeymapSwitchCallback>().KeymapSwitch(mouse.Handle, first.Id);
+
+            Assert.Equal(first.Id, Ok<Keymappings>(controller.Get(mouse.Handle)).ActiveKeymapId);
+        }
+
+        // 147: every action answers with what 353's manager gives (a skeleton that holds nothing
+        // yet, so no value is checked); a shortcut missing from the body is refused.
+        [Fact]
+        public void GlobalShortcutsAnswerThroughTheManagerAndANullShortcutIsAnError()
         {
             var controller = _container.GetInstance<GlobalShortcutsController>();
+            var shortcut = new GlobalShortcut { Modifier = Modifier.None, Mapping = EscKey(MappingGroup.Macro) };
 
+            Ok<bool>(controller.PostAddGlobalShortcut(shortcut));
+            Ok<bool>(controller.PostEditGlobalShortcut(shortcut.Guid, shortcut));
+            Ok<bool>(controller.DeleteGlobalShortcut(shortcut.Guid));
             Assert.NotNull(Ok<GlobalShortcuts>(controller.Get()));
-            Assert.Equal("GlobalShortcut instance is null.", Error(controller.PostAddGlobalShortcut(null)));
+            Assert.Equal("GlobalShortcut instance is null.", Error(controller.PostEditGlobalShortcut(shortcut.Guid, null)));
         }
 
         [Fact]
@@ -357,6 +414,96 @@ namespace Program.Tests
             Assert.DoesNotContain(Ok<List<Macro>>(controller.GetAll()), x => x.Guid == macro.Guid);
         }
 
+        // 159/122: a macro set, the macro shortcut and the next free name come from storage, so the
+        // host started again reads them; deleteall empties storage and the device.
+        [Fact]
+        public void MacroSetAndShortcutAreReadAfterARestartAndDeleteAllEmptiesThem()
+        {
+            var controller = _container.GetInstance<MacroController>();
+            var folder = Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot, _container.GetInstance<Utility>().GetMacroFilePath());
+            var kept = Directory.Exists(folder) ? Directory.GetFiles(folder).ToDictionary(f => f, File.ReadAllBytes) : new Dictionary<string, byte[]>();
+            try
+            {
+                var macro = new Macro { Guid = Guid.NewGuid(), Name = Ok<string>(controller.GetNewName()) };
+                Assert.True(Ok<bool>(controller.Post(macro)));
+                Assert.NotEqual(macro.Name, Ok<string>(controller.GetNewName()));
+                macro.MacroEvents.Add(new MacroEvent { Type = (uint)MacroEventType.Text, Text = new TextEvent { Text = "hi" } });
+                Assert.True(Ok<bool>(controller.Put(macro)));
+                Assert.True(Ok<bool>(controller.PutMacroShortcut(new MacroShortcut { KeyCode = 0x42, Modifier = 2 })));
+
+                var restarted = Host().GetInstance<MacroController>();
+                Assert.Equal("hi", Ok<Macro>(restarted.Get(macro.Guid)).MacroEvents.Single().Text.Text);
+                Assert.Equal(0x42, Ok<MacroShortcut>(restarted.GetMacroShortcut()).KeyCode);
+                Assert.False(Ok<bool>(restarted.IsDeviceInOFTM(Keyboard)));
+                Assert.True(Ok<bool>(restarted.DeleteAll()));
+                Assert.Empty(Ok<List<Macro>>(restarted.GetAll()));
+                Assert.Empty(_deviceMacros.Held);
+                Assert.Equal("Macro instance is null.", Error(restarted.Put(null)));
+            }
+            finally
+            {
+                // The account's storage is shared with other hosts of this user: put its macros back.
+                Directory.CreateDirectory(folder);
+                foreach (var file in kept) File.WriteAllBytes(file.Key, file.Value);
+            }
+        }
+
+        // 078/122: a Synapse 2 export (a zip with a Macros folder) comes in as macros on storage and
+        // the device.
+        [Fact]
+        public void ASynapse2ExportImportsItsMacros()
+        {
+            var controller = _container.GetInstance<MacroController>();
+            var folder = Directory.CreateDirectory(File_("syn2/Macros")).FullName;
+            using (var stream = File.Create(Path.Combine(folder, "old.xml")))
+                new System.Xml.Serialization.XmlSerializer(typeof(Contract.MacroSyn2Lib.MacroSyn2)).Serialize(stream, new Contract.MacroSyn2Lib.MacroSyn2
+                {
+                    Name = "Old",
+                    MacroEvents = new[] { new Contract.MacroSyn2Lib.Event { Id = "KEYBOARD", HID = "00070004", State = "1" } },
+                });
+            var file = File_("syn2.zip");
+            ZipFile.CreateFromDirectory(Path.GetDirectoryName(folder), file);
+
+            Assert.True(Ok<bool>(controller.PostImportSynapse2Macro(file)));
+
+            var imported = Ok<List<Macro>>(controller.GetAll()).Single(x => x.Name == "Old");
+            Assert.True(_deviceMacros.Held.ContainsKey(imported.Guid));
+            controller.PostDelete(imported);
+        }
+
+        // 155/256: a profile exported to a file and imported again, and the same profile taken from
+        // the account's cloud storage, come in as new profiles of the device with its mappings; the
+        // cloud lists the device's profiles and mappings.
+        [Fact]
+        public void AnExportedOrCloudProfileImportsAsANewProfileWithItsMappings()
+        {
+            var keyboard = Keyboard;
+            ShipDefaultMappings(keyboard);
+            // An import starts each profile's mappings from the device's shipped ones.
+            var shipped = new Mappings { Device = keyboard };
+            shipped.MappingList.Add(EscKey(MappingGroup.Keyboard));
+            ShipDefaults(shipped);
+            var text = EscKey(MappingGroup.TextBlock);
+            text.TextBlockGroup = new TextBlockGroup { Id = Guid.NewGuid(), Text = "gg" };
+            var put = new Mappings { Device = keyboard };
+            put.MappingList.Add(text);
+            Assert.True(Ok<bool>(_container.GetInstance<MappingsController>().Put(put)));
+            var profile = Ok<List<Profile>>(_container.GetInstance<Controller.ProfileLib.ProfileController>().GetProfiles(keyboard.Handle)).Single();
+            // Started again, the host writes the device's DeviceInfo the test's fresh storage lacks.
+            var controller = Host().GetInstance<ImportExportController>();
+            var items = new S3ImportExportItems { Device = keyboard, FilePath = File_("keyboard.zip"), ProfileIds = { profile.ProfileId } };
+
+            Assert.Equal(S3ExportStatus.Success, Ok<S3ExportStatus>(controller.PostS3Export(items)));
+            Assert.Equal(S3ImportStatus.Success, Ok<S3ImportStatus>(controller.PostS3Import(items)));
+            Assert.Equal(S3ImportStatus.Success, Ok<S3ImportStatus>(controller.PostS3CloudImport(
+                new S3CloudImportItems { Device = keyboard, CloudDevice = keyboard, ProfileIds = { profile.ProfileId } })));
+
+            Assert.Equal(3, Ok<List<Profile>>(controller.GetCloudProfiles(keyboard.Product_ID)).Count);
+            Assert.Equal(3, Ok<List<Mappings>>(controller.GetCloudMappings(keyboard.Product_ID)).Count(m => m.MappingList.Any(x => x.TextBlockGroup?.Text == "gg")));
+            Assert.Empty(Ok<List<Keymappings>>(controller.GetCloudKeymappings(keyboard.Product_ID)));
+            Assert.DoesNotContain(Ok<List<Device>>(controller.GetCloudDevices(keyboard.Handle)), d => d.Product_ID == keyboard.Product_ID);
+        }
+
         [Fact]
         public void ImportExportChecksItsInputs()
         {
@@ -364,6 +511,7 @@ namespace Program.Tests
 
             Assert.Equal(S3ExportStatus.Error, Ok<S3ExportStatus>(controller.PostS3Export(new S3ImportExportItems { Device = Keyboard })));
             Assert.Equal(S3ImportStatus.FileNotFound, Ok<S3ImportStatus>(controller.PostS3Import(new S3ImportExportItems { Device = Keyboard, FilePath = File_("missing.zip") })));
+            Assert.Equal("GetCloudDevices: instance is null.", Error(controller.GetCloudDevices(Unknown)));
         }
         // 331/341/067/063: a button mapped to a text block, a launch or a Windows command does its
         // action when the device reports the button, once the mappings were put on the device.
@@ -378,8 +526,6 @@ namespace Program.Tests
             var put = new Mappings { Device = keyboard };
             put.MappingList.AddRange(new[] { text, launch });
             Assert.True(Ok<bool>(_container.GetInstance<MappingsController>().Put(put)));
-            // The host's Verify creates every singleton; the command handler is one nothing asks for.
-            _container.GetInstance<Common.WindowsCommandHandlerLib.WindowsCommandHandler>();
 
             _container.GetInstance<ITextBlockCallback>().TextBlock(keyboard.Handle, text.TextBlockGroup.Id);
             _container.GetInstance<ITextBlockCallback>().TextBlock(keyboard.Handle, Guid.NewGuid());

@@ -14,11 +14,14 @@ using Common.DeviceDetection;
 using Common.Host;
 using Common.Internal;
 using Common.MappingsLib;
+using Common.PowerSettingsHandlerLib;
 using Common.Storage;
+using Configurator.Charlotte;
 using Contract.BatteryLib;
 using Contract.Central;
 using Contract.Common;
 using Contract.HardwareModuleLib;
+using Contract.LedPowerSettingsLib;
 using Contract.MappingsLib;
 using Contract.PowerManagementLib;
 using Contract.PowerSourceLib;
@@ -39,6 +42,8 @@ using Contract.System.ScreenRefreshRateLib;
 using Contract.System.SnipeModeLib;
 using Common.DisplaySettingHandlerLib;
 using DeviceSimulator;
+using Microsoft.Win32;
+using ValdeNia_ManagedCommon;
 using SimpleInjector;
 using Xunit;
 
@@ -356,6 +361,49 @@ namespace Program.Tests
             SystemLighting held;
             Assert.True(memory.TryGet(keyboard.Handle, out held));
             Assert.Equal(40u, held.Brightness);
+        }
+
+        // The same for a change of power line; where the platform cannot tell the line (Mono), the
+        // keyboard is told it runs on AC.
+        [Fact]
+        public void APowerLineChangeReappliesTheSavedSystemLightingToTheKeyboard()
+        {
+            var keyboard = SignedInKeyboard();
+            Assert.True(Ok<bool>(_container.GetInstance<SystemLightingController>().Put(new SystemLighting { Device = keyboard, Brightness = 40 })));
+            var memory = _container.GetInstance<SimulatedDeviceMemory>();
+            memory.Hold(keyboard.Handle, new SystemLighting { Device = keyboard, Brightness = 90 });
+
+            _container.GetInstance<ISystemStatus>().OnPowerEvent(PowerModes.StatusChange);
+
+            SystemLighting held;
+            Assert.True(memory.TryGet(keyboard.Handle, out held));
+            Assert.Equal(40u, held.Brightness);
+        }
+
+        // 051 turns the keyboard's lighting off once the user has been idle for the keyboard's idle
+        // time, and on again at the next input.
+        [Fact]
+        public void IdleLightingGoesOffPastTheKeyboardIdleTimeAndComesBackOnInput()
+        {
+            var keyboard = SignedInKeyboard();
+            IFeatureResolver<LedPowerSettings> settings = _container.GetInstance<CharlotteFeatureImpl>();
+            Assert.True(settings.Set(new LedPowerSettings { Device = keyboard, IdleState = 1, IdleStateValue = 120 }));
+            var idle = _container.GetInstance<IUserLastInputInfo>();
+
+            idle.SetLastInputInfo(100);
+            Assert.True(LightingOn(keyboard));
+            idle.SetLastInputInfo(300);
+            Assert.False(LightingOn(keyboard));
+            idle.SetLastInputInfo(1);
+            Assert.True(LightingOn(keyboard));
+        }
+
+        static bool LightingOn(Device device)
+        {
+            bool on;
+            using (var instance = new CDeviceInstM(device))
+                Assert.True(LightingModule.Lighting_GetState(instance.DeviceInst(), out on));
+            return on;
         }
 
         [Fact]

@@ -17,11 +17,18 @@ using Common.GlobalAppSettingsLib;
 using Common.Host;
 using Common.Internal;
 using Common.MappingsLib;
+using Common.MacroLib;
 using Common.Storage;
+using Configurator.Charlotte;
 using Contract.Central;
 using Contract.Common;
+using Contract.DPILib;
+using Contract.DPIStagesLib;
 using Contract.Feature.Mode;
 using Contract.GameManager;
+using Contract.GamingModeLib;
+using Contract.LedBrightnessLib;
+using Contract.MacroLib;
 using Contract.MappingsLib;
 using Contract.OnBoardMemLib;
 using Contract.UISettingsLib;
@@ -32,6 +39,7 @@ using Controller.OnBoardMemLib;
 using Controller.ProfileLib;
 using Controller.UISettingsLib;
 using DeviceSimulator;
+using Hub.DeviceEvents;
 using SimpleInjector;
 using Xunit;
 
@@ -352,6 +360,100 @@ namespace Program.Tests
             Assert.Equal(5, read.MaxProfiles);
             Assert.Equal(12.5, read.AvailableMemory);
             Assert.EndsWith("Device instance is null.", Error(controller.Get(0x7777)));
+        }
+
+        // A profile written into an on-board slot keeps its own sensitivity, stages, brightness and
+        // mappings until the slot is deleted; a reset empties the memory.
+        [Fact]
+        public void OnBoardMemSlotKeepsItsProfileSettingsUntilDeletedAndResetEmptiesIt()
+        {
+            var mouse = Mouse;
+            var controller = _container.GetInstance<OnBoardMemController>();
+            var profile = new Profile { ProfileId = Guid.NewGuid(), Name = "on board", Device = mouse };
+
+            Assert.Equal(3, Ok<int>(controller.PostAddProfile(mouse.Handle, new OnBoardMemSlot { Index = 3, Profile = profile })));
+            Assert.Equal(profile.ProfileId, Ok<OnBoardMemSlot>(controller.PostGetProfile(mouse.Handle, 3)).Profile.ProfileId);
+            Assert.True(Ok<bool>(controller.PostSetProfileDPIStages(mouse.Handle, 3, "id", new DPI { X = 800, Y = 900 })));
+            Assert.True(Ok<bool>(controller.PostSetProfileDPIStages(mouse.Handle, 3, "id", new DPIStages { Stages = { new DPIStage { X = 400, Y = 400 } }, Active = 0 })));
+            Assert.True(Ok<bool>(controller.PostSetProfileLedBrightness(mouse.Handle, 3, "id", new LedBrightness { Brightness = 60 })));
+            Assert.True(Ok<bool>(controller.PostSetProfileMappings(mouse.Handle, 3, "id", new Mappings { MappingList = { new Mapping { IsHyperShift = true } } })));
+
+            Assert.Equal(900u, Ok<DPI>(controller.PostGetProfileDPI(mouse.Handle, 3)).Y);
+            Assert.Equal(400u, Ok<DPIStages>(controller.PostGetProfileDPIStages(mouse.Handle, 3)).Stages.Single().X);
+            Assert.Equal(60u, Ok<LedBrightness>(controller.PostGetProfileLedBrightness(mouse.Handle, 3)).Brightness);
+            Assert.True(Ok<Mappings>(controller.PostGetProfileMappings(mouse.Handle, 3, new Mappings())).MappingList.Single().IsHyperShift);
+
+            Assert.True(Ok<bool>(controller.PostDeleteProfile(mouse.Handle, 3, "id")));
+            Assert.StartsWith("GetProfileDPI failed", Error(controller.PostGetProfileDPI(mouse.Handle, 3)));
+            controller.PostAddProfile(mouse.Handle, new OnBoardMemSlot { Index = 1, Profile = profile });
+            Assert.True(Ok<bool>(controller.Reset(mouse.Handle)));
+            Assert.Empty(Ok<OnBoardMem>(controller.Get(mouse.Handle)).OnBoardMemSlots);
+            Assert.Equal("device instance is null.", Error(controller.PostAddProfile(0x7777, new OnBoardMemSlot())));
+        }
+
+        // The size of a macro is that of the one the macro manager keeps; a slot profile whose
+        // mappings play a macro is valid only while that macro is on board.
+        [Fact]
+        public void OnBoardMacroIsListedWithTheSlotProfilesPlayingItUntilRemoved()
+        {
+            var mouse = Mouse;
+            var controller = _container.GetInstance<OnBoardMemController>();
+            SignIn();
+            var macro = new Macro { Guid = Guid.NewGuid(), Name = "combo", MacroEvents = { new MacroEvent(), new MacroEvent(), new MacroEvent() } };
+            var macros = _container.GetInstance<IMacroManager>();
+            Assert.True(macros.Add(macro));
+            var profile = new Profile { ProfileId = Guid.NewGuid(), Name = "macro slot", Device = mouse };
+            var index = Ok<int>(controller.PostAddProfile(mouse.Handle, new OnBoardMemSlot { Profile = profile }));
+            controller.PostSetProfileMappings(mouse.Handle, index, "id", new Mappings { MappingList = { new Mapping { MacroGroup = new MacroGroup { Id = macro.Guid } } } });
+
+            try
+            {
+                Assert.Equal(3 * SimulatedOnBoardMem.MacroEventSize, Ok<double>(controller.PostGetMacroSize(mouse.Handle, new Macro { Guid = macro.Guid })), 6);
+                Assert.StartsWith("ValidateMappings failed", Error(controller.PostValidateMappings(mouse.Handle, profile)));
+                Assert.True(Ok<bool>(controller.PostAddMacroData(mouse.Handle, macro)));
+                Assert.True(Ok<bool>(controller.HasMacro(mouse.Handle, macro.Guid)));
+                Assert.True(Ok<bool>(controller.PostValidateMappings(mouse.Handle, profile)));
+                var listed = Assert.Single(Ok<List<OnBoardMacro>>(controller.PostGetMacroProfileList(mouse.Handle)));
+                Assert.Equal(profile.ProfileId, Assert.Single(listed.OnBoardProfiles).ProfileId);
+
+                Assert.True(Ok<bool>(controller.PostRemoveMacroData(mouse.Handle, macro)));
+                Assert.False(Ok<bool>(controller.HasMacro(mouse.Handle, macro.Guid)));
+            }
+            finally
+            {
+                macros.Delete(macro);
+            }
+        }
+
+        // Gaming mode has no controller of its own: the keyboard's key reports it (331's callback,
+        // relayed by 004) and 334's GamingMode feature reads and writes it, per profile.
+        [Fact]
+        public void GamingModeIsKeptPerProfileAndSwitchedByTheKeyboardKey()
+        {
+            var keyboard = Keyboard;
+            FreshDeviceStorage(keyboard);
+            SignIn();
+            var profiles = _container.GetInstance<ProfileController>();
+            IFeatureResolver<GamingMode> feature = _container.GetInstance<CharlotteFeatureImpl>();
+            var first = Ok<Profile>(profiles.Post(keyboard));
+
+            Assert.True(feature.Set(new GamingMode { Device = keyboard, State = GamingModeState.On, DisableAltTabState = 1 }));
+            Ok<Profile>(profiles.Post(keyboard));
+            var read = new GamingMode { Device = keyboard };
+            Assert.True(feature.Get(ref read));
+            Assert.Equal(GamingModeState.Off, read.State);
+
+            ((GameModeCallbackHandler)_container.GetInstance<IGameModeCallback>()).GameModeStateChange(keyboard.Handle, true);
+            read = new GamingMode { Device = keyboard };
+            Assert.True(feature.Get(ref read));
+            Assert.Equal(GamingModeState.On, read.State);
+
+            // Switching back to the first profile, after the next settings load, gives its own.
+            Assert.True(Ok<bool>(profiles.Put(first)));
+            Raise(_container.GetInstance<IAccounts>(), nameof(IAccounts.OnPreLoadUserSettings));
+            read = new GamingMode { Device = keyboard };
+            Assert.True(feature.Get(ref read));
+            Assert.Equal(new object[] { GamingModeState.On, 1u }, new object[] { read.State, read.DisableAltTabState });
         }
 
         [Fact]

@@ -163,7 +163,7 @@ namespace Program.Tests
         // references that any other domain has loaded, the client's (WPF) ones among them; Web API's
         // own controller search stops at the first of their types that cannot load here. The
         // host's Web API takes this resolver from its container and skips such types.
-        class LoadableControllerTypes : System.Web.Http.Dispatcher.DefaultHttpControllerTypeResolver
+        internal class LoadableControllerTypes : System.Web.Http.Dispatcher.DefaultHttpControllerTypeResolver
         {
             public LoadableControllerTypes() : base(IsController) { }
 

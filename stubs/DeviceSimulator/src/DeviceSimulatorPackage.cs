@@ -1,6 +1,6 @@
 // Stand-in for the device driver plug-ins (not in the repo): registers the simulated devices'
-// enumerator, the in-memory device feature resolvers and the simulated mouse's configurator. The
-// host loads it from the runtime Bin folder like any other package.
+// enumerator, the in-memory device feature resolvers and the simulated mouse's and headset's
+// configurators. The host loads it from the runtime Bin folder like any other package.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -71,6 +71,33 @@ namespace DeviceSimulator
             container.Register<SimulatedPower>(Lifestyle.Singleton);
             container.Register<SimulatedMouseFeatureImpl>(Lifestyle.Singleton);
             container.AppendToCollection(typeof(BaseConfigurator), Lifestyle.Singleton.CreateRegistration<SimulatedMouse>(container));
+
+            // The simulated headset, registered as the mouse is. Its audio modules are the device
+            // feature resolvers with its Product_ID as Id, so its features pick them, and its
+            // older-API face serves the Feature.Basic speaker volume and microphone boost.
+            var headsetRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedHeadsetDeviceInstance>(container);
+            container.AddRegistration(typeof(SimulatedHeadsetDeviceInstance), headsetRegistration);
+            container.AppendToCollection(typeof(IDeviceInstance), headsetRegistration);
+
+            var headsetFeaturesRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedHeadsetFeatureList>(container);
+            container.AddRegistration(typeof(SimulatedHeadsetFeatureList), headsetFeaturesRegistration);
+            container.AppendToCollection(typeof(IConfiguratorFeatures), headsetFeaturesRegistration);
+
+            container.Register<SimulatedDeviceFlash>(Lifestyle.Singleton);
+            var audioRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedHeadsetAudio>(container);
+            container.AddRegistration(typeof(SimulatedHeadsetAudio), audioRegistration);
+            foreach (var resolverType in typeof(SimulatedHeadsetAudio).GetInterfaces()
+                .Where(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IDeviceFeatureResolver<>)))
+            {
+                container.AppendToCollection(resolverType, audioRegistration);
+            }
+            container.Register(typeof(SimulatedHeadsetFeature<>), typeof(SimulatedHeadsetFeature<>), Lifestyle.Singleton);
+            container.Register<SimulatedHeadsetFeatureImpl>(Lifestyle.Singleton);
+            container.AppendToCollection(typeof(BaseConfigurator), Lifestyle.Singleton.CreateRegistration<SimulatedHeadset>(container));
+
+            var basicRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedHeadsetBasicAudio>(container);
+            container.AddRegistration(typeof(SimulatedHeadsetBasicAudio), basicRegistration);
+            container.AppendToCollection(typeof(Contract.Internal.BaseConfigurator), basicRegistration);
         }
 
         /// <summary>

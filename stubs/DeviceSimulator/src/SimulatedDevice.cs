@@ -1,5 +1,5 @@
 // Stand-in for the device hardware (not in the repo): the simulated devices that the other
-// stand-in classes here enumerate and talk to. The same devices are listed in
+// stand-in classes here enumerate and talk to. The keyboard and the mouse are also listed in
 // 326_WelbeviaHost/DummyDevices.xml, which the host's install step copies into the runtime Bin
 // folder, where 066's DummyDeviceManager puts them into the connected list at start.
 using System.Collections.Generic;
@@ -75,9 +75,25 @@ namespace DeviceSimulator
             }
         }
 
+        /// <summary>
+        /// The headset that SimulatedHeadset configures (type 3 is audio on the UI side). It is
+        /// not in DummyDevices.xml: the simulator's enumerator reports it at start.
+        /// </summary>
+        public static SimulatedDevice Headset
+        {
+            get
+            {
+                return new SimulatedDevice
+                {
+                    Product_ID = SimulatedHeadsetDeviceInstance.PID, Edition_ID = 0, Handle = 0x1003, Name = "Ixtelin Simulated Headset", Type = 3,
+                    SKU_ID = string.Empty, Serial_Number = "SIM-0F91-0001", Layout = Contract.Common.Layout.NONE
+                };
+            }
+        }
+
         public static IList<SimulatedDevice> All
         {
-            get { return new List<SimulatedDevice> { CharlotteKeyboard, Mouse }; }
+            get { return new List<SimulatedDevice> { CharlotteKeyboard, Mouse, Headset }; }
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for a device configurator plug-in (one per product, like 334 Configurator.Charlotte)
 // for the simulated mouse. It gives the controllers whose features no configurator of the project
-// supports (DPI, battery, power, sensor calibration, on-board memory, ...) a device to reach the
+// supports (DPI, battery, power, sensor calibration, on-board memory, ...; the audio ones are the
+// simulated headset's, SimulatedHeadset.cs) a device to reach the
 // project's own commands and data resolvers through.
 using System;
 using System.Collections.Generic;
@@ -15,10 +16,6 @@ using Common.ProfileLib;
 using Common.SensorCalibrationLib;
 using Common.ZentevikSensorCalibrationDataLib;
 using Contract.AccelerationLib;
-using Contract.Audio.CalibrationLib;
-using Contract.Audio.InputSourceLib;
-using Contract.Audio.SpeakerChannelsLib;
-using Contract.Audio.SpeakerSoundNormalizationLib;
 using Contract.BatteryLib;
 using Contract.Common;
 using Contract.DPILib;
@@ -89,10 +86,6 @@ namespace DeviceSimulator
             Add(OnBoardMem._id);
             Add(Keymappings._id);
             Add(MappingState._id);
-            Add(SpeakerChannels._id);
-            Add(SpeakerSoundNormalization._id);
-            Add(InputSource._id);
-            Add(Calibration._id);
             Add(LedBrightnessRegion._id);
             Add(HardwareModule._id);
 
@@ -105,19 +98,33 @@ namespace DeviceSimulator
     }
 
     /// <summary>
-    /// One feature of the mouse, joined the way 334's Data/DeviceCharlotteFeatureImpl join theirs:
-    /// the storage resolver (IDataFeatureResolver) and the hardware resolver (IDeviceFeatureResolver)
-    /// whose Id equals the mouse's Product_ID, falling back to Id 0. Reads come from storage when
-    /// the feature has one (saved settings), else from the device; writes go to the device first,
-    /// then to storage.
+    /// One feature of the mouse, joined as every simulated device joins its features
+    /// (SimulatedDeviceFeature).
     /// </summary>
-    public class SimulatedMouseFeature<TFeature> : IFeatureResolver<TFeature> where TFeature : IFeature
+    public class SimulatedMouseFeature<TFeature> : SimulatedDeviceFeature<TFeature> where TFeature : IFeature
+    {
+        public SimulatedMouseFeature(ITextLogger logger, SimulatedMouseDeviceInstance device,
+            IEnumerable<IDataFeatureResolver<TFeature>> dataResolvers,
+            IEnumerable<IDeviceFeatureResolver<TFeature>> deviceResolvers)
+            : base(logger, device, dataResolvers, deviceResolvers)
+        {
+        }
+    }
+
+    /// <summary>
+    /// One feature of a simulated device, joined the way 334's Data/DeviceCharlotteFeatureImpl join
+    /// theirs: the storage resolver (IDataFeatureResolver) and the hardware resolver
+    /// (IDeviceFeatureResolver) whose Id equals the device's Product_ID, falling back to Id 0. Reads
+    /// come from storage when the feature has one (saved settings), else from the device; writes go
+    /// to the device first, then to storage.
+    /// </summary>
+    public abstract class SimulatedDeviceFeature<TFeature> : IFeatureResolver<TFeature> where TFeature : IFeature
     {
         private readonly ITextLogger _logger;
         private readonly IDataFeatureResolver<TFeature> _dataResolver;
         private readonly IDeviceFeatureResolver<TFeature> _deviceResolver;
 
-        public SimulatedMouseFeature(ITextLogger logger, SimulatedMouseDeviceInstance device,
+        protected SimulatedDeviceFeature(ITextLogger logger, IDeviceInstance device,
             IEnumerable<IDataFeatureResolver<TFeature>> dataResolvers,
             IEnumerable<IDeviceFeatureResolver<TFeature>> deviceResolvers)
         {
@@ -185,8 +192,7 @@ namespace DeviceSimulator
         IFeatureResolver<DPI>, IFeatureResolver<DPIStages>, IFeatureResolver<DPILimits>, IFeatureResolver<Acceleration>,
         IFeatureResolver<SensorCalibration>, IFeatureResolver<Battery>, IFeatureResolver<PowerSource>,
         IFeatureResolver<PowerSwitch>, IFeatureResolver<PowerManagement>, IFeatureResolver<OnBoardMem>,
-        IFeatureResolver<Keymappings>, IFeatureResolver<MappingState>, IFeatureResolver<SpeakerChannels>,
-        IFeatureResolver<SpeakerSoundNormalization>, IFeatureResolver<InputSource>, IFeatureResolver<Calibration>,
+        IFeatureResolver<Keymappings>, IFeatureResolver<MappingState>,
         IFeatureResolver<LedBrightnessRegion>, IFeatureResolver<HardwareModule>
     {
         private readonly SimulatedMouseFeature<DPI> _dpi;
@@ -205,10 +211,6 @@ namespace DeviceSimulator
         private readonly SimulatedMouseFeature<OnBoardMem> _onBoardMem;
         private readonly SimulatedMouseFeature<Keymappings> _keymappings;
         private readonly SimulatedMouseFeature<MappingState> _mappingState;
-        private readonly SimulatedMouseFeature<SpeakerChannels> _speakerChannels;
-        private readonly SimulatedMouseFeature<SpeakerSoundNormalization> _speakerSoundNormalization;
-        private readonly SimulatedMouseFeature<InputSource> _inputSource;
-        private readonly SimulatedMouseFeature<Calibration> _calibration;
         private readonly SimulatedMouseFeature<LedBrightnessRegion> _ledBrightnessRegion;
         private readonly SimulatedMouseFeature<HardwareModule> _hardwareModule;
         private readonly IDataProfileResolver _profileResolver;
@@ -219,9 +221,7 @@ namespace DeviceSimulator
             SimulatedMouseFeature<Battery> battery, SimulatedMouseFeature<PowerSource> powerSource,
             SimulatedMouseFeature<PowerSwitch> powerSwitch, SimulatedMouseFeature<PowerManagement> powerManagement,
             SimulatedMouseFeature<OnBoardMem> onBoardMem, SimulatedMouseFeature<Keymappings> keymappings,
-            SimulatedMouseFeature<MappingState> mappingState, SimulatedMouseFeature<SpeakerChannels> speakerChannels,
-            SimulatedMouseFeature<SpeakerSoundNormalization> speakerSoundNormalization, SimulatedMouseFeature<InputSource> inputSource,
-            SimulatedMouseFeature<Calibration> calibration, SimulatedMouseFeature<LedBrightnessRegion> ledBrightnessRegion,
+            SimulatedMouseFeature<MappingState> mappingState, SimulatedMouseFeature<LedBrightnessRegion> ledBrightnessRegion,
             SimulatedMouseFeature<HardwareModule> hardwareModule,
             IEnumerable<IDataSensorCalibrationResolver_Zentevik<ZentevikCalibrationData, ZentevikCalibration>> calibrationResolvers,
             SimulatedSensorCalibration surfaces, SimulatedKeymaps keymaps, SimulatedOnBoardMem onBoard, SimulatedPower power)
@@ -244,10 +244,6 @@ namespace DeviceSimulator
             _onBoardMem = onBoardMem;
             _keymappings = keymappings;
             _mappingState = mappingState;
-            _speakerChannels = speakerChannels;
-            _speakerSoundNormalization = speakerSoundNormalization;
-            _inputSource = inputSource;
-            _calibration = calibration;
             _ledBrightnessRegion = ledBrightnessRegion;
             _hardwareModule = hardwareModule;
             _profileResolver = profileResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID) ??
@@ -358,26 +354,6 @@ namespace DeviceSimulator
         public bool Delete(MappingState item) => _mappingState.Delete(item);
         public bool Get(ref MappingState item) => _mappingState.Get(ref item);
         public bool Set(MappingState item) => _mappingState.Set(item);
-
-        public bool Add(ref SpeakerChannels item) => _speakerChannels.Add(ref item);
-        public bool Delete(SpeakerChannels item) => _speakerChannels.Delete(item);
-        public bool Get(ref SpeakerChannels item) => _speakerChannels.Get(ref item);
-        public bool Set(SpeakerChannels item) => _speakerChannels.Set(item);
-
-        public bool Add(ref SpeakerSoundNormalization item) => _speakerSoundNormalization.Add(ref item);
-        public bool Delete(SpeakerSoundNormalization item) => _speakerSoundNormalization.Delete(item);
-        public bool Get(ref SpeakerSoundNormalization item) => _speakerSoundNormalization.Get(ref item);
-        public bool Set(SpeakerSoundNormalization item) => _speakerSoundNormalization.Set(item);
-
-        public bool Add(ref InputSource item) => _inputSource.Add(ref item);
-        public bool Delete(InputSource item) => _inputSource.Delete(item);
-        public bool Get(ref InputSource item) => _inputSource.Get(ref item);
-        public bool Set(InputSource item) => _inputSource.Set(item);
-
-        public bool Add(ref Calibration item) => _calibration.Add(ref item);
-        public bool Delete(Calibration item) => _calibration.Delete(item);
-        public bool Get(ref Calibration item) => _calibration.Get(ref item);
-        public bool Set(Calibration item) => _calibration.Set(item);
 
         public bool Add(ref LedBrightnessRegion item) => _ledBrightnessRegion.Add(ref item);
         public bool Delete(LedBrightnessRegion item) => _ledBrightnessRegion.Delete(item);

@@ -1,0 +1,227 @@
+// Stand-in for a device configurator plug-in (one per product, like 334 Configurator.Charlotte)
+// for the simulated headset, with the headset's device-side audio modules (native firmware
+// features, not in the repo). It gives the audio controllers (speaker channels 046, sound
+// normalization 357, input source 310, calibration 362), the equalizer and the older Feature.Basic
+// speaker volume (271) and microphone boost (264) a device that keeps what it is given.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common.Configurator;
+using Common.DeviceDetection;
+using Common.Internal;
+using Contract.Audio.CalibrationLib;
+using Contract.Audio.EqualizerLib;
+using Contract.Audio.InputSourceLib;
+using Contract.Audio.SpeakerChannelsLib;
+using Contract.Audio.SpeakerSoundNormalizationLib;
+using Contract.Common;
+using Feature.Basic.MicrophoneBoost;
+using Feature.Basic.SpeakerVolume;
+
+namespace DeviceSimulator
+{
+    /// <summary>
+    /// Hardware description of the simulated headset (type 3 is audio on the UI side).
+    /// </summary>
+    public class SimulatedHeadsetDeviceInstance : IDeviceInstance
+    {
+        public const uint PID = 0xF91;
+
+        public uint Edition_ID { get { return 0; } }
+        public uint Product_ID { get { return PID; } }
+        public string SKU_ID { get { return string.Empty; } }
+        public uint Vendor_ID { get { return Constants.IXTELIN_VID; } }
+        public uint Base_Product_ID { get { return 0; } }
+        public string Name { get { return "Ixtelin Simulated Headset"; } }
+        public uint Type { get { return 3; } }
+        public bool IsWireless { get { return false; } }
+    }
+
+    /// <summary>
+    /// Feature ids the simulated headset advertises: the audio features, and the older API's
+    /// speaker volume and microphone boost (served by SimulatedHeadsetBasicAudio).
+    /// </summary>
+    public class SimulatedHeadsetFeatureList : List<Guid>, IConfiguratorFeatures
+    {
+        public SimulatedHeadsetFeatureList(SimulatedHeadsetDeviceInstance instance)
+        {
+            Add(SpeakerChannels._id);
+            Add(SpeakerSoundNormalization._id);
+            Add(InputSource._id);
+            Add(Calibration._id);
+            Add(Equalizer._id);
+            Add(new BasicSpeakerVolume().Id);
+            Add(new BasicMicrophoneBoost().Id);
+
+            DeviceInstance = instance;
+            Features = this;
+        }
+
+        public IDeviceInstance DeviceInstance { get; set; }
+        public IEnumerable<Guid> Features { get; set; }
+    }
+
+    /// <summary>
+    /// One feature of the headset, joined as every simulated device joins its features: a storage
+    /// resolver when a package brings one, and the headset's own module (Id = its Product_ID).
+    /// </summary>
+    public class SimulatedHeadsetFeature<TFeature> : SimulatedDeviceFeature<TFeature> where TFeature : IFeature
+    {
+        public SimulatedHeadsetFeature(ITextLogger logger, SimulatedHeadsetDeviceInstance device,
+            IEnumerable<IDataFeatureResolver<TFeature>> dataResolvers,
+            IEnumerable<IDeviceFeatureResolver<TFeature>> deviceResolvers)
+            : base(logger, device, dataResolvers, deviceResolvers)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Device implementation for the simulated headset: the IFeatureResolver&lt;T&gt; that the audio
+    /// commands run on.
+    /// </summary>
+    public class SimulatedHeadsetFeatureImpl : IConfiguratorImpl,
+        IFeatureResolver<SpeakerChannels>, IFeatureResolver<SpeakerSoundNormalization>,
+        IFeatureResolver<InputSource>, IFeatureResolver<Calibration>, IFeatureResolver<Equalizer>
+    {
+        private readonly SimulatedHeadsetFeature<SpeakerChannels> _speakerChannels;
+        private readonly SimulatedHeadsetFeature<SpeakerSoundNormalization> _speakerSoundNormalization;
+        private readonly SimulatedHeadsetFeature<InputSource> _inputSource;
+        private readonly SimulatedHeadsetFeature<Calibration> _calibration;
+        private readonly SimulatedHeadsetFeature<Equalizer> _equalizer;
+
+        public SimulatedHeadsetFeatureImpl(SimulatedHeadsetFeature<SpeakerChannels> speakerChannels,
+            SimulatedHeadsetFeature<SpeakerSoundNormalization> speakerSoundNormalization,
+            SimulatedHeadsetFeature<InputSource> inputSource, SimulatedHeadsetFeature<Calibration> calibration,
+            SimulatedHeadsetFeature<Equalizer> equalizer)
+        {
+            _speakerChannels = speakerChannels;
+            _speakerSoundNormalization = speakerSoundNormalization;
+            _inputSource = inputSource;
+            _calibration = calibration;
+            _equalizer = equalizer;
+        }
+
+        public BaseConfigurator Configurator { get; set; }
+
+        public bool Add(ref SpeakerChannels item) => _speakerChannels.Add(ref item);
+        public bool Delete(SpeakerChannels item) => _speakerChannels.Delete(item);
+        public bool Get(ref SpeakerChannels item) => _speakerChannels.Get(ref item);
+        public bool Set(SpeakerChannels item) => _speakerChannels.Set(item);
+
+        public bool Add(ref SpeakerSoundNormalization item) => _speakerSoundNormalization.Add(ref item);
+        public bool Delete(SpeakerSoundNormalization item) => _speakerSoundNormalization.Delete(item);
+        public bool Get(ref SpeakerSoundNormalization item) => _speakerSoundNormalization.Get(ref item);
+        public bool Set(SpeakerSoundNormalization item) => _speakerSoundNormalization.Set(item);
+
+        public bool Add(ref InputSource item) => _inputSource.Add(ref item);
+        public bool Delete(InputSource item) => _inputSource.Delete(item);
+        public bool Get(ref InputSource item) => _inputSource.Get(ref item);
+        public bool Set(InputSource item) => _inputSource.Set(item);
+
+        public bool Add(ref Calibration item) => _calibration.Add(ref item);
+        public bool Delete(Calibration item) => _calibration.Delete(item);
+        public bool Get(ref Calibration item) => _calibration.Get(ref item);
+        public bool Set(Calibration item) => _calibration.Set(item);
+
+        public bool Add(ref Equalizer item) => _equalizer.Add(ref item);
+        public bool Delete(Equalizer item) => _equalizer.Delete(item);
+        public bool Get(ref Equalizer item) => _equalizer.Get(ref item);
+        public bool Set(Equalizer item) => _equalizer.Set(item);
+    }
+
+    /// <summary>
+    /// The configurator of the simulated headset, joined into ConfiguratorManager through the
+    /// BaseConfigurator collection.
+    /// </summary>
+    public class SimulatedHeadset : BaseConfigurator
+    {
+        private readonly SimulatedHeadsetFeatureImpl _implementation;
+
+        public SimulatedHeadset(ITextLogger logger, IThreadSafeList<ConnectedDevice> connectedDevices, SimulatedHeadsetDeviceInstance instance,
+            SimulatedHeadsetFeatureList features, SimulatedHeadsetFeatureImpl implementation)
+            : base(logger, connectedDevices)
+        {
+            Features.AddRange(features);
+            DeviceInstance = instance;
+            _implementation = implementation;
+            _implementation.Configurator = this;
+        }
+
+        /// <summary>
+        /// As Charlotte: the command runs on the implementation cast to the feature's resolver when
+        /// it accepts this configurator (feature listed, device connected here).
+        /// </summary>
+        public override bool DoCommand<TFeature, TResult>(IConfiguratorCommand<TFeature, TResult> command)
+        {
+            if (command.CanExecute(this))
+            {
+                command.Execute(_implementation as IFeatureResolver<TFeature>);
+            }
+
+            return string.IsNullOrEmpty(command.Error);
+        }
+    }
+
+    /// <summary>
+    /// The headset as the older Feature.Basic API sees it (Contract.Internal.BaseConfigurator): one
+    /// device, the speaker volume and microphone boost ids, and the resolvers that the
+    /// Feature.Basic commands cast it to. Both settings live in the headset's memory.
+    /// </summary>
+    public class SimulatedHeadsetBasicAudio : Contract.Internal.BaseConfigurator, IBasicSpeakerVolumeResolver, IBasicMicrophoneBoostResolver
+    {
+        private readonly SimulatedHeadsetAudio _audio;
+        private readonly Device _headset;
+
+        public SimulatedHeadsetBasicAudio(SimulatedHeadsetAudio audio, SimulatedHeadsetFeatureList features)
+        {
+            _audio = audio;
+            _headset = SimulatedDevice.Headset.ToDevice();
+            Device = _headset;
+            Features.AddRange(features);
+        }
+
+        /// <summary>
+        /// Full volume, playing, at power on.
+        /// </summary>
+        public IBasicSpeakerVolume GetBasicStereoVolume()
+        {
+            var held = _audio.Held(_headset, new BasicSpeakerVolume { Value = SimulatedHeadsetAudio.FullLevel, State = 1 });
+            return new BasicSpeakerVolume { Device = _headset, Value = held.Value, State = held.State, Flags = held.Flags };
+        }
+
+        /// <summary>
+        /// The volume is a level of 0..100; State 0 mutes, 1 plays.
+        /// </summary>
+        public bool SetBasicStereoVolume(IBasicSpeakerVolume vol)
+        {
+            if (vol == null || vol.Value > SimulatedHeadsetAudio.FullLevel || vol.State > 1)
+            {
+                return false;
+            }
+            _audio.Keep(_headset, new BasicSpeakerVolume { Value = vol.Value, State = vol.State, Flags = vol.Flags });
+            return true;
+        }
+
+        /// <summary>
+        /// No boost at power on.
+        /// </summary>
+        public IBasicMicrophoneBoost GetBasicMicrophoneBoost()
+        {
+            var held = _audio.Held(_headset, new BasicMicrophoneBoost());
+            return new BasicMicrophoneBoost { Device = _headset, Value = held.Value, State = held.State, Flags = held.Flags };
+        }
+
+        /// <summary>
+        /// The boost is a level of 0..100; State 0 is off, 1 on.
+        /// </summary>
+        public bool SetBasicMicrophoneBoost(IBasicMicrophoneBoost boost)
+        {
+            if (boost == null || boost.Value > SimulatedHeadsetAudio.FullLevel || boost.State > 1)
+            {
+                return false;
+            }
+            _audio.Keep(_headset, new BasicMicrophoneBoost { Value = boost.Value, State = boost.State, Flags = boost.Flags });
+            return true;
+        }
+    }
+}
