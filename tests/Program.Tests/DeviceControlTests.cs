@@ -72,6 +72,37 @@ namespace Program.Tests
         {
             Assert.Equal("True 25 300 FollowCurrentLightingEffect", DeviceControlHost.Run((c, keyboard, mouse) => c.LowBatteryLevelChange(mouse)));
         }
+
+        // Mouse sensitivity without stages (138, 027): the slider's X is sent for both axes under
+        // the mouse's active profile and read back as the control reads it on load.
+        [Fact]
+        public void MouseDpiSliderValueIsSentForTheActiveProfileAndReadBack()
+        {
+            Assert.Equal("True 1600 1600 False", DeviceControlHost.Run((c, keyboard, mouse) => c.DpiSliderChange(mouse)));
+        }
+
+        // Logo (044) and basic lighting (358) controls: the effect picked is sent for the
+        // keyboard's active profile, and each control reads its effect for that profile on load.
+        [Fact]
+        public void LogoAndBasicLightingEffectsPickedAreReadBackForTheActiveProfile()
+        {
+            Assert.Equal("True breathing | True static", DeviceControlHost.Run((c, keyboard, mouse) => c.LogoAndBasicEffectChange(keyboard)));
+        }
+
+        // Battery indicator (276): the mouse's charge and charging state as the control shows them.
+        [Fact]
+        public void BatteryIndicatorReadsTheMouseChargeAndState()
+        {
+            Assert.Equal("100 NotCharging", DeviceControlHost.Run((c, keyboard, mouse) => c.BatteryRead(mouse)));
+        }
+
+        // Surface calibration (338): a custom surface added becomes the active surface, and the
+        // mouse's calibration read again lists it as active.
+        [Fact]
+        public void CalibratedSurfaceIsAddedMadeActiveAndReadBack()
+        {
+            Assert.Equal("True True Desk active", DeviceControlHost.Run((c, keyboard, mouse) => c.SurfaceAdded(mouse)));
+        }
     }
 
     /// <summary>
@@ -207,6 +238,14 @@ namespace Program.Tests
                 typeof(PerformanceModeControllerPackage).Assembly,
                 typeof(Controller.System.FunctionSwitchLib.FunctionSwitchControllerPackage).Assembly,
                 typeof(Controller.System.LightingLib.SystemLightingControllerPackage).Assembly,
+                typeof(Controller.ProfileLib.ProfileControllerPackage).Assembly,
+                typeof(Resolver.Storage.DPILib.DPIDataResolverPackage).Assembly,
+                typeof(Controller.DPILib.DPIControllerPackage).Assembly,
+                typeof(Controller.LogoLightingEffectLib.LogoLightingEffectControllerPackage).Assembly,
+                typeof(Controller.BasicLightingEffectsLib.BasicLightingEffectsControllerPackage).Assembly,
+                typeof(Controller.BatteryLib.BatteryControllerPackage).Assembly,
+                typeof(Resolver.Storage.SensorCalibration_ZentevikLib.SensorCalibrationResolverPackage_Zentevik).Assembly,
+                typeof(Controller.SensorCalibrationLib.SensorCalibrationControllerPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
             container.AddRegistration(typeof(ISystemStatus), systemEvents);
@@ -220,6 +259,9 @@ namespace Program.Tests
             // domain has loaded, as in WindowTests.
             container.RegisterSingleton<System.Web.Http.Dispatcher.IHttpControllerTypeResolver>(new WindowsHostSide.LoadableControllerTypes());
 
+            // The host builds its singletons at start: looking the mouse up builds its configurator
+            // and 247's surface resolver before the devices are detected (as DeviceSimulatorJobTests).
+            container.GetInstance<IConfiguratorManager>().FindDevice(SimulatedDevice.Mouse.Handle);
             container.GetInstance<IDeviceDetection>();
             // The account service signs in and then announces the user's settings; the offline
             // stand-in does not announce them, so the host does as the service does.
@@ -236,6 +278,8 @@ namespace Program.Tests
             var mouse = Connected(SimulatedDevice.Mouse.Handle);
             written.Add(Path.Combine(root, utility.GetDeviceStoragePath(keyboard)));
             written.Add(Path.Combine(root, utility.GetPowerManagementFilePath(mouse)));
+            written.Add(Path.Combine(root, utility.GetDeviceStoragePath(mouse)));
+            written.Add(Path.Combine(root, utility.GetCalibrationsFilePath(mouse)));
             Clean();
             // After the sign-in the service refreshes the keyboard's settings, which gives it its
             // default profile.
@@ -366,6 +410,73 @@ namespace Program.Tests
 
             var read = client.GetByDeviceHandle(mouse);
             return taken + " " + read.BlinkLedPercentage + " " + read.SleepModeInSeconds + " " + read.DockChargingEffect;
+        }
+
+        /// <summary>
+        /// 138 WithoutStages: X changed with separate axes off sends X for both, not independent,
+        /// under the active profile (the client adds a new device's first profile);
+        /// "taken x y independent" as GetByDeviceHandle gives it.
+        /// </summary>
+        public string DpiSliderChange(long mouse)
+        {
+            var profiles = new Ixtelin.Welbevia.Common.ProfileControllerClient();
+            var profile = profiles.GetActiveProfileByDeviceHandle(mouse) ?? profiles.Add(Device(mouse));
+            var client = new Ixtelin.Welbevia.Common.DPIControllerClient();
+            bool taken = client.Set(new Contract.DPILib.DPI { Device = Device(mouse), X = 1600, Y = 1600, Independent = false, Profile = profile });
+
+            var read = client.GetByDeviceHandle(mouse).Result;
+            return taken + " " + read.X + " " + read.Y + " " + read.Independent;
+        }
+
+        /// <summary>
+        /// 044 LogoLightingEffectsBtn_Checked (breathing, green) and 358's effect list (static,
+        /// green), each then read as the control's SetAndLoadDevice / FillEffectsList does:
+        /// "taken logo-effect | taken basic-effect".
+        /// </summary>
+        public string LogoAndBasicEffectChange(long keyboard)
+        {
+            var profile = new Ixtelin.Welbevia.Common.ProfileControllerClient().GetActiveProfileByDeviceHandle(keyboard);
+            var green = new RzColor { Red = 0, Green = 255, Blue = 0 };
+            var logo = new Ixtelin.Welbevia.Common.LogoLightingClient();
+            bool logoTaken = logo.Set(new Contract.LogoLightingEffectLib.LogoLightingEffect { Device = Device(keyboard), Profile = profile, Effect = "breathing", Colors = new List<RzColor> { green } });
+            var logoRead = new Contract.LogoLightingEffectLib.LogoLightingEffect { Device = Device(keyboard), Profile = profile };
+            logo.Get(ref logoRead);
+
+            var lighting = new Ixtelin.Welbevia.Common.LightingEffectsClient();
+            var basic = new Contract.BasicLightingEffectsLib.BasicLightingEffects { Device = Device(keyboard), Profile = profile };
+            var effect = new Contract.BasicLightingEffectsLib.BasicLightingEffect { Effect = "static" };
+            effect.Colors.Add(green);
+            basic.Effects.Add(effect);
+            bool basicTaken = lighting.SetBasicLightingEffect(basic);
+            var basicRead = new Contract.BasicLightingEffectsLib.BasicLightingEffects { Device = Device(keyboard), Profile = profile };
+            lighting.GetBasicLighting(ref basicRead);
+            return logoTaken + " " + logoRead.Effect + " | " + basicTaken + " " + basicRead.Effects[0].Effect;
+        }
+
+        /// <summary>276 LoadBattery: "percentage state".</summary>
+        public string BatteryRead(long mouse)
+        {
+            var state = new Ixtelin.Welbevia.Common.BatteryClient().GetByDeviceHandle(mouse).Result;
+            return state.BatteryPercentage + " " + state.BatteryState;
+        }
+
+        /// <summary>
+        /// 338 SetAndLoadDevice, then AddMat for a custom surface: added, made active (state 1)
+        /// and the calibration sent back; "added taken name active|inactive" as read again.
+        /// </summary>
+        public string SurfaceAdded(long mouse)
+        {
+            var client = new Ixtelin.Welbevia.Common.SensorCalibrationClient();
+            var calibration = client.GetByDeviceHandleSync(mouse);
+            var surface = new Contract.SensorCalibrationLib.Surface { Id = Guid.NewGuid(), SurfaceID = Contract.SensorCalibrationLib.SurfaceID.Custom, Name = "Desk" };
+            bool added = client.AddSurface(mouse, ref surface);
+            calibration.ActiveSurfaceGuid = surface.Id;
+            calibration.State = 1;
+            bool taken = client.Set(calibration);
+
+            var read = client.GetByDeviceHandleSync(mouse);
+            var listed = read.Surfaces.Single(x => x.Id == surface.Id);
+            return added + " " + taken + " " + listed.Name + " " + (read.ActiveSurfaceGuid == surface.Id ? "active" : "inactive");
         }
     }
 }

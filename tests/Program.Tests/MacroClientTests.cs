@@ -51,8 +51,13 @@ namespace Program.Tests
             Assert.Equal("Keystroke 20,Text 0,Keystroke 5 linked 2-0 gg", MacroHost.Run((host, ui) => ui.EditorRoundTrip()));
         }
 
-        // A key bound to the macro is listed with the device's default for that key; resetting it
-        // puts the default back at the service and the binding leaves the list.
+        // The macro screen binds a device key to the macro: the service holds the key as the macro
+        // played once, and the macro's key binds list it.
+        [Fact]
+        public void AMacroAssignedToADeviceKeyIsStoredAndListed()
+        {
+            Assert.Equal("Macro this macro Once, 1 key bind", MacroHost.Run((host, ui) => ui.MacroBoundToKey(host.Keyboard())));
+        }
     }
 
     /// <summary>
@@ -132,13 +137,13 @@ namespace Program.Tests
             var ui = InDomain<MacroUi>("ui", config);
             try
             {
-                host.Start(uri);
+                host.Start(uri, root);
                 return job(host, ui);
             }
             finally
             {
                 host.Stop();
-                //DEBUG Directory.Delete(root, true);
+                Directory.Delete(root, true);
             }
         }
 
@@ -154,8 +159,19 @@ namespace Program.Tests
             return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
         }
 
-        public void Start(string uri)
+        public void Start(string uri, string root)
         {
+            // The macro module is installed: its installer's key in HKLM, which Mono keeps in files
+            // under MONO_REGISTRY_PATH, read once per app domain. Without it the mappings checker
+            // puts every key bound to a macro back to its default.
+            var registry = Path.Combine(root, "Registry");
+            var key = Directory.CreateDirectory(Path.Combine(registry, "LocalMachine", "software", "ixtelin", "welbevia", "ixtelinmacro")).FullName;
+            File.WriteAllText(Path.Combine(key, "values.xml"), "<values></values>");
+            var machine = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
+            try { Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE")?.Dispose(); }
+            finally { Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", machine); }
+
             container = BootStrapper.Instance.Container;
             container.RegisterSingleton<ITextLogger>(new ListLogger());
             container.RegisterPackages(new[]
@@ -228,6 +244,8 @@ namespace Program.Tests
             container.RegisterSingleton<ITextBlockEventImpl>(desktop);
             container.RegisterSingleton<IGetForegroundWindowImpl>(desktop);
             container.RegisterSingleton<IOTFMacroRecorderImpl>(desktop);
+            // Mono shares assemblies between app domains: the Web API must skip the UI's WPF types.
+            container.RegisterSingleton<System.Web.Http.Dispatcher.IHttpControllerTypeResolver>(new WindowsHostSide.LoadableControllerTypes());
 
             container.GetInstance<IDeviceDetection>();
             // The account service signs in and then announces the user's settings; the offline
@@ -239,7 +257,9 @@ namespace Program.Tests
                 var field = accounts.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
                 (field.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
             }
-            // Each device starts with empty storage and one profile, as after the user adds one.
+            // The keyboard's plug-in ships Esc as a key; each device starts with empty storage and
+            // one profile, as after the user adds one.
+            ShipEscDefaults(Connected(SimulatedDevice.CharlotteKeyboard.Handle));
             foreach (var device in new[] { Connected(SimulatedDevice.CharlotteKeyboard.Handle), Connected(SimulatedDevice.Mouse.Handle) })
             {
                 var folder = Path.Combine(((OfflineAccounts)accounts).SettingsRoot, container.GetInstance<Utility>().GetDeviceStoragePath(device));
@@ -260,19 +280,27 @@ namespace Program.Tests
             }
         }
 
-        /// <summary>The keyboard, its plug-in shipping Esc as a key (its default mappings file).</summary>
-        public Device KeyboardWithEscDefault()
+        /// <summary>The simulated keyboard.</summary>
+        public Device Keyboard() => Connected(SimulatedDevice.CharlotteKeyboard.Handle);
+
+        // The device's default mappings and the mappings a new profile starts with: Esc as a key.
+        private void ShipEscDefaults(Device device)
         {
-            var keyboard = Connected(SimulatedDevice.CharlotteKeyboard.Handle);
-            var defaults = new DefaultMappings { Device = keyboard };
+            var defaults = new DefaultMappings { Device = device };
             defaults.MappingList.Add(MacroUi.EscKey(MappingGroup.Keyboard));
+            Ship(defaults);
+            var mappings = new Mappings { Device = device };
+            mappings.MappingList.Add(MacroUi.EscKey(MappingGroup.Keyboard));
+            Ship(mappings);
+        }
+
+        private void Ship<T>(T defaults) where T : IFeature
+        {
             var file = container.GetInstance<Utility>().GetDefaultFilePath(defaults) + ".xml";
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             written.Add(file);
             using (var stream = File.Create(file))
-                new System.Xml.Serialization.XmlSerializer(typeof(DefaultMappings)).Serialize(stream, defaults);
-            File.WriteAllText("/tmp/macro-host-assemblies.txt", string.Join("\n", AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name)));
-            return keyboard;
+                new System.Xml.Serialization.XmlSerializer(typeof(T)).Serialize(stream, defaults);
         }
 
         private Device Connected(long handle)
@@ -314,27 +342,26 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// The user binds the keyboard's Esc to a macro. The key binds of the macro: "count device
-        /// -> default group" before the reset, then what the service holds for Esc and how many
-        /// binds are left.
+        /// The macro customize screen (351) binds the keyboard's Esc to a macro: it reads the
+        /// device's mappings, makes the key's one the macro played once and stores the list.
+        /// "group macro playback" of Esc as the service then holds it, and the macro's key binds.
         /// </summary>
-        public string KeyBindsFoundAndReset(Device keyboard)
+        public string MacroBoundToKey(Device keyboard)
         {
             var guid = Guid.NewGuid();
-            var bound = new Mappings { Device = keyboard };
-            var macroKey = EscKey(MappingGroup.Macro);
-            macroKey.MacroGroup = new MacroGroup { Id = guid };
-            bound.MappingList.Add(macroKey);
-            Require(new MappingsClient().Set(bound), "the binding was not stored");
+            Require(new Ixtelin.Welbevia.Common.MacroClient().Add(new Macro { Guid = guid, Name = "Combo" }), "the macro was not added");
 
-            var binds = new KeyBindsViewModel { Guid = guid };
-            var item = binds.KeyBindsItems.Single();
-            string found = binds.KeyBindsItems.Count + (item.Device.Handle == keyboard.Handle ? " on the keyboard" : " elsewhere") + " -> " + item.DefaultMapping.MappingGroup;
+            var client = new Ixtelin.Welbevia.Common.MappingClient();
+            var mappings = client.GetByDeviceHandle(keyboard.Handle);
+            var esc = mappings.MappingList.Single(m => m.KeyInput.HID_Id == 0x29);
+            esc.IsDefault = false;
+            esc.MappingGroup = MappingGroup.Macro;
+            esc.MacroGroup = new MacroGroup { Id = guid, MacroPlaybackOption = MacroPlaybackOption.Once };
+            Require(client.Set(mappings), "the binding was not stored");
 
-            binds.SetDefaultKeyBinds(item);
-
-            var esc = new MappingsClient().GetByDeviceHandle(keyboard.Handle).MappingList.Single(m => m.KeyInput.HID_Id == 0x29);
-            return found + ", Esc " + esc.MappingGroup + ", " + binds.KeyBindsItems.Count + " left";
+            var stored = client.GetByDeviceHandle(keyboard.Handle).MappingList.Single(m => m.KeyInput.HID_Id == 0x29);
+            return stored.MappingGroup + (stored.MacroGroup.Id == guid ? " this macro " : " another macro ") + stored.MacroGroup.MacroPlaybackOption +
+                ", " + new KeyBindsViewModel { Guid = guid }.KeyBindsItems.Count + " key bind";
         }
 
         internal static Mapping EscKey(MappingGroup group)
