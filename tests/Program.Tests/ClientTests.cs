@@ -127,6 +127,7 @@ namespace Program.Tests
                 typeof(ZentevikHueSimulator.ZentevikHueSimulatorPackage).Assembly
             });
             container.RegisterSingleton<ITextLogger>(new ListLogger());
+            container.RegisterSingleton<System.Web.Http.Dispatcher.IHttpControllerTypeResolver>(new WindowsHostSide.LoadableControllerTypes());
             container.GetInstance<IThreadSafeList<ConnectedDevice>>().Add(new ConnectedDevice(new Device { Name = deviceName, Product_ID = 0x233, Vendor_ID = 0x1532, Handle = 1 }));
             var uri = System.Configuration.ConfigurationManager.AppSettings["uri"];
             _app = WebApp.Start<Startup>(uri);

@@ -228,6 +228,8 @@ namespace Program.Tests
                 typeof(OfflineAccountsPackage).Assembly
             });
             container.RegisterSingleton<ITextLogger>(new ListLogger());
+            // Skips the client (WPF) types that Mono lists in this domain once another test loaded them.
+            container.RegisterSingleton<System.Web.Http.Dispatcher.IHttpControllerTypeResolver>(new WindowsHostSide.LoadableControllerTypes());
             container.GetInstance<IThreadSafeList<ConnectedDevice>>().Add(new ConnectedDevice(new Device { Name = "Test Blade", Product_ID = 0x233, Vendor_ID = 0x1532, Handle = 1 }));
 
             var url = "http://127.0.0.1:" + port;
