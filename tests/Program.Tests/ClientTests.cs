@@ -49,6 +49,35 @@ namespace Program.Tests
             }
         }
 
+        // 072's Hue model pairs through the service's Hue routes and reads the bridge back.
+        [Fact]
+        public void HueClient_PairsWithTheBridgeAndReadsItThroughTheServiceRoutes()
+        {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ClientTests-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                var config = ClientConfig(root, "http://127.0.0.1:" + FreePort());
+                var host = InDomain<HostSide>(config, "Host");
+                var client = InDomain<ClientSide>(config, "Client");
+                host.Start("Test Blade");
+                try
+                {
+                    var bridge = client.HueBridgeBeforeAndAfterDiscover();
+
+                    Assert.Equal("none", bridge.Item1);
+                    Assert.Equal("Simulated Hue bridge: Entertainment area 1 (3)", bridge.Item2);
+                }
+                finally
+                {
+                    host.Stop();
+                }
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
         [Fact]
         public void EndpointConfig_SendsACentralTaskToTheServicesControllerAction()
         {
