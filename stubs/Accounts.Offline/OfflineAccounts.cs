@@ -326,13 +326,13 @@ namespace Accounts.Offline
 
         /// <summary>
         /// Joins the settings path (backslash or slash separated, as the callers build it) and
-        /// file name under the account's root; ".." and drive names inside it are refused. A path in
-        /// the system's temp folder is used as it is (the light pack manager writes its export
-        /// folder there this way).
+        /// file name under the account's root; ".." and drive names inside it are refused. A full path
+        /// is used as it is (the light pack manager writes its export folder under the system's
+        /// temp folder this way).
         /// </summary>
         private string Resolve(string path, string filename = null)
         {
-            if (path != null && path.StartsWith(Path.GetTempPath()))
+            if (path != null && Path.IsPathRooted(path))
                 return filename == null ? path : Path.Combine(path, filename);
             var parts = new List<string>();
             foreach (var piece in new[] { path, filename })

@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 using Accounts.Offline;
 using Common.BrisaRia.Accounts;
 using Common.BrisaRia.Updates;
@@ -107,19 +104,8 @@ namespace Program.Tests
         static void WithHubs(Action<HubsHostSide, Action, IHubProxy, IHubProxy> use)
         {
             var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "hubs-" + Guid.NewGuid().ToString("N"))).FullName;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var config = Path.Combine(root, "hubs.config");
-            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
-            doc.Root.Elements("appSettings").Remove();
-            doc.Root.AddFirst(new XElement("appSettings",
-                new XElement("add", new XAttribute("key", "uri"), new XAttribute("value", url)),
-                new XElement("add", new XAttribute("key", "signalr_route"), new XAttribute("value", "/signalr")),
-                new XElement("add", new XAttribute("key", "runtime_binary_path"), new XAttribute("value", Path.Combine(root, "Bin")))));
-            doc.Save(config);
+            var url = "http://127.0.0.1:" + ClientTests.FreePort();
+            var config = ClientTests.ClientConfig(root, url);
             // Under Mono a new domain lists the assemblies that the test assembly references and
             // that another domain has loaded, the client's WPF ones among them, and the hub search
             // of the SignalR stand-in fails on their types (HubLocator.Scan, a 500 on negotiate).

@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Xml.Linq;
 using Ixtelin.Welbevia.Common;
 using RzAPIChromaSDK;
 using Xunit;
@@ -24,9 +21,9 @@ namespace Program.Tests
 
         public ChromaStudioTests()
         {
-            var config = Config(_root, "http://127.0.0.1:" + FreePort());
-            _host = InDomain<ChromaAppsHostSide>(config, "Host");
-            _client = InDomain<ChromaAppsClientSide>(config, "Client");
+            var config = ClientTests.ClientConfig(_root, "http://127.0.0.1:" + ClientTests.FreePort());
+            _host = ClientTests.InDomain<ChromaAppsHostSide>(config, "Host");
+            _client = ClientTests.InDomain<ChromaAppsClientSide>(config, "Client");
             _host.StartWithChromaSdk(_root);
         }
 
@@ -47,42 +44,6 @@ namespace Program.Tests
             Assert.Equal("Studio Test:off global:on", _client.SetApp("studio-test.exe", false));
             // ChromaAppsToggleButton_Click: SetGlobalState.
             Assert.Equal("Studio Test:off global:off", _client.SetGlobal(false));
-        }
-
-        private static string Config(string root, string uri)
-        {
-            var config = Path.Combine(root, "chromastudio.config");
-            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
-            doc.Root.Elements("appSettings").Remove();
-            doc.Root.AddFirst(new XElement("appSettings",
-                Setting("uri", uri),
-                Setting("signalr_route", "/signalr"),
-                Setting("log_filepath", Path.Combine(root, "Log", "ui.log")),
-                Setting("runtime_binary_path", Path.Combine(root, "Bin"))));
-            doc.Save(config);
-            return config;
-        }
-
-        private static T InDomain<T>(string config, string name) where T : MarshalByRefObject
-        {
-            var domain = AppDomain.CreateDomain("ChromaStudioTests-" + name + "-" + Guid.NewGuid().ToString("N"), null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
-        }
-
-        private static XElement Setting(string key, string value)
-        {
-            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 

@@ -98,7 +98,7 @@ namespace Program.Tests
         /// This test assembly's config with the appSettings the host and the client read: the
         /// service address, the SignalR route, the UI log file and the host's runtime folder.
         /// </summary>
-        private static string ClientConfig(string root, string uri)
+        internal static string ClientConfig(string root, string uri)
         {
             var config = Path.Combine(root, "client.config");
             var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
@@ -118,19 +118,19 @@ namespace Program.Tests
         /// from every assembly loaded in its domain, and the client's (WPF) assembly cannot be
         /// loaded under Mono.
         /// </summary>
-        private static T InDomain<T>(string config, string name) where T : MarshalByRefObject
+        internal static T InDomain<T>(string config, string name) where T : MarshalByRefObject
         {
             var domain = AppDomain.CreateDomain("ClientTests-" + name + "-" + Guid.NewGuid().ToString("N"), null,
                 new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
             return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
         }
 
-        private static XElement Setting(string key, string value)
+        internal static XElement Setting(string key, string value)
         {
             return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Xml.Linq;
 using Accounts.Offline;
 using Common.BrisaRia.Accounts;
 using Common.Configurator;
@@ -134,28 +131,13 @@ namespace Program.Tests
         public static string Run(Func<DeviceControlClient, long, long, string> job)
         {
             var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "DeviceControlTests-" + Guid.NewGuid().ToString("N"))).FullName;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            string uri = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            string uri = "http://127.0.0.1:" + ClientTests.FreePort();
+            var config = ClientTests.ClientConfig(root, uri);
 
-            var config = Path.Combine(root, "client.config");
-            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
-            doc.Root.Elements("appSettings").Remove();
-            doc.Root.AddFirst(new XElement("appSettings",
-                Setting("uri", uri),
-                Setting("signalr_route", "/signalr"),
-                Setting("log_filepath", Path.Combine(root, "Log", "ui.log")),
-                Setting("runtime_binary_path", Path.Combine(root, "Bin"))));
-            doc.Save(config);
-
-            var hostDomain = NewDomain(root, config, "Host");
-            var clientDomain = NewDomain(root, config, "Client");
             try
             {
-                var host = (DeviceControlHost)hostDomain.CreateInstanceAndUnwrap(typeof(DeviceControlHost).Assembly.FullName, typeof(DeviceControlHost).FullName);
-                var client = (DeviceControlClient)clientDomain.CreateInstanceAndUnwrap(typeof(DeviceControlClient).Assembly.FullName, typeof(DeviceControlClient).FullName);
+                var host = ClientTests.InDomain<DeviceControlHost>(config, "Host");
+                var client = ClientTests.InDomain<DeviceControlClient>(config, "Client");
                 host.Start(uri);
                 try
                 {
@@ -172,12 +154,6 @@ namespace Program.Tests
                 // the test process crashed under Mono at the next test.
                 Directory.Delete(root, true);
             }
-        }
-
-        private static AppDomain NewDomain(string root, string config, string name)
-        {
-            return AppDomain.CreateDomain(Path.GetFileName(root) + "-" + name, null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
         }
 
         /// <summary>
@@ -306,11 +282,6 @@ namespace Program.Tests
         private Device Connected(long handle)
         {
             return container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == handle).Device;
-        }
-
-        private static XElement Setting(string key, string value)
-        {
-            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
         }
     }
 

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 using System.Xml.Linq;
 using Accounts.Offline;
@@ -123,7 +121,7 @@ namespace Program.Tests
         {
             using (var host = new HostDomain(NewTempDir()))
             {
-                var response = host.Probe.GetAllOverHttp(FreePort());
+                var response = host.Probe.GetAllOverHttp(ClientTests.FreePort());
 
                 Assert.StartsWith("200 [", response);
                 Assert.Contains("\"Name\":\"Test Blade\"", response);
@@ -133,15 +131,6 @@ namespace Program.Tests
         private static string NewTempDir()
         {
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "HostTests-" + Guid.NewGuid().ToString("N"))).FullName;
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 
@@ -161,8 +150,8 @@ namespace Program.Tests
             var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
             doc.Root.Elements("appSettings").Remove();
             doc.Root.AddFirst(new XElement("appSettings",
-                Setting("runtime_binary_path", Path.Combine(root, "Bin")),
-                Setting("signalr_route", "/signalr")));
+                ClientTests.Setting("runtime_binary_path", Path.Combine(root, "Bin")),
+                ClientTests.Setting("signalr_route", "/signalr")));
             doc.Save(config);
 
             var setup = new AppDomainSetup
@@ -184,11 +173,6 @@ namespace Program.Tests
         {
             if (Directory.Exists(_root))
                 Directory.Delete(_root, true);
-        }
-
-        private static XElement Setting(string key, string value)
-        {
-            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
         }
     }
 

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Xml.Linq;
 using Accounts.Offline;
 using Common.BrisaRia.Accounts;
 using Common.DeviceDetection;
@@ -116,25 +113,12 @@ namespace Program.Tests
         public static string Run(Func<MacroHost, MacroUi, string> job)
         {
             var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "MacroClientTests-" + Guid.NewGuid().ToString("N"))).FullName;
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            string uri = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            var config = Path.Combine(root, "app.config");
-            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
-            doc.Root.Elements("appSettings").Remove();
-            doc.Root.AddFirst(new XElement("appSettings",
-                Setting("uri", uri),
-                Setting("signalr_route", "/signalr"),
-                Setting("log_filepath", Path.Combine(root, "Log", "ui.log")),
-                Setting("runtime_binary_path", Path.Combine(root, "Bin"))));
-            doc.Save(config);
+            string uri = "http://127.0.0.1:" + ClientTests.FreePort();
+            var config = ClientTests.ClientConfig(root, uri);
 
             // The domains stay loaded (unloading one that served HTTP is not reliable under Mono).
-            var host = InDomain<MacroHost>("host", config);
-            var ui = InDomain<MacroUi>("ui", config);
+            var host = ClientTests.InDomain<MacroHost>(config, "host");
+            var ui = ClientTests.InDomain<MacroUi>(config, "ui");
             try
             {
                 host.Start(uri, root);
@@ -145,18 +129,6 @@ namespace Program.Tests
                 host.Stop();
                 Directory.Delete(root, true);
             }
-        }
-
-        private static T InDomain<T>(string name, string config)
-        {
-            var domain = AppDomain.CreateDomain("MacroClientTests-" + name, null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
-        }
-
-        private static XElement Setting(string key, string value)
-        {
-            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
         }
 
         public void Start(string uri, string root)

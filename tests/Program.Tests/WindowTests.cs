@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Xml.Linq;
 using Accounts.Offline;
 using Common.BrisaRia.Accounts;
 using Common.DeviceCallbacks;
@@ -48,9 +45,9 @@ namespace Program.Tests
 
         public WindowTests()
         {
-            var config = Config(_root, "http://127.0.0.1:" + FreePort());
-            _host = InDomain<WindowsHostSide>(config, "Host");
-            _client = InDomain<WindowsClientSide>(config, "Client");
+            var config = ClientTests.ClientConfig(_root, "http://127.0.0.1:" + ClientTests.FreePort());
+            _host = ClientTests.InDomain<WindowsHostSide>(config, "Host");
+            _client = ClientTests.InDomain<WindowsClientSide>(config, "Client");
             _host.Start(_root);
         }
 
@@ -91,42 +88,6 @@ namespace Program.Tests
             Assert.Equal("Racer linked: Racer", _client.AddAndLink(exe, Guid.NewGuid()));
             // Removing the tile (325 delBtn_Click) unlinks it.
             Assert.Equal("linked: ", _client.Unlink(exe));
-        }
-
-        private static string Config(string root, string uri)
-        {
-            var config = Path.Combine(root, "windows.config");
-            var own = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            var doc = File.Exists(own) ? XDocument.Load(own) : new XDocument(new XElement("configuration"));
-            doc.Root.Elements("appSettings").Remove();
-            doc.Root.AddFirst(new XElement("appSettings",
-                Setting("uri", uri),
-                Setting("signalr_route", "/signalr"),
-                Setting("log_filepath", Path.Combine(root, "Log", "ui.log")),
-                Setting("runtime_binary_path", Path.Combine(root, "Bin"))));
-            doc.Save(config);
-            return config;
-        }
-
-        private static T InDomain<T>(string config, string name) where T : MarshalByRefObject
-        {
-            var domain = AppDomain.CreateDomain("WindowTests-" + name + "-" + Guid.NewGuid().ToString("N"), null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            return (T)domain.CreateInstanceAndUnwrap(typeof(T).Assembly.FullName, typeof(T).FullName);
-        }
-
-        private static XElement Setting(string key, string value)
-        {
-            return new XElement("add", new XAttribute("key", key), new XAttribute("value", value));
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 
