@@ -11,7 +11,7 @@
 #  1. Build the native stand-in for the Windows DLLs (stubs/Win32Native) and the projects the host needs:
 #     the host project, and every project listed in Program.slnx that is a service part: folder
 #     NNN_Contract*, NNN_Common*, NNN_Controller*, NNN_Resolver*, NNN_Feature*, NNN_Hub*,
-#     NNN_Configurator*, NNN_Logger*, a root Contract.* / Common.* / Resolver.* folder, or a stubs/ project that
+#     NNN_Configurator*, NNN_Logger*, a root Contract.* / Common.* / Controller.* / Resolver.* folder, or a stubs/ project that
 #     holds an IPackage class. The UI projects (Ixtelin.*, Welbevia.Macros.*, ...) are not built.
 #     (START_SLNX=other.slnx reads the project list from another solution file.)
 #  2. Make a throwaway self-signed code-signing certificate (openssl, in a temporary folder that is
@@ -94,7 +94,7 @@ while read -r p; do
   case "$p" in
     [0-9][0-9][0-9]_Contract*|[0-9][0-9][0-9]_Common*|[0-9][0-9][0-9]_Controller*|[0-9][0-9][0-9]_Resolver*| \
     [0-9][0-9][0-9]_Feature*|[0-9][0-9][0-9]_Hub*|[0-9][0-9][0-9]_Configurator*|[0-9][0-9][0-9]_Logger*| \
-    Contract.*|Common.*|Resolver.*) projects+=("$p") ;;
+    Contract.*|Common.*|Controller.*|Resolver.*) projects+=("$p") ;;
     stubs/*) if has_package "$p"; then projects+=("$p"); fi ;;
   esac
 done < <(sed -n 's/.*<Project Path="\([^"]*\)".*/\1/p' "${START_SLNX:-Program.slnx}")

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 namespace Ixtelin.Welbevia.Common
 {
     /// <summary>
-    /// The DPI limits at the service: api/DPILimits/getbydevicehandle and putbyfeature.
+    /// The DPI limits at the service: api/DPILimits/getbydevicehandle.
     /// </summary>
     public partial class DPILimitsControllerClient
     {

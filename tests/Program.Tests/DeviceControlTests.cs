@@ -100,6 +100,37 @@ namespace Program.Tests
         {
             Assert.Equal("True True Desk active", DeviceControlHost.Run((c, keyboard, mouse) => c.SurfaceAdded(mouse)));
         }
+
+        // Sensitivity stages (138 DPIStage, 027 DPIStages): the stages with the picked one active are
+        // sent for the active profile and read back on load; the sliders take the mouse's limits.
+        [Fact]
+        public void MouseDpiStagesAreSentForTheActiveProfileAndReadBackWithTheLimits()
+        {
+            Assert.Equal("True 1 2 1600 | 100 16000 50", DeviceControlHost.Run((c, keyboard, mouse) => c.DpiStagesChange(mouse)));
+        }
+
+        // Polling rate (251): the rate the mouse reports, then the one picked in the combo.
+        [Fact]
+        public void PollingRatePickedIsSentAndReadBack()
+        {
+            Assert.Equal("1000 True 500", DeviceControlHost.Run((c, keyboard, mouse) => c.PollingRateChange(mouse)));
+        }
+
+        // Gaming mode (211): the state read on load, then "on" with Alt+Tab disabled sent for the
+        // keyboard's active profile.
+        [Fact]
+        public void GamingModeSwitchedOnIsKeptForTheActiveProfile()
+        {
+            Assert.Equal("Off True On 1 0", DeviceControlHost.Run((c, keyboard, mouse) => c.GamingModeChange(keyboard)));
+        }
+
+        // Power indicator (238): shown as the device ships it, then the mouse's indicator on and
+        // the mat's off, in the picked colour.
+        [Fact]
+        public void PowerIndicatorStatesAndColourAreSentAndReadBack()
+        {
+            Assert.Equal("1 255 | True 1 0 0,128,255", DeviceControlHost.Run((c, keyboard, mouse) => c.PowerIndicatorChange(mouse)));
+        }
     }
 
     /// <summary>
@@ -222,6 +253,13 @@ namespace Program.Tests
                 typeof(Controller.BatteryLib.BatteryControllerPackage).Assembly,
                 typeof(Resolver.Storage.SensorCalibration_ZentevikLib.SensorCalibrationResolverPackage_Zentevik).Assembly,
                 typeof(Controller.SensorCalibrationLib.SensorCalibrationControllerPackage).Assembly,
+                typeof(Resolver.Storage.DPIStagesLib.DPIStagesDataResolverPackage).Assembly,
+                typeof(Controller.DPIStagesLib.DPIStagesControllerPackage).Assembly,
+                typeof(Controller.DPILimitsLib.DPILimitsControllerPackage).Assembly,
+                typeof(Controller.PollingRateLib.PollingRateControllerPackage).Assembly,
+                typeof(Controller.GamingModeLib.GamingModeControllerPackage).Assembly,
+                typeof(Resolver.Storage.DedicatedMatPowerIndicatorLib.DedicatedMatPowerIndicatorResolverPackage).Assembly,
+                typeof(Controller.DedicatedMatPowerIndicatorLib.DedicatedMatPowerIndicatorControllerPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
             container.AddRegistration(typeof(ISystemStatus), systemEvents);
@@ -448,6 +486,76 @@ namespace Program.Tests
             var read = client.GetByDeviceHandleSync(mouse);
             var listed = read.Surfaces.Single(x => x.Id == surface.Id);
             return added + " " + taken + " " + listed.Name + " " + (read.ActiveSurfaceGuid == surface.Id ? "active" : "inactive");
+        }
+
+        /// <summary>
+        /// 138 DPIStage: two stages, the second picked, sent under the active profile; then read
+        /// as on load, with the limits MouseDPI reads: "taken active count active-x | min max step".
+        /// </summary>
+        public string DpiStagesChange(long mouse)
+        {
+            var profiles = new Ixtelin.Welbevia.Common.ProfileControllerClient();
+            var profile = profiles.GetActiveProfileByDeviceHandle(mouse) ?? profiles.Add(Device(mouse));
+            var client = new Ixtelin.Welbevia.Common.DPIStagesControllerClient();
+            var stages = new Contract.DPIStagesLib.DPIStages { Device = Device(mouse), Profile = profile, Active = 1 };
+            stages.Stages.Add(new Contract.DPIStagesLib.DPIStage { X = 800, Y = 800, Active = true });
+            stages.Stages.Add(new Contract.DPIStagesLib.DPIStage { X = 1600, Y = 1600, Active = true });
+            bool taken = client.Set(stages);
+
+            var read = client.GetByDeviceHandle(mouse);
+            var limits = new Ixtelin.Welbevia.Common.DPILimitsControllerClient().GetByDeviceHandle(mouse);
+            return taken + " " + read.Active + " " + read.Stages.Count(x => x.Active) + " " + read.Stages[read.Active].X
+                + " | " + limits.Minimum + " " + limits.Maximum + " " + limits.Step;
+        }
+
+        /// <summary>251 on load, then PollingRate_SelectionChanged to 500: "before taken after".</summary>
+        public string PollingRateChange(long mouse)
+        {
+            var client = new Ixtelin.Welbevia.Common.PollingRateControllerClient();
+            var before = client.GetByDeviceHandle(mouse).Result.Value;
+            var profiles = new Ixtelin.Welbevia.Common.ProfileControllerClient();
+            var profile = profiles.GetActiveProfileByDeviceHandle(mouse) ?? profiles.Add(Device(mouse));
+            var rate = new Contract.PollingRateLib.PollingRate { Device = Device(mouse), Value = 500, Profile = profile };
+            bool taken = client.Set(rate).Result;
+            return before + " " + taken + " " + client.GetByDeviceHandle(mouse).Result.Value;
+        }
+
+        /// <summary>
+        /// 211 OnLoad, then updateBackend with "Toggle ON" and Alt+Tab checked: "state-on-load
+        /// taken state alt-tab windows-key" as read again.
+        /// </summary>
+        public string GamingModeChange(long keyboard)
+        {
+            var client = new Ixtelin.Welbevia.Common.GamingModeControllerClient();
+            var gamingMode = client.GetByDeviceHandle(keyboard);
+            var before = gamingMode.State;
+            gamingMode.DisableAltTabState = 1;
+            gamingMode.DisableWindowsKeyState = 0;
+            gamingMode.State = Contract.GamingModeLib.GamingModeState.On;
+            gamingMode.Profile = new Ixtelin.Welbevia.Common.ProfileControllerClient().GetActiveProfileByDeviceHandle(keyboard);
+            bool taken = client.Set(gamingMode).Result;
+
+            var read = client.GetByDeviceHandle(keyboard);
+            return before + " " + taken + " " + read.State + " " + read.DisableAltTabState + " " + read.DisableWindowsKeyState;
+        }
+
+        /// <summary>
+        /// 238 SetAndLoadDevice (the device's shipped setting), UpdateIndicator with the mouse's
+        /// indicator checked and the mat's not, then SetAndLoadDevice again: "mat green | taken
+        /// mouse mat r,g,b".
+        /// </summary>
+        public string PowerIndicatorChange(long mouse)
+        {
+            var client = new Ixtelin.Welbevia.Common.PowerIndicatorClient();
+            var shipped = client.GetByDeviceHandle(mouse).Result;
+            var indicator = new Contract.DedicatedMatPowerIndicatorLib.DedicatedMatPowerIndicator
+            {
+                Device = Device(mouse), Color = new RzColor { Red = 0, Green = 128, Blue = 255, Alpha = 255 }, MouseIndicatorState = 1, MatIndicatorState = 0
+            };
+            bool taken = client.Set(indicator).Result;
+
+            var read = client.GetByDeviceHandle(mouse).Result;
+            return shipped.MatIndicatorState + " " + shipped.Color.Green + " | " + taken + " " + read.MouseIndicatorState + " " + read.MatIndicatorState + " " + read.Color.Red + "," + read.Color.Green + "," + read.Color.Blue;
         }
     }
 }

@@ -425,8 +425,8 @@ namespace Program.Tests
             }
         }
 
-        // Gaming mode has no controller of its own: the keyboard's key reports it (331's callback,
-        // relayed by 004) and 334's GamingMode feature reads and writes it, per profile.
+        // The keyboard's key reports gaming mode (331's callback, relayed by 004) and 334's
+        // GamingMode feature reads and writes it, per profile.
         [Fact]
         public void GamingModeIsKeptPerProfileAndSwitchedByTheKeyboardKey()
         {

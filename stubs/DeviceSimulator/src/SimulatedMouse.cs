@@ -18,6 +18,7 @@ using Common.ZentevikSensorCalibrationDataLib;
 using Contract.AccelerationLib;
 using Contract.BatteryLib;
 using Contract.Common;
+using Contract.DedicatedMatPowerIndicatorLib;
 using Contract.DPILib;
 using Contract.DPILimitsLib;
 using Contract.DPIStagesLib;
@@ -29,6 +30,7 @@ using Contract.MacroLib;
 using Contract.MappingsLib;
 using Contract.MappingStateLib;
 using Contract.OnBoardMemLib;
+using Contract.PollingRateLib;
 using Contract.PowerManagementLib;
 using Contract.PowerSourceLib;
 using Contract.PowerSwitchLib;
@@ -53,13 +55,16 @@ namespace DeviceSimulator
         public bool IsWireless { get { return true; } }
 
         /// <summary>
-        /// The mouse is switched on with a full battery; everything else starts at the contract
-        /// defaults.
+        /// The mouse is switched on with a full battery, polling at 1000 Hz, and its sensor's DPI
+        /// range (100 to 16000 in steps of 50, separate X and Y); everything else starts at the
+        /// contract defaults.
         /// </summary>
         internal static void HoldPowerOnState(SimulatedDeviceMemory memory, Device device)
         {
             memory.Hold(device.Handle, new Battery { Device = device, BatteryPercentage = 100, BatteryState = BatteryState.NotCharging });
             memory.Hold(device.Handle, new PowerSwitch { Device = device, State = 1 });
+            memory.Hold(device.Handle, new PollingRate { Device = device, Value = 1000 });
+            memory.Hold(device.Handle, new DPILimits { Device = device, Minimum = 100, Maximum = 16000, Step = 50, Is_Y_Available = true });
             memory.Hold(device.Handle, SimulatedOnBoardMem.PowerOnState(device));
         }
     }
@@ -88,6 +93,8 @@ namespace DeviceSimulator
             Add(MappingState._id);
             Add(LedBrightnessRegion._id);
             Add(HardwareModule._id);
+            Add(PollingRate._id);
+            Add(DedicatedMatPowerIndicator._id);
 
             DeviceInstance = instance;
             Features = this;
@@ -193,7 +200,8 @@ namespace DeviceSimulator
         IFeatureResolver<SensorCalibration>, IFeatureResolver<Battery>, IFeatureResolver<PowerSource>,
         IFeatureResolver<PowerSwitch>, IFeatureResolver<PowerManagement>, IFeatureResolver<OnBoardMem>,
         IFeatureResolver<Keymappings>, IFeatureResolver<MappingState>,
-        IFeatureResolver<LedBrightnessRegion>, IFeatureResolver<HardwareModule>
+        IFeatureResolver<LedBrightnessRegion>, IFeatureResolver<HardwareModule>,
+        IFeatureResolver<PollingRate>, IFeatureResolver<DedicatedMatPowerIndicator>
     {
         private readonly SimulatedMouseFeature<DPI> _dpi;
         private readonly SimulatedMouseFeature<DPIStages> _dpiStages;
@@ -213,6 +221,8 @@ namespace DeviceSimulator
         private readonly SimulatedMouseFeature<MappingState> _mappingState;
         private readonly SimulatedMouseFeature<LedBrightnessRegion> _ledBrightnessRegion;
         private readonly SimulatedMouseFeature<HardwareModule> _hardwareModule;
+        private readonly SimulatedMouseFeature<PollingRate> _pollingRate;
+        private readonly SimulatedMouseFeature<DedicatedMatPowerIndicator> _matPowerIndicator;
         private readonly IDataProfileResolver _profileResolver;
 
         public SimulatedMouseFeatureImpl(SimulatedMouseDeviceInstance device, IEnumerable<IDataProfileResolver> profileResolvers,
@@ -222,7 +232,8 @@ namespace DeviceSimulator
             SimulatedMouseFeature<PowerSwitch> powerSwitch, SimulatedMouseFeature<PowerManagement> powerManagement,
             SimulatedMouseFeature<OnBoardMem> onBoardMem, SimulatedMouseFeature<Keymappings> keymappings,
             SimulatedMouseFeature<MappingState> mappingState, SimulatedMouseFeature<LedBrightnessRegion> ledBrightnessRegion,
-            SimulatedMouseFeature<HardwareModule> hardwareModule,
+            SimulatedMouseFeature<HardwareModule> hardwareModule, SimulatedMouseFeature<PollingRate> pollingRate,
+            SimulatedMouseFeature<DedicatedMatPowerIndicator> matPowerIndicator,
             IEnumerable<IDataSensorCalibrationResolver_Zentevik<ZentevikCalibrationData, ZentevikCalibration>> calibrationResolvers,
             SimulatedSensorCalibration surfaces, SimulatedKeymaps keymaps, SimulatedOnBoardMem onBoard, SimulatedPower power)
         {
@@ -246,6 +257,8 @@ namespace DeviceSimulator
             _mappingState = mappingState;
             _ledBrightnessRegion = ledBrightnessRegion;
             _hardwareModule = hardwareModule;
+            _pollingRate = pollingRate;
+            _matPowerIndicator = matPowerIndicator;
             _profileResolver = profileResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID) ??
                 profileResolvers.FirstOrDefault(resolver => resolver.Id == 0);
         }
@@ -364,6 +377,16 @@ namespace DeviceSimulator
         public bool Delete(HardwareModule item) => _hardwareModule.Delete(item);
         public bool Get(ref HardwareModule item) => _hardwareModule.Get(ref item);
         public bool Set(HardwareModule item) => _hardwareModule.Set(item);
+
+        public bool Add(ref PollingRate item) => _pollingRate.Add(ref item);
+        public bool Delete(PollingRate item) => _pollingRate.Delete(item);
+        public bool Get(ref PollingRate item) => _pollingRate.Get(ref item);
+        public bool Set(PollingRate item) => _pollingRate.Set(item);
+
+        public bool Add(ref DedicatedMatPowerIndicator item) => _matPowerIndicator.Add(ref item);
+        public bool Delete(DedicatedMatPowerIndicator item) => _matPowerIndicator.Delete(item);
+        public bool Get(ref DedicatedMatPowerIndicator item) => _matPowerIndicator.Get(ref item);
+        public bool Set(DedicatedMatPowerIndicator item) => _matPowerIndicator.Set(item);
     }
 
     /// <summary>
