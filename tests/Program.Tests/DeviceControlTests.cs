@@ -131,6 +131,22 @@ namespace Program.Tests
         {
             Assert.Equal("1 255 | True 1 0 0,128,255", DeviceControlHost.Run((c, keyboard, mouse) => c.PowerIndicatorChange(mouse)));
         }
+
+        // Audio enhancement (268, 370): Dolby switched on and the movie preset picked are sent for
+        // the headset and read back as the page reads them on load.
+        [Fact]
+        public void DolbyAndEqualizerPresetAreSentAndReadBack()
+        {
+            Assert.Equal("0 default | True True 1 movie", DeviceControlHost.Run((c, keyboard, mouse) => c.AudioEnhancementChange(SimulatedDevice.Headset.Handle)));
+        }
+
+        // Idle lighting (185 SystemLightingControl): the display-off and idle settings are sent for
+        // the keyboard's active profile and read back.
+        [Fact]
+        public void IdleLightingSettingsAreSentForTheActiveProfileAndReadBack()
+        {
+            Assert.Equal("True 1 1 300", DeviceControlHost.Run((c, keyboard, mouse) => c.IdleLightingChange(keyboard)));
+        }
     }
 
     /// <summary>
@@ -189,7 +205,8 @@ namespace Program.Tests
 
         /// <summary>
         /// The host's container with the parts of these jobs, signed in, the keyboard with its
-        /// default profile and the mouse with no power settings stored, serving at uri.
+        /// default profile, the mouse with no power settings stored and the headset with none
+        /// kept, serving at uri.
         /// </summary>
         public void Start(string uri)
         {
@@ -260,6 +277,8 @@ namespace Program.Tests
                 typeof(Controller.GamingModeLib.GamingModeControllerPackage).Assembly,
                 typeof(Resolver.Storage.DedicatedMatPowerIndicatorLib.DedicatedMatPowerIndicatorResolverPackage).Assembly,
                 typeof(Controller.DedicatedMatPowerIndicatorLib.DedicatedMatPowerIndicatorControllerPackage).Assembly,
+                typeof(Controller.AudioLib.AudioControllerPackage).Assembly,
+                typeof(Controller.LedPowerSettingsLib.LedPowerSettingsControllerPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
             container.AddRegistration(typeof(ISystemStatus), systemEvents);
@@ -294,6 +313,7 @@ namespace Program.Tests
             written.Add(Path.Combine(root, utility.GetPowerManagementFilePath(mouse)));
             written.Add(Path.Combine(root, utility.GetDeviceStoragePath(mouse)));
             written.Add(Path.Combine(root, utility.GetCalibrationsFilePath(mouse)));
+            written.Add(SimulatedDeviceFlash.Folder(Connected(SimulatedDevice.Headset.Handle)));
             Clean();
             // After the sign-in the service refreshes the keyboard's settings, which gives it its
             // default profile.
@@ -556,6 +576,41 @@ namespace Program.Tests
 
             var read = client.GetByDeviceHandle(mouse).Result;
             return shipped.MatIndicatorState + " " + shipped.Color.Green + " | " + taken + " " + read.MouseIndicatorState + " " + read.MatIndicatorState + " " + read.Color.Red + "," + read.Color.Green + "," + read.Color.Blue;
+        }
+
+        /// <summary>
+        /// 268 on load (Dolby state, equalizer preset), then the write with Dolby on and the movie
+        /// preset: "dolby preset | dolby-taken preset-taken dolby preset" as read again.
+        /// </summary>
+        public string AudioEnhancementChange(long headset)
+        {
+            var dolbyClient = new Ixtelin.Welbevia.Common.AudioDolbySpeakerClient();
+            var equalizerClient = new Ixtelin.Welbevia.Common.EqualizerClient();
+            var before = dolbyClient.GetByDeviceHandle(headset).Result.State + " " + equalizerClient.GetByDeviceHandle(headset).Result.Mode;
+
+            var equalizer = equalizerClient.GetByDeviceHandle(headset).Result;
+            equalizer.Mode = "movie";
+            equalizer.Device = Device(headset);
+            bool dolbyTaken = dolbyClient.Set(new Contract.Audio.DolbySpeakerLib.DolbySpeaker { Device = Device(headset), State = 1 }).Result;
+            bool equalizerTaken = equalizerClient.Set(equalizer).Result;
+
+            return before + " | " + dolbyTaken + " " + equalizerTaken + " " + dolbyClient.GetByDeviceHandle(headset).Result.State
+                + " " + equalizerClient.GetByDeviceHandle(headset).Result.Mode;
+        }
+
+        /// <summary>
+        /// 185 DisplayCheckBox_Click (checked) with idle on at 300 s, under the keyboard's active
+        /// profile: "taken display idle idle-value" as read again.
+        /// </summary>
+        public string IdleLightingChange(long keyboard)
+        {
+            var client = new Ixtelin.Welbevia.Common.LedPowerSettingsClient();
+            var settings = new Contract.LedPowerSettingsLib.LedPowerSettings { Device = Device(keyboard), IdleState = 1, IdleStateValue = 300, DisplayState = 1 };
+            settings.Profile = new Ixtelin.Welbevia.Common.ProfileControllerClient().GetActiveProfileByDeviceHandle(keyboard);
+            bool taken = client.Set(settings).Result;
+
+            var read = client.GetByDeviceHandle(keyboard).Result;
+            return taken + " " + read.DisplayState + " " + read.IdleState + " " + read.IdleStateValue;
         }
     }
 }

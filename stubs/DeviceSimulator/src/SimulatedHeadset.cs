@@ -1,8 +1,9 @@
 // Stand-in for a device configurator plug-in (one per product, like 334 Configurator.Charlotte)
 // for the simulated headset, with the headset's device-side audio modules (native firmware
 // features, not in the repo). It gives the audio controllers (speaker channels 046, sound
-// normalization 357, input source 310, calibration 362), the equalizer and the older Feature.Basic
-// speaker volume (271) and microphone boost (264) a device that keeps what it is given.
+// normalization 357, input source 310, calibration 362), the equalizer and Dolby speaker
+// (Controller.AudioLib) and the older Feature.Basic speaker volume (271) and microphone boost (264)
+// a device that keeps what it is given.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +11,7 @@ using Common.Configurator;
 using Common.DeviceDetection;
 using Common.Internal;
 using Contract.Audio.CalibrationLib;
+using Contract.Audio.DolbySpeakerLib;
 using Contract.Audio.EqualizerLib;
 using Contract.Audio.InputSourceLib;
 using Contract.Audio.SpeakerChannelsLib;
@@ -50,6 +52,7 @@ namespace DeviceSimulator
             Add(InputSource._id);
             Add(Calibration._id);
             Add(Equalizer._id);
+            Add(DolbySpeaker._id);
             Add(new BasicSpeakerVolume().Id);
             Add(new BasicMicrophoneBoost().Id);
 
@@ -81,24 +84,27 @@ namespace DeviceSimulator
     /// </summary>
     public class SimulatedHeadsetFeatureImpl : IConfiguratorImpl,
         IFeatureResolver<SpeakerChannels>, IFeatureResolver<SpeakerSoundNormalization>,
-        IFeatureResolver<InputSource>, IFeatureResolver<Calibration>, IFeatureResolver<Equalizer>
+        IFeatureResolver<InputSource>, IFeatureResolver<Calibration>, IFeatureResolver<Equalizer>,
+        IFeatureResolver<DolbySpeaker>
     {
         private readonly SimulatedHeadsetFeature<SpeakerChannels> _speakerChannels;
         private readonly SimulatedHeadsetFeature<SpeakerSoundNormalization> _speakerSoundNormalization;
         private readonly SimulatedHeadsetFeature<InputSource> _inputSource;
         private readonly SimulatedHeadsetFeature<Calibration> _calibration;
         private readonly SimulatedHeadsetFeature<Equalizer> _equalizer;
+        private readonly SimulatedHeadsetFeature<DolbySpeaker> _dolbySpeaker;
 
         public SimulatedHeadsetFeatureImpl(SimulatedHeadsetFeature<SpeakerChannels> speakerChannels,
             SimulatedHeadsetFeature<SpeakerSoundNormalization> speakerSoundNormalization,
             SimulatedHeadsetFeature<InputSource> inputSource, SimulatedHeadsetFeature<Calibration> calibration,
-            SimulatedHeadsetFeature<Equalizer> equalizer)
+            SimulatedHeadsetFeature<Equalizer> equalizer, SimulatedHeadsetFeature<DolbySpeaker> dolbySpeaker)
         {
             _speakerChannels = speakerChannels;
             _speakerSoundNormalization = speakerSoundNormalization;
             _inputSource = inputSource;
             _calibration = calibration;
             _equalizer = equalizer;
+            _dolbySpeaker = dolbySpeaker;
         }
 
         public BaseConfigurator Configurator { get; set; }
@@ -127,6 +133,11 @@ namespace DeviceSimulator
         public bool Delete(Equalizer item) => _equalizer.Delete(item);
         public bool Get(ref Equalizer item) => _equalizer.Get(ref item);
         public bool Set(Equalizer item) => _equalizer.Set(item);
+
+        public bool Add(ref DolbySpeaker item) => _dolbySpeaker.Add(ref item);
+        public bool Delete(DolbySpeaker item) => _dolbySpeaker.Delete(item);
+        public bool Get(ref DolbySpeaker item) => _dolbySpeaker.Get(ref item);
+        public bool Set(DolbySpeaker item) => _dolbySpeaker.Set(item);
     }
 
     /// <summary>
