@@ -141,35 +141,14 @@ namespace DeviceSimulator
     }
 
     /// <summary>
-    /// The configurator of the simulated headset, joined into ConfiguratorManager through the
-    /// BaseConfigurator collection.
+    /// The configurator of the simulated headset.
     /// </summary>
-    public class SimulatedHeadset : BaseConfigurator
+    public class SimulatedHeadset : SimulatedConfigurator<SimulatedHeadsetFeatureImpl>
     {
-        private readonly SimulatedHeadsetFeatureImpl _implementation;
-
         public SimulatedHeadset(ITextLogger logger, IThreadSafeList<ConnectedDevice> connectedDevices, SimulatedHeadsetDeviceInstance instance,
             SimulatedHeadsetFeatureList features, SimulatedHeadsetFeatureImpl implementation)
-            : base(logger, connectedDevices)
+            : base(logger, connectedDevices, instance, features, implementation)
         {
-            Features.AddRange(features);
-            DeviceInstance = instance;
-            _implementation = implementation;
-            _implementation.Configurator = this;
-        }
-
-        /// <summary>
-        /// As Charlotte: the command runs on the implementation cast to the feature's resolver when
-        /// it accepts this configurator (feature listed, device connected here).
-        /// </summary>
-        public override bool DoCommand<TFeature, TResult>(IConfiguratorCommand<TFeature, TResult> command)
-        {
-            if (command.CanExecute(this))
-            {
-                command.Execute(_implementation as IFeatureResolver<TFeature>);
-            }
-
-            return string.IsNullOrEmpty(command.Error);
         }
     }
 

@@ -390,15 +390,15 @@ namespace DeviceSimulator
     }
 
     /// <summary>
-    /// The configurator of the simulated mouse, joined into ConfiguratorManager through the
+    /// The configurator of a simulated device, joined into ConfiguratorManager through the
     /// BaseConfigurator collection.
     /// </summary>
-    public class SimulatedMouse : BaseConfigurator
+    public abstract class SimulatedConfigurator<TImplementation> : BaseConfigurator where TImplementation : class, IConfiguratorImpl
     {
-        private readonly SimulatedMouseFeatureImpl _implementation;
+        private readonly TImplementation _implementation;
 
-        public SimulatedMouse(ITextLogger logger, IThreadSafeList<ConnectedDevice> connectedDevices, SimulatedMouseDeviceInstance instance,
-            SimulatedMouseFeatureList features, SimulatedMouseFeatureImpl implementation)
+        protected SimulatedConfigurator(ITextLogger logger, IThreadSafeList<ConnectedDevice> connectedDevices, IDeviceInstance instance,
+            IEnumerable<Guid> features, TImplementation implementation)
             : base(logger, connectedDevices)
         {
             Features.AddRange(features);
@@ -419,6 +419,18 @@ namespace DeviceSimulator
             }
 
             return string.IsNullOrEmpty(command.Error);
+        }
+    }
+
+    /// <summary>
+    /// The configurator of the simulated mouse.
+    /// </summary>
+    public class SimulatedMouse : SimulatedConfigurator<SimulatedMouseFeatureImpl>
+    {
+        public SimulatedMouse(ITextLogger logger, IThreadSafeList<ConnectedDevice> connectedDevices, SimulatedMouseDeviceInstance instance,
+            SimulatedMouseFeatureList features, SimulatedMouseFeatureImpl implementation)
+            : base(logger, connectedDevices, instance, features, implementation)
+        {
         }
     }
 }
