@@ -14,7 +14,7 @@ namespace Contract.LedBrightnessLib
     /// </summary>
     [Serializable]
     [DataContract]
-    public class LedBrightness : IFeature, IEquatable<LedBrightness>
+    public class LedBrightness : IFeature, IEquatable<LedBrightness>, ICloneable
     {
         public static readonly string _name = "LedBrightness";
         public static readonly Guid _id = Guid.Parse("833DE42C-A1D2-4ADC-9F37-5419E957CD34");
@@ -41,6 +41,16 @@ namespace Contract.LedBrightnessLib
             Profile = new Profile();
             State = 0;
             Brightness = 0;
+        }
+
+        object ICloneable.Clone()
+        {
+            return Clone();
+        }
+
+        public LedBrightness Clone()
+        {
+            return this.Copy();
         }
 
         /// <summary>

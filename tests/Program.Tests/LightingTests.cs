@@ -17,6 +17,7 @@ using Common.Host;
 using Common.Internal;
 using Common.LightingLib;
 using Common.MappingsLib;
+using Common.ProfileLib;
 using Common.Storage;
 using Contract.BasicLightingEffectsLib;
 using Contract.Central;
@@ -93,6 +94,7 @@ namespace Program.Tests
                 typeof(Resolver.Storage.Lighting.LightingDataResolverPackage).Assembly,
                 typeof(Resolver.Storage.BasicLighting.BasicLightingDataResolverPackage).Assembly,
                 typeof(Resolver.Storage.LogoLighting.LogoLightingDataResolverPackage).Assembly,
+                typeof(Resolver.Storage.LedBrightnessLib.LedBrightnessDataResolverPackage).Assembly,
                 typeof(LightingEffectsControllerPackage).Assembly,
                 typeof(BasicLightingEffectsControllerPackage).Assembly,
                 typeof(LogoLightingEffectControllerPackage).Assembly,
@@ -373,29 +375,26 @@ namespace Program.Tests
             }
         }
 
-        class SavedBrightness : IDataFeatureResolver<LedBrightness>
-        {
-            public int Id { get; set; }
-            public uint State = (uint)LedBrightness.BrightnessState.On;
-            public bool Add(ref LedBrightness item) => false;
-            public bool Delete(LedBrightness item) => false;
-            public bool Get(ref LedBrightness item) { item.State = State; item.Brightness = 40; return true; }
-            public bool Set(LedBrightness item) => false;
-        }
-
         [Fact]
         public void LedPowerOffDarkensTheDeviceAndOnRestoresItsSavedBrightness()
         {
+            SignIn();
             var mouse = Mouse;
-            var saved = new SavedBrightness();
-            var state = new LightingStateResolver(null, _container.GetInstance<IThreadSafeList<ConnectedDevice>>(), _container.GetInstance<Common.Configurator.IFeatureManager>(),
-                _container.GetInstance<IChromaLightingState>(), new[] { saved }, new ISystemLightingIdleState[0]);
+            // The brightness is kept per profile: the client adds the device's first profile
+            // (api/Profile/addbydevice), which becomes its active one; its folder goes at the end.
+            var profile = new Profile { Device = mouse };
+            Assert.True(_container.GetAllInstances<IDataProfileResolver>().Single(x => x.Id == 0).Add(ref profile));
+            _folders.Add(Path.Combine(((OfflineAccounts)_container.GetInstance<IAccounts>()).SettingsRoot, _container.GetInstance<Utility>().GetDeviceStoragePath(mouse)));
+            var saved = _container.GetAllInstances<IDataFeatureResolver<LedBrightness>>().Single(x => x.Id == 0);
+            var state = _container.GetAllInstances<IDeviceFeatureResolver<LedPowerState>>().OfType<LightingStateResolver>().Single();
             var brightness = new LightingResolver();
             Func<uint> read = () => { var b = new LedBrightness { Device = mouse }; Assert.True(brightness.Get(ref b)); return b.Brightness; };
             var power = new LedPowerState { GenericFeature = { Device = mouse } };
+            var stored = new LedBrightness { Device = mouse, State = (uint)LedBrightness.BrightnessState.On, Brightness = 40 };
 
             try
             {
+                Assert.True(saved.Set(stored));
                 power.State = (uint)LedPowerState.PowerState.Off;
                 Assert.True(state.Set(power));
                 Assert.Equal(0u, read());
@@ -404,7 +403,8 @@ namespace Program.Tests
                 Assert.True(state.Set(power));
                 Assert.Equal(40u, read());
 
-                saved.State = (uint)LedBrightness.BrightnessState.Off;
+                stored.State = (uint)LedBrightness.BrightnessState.Off;
+                Assert.True(saved.Set(stored));
                 Assert.True(state.Set(power));
                 Assert.Equal(0u, read());
             }
