@@ -11,7 +11,7 @@
 #  1. Build the native stand-in for the Windows DLLs (stubs/Win32Native) and the projects the host needs:
 #     the host project, and every project listed in Program.slnx that is a service part: folder
 #     NNN_Contract*, NNN_Common*, NNN_Controller*, NNN_Resolver*, NNN_Feature*, NNN_Hub*,
-#     NNN_Configurator*, NNN_Logger*, a root Contract.* / Common.* / Controller.* / Resolver.* folder, or a stubs/ project that
+#     NNN_Configurator*, NNN_Logger*, a root Contract.* / Common.* / Controller.* / Resolver.* / Hub.* folder, or a stubs/ project that
 #     holds an IPackage class. The UI projects (Ixtelin.*, Welbevia.Macros.*, ...) are not built.
 #     (START_SLNX=other.slnx reads the project list from another solution file.)
 #  2. Make a throwaway self-signed code-signing certificate (openssl, in a temporary folder that is
@@ -23,6 +23,7 @@
 #     registry packages among them (NLog, protobuf-net, ...) are copied unsigned. Also
 #     326_WelbeviaHost/DummyDevices.xml when it exists. At start the host replaces its runtime Bin
 #     folder with the staging folder and loads from there the signed DLLs that hold an IPackage.
+#     Make the game scan's folder (App.config GameScannerFolder).
 # Run: Mono's Environment.UserInteractive is always false, so the host's Main takes the service branch
 # (ServiceBase.Run), which under Mono needs mono-service; it runs under Xvfb with MONO_IOMAP=all (the
 # code builds paths with backslashes).
@@ -94,7 +95,7 @@ while read -r p; do
   case "$p" in
     [0-9][0-9][0-9]_Contract*|[0-9][0-9][0-9]_Common*|[0-9][0-9][0-9]_Controller*|[0-9][0-9][0-9]_Resolver*| \
     [0-9][0-9][0-9]_Feature*|[0-9][0-9][0-9]_Hub*|[0-9][0-9][0-9]_Configurator*|[0-9][0-9][0-9]_Logger*| \
-    Contract.*|Common.*|Controller.*|Resolver.*) projects+=("$p") ;;
+    Contract.*|Common.*|Controller.*|Resolver.*|Hub.*) projects+=("$p") ;;
     stubs/*) if has_package "$p"; then projects+=("$p"); fi ;;
   esac
 done < <(sed -n 's/.*<Project Path="\([^"]*\)".*/\1/p' "${START_SLNX:-Program.slnx}")
@@ -170,6 +171,13 @@ if [ -f 326_WelbeviaHost/DummyDevices.xml ]; then
   cp 326_WelbeviaHost/DummyDevices.xml "$staging/"
 fi
 echo "start.sh: $signed signed DLLs and $copied registry DLLs in $staging"
+# The folder the game scan looks through (GameScannerFolder: under CommonApplicationData unless absolute).
+games=$(setting GameScannerFolder)
+if [ -n "$games" ]; then
+  case "$games" in /*) ;; *) games=$progdata/$games ;; esac
+  mkdir -p "$games"
+  echo "start.sh: games for the game scan (*.exe): $games"
+fi
 rm -rf "$work/signing.key"
 
 if [ "$mode" = install ]; then exit 0; fi

@@ -23,11 +23,6 @@ namespace AForge.Video.DirectShow
             }
         }
 
-        public FilterInfo this[int index]
-        {
-            get { return (FilterInfo)InnerList[index]; }
-        }
-
         /// <summary>
         /// Every videoN node under the class folder, named by its "name" file (or the node name);
         /// the moniker is the device file.

@@ -6,9 +6,6 @@ namespace Gma.System.MouseKeyHook
 {
     public interface IKeyboardEvents
     {
-        event KeyEventHandler KeyDown;
-        event KeyPressEventHandler KeyPress;
-        event KeyEventHandler KeyUp;
         event EventHandler<KeyEventArgsExt> KeyDownExt;
         event EventHandler<KeyEventArgsExt> KeyUpExt;
     }
@@ -19,11 +16,7 @@ namespace Gma.System.MouseKeyHook
         event MouseEventHandler MouseClick;
         event MouseEventHandler MouseDown;
         event MouseEventHandler MouseUp;
-        event MouseEventHandler MouseWheel;
-        event MouseEventHandler MouseDoubleClick;
         event EventHandler<MouseEventExtArgs> MouseDownExt;
-        event EventHandler<MouseEventExtArgs> MouseUpExt;
-        event EventHandler<MouseEventExtArgs> MouseMoveExt;
     }
 
     public interface IKeyboardMouseEvents : IKeyboardEvents, IMouseEvents, IDisposable

@@ -2,7 +2,8 @@
 // product not in the repo). Rather than asking the scanner service, it does the scanner's work in
 // process:
 // - a scan walks the folder the settings name (appSettings "GameScannerFolder", else the
-//   environment variable GAMESCANNER_FOLDER) for *.exe files and keeps them as the local game list;
+//   environment variable GAMESCANNER_FOLDER; a relative path is under CommonApplicationData) for
+//   *.exe files and keeps them as the local game list;
 // - the user game list holds what the user added (an executable or a Steam .url shortcut);
 // - both lists and the per-game settings (colour, play time) are XML files under the data folder
 //   (appSettings "GameScannerDataFolder", else GAMESCANNER_DATA, else
@@ -60,7 +61,8 @@ namespace Ixtelin.GameManagerClientLib
         }
 
         /// <summary>
-        /// The folder a scan walks; null when the settings name none.
+        /// The folder a scan walks (a relative one under CommonApplicationData); null when the
+        /// settings name none.
         /// </summary>
         public static string ScanFolder
         {
@@ -71,7 +73,7 @@ namespace Ixtelin.GameManagerClientLib
                 {
                     folder = Environment.GetEnvironmentVariable("GAMESCANNER_FOLDER");
                 }
-                return string.IsNullOrEmpty(folder) ? null : folder;
+                return string.IsNullOrEmpty(folder) ? null : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), folder);
             }
         }
 

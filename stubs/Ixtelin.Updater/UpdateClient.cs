@@ -1,8 +1,9 @@
 // Stand-in for Ixtelin.Updater.UpdateClient (the vendor update client; its update server is not
 // rebuilt here): the product and devices registered with it are kept for the client's lifetime,
 // and it answers from the local folder read by ManifestFolder (BrisaRiaProperties.UpdatePath).
-// There is no updater UI and nothing is downloaded or installed, so ShowUpdates shows nothing and
-// PrepareForUpdate and ModuleUninstallComplete are never raised.
+// There is no updater UI and the product's own updates are not installed, so ShowUpdates shows
+// nothing and PrepareForUpdate is never raised; the optional modules are downloaded, installed and
+// uninstalled from that folder (UpdateClient.Modules.cs).
 using System;
 using System.Collections.Generic;
 using System.Linq;

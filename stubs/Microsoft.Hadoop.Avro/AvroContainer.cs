@@ -79,11 +79,6 @@ namespace Microsoft.Hadoop.Avro.Container
             }
         }
 
-        public void Flush()
-        {
-            _writer.Flush();
-        }
-
         public void Dispose()
         {
             _writer.Flush();

@@ -22,8 +22,6 @@ namespace WebApiContrib.Formatting
             SupportedMediaTypes.Add(_mediaType);
         }
 
-        public static MediaTypeHeaderValue DefaultMediaType => _mediaType;
-
         /// <summary>
         /// One model for every formatter, so a type's layout is worked out once. Zero values are
         /// written like any other, so a reader sees them even where the type's default differs.

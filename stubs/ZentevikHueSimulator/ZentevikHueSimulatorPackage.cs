@@ -1,7 +1,6 @@
-// Part of the stand-in for the Zentevik Hue service (not in the repo): registers the simulated
-// bridge, its controller and the relay of its statuses to the ZentevikHueHub.
+// Part of the stand-in for the Zentevik Hue bridge (not in the repo): registers the simulated
+// bridge that the Hue controller (Controller.ZentevikHueLib) and hub (Hub.ZentevikHue) drive.
 using SimpleInjector;
-using SimpleInjector.Diagnostics;
 using SimpleInjector.Packaging;
 
 namespace ZentevikHueSimulator
@@ -10,13 +9,7 @@ namespace ZentevikHueSimulator
     {
         public void RegisterServices(Container container)
         {
-            var bridge = new SimulatedHueBridge();
-            container.RegisterSingleton(bridge);
-            container.RegisterSingleton(new ZentevikHueHubRelay(bridge));
-
-            var registration = Lifestyle.Transient.CreateRegistration<ZentevikHueController>(container);
-            registration.SuppressDiagnosticWarning(DiagnosticType.DisposableTransientComponent, "done by web api");
-            container.AddRegistration(typeof(ZentevikHueController), registration);
+            container.RegisterSingleton(new SimulatedHueBridge());
         }
     }
 }

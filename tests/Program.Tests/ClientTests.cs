@@ -153,7 +153,9 @@ namespace Program.Tests
                 typeof(DeviceDetectionPackage).Assembly,
                 typeof(DeviceControllerPackage).Assembly,
                 typeof(OfflineAccountsPackage).Assembly,
-                typeof(ZentevikHueSimulator.ZentevikHueSimulatorPackage).Assembly
+                typeof(ZentevikHueSimulator.ZentevikHueSimulatorPackage).Assembly,
+                typeof(Controller.ZentevikHueLib.ZentevikHueControllerPackage).Assembly,
+                typeof(Hub.ZentevikHue.ZentevikHueHubPackage).Assembly
             });
             container.RegisterSingleton<ITextLogger>(new ListLogger());
             container.RegisterSingleton<System.Web.Http.Dispatcher.IHttpControllerTypeResolver>(new WindowsHostSide.LoadableControllerTypes());

@@ -1,8 +1,9 @@
-// Part of the stand-in for the Zentevik Hue service (not in the repo): the routes of the client's
-// Hue model (072 EndpointHelper), api/ZentevikHue/{action}, over the simulated bridge.
+// The service's Hue routes that the client's Hue model calls (072 EndpointHelper),
+// api/ZentevikHue/{action}, over the Hue bridge (here the simulated one, stubs/ZentevikHueSimulator).
 using System.Web.Http;
+using ZentevikHueSimulator;
 
-namespace ZentevikHueSimulator
+namespace Controller.ZentevikHueLib
 {
     public class ZentevikHueController : ApiController
     {

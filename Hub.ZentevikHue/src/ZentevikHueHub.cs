@@ -1,11 +1,12 @@
-// Part of the stand-in for the Zentevik Hue service (not in the repo): the hub the client's
-// ZentevikHueClient listens on; every status of the simulated bridge is sent to all its clients as
+// The hub the client's ZentevikHueClient (072) listens on; every status of the Hue bridge (here
+// the simulated one, stubs/ZentevikHueSimulator) is sent to all its clients as
 // OnZentevikHueStatusChanged(status).
 using Contract.ZentevikHue;
 using Microsoft.AspNet.SignalR;
 using Microsoft.AspNet.SignalR.Hubs;
+using ZentevikHueSimulator;
 
-namespace ZentevikHueSimulator
+namespace Hub.ZentevikHue
 {
     [HubName("ZentevikHueHub")]
     public class ZentevikHueHub : Microsoft.AspNet.SignalR.Hub
