@@ -24,6 +24,9 @@
 #     326_WelbeviaHost/DummyDevices.xml when it exists. At start the host replaces its runtime Bin
 #     folder with the staging folder and loads from there the signed DLLs that hold an IPackage.
 #     Make the game scan's folder (App.config GameScannerFolder).
+#     The device defaults files those projects ship beside their DLLs (Defaults/<product id>/*.xml)
+#     go to the staging device folder (staging_device_path), which the host then copies into
+#     Bin/Devices, where the resolvers read Devices/Defaults.
 # Run: Mono's Environment.UserInteractive is always false, so the host's Main takes the service branch
 # (ServiceBase.Run), which under Mono needs mono-service; it runs under Xvfb with MONO_IOMAP=all (the
 # code builds paths with backslashes).
@@ -170,6 +173,12 @@ if [ -f 326_WelbeviaHost/DummyDevices.xml ]; then
   # DummyDeviceManager reads it from the runtime Bin folder, which the host refills from staging.
   cp 326_WelbeviaHost/DummyDevices.xml "$staging/"
 fi
+stagingdev=$progdata/$(setting staging_device_path)
+rm -rf "$stagingdev"
+for p in "${projects[@]}"; do
+  defaults=$repo/$(dirname "$p")/bin/Debug/net48/Defaults
+  if [ -d "$defaults" ]; then mkdir -p "$stagingdev/Defaults" && cp -r "$defaults/." "$stagingdev/Defaults/"; fi
+done
 echo "start.sh: $signed signed DLLs and $copied registry DLLs in $staging"
 # The folder the game scan looks through (GameScannerFolder: under CommonApplicationData unless absolute).
 games=$(setting GameScannerFolder)

@@ -293,8 +293,8 @@ namespace Program.Tests
             Assert.True(Ok<bool>(_container.GetInstance<MappingsController>().Put(put)));
 
             var controller = Host().GetInstance<MappingsController>();
-            Assert.Equal("gg", Ok<Mappings>(controller.Get(keyboard.Handle)).MappingList.Single().TextBlockGroup.Text);
-            Assert.Equal("gg", Ok<Mappings>(controller.PostGetMappings(new Mappings { Device = keyboard })).MappingList.Single().TextBlockGroup.Text);
+            Assert.Equal("gg", Ok<Mappings>(controller.Get(keyboard.Handle)).MappingList.Single(x => x.MappingGroup == MappingGroup.TextBlock).TextBlockGroup.Text);
+            Assert.Equal("gg", Ok<Mappings>(controller.PostGetMappings(new Mappings { Device = keyboard })).MappingList.Single(x => x.MappingGroup == MappingGroup.TextBlock).TextBlockGroup.Text);
             Assert.Contains(Ok<List<Mappings>>(controller.GetAll()), m => m.MappingList.Any(x => x.TextBlockGroup?.Text == "gg"));
             Assert.Equal("MappingsController: Device instance is null.", Error(controller.Get(Unknown)));
         }
@@ -310,6 +310,30 @@ namespace Program.Tests
             Assert.Equal((ushort)0x29, read.MappingList.Single().KeyInput.HID_Id);
             Assert.Contains(Ok<List<DefaultMappings>>(controller.GetAll()), d => d.MappingList.Count == 1);
             Assert.Equal("DefaultMappingsController: Device instance is null.", Error(controller.Get(Unknown)));
+        }
+
+        // 334/229/062: the laptop's defaults files ship beside its configurator and the install step
+        // puts them into Devices/Defaults: its default mappings read back, and a new profile starts
+        // with the same keys, each sending itself (Esc sends make code 1).
+        [Fact]
+        public void TheLaptopsShippedDefaultsGiveItsDefaultMappingsAndANewProfilesMappings()
+        {
+            var shipped = Path.Combine(Path.GetDirectoryName(new Uri(typeof(Configurator.Charlotte.CharlottePackage).Assembly.CodeBase).LocalPath), "Defaults");
+            foreach (var file in Directory.GetFiles(shipped, "*.xml", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(Utility._DEFAULTS, file.Substring(shipped.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+                _cleanup.Add(target);
+            }
+            var keyboard = Keyboard;
+            var profile = Ok<Profile>(_container.GetInstance<Controller.ProfileLib.ProfileController>().Post(keyboard));
+
+            var defaults = Ok<DefaultMappings>(_container.GetInstance<DefaultMappingsController>().Get(keyboard.Handle)).MappingList;
+            var mappings = Ok<Mappings>(_container.GetInstance<MappingsController>().PostGetMappings(new Mappings { Profile = profile })).MappingList;
+
+            Assert.Equal(1, defaults.Single(x => x.KeyInput.HID_Id == 0x29).KeyGroup.KeyAssignment.Scancode);
+            Assert.Equal(defaults.Select(x => x.KeyInput.HID_Id), mappings.Select(x => x.KeyInput.HID_Id));
         }
 
         [Fact]
