@@ -16,25 +16,34 @@ using Common.MappingsLib;
 using Common.Storage;
 using Contract.Central;
 using Contract.Common;
+using Contract.DPILib;
+using Contract.DPIStagesLib;
 using Contract.KeymappingsLib;
 using Contract.MappingsLib;
 using Contract.OnBoardMemLib;
+using Contract.PowerManagementLib;
 using Contract.PowerSwitchLib;
 using Contract.SensorCalibrationLib;
+using Controller.DPILib;
+using Controller.DPIStagesLib;
 using Controller.KeymappingsLib;
 using Controller.OnBoardMemLib;
 using Controller.PowerManagementLib;
 using Controller.SensorCalibrationLib;
 using DeviceSimulator;
+using Hub.DeviceEvents;
+using Microsoft.AspNet.SignalR;
+using Microsoft.AspNet.SignalR.Infrastructure;
 using SimpleInjector;
 using Xunit;
 
 namespace Program.Tests
 {
-    // The jobs whose commands cast the simulated mouse's feature implementation to a richer
-    // resolver: keymaps (293), on-board memory (061), power state (175) and, with 247's Zentevik
-    // resolver loaded as on the host, calibration surfaces (038). Storage and the account folder
-    // are process-wide, so these run in the lighting tests' collection, one after another.
+    // The simulated mouse's first start, and the jobs whose commands cast its feature
+    // implementation to a richer resolver: keymaps (293), on-board memory (061), power state (175)
+    // and, with 247's Zentevik resolver loaded as on the host, calibration surfaces (038). Storage
+    // and the account folder are process-wide, so these run in the lighting tests' collection, one
+    // after another.
     [Collection("Lighting engine")]
     public class DeviceSimulatorJobTests : IDisposable
     {
@@ -53,10 +62,11 @@ namespace Program.Tests
         }
 
         readonly Container _container;
-        readonly string _calibrations;
+        readonly string _saved;
 
         // These jobs' packages on the parts they stand on, joined as the host joins them; the
-        // mouse's saved calibration starts empty, so 247 starts it from the shipped defaults.
+        // mouse's saved settings start empty, as on a fresh start, so its profile, its calibration
+        // (247) and its power management (146) start from what the device ships.
         public DeviceSimulatorJobTests()
         {
             var container = new Container();
@@ -100,6 +110,11 @@ namespace Program.Tests
                 typeof(KeymappingsControllerPackage).Assembly,
                 typeof(OnBoardMemControllerPackage).Assembly,
                 typeof(PowerManagementControllerPackage).Assembly,
+                typeof(Resolver.Storage.PowerManagementLib.PowerManagementResolverPackage).Assembly,
+                typeof(Resolver.Storage.DPILib.DPIDataResolverPackage).Assembly,
+                typeof(DPIControllerPackage).Assembly,
+                typeof(Resolver.Storage.DPIStagesLib.DPIStagesDataResolverPackage).Assembly,
+                typeof(DPIStagesControllerPackage).Assembly,
             });
             var systemEvents = Lifestyle.Singleton.CreateRegistration<SystemEventsHandler>(container);
             container.AddRegistration(typeof(ISystemStatus), systemEvents);
@@ -115,18 +130,18 @@ namespace Program.Tests
             // and 247's resolver before the devices are detected and the user signs in.
             container.GetInstance<IConfiguratorManager>().FindDevice(SimulatedDevice.Mouse.Handle);
             container.GetInstance<IDeviceDetection>();
-            _calibrations = Path.Combine(((OfflineAccounts)container.GetInstance<IAccounts>()).SettingsRoot,
-                container.GetInstance<Utility>().GetCalibrationsFilePath(Mouse));
-            ForgetSavedCalibration();
+            _saved = Path.Combine(((OfflineAccounts)container.GetInstance<IAccounts>()).SettingsRoot,
+                container.GetInstance<Utility>().GetDeviceStoragePath(Mouse));
+            ForgetSavedSettings();
             SignIn();
         }
 
-        public void Dispose() => ForgetSavedCalibration();
+        public void Dispose() => ForgetSavedSettings();
 
-        void ForgetSavedCalibration()
+        void ForgetSavedSettings()
         {
-            if (Directory.Exists(_calibrations))
-                Directory.Delete(_calibrations, true);
+            if (Directory.Exists(_saved))
+                Directory.Delete(_saved, true);
         }
 
         // The account service signs in and then loads the user's settings; the offline stand-in
@@ -137,6 +152,9 @@ namespace Program.Tests
             accounts.TryLogin();
             var loading = accounts.GetType().GetField(nameof(IAccounts.OnPreLoadUserSettings), BindingFlags.Instance | BindingFlags.NonPublic);
             (loading.GetValue(accounts) as OnUserSettingsChangedDelegate)?.Invoke(UserSettingsChangedEnum.ACCOUNT);
+            // After the sign-in the service (347) refreshes the mouse's settings, which gives it its
+            // default profile.
+            _container.GetInstance<IConfiguratorManager>().ExecuteCommand(new RefreshSettingsCommand(_container.GetInstance<ITextLogger>(), Mouse));
         }
 
         Device Mouse => _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.Mouse.Handle).Device;
@@ -151,6 +169,34 @@ namespace Program.Tests
             var content = Assert.IsType<NegotiatedContentResult<string>>(result);
             Assert.Equal(HttpStatusCode.InternalServerError, content.StatusCode);
             return content.Content;
+        }
+
+        // At sign-in the mouse is given its default profile, as the Blade's configurator gives
+        // it, and starts from the DPI stages and power management it ships: its DPI reads, its own
+        // DPI change reaches the hub's clients and sets its active stage, and its power management
+        // reads before anything is put.
+        [Fact]
+        public void TheMouseStartsWithItsDefaultProfileDpiStagesAndPowerManagement()
+        {
+            var clients = new DeviceTests.RecordingClients();
+            var previous = GlobalHost.ConnectionManager;
+            GlobalHost.DependencyResolver.Register(typeof(IConnectionManager), () => clients);
+            try
+            {
+                Assert.Equal(1800u, Ok<DPI>(_container.GetInstance<DPIController>().Get(Mouse.Handle)).X);
+
+                _container.GetInstance<IHubManager<DeviceEventsHubManager>>().OnConnected("client-1");
+                _container.GetInstance<DeviceEventsHub>().TestDPIChangeCallback(Mouse.Handle, 3200, 3200);
+
+                Assert.Equal(Mouse, Assert.Single(clients.Calls, c => c.Key == "OnDPIChange").Value[0]);
+                var stages = Ok<DPIStages>(_container.GetInstance<DPIStagesController>().Get(Mouse.Handle));
+                Assert.Equal(new uint[] { 400, 800, 3200, 3200, 6400 }, stages.Stages.Select(x => x.X));
+                Assert.Equal(900, Ok<PowerManagement>(_container.GetInstance<PowerManagementController>().Get(Mouse.Handle)).SleepModeInSeconds);
+            }
+            finally
+            {
+                GlobalHost.DependencyResolver.Register(typeof(IConnectionManager), () => previous);
+            }
         }
 
         // An added keymap is named and becomes the active one; deleting the active keymap

@@ -31,9 +31,9 @@ namespace Program.Tests
         // callbacks, configurators, device events and the device stand-in, plus what the host
         // registers itself. DummyDevices.xml is left out, so the simulated devices are reported by
         // the enumerator at start.
-        static Container Compose()
+        internal static Container Compose(Container container = null)
         {
-            var container = new Container();
+            container = container ?? new Container();
             container.RegisterSingleton<ITextLogger>(new ListLogger());
             container.RegisterPackages(new[]
             {
@@ -92,7 +92,7 @@ namespace Program.Tests
             Assert.Single(connected.List, d => d.Device.Product_ID == second.Product_ID);
         }
 
-        class RecordingClients : DynamicObject, IHubContext, IHubConnectionContext<object>, IConnectionManager
+        internal class RecordingClients : DynamicObject, IHubContext, IHubConnectionContext<object>, IConnectionManager
         {
             public readonly List<KeyValuePair<string, object[]>> Calls = new List<KeyValuePair<string, object[]>>();
             public IHubConnectionContext<object> Clients => this;

@@ -1,10 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Threading;
 using System.Xml.Linq;
 using Accounts.Offline;
 using Common.DeviceDetection;
@@ -12,6 +12,7 @@ using Common.Host;
 using Common.Internal;
 using Contract.Common;
 using Controller.DeviceLib;
+using DeviceSimulator;
 using Microsoft.Owin.Hosting;
 using SimpleInjector;
 using SimpleInjector.Packaging;
@@ -75,15 +76,16 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void DeviceDetectionThread_DropsARemoveTheDeviceServiceAlreadyHandled()
+        public void DeviceDetectionThread_UnplugAndPlugReachTheSimulatedMouseAndTheHostHearsThem()
         {
             using (var host = new HostDomain(NewTempDir()))
             {
-                var calls = host.Probe.RunDetectionQueue();
+                var calls = host.Probe.UnplugAndPlugTheMouse();
 
-                // 0x84 was removed by the device service itself, so only the other remove and the
-                // arrival reach UpdateDevice, in queue order.
-                Assert.Equal(new[] { "0085:" + Win32PInvoke.DBT_DEVICEREMOVECOMPLETE, "0084:" + Win32PInvoke.DBT_DEVICEARRIVAL }, calls);
+                // Each notification reaches the mouse through the device service, which detection
+                // (066) follows and which tells the host it has handled the device; the host then
+                // drops the mouse's second removal, so the arrival is not held behind it.
+                Assert.Equal(new[] { "removed 0F90", "host removed 0F90", "added 0F90", "host added 0F90" }, calls);
             }
         }
 
@@ -186,20 +188,40 @@ namespace Program.Tests
             return BootStrapper.Instance.Container.GetCurrentRegistrations().Select(x => x.ServiceType.FullName).ToArray();
         }
 
-        public string[] RunDetectionQueue()
+        /// <summary>
+        /// The host's detection thread over the device side as the host joins it, fed the
+        /// mouse's removal (twice, as for its two interfaces) and then its arrival; returns what
+        /// detection (066) and the host heard.
+        /// </summary>
+        public string[] UnplugAndPlugTheMouse()
         {
-            var service = new RecordingDetectionService();
-            BootStrapper.Instance.Container.RegisterSingleton<IDeviceDetectionService>(service);
-
+            var container = DeviceTests.Compose(BootStrapper.Instance.Container);
+            var detection = container.GetInstance<IDeviceDetection>();
+            var service = container.GetInstance<IDeviceDetectionService>();
             var thread = new DeviceDetectionThread();
-            service.RaiseRemovedHost(0x84);
-            thread.Enqueue(0x1532, 0x84, Win32PInvoke.DBT_DEVICEREMOVECOMPLETE);
-            thread.Enqueue(0x1532, 0x85, Win32PInvoke.DBT_DEVICEREMOVECOMPLETE);
-            thread.Enqueue(0x1532, 0x84, Win32PInvoke.DBT_DEVICEARRIVAL);
+            var calls = new BlockingCollection<string>();
+            detection.DeviceRemoved += args => calls.Add("removed " + args.Device.Product_ID.ToString("X4"));
+            detection.DeviceAdded += args => calls.Add("added " + args.Device.Product_ID.ToString("X4"));
+            // Heard after the thread has heard them.
+            service.DeviceRemovedHost += (pid, eid, handle) => calls.Add("host removed " + pid.ToString("X4"));
+            service.DeviceAddedHost += (pid, eid, handle) => calls.Add("host added " + pid.ToString("X4"));
 
-            var calls = service.WaitFor(2);
+            var mouse = SimulatedDevice.Mouse.Product_ID;
+            var heard = new List<string>();
+            thread.Enqueue(Vendor.Ixtelin, mouse, Win32PInvoke.DBT_DEVICEREMOVECOMPLETE);
+            Take(calls, heard, 2);
+            thread.Enqueue(Vendor.Ixtelin, mouse, Win32PInvoke.DBT_DEVICEREMOVECOMPLETE);
+            thread.Enqueue(Vendor.Ixtelin, mouse, Win32PInvoke.DBT_DEVICEARRIVAL);
+            Take(calls, heard, 2);
             thread.Stop();
-            return calls;
+            return heard.ToArray();
+        }
+
+        private static void Take(BlockingCollection<string> calls, List<string> heard, int count)
+        {
+            string call;
+            while (count-- > 0 && calls.TryTake(out call, TimeSpan.FromSeconds(10)))
+                heard.Add(call);
         }
 
         public string GetAllOverHttp(int port)
@@ -222,42 +244,6 @@ namespace Program.Tests
             {
                 var response = client.GetAsync(url + "/api/Device/GetAll").Result;
                 return (int)response.StatusCode + " " + response.Content.ReadAsStringAsync().Result;
-            }
-        }
-    }
-
-    /// <summary>
-    /// The device service DeviceDetectionThread feeds: records each UpdateDevice as "pid:type".
-    /// </summary>
-    public class RecordingDetectionService : IDeviceDetectionService
-    {
-        private readonly List<string> _calls = new List<string>();
-
-        public event Common.Host.OnDeviceAddedNative DeviceAddedHost;
-        public event Common.Host.OnDeviceRemovedNative DeviceRemovedHost;
-
-        public void UpdateDevice(uint vid, uint pid, uint type)
-        {
-            lock (_calls)
-            {
-                _calls.Add(pid.ToString("X4") + ":" + type);
-                Monitor.PulseAll(_calls);
-            }
-        }
-
-        public void RaiseRemovedHost(uint pid)
-        {
-            DeviceRemovedHost?.Invoke(pid, 0, 0);
-        }
-
-        public string[] WaitFor(int count)
-        {
-            lock (_calls)
-            {
-                var until = DateTime.UtcNow.AddSeconds(10);
-                while (_calls.Count < count && DateTime.UtcNow < until)
-                    Monitor.Wait(_calls, TimeSpan.FromMilliseconds(100));
-                return _calls.ToArray();
             }
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the device driver plug-ins (not in the repo): registers the simulated devices'
-// enumerator, the in-memory device feature resolvers and the simulated mouse's and headset's
-// configurators. The host loads it from the runtime Bin folder like any other package.
+// enumerator (also the host's device detection service), the in-memory device feature resolvers
+// and the simulated mouse's and headset's configurators. The host loads it from the runtime Bin
+// folder like any other package.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -23,11 +24,13 @@ namespace DeviceSimulator
         public void RegisterServices(Container container)
         {
             // Device memory and the native enumerator are single instances, so every resolver and
-            // every caller of Plug/Unplug sees the same devices.
+            // every caller of Plug/Unplug sees the same devices. The enumerator is also the device
+            // service the host's detection thread (326) hands its plug and unplug notifications to.
             container.Register<SimulatedDeviceMemory>(Lifestyle.Singleton);
             var managerRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedDeviceDetectionManager>(container);
             container.AddRegistration(typeof(SimulatedDeviceDetectionManager), managerRegistration);
             container.AddRegistration(typeof(IDeviceDetectionManager), managerRegistration);
+            container.AddRegistration(typeof(Common.Host.IDeviceDetectionService), managerRegistration);
 
             // The device modules. Every one is a fallback, so a package bringing a real one wins
             // whatever order the packages load in: a single service is served only when no package
@@ -73,8 +76,7 @@ namespace DeviceSimulator
             container.AppendToCollection(typeof(BaseConfigurator), Lifestyle.Singleton.CreateRegistration<SimulatedMouse>(container));
 
             // The simulated headset, registered as the mouse is. Its audio modules are the device
-            // feature resolvers with its Product_ID as Id, so its features pick them, and its
-            // older-API face serves the Feature.Basic speaker volume and microphone boost.
+            // feature resolvers with its Product_ID as Id, so its features pick them.
             var headsetRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedHeadsetDeviceInstance>(container);
             container.AddRegistration(typeof(SimulatedHeadsetDeviceInstance), headsetRegistration);
             container.AppendToCollection(typeof(IDeviceInstance), headsetRegistration);
@@ -94,10 +96,6 @@ namespace DeviceSimulator
             container.Register(typeof(SimulatedHeadsetFeature<>), typeof(SimulatedHeadsetFeature<>), Lifestyle.Singleton);
             container.Register<SimulatedHeadsetFeatureImpl>(Lifestyle.Singleton);
             container.AppendToCollection(typeof(BaseConfigurator), Lifestyle.Singleton.CreateRegistration<SimulatedHeadset>(container));
-
-            var basicRegistration = Lifestyle.Singleton.CreateRegistration<SimulatedHeadsetBasicAudio>(container);
-            container.AddRegistration(typeof(SimulatedHeadsetBasicAudio), basicRegistration);
-            container.AppendToCollection(typeof(Contract.Internal.BaseConfigurator), basicRegistration);
         }
 
         /// <summary>

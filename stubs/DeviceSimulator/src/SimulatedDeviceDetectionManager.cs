@@ -1,8 +1,11 @@
 // Stand-in for the native device enumerator (RzDetectMgr, not in the repo) behind 066's
-// IDeviceDetectionManager. It enumerates the simulated devices instead of USB/HID interfaces.
+// IDeviceDetectionManager, and for the device service the host hands Windows' plug and unplug
+// notifications to (Common.Host's IDeviceDetectionService). It enumerates the simulated devices
+// instead of USB/HID interfaces.
 using System.Collections.Generic;
 using System.Linq;
 using Common.DeviceDetection;
+using Common.Host;
 
 namespace DeviceSimulator
 {
@@ -10,9 +13,9 @@ namespace DeviceSimulator
     /// Answers 066's per-device queries from the simulated devices and raises the native add and
     /// remove callbacks. At Start it reports every simulated device that DummyDevices.xml does not
     /// already put into the connected list, so no device is listed twice; Plug and Unplug simulate
-    /// a hot-plug afterwards.
+    /// a hot-plug afterwards, and tell the host that the device service has handled it.
     /// </summary>
-    public class SimulatedDeviceDetectionManager : IDeviceDetectionManager
+    public class SimulatedDeviceDetectionManager : IDeviceDetectionManager, IDeviceDetectionService
     {
         private readonly object _lock = new object();
         private readonly List<SimulatedDevice> _devices;
@@ -25,17 +28,13 @@ namespace DeviceSimulator
             _devices = new List<SimulatedDevice>(SimulatedDevice.All);
         }
 
-        public event OnDeviceAddedNative DeviceAddedNative;
+        public event Common.DeviceDetection.OnDeviceAddedNative DeviceAddedNative;
 
-        public event OnDeviceRemovedNative DeviceRemovedNative;
+        public event Common.DeviceDetection.OnDeviceRemovedNative DeviceRemovedNative;
 
-        /// <summary>
-        /// The devices plugged in at the moment.
-        /// </summary>
-        public IEnumerable<SimulatedDevice> Devices
-        {
-            get { lock (_lock) { return _devices.ToList(); } }
-        }
+        public event Common.Host.OnDeviceAddedNative DeviceAddedHost;
+
+        public event Common.Host.OnDeviceRemovedNative DeviceRemovedHost;
 
         public bool Start()
         {
@@ -78,6 +77,7 @@ namespace DeviceSimulator
                 _devices.Add(device);
             }
             DeviceAddedNative?.Invoke(device.Product_ID, device.Edition_ID, device.Handle);
+            DeviceAddedHost?.Invoke(device.Product_ID, device.Edition_ID, device.Handle);
         }
 
         /// <summary>
@@ -91,6 +91,31 @@ namespace DeviceSimulator
                 _devices.RemoveAll(d => d.Handle == device.Handle);
             }
             DeviceRemovedNative?.Invoke(device.Product_ID, device.Edition_ID, device.Handle);
+            DeviceRemovedHost?.Invoke(device.Product_ID, device.Edition_ID, device.Handle);
+        }
+
+        /// <summary>
+        /// The host's plug or unplug notification for a vid/pid (326 DeviceDetectionThread): an
+        /// arrival plugs the simulated devices of that id that are not plugged in, a removal
+        /// unplugs those that are.
+        /// </summary>
+        public void UpdateDevice(uint vid, uint pid, uint type)
+        {
+            List<SimulatedDevice> plugged, unplugged;
+            lock (_lock)
+            {
+                plugged = _devices.Where(d => d.Vendor_ID == vid && d.Product_ID == pid).ToList();
+                unplugged = SimulatedDevice.All.Where(d => d.Vendor_ID == vid && d.Product_ID == pid && !plugged.Any(x => x.Handle == d.Handle)).ToList();
+            }
+
+            if (type == Win32PInvoke.DBT_DEVICEARRIVAL)
+            {
+                unplugged.ForEach(Plug);
+            }
+            else if (type == Win32PInvoke.DBT_DEVICEREMOVECOMPLETE)
+            {
+                plugged.ForEach(Unplug);
+            }
         }
 
         public string SKUID(uint vid, uint pid, long handle)

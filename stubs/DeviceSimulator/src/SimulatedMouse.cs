@@ -22,6 +22,7 @@ using Contract.DedicatedMatPowerIndicatorLib;
 using Contract.DPILib;
 using Contract.DPILimitsLib;
 using Contract.DPIStagesLib;
+using Contract.Feature.Mode;
 using Contract.HardwareModuleLib;
 using Contract.KeymappingsLib;
 using Contract.LedBrightnessLib;
@@ -77,6 +78,7 @@ namespace DeviceSimulator
         public SimulatedMouseFeatureList(SimulatedMouseDeviceInstance instance)
         {
             Add(Profile._id);
+            Add(FeatureMode._id);
             Add(DPI._id);
             Add(DPIStages._id);
             Add(DPILimits._id);
@@ -194,7 +196,7 @@ namespace DeviceSimulator
     /// sensor calibration goes to the Zentevik data resolver (247) when its package is loaded
     /// (Id = Product_ID, else 0), as a Zentevik device plug-in does, else to the device itself.
     /// </summary>
-    public class SimulatedMouseFeatureImpl : IConfiguratorImpl, IProfileResolver,
+    public class SimulatedMouseFeatureImpl : IConfiguratorImpl, IProfileResolver, IFeatureResolver<FeatureMode>,
         ISensorCalibrationResolver, IKeymappingsResolver, IOnBoardMemResolver2, IPowerManagementResolver,
         IFeatureResolver<DPI>, IFeatureResolver<DPIStages>, IFeatureResolver<DPILimits>, IFeatureResolver<Acceleration>,
         IFeatureResolver<SensorCalibration>, IFeatureResolver<Battery>, IFeatureResolver<PowerSource>,
@@ -274,6 +276,22 @@ namespace DeviceSimulator
         public bool Rename(Profile item) => _profileResolver != null && _profileResolver.Rename(item);
         public bool Duplicate(ref Profile item) => _profileResolver != null && _profileResolver.Duplicate(ref item);
         public bool Import(ref Profile item) => _profileResolver != null && _profileResolver.Import(ref item);
+
+        public bool Add(ref FeatureMode item) => false;
+        public bool Delete(FeatureMode item) => false;
+        public bool Get(ref FeatureMode item) => false;
+
+        /// <summary>
+        /// As Charlotte: device mode (the settings push after sign-in and plug-in, 347) gives a
+        /// device without profiles its default one. The mouse has no driver or firmware mode of
+        /// its own to switch, so the other modes are accepted as they are.
+        /// </summary>
+        public bool Set(FeatureMode item)
+        {
+            int count = 0;
+            var profile = new Profile { Device = item.Device };
+            return item.Mode != Mode.DEVICE || !Count(item.Device, ref count) || count > 0 || Add(ref profile);
+        }
 
         public bool Add(ref DPI item) => _dpi.Add(ref item);
         public bool Delete(DPI item) => _dpi.Delete(item);
