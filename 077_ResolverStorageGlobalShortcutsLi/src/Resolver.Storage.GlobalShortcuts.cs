@@ -41,6 +41,7 @@ namespace Resolver.Storage.GlobalShortcutsLib
             _local = local;
             _account = account;
             _globalShortcuts = new GlobalShortcuts();
+            _account.OnPreLoadUserSettings += _account_OnPreLoadUserSettings;
         }
 
         /// <summary>

@@ -1,15 +1,19 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Common.DeviceCallbacks;
 using Common.Internal;
 using Common.BrisaRia.Accounts;
 using Contract.Central;
 using Contract.GlobalShortcutsLib;
+using Contract.MappingsLib;
 
 namespace Common.GlobalShortcutsLib
 {
     /// <summary>
-    /// Built once by the container, so the injected logger, accounts and callback manager live as
-    /// long as the container does.
+    /// Keeps the global shortcuts in the storage resolver and registers their mappings' actions
+    /// with the callback manager: each one added or updated at once, all of them again once the
+    /// user's settings are loaded. Built once by the container, so it subscribes once.
     /// </summary>
     public class GlobalShortcutsManager : IGlobalShortcutsManager
     {
@@ -18,22 +22,26 @@ namespace Common.GlobalShortcutsLib
         private readonly ITextLogger _logger;
         private readonly IAccounts _accounts;
         private readonly IMappingCallbackManager _cbManager;
+        private readonly IDataGlobalShortcuts _data;
         
         //---  --     -  -   -      Constructors      -   -   -  --  ---//
 
-        public GlobalShortcutsManager(ITextLogger logger, IAccounts accounts, IMappingCallbackManager cbManager)
+        public GlobalShortcutsManager(ITextLogger logger, IAccounts accounts, IMappingCallbackManager cbManager, IDataGlobalShortcuts data)
         {
             _logger = logger;
             _accounts = accounts;
             _cbManager = cbManager;
+            _data = data;
+
+            _accounts.OnPostLoadUserSettings += _accounts_OnPostLoadUserSettings;
         }
 
         //---  --     -  -   -      Callbacks      -   -   -  --  ---//
 
-        private void _accounts_OnCompletePostLoadUserSettings(UserSettingsChangedEnum status)
+        private void _accounts_OnPostLoadUserSettings(UserSettingsChangedEnum status)
         {
-            // Refresh runs after user settings finish post-loading, whatever status value is
-            // passed in.
+            // The resolver has read the user's shortcuts on pre-load; the refresh runs on
+            // post-load, whatever status value is passed in.
             RefreshGlobalShortcuts();
         }
 
@@ -41,31 +49,31 @@ namespace Common.GlobalShortcutsLib
         
         public bool Add(GlobalShortcut shortcut)
         {
-            return false;
+            return _data.Add(shortcut) && _cbManager.Register(new List<Mapping> { shortcut.Mapping });
         }
 
         public bool Delete(GlobalShortcut shortcut)
         {
-            return false;
+            return _data.Delete(shortcut);
         }
 
         /// <summary>
-        /// The collection is passed by ref so an implementation may replace the caller's reference
-        /// rather than only fill it.
+        /// The caller's reference is replaced by the resolver's copy of the list.
         /// </summary>
         public bool Get(ref GlobalShortcuts shortcuts)
         {
-            return false;
+            return _data.Get(ref shortcuts);
         }
 
         public bool Update(Guid id, GlobalShortcut updatedShortcut)
         {
-            return false;
+            return _data.Update(id, updatedShortcut) && _cbManager.Register(new List<Mapping> { updatedShortcut.Mapping });
         }
 
         public bool RefreshGlobalShortcuts()
         {
-            return false;
+            var shortcuts = new GlobalShortcuts();
+            return _data.Get(ref shortcuts) && _cbManager.Register(shortcuts.GlobalShortcutList.Select(x => x.Mapping).ToList());
         }
     }
 }

@@ -110,7 +110,10 @@ namespace Program.Tests
         /// Starts the host and the UI in app domains of their own, runs a job of the UI and stops
         /// the host, removing what it stored.
         /// </summary>
-        public static string Run(Func<MacroHost, MacroUi, string> job)
+        public static string Run(Func<MacroHost, MacroUi, string> job) => Run<MacroUi>(job);
+
+        /// <summary>As Run, with another UI's classes in the UI's domain.</summary>
+        public static string Run<TUi>(Func<MacroHost, TUi, string> job) where TUi : MarshalByRefObject
         {
             var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "MacroClientTests-" + Guid.NewGuid().ToString("N"))).FullName;
             string uri = "http://127.0.0.1:" + ClientTests.FreePort();
@@ -118,7 +121,7 @@ namespace Program.Tests
 
             // The domains stay loaded (unloading one that served HTTP is not reliable under Mono).
             var host = ClientTests.InDomain<MacroHost>(config, "host");
-            var ui = ClientTests.InDomain<MacroUi>(config, "ui");
+            var ui = ClientTests.InDomain<TUi>(config, "ui");
             try
             {
                 host.Start(uri, root);

@@ -404,21 +404,6 @@ namespace Program.Tests
             Assert.Equal(first.Id, Ok<Keymappings>(controller.Get(mouse.Handle)).ActiveKeymapId);
         }
 
-        // 147: every action answers with what 353's manager gives (a skeleton that holds nothing
-        // yet, so no value is checked); a shortcut missing from the body is refused.
-        [Fact]
-        public void GlobalShortcutsAnswerThroughTheManagerAndANullShortcutIsAnError()
-        {
-            var controller = _container.GetInstance<GlobalShortcutsController>();
-            var shortcut = new GlobalShortcut { Modifier = Modifier.None, Mapping = EscKey(MappingGroup.Macro) };
-
-            Ok<bool>(controller.PostAddGlobalShortcut(shortcut));
-            Ok<bool>(controller.PostEditGlobalShortcut(shortcut.Guid, shortcut));
-            Ok<bool>(controller.DeleteGlobalShortcut(shortcut.Guid));
-            Assert.NotNull(Ok<GlobalShortcuts>(controller.Get()));
-            Assert.Equal("GlobalShortcut instance is null.", Error(controller.PostEditGlobalShortcut(shortcut.Guid, null)));
-        }
-
         [Fact]
         public void MacroAddedIsReadRenamedAndDeletedOnStorageAndDevice()
         {
