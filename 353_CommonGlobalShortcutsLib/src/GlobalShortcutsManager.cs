@@ -33,15 +33,15 @@ namespace Common.GlobalShortcutsLib
             _cbManager = cbManager;
             _data = data;
 
-            _accounts.OnPostLoadUserSettings += _accounts_OnPostLoadUserSettings;
+            _accounts.OnPostLoadUserSettings += _accounts_OnCompletePostLoadUserSettings;
         }
 
         //---  --     -  -   -      Callbacks      -   -   -  --  ---//
 
-        private void _accounts_OnPostLoadUserSettings(UserSettingsChangedEnum status)
+        private void _accounts_OnCompletePostLoadUserSettings(UserSettingsChangedEnum status)
         {
-            // The resolver has read the user's shortcuts on pre-load; the refresh runs on
-            // post-load, whatever status value is passed in.
+            // Refresh runs after user settings finish post-loading, whatever status value is
+            // passed in.
             RefreshGlobalShortcuts();
         }
 
@@ -58,7 +58,8 @@ namespace Common.GlobalShortcutsLib
         }
 
         /// <summary>
-        /// The caller's reference is replaced by the resolver's copy of the list.
+        /// The collection is passed by ref so an implementation may replace the caller's reference
+        /// rather than only fill it.
         /// </summary>
         public bool Get(ref GlobalShortcuts shortcuts)
         {
