@@ -1098,8 +1098,8 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 if (checkKeyboad.State == 0x1)
                                 {
                                     masterGuide.Name = System.Windows.Application.Current.TryFindResource(pluggedDevice.Product_ID + "_0_WithMouse").ToString();
-                                    // Example image URI: product 104, edition 0, layout L gives
-                                    // ".../Ixtelin.Welbevia_104_0.Resources;component/PluginImages/104_0_L_WithMouse.png".
+                                    // Example image URI: product 104, edition 0, layout 0 gives
+                                    // ".../Ixtelin.Welbevia_104_0.Resources;component/PluginImages/104_0_0_WithMouse.png".
                                     masterGuide.PluginImagePath = "pack://application:,,,/Ixtelin.Welbevia_" + pluggedDevice.Product_ID + "_" + pluggedDevice.Edition_ID +
                                     ".Resources;component/PluginImages/" + pluggedDevice.Product_ID + "_" + pluggedDevice.Edition_ID + "_" + pluggedDevice.Layout + "_WithMouse.png";
                                 }
