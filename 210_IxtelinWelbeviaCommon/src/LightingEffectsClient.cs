@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Contract.LedBoxLib;
 using Contract.LightingEffectsLib;
+using Contract.UISettingsLib;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -57,15 +58,16 @@ namespace Ixtelin.Welbevia.Common
         /// <returns>Chroma studio setting</returns>
         public async Task<bool> GetChromaStudioSetting()
         {
-            HttpResponseMessage response = await _http.GetCallAsync("LightingEffects/GetChromaStudioSetting");
+            // The service keeps the setting in its global app settings (api/GlobalAppSettings/get).
+            HttpResponseMessage response = await _http.GetCallAsync("GlobalAppSettings/get");
 
             if (response.IsSuccessStatusCode)
             {
                 string content = await response.Content.ReadAsStringAsync();
 
-                // A failed request and a disabled setting both come back as false, so callers
-                // cannot tell them apart.
-                return JsonConvert.DeserializeObject<bool>(content);
+                // A failed request, settings not loaded yet (null) and a disabled setting all come
+                // back as false, so callers cannot tell them apart.
+                return JsonConvert.DeserializeObject<GlobalAppSettings>(content)?.IsChromaStudioEnabled ?? false;
             }
             else
             {
@@ -79,9 +81,8 @@ namespace Ixtelin.Welbevia.Common
         /// <param name="value">Enable or not the chroma studio</param>
         public async Task SetEnableChromaStudio(bool value)
         {
-            // The body is the plain text "value=True" or "value=False", because bool.ToString
-            // capitalises the first letter.
-            await _http.PostCallAsync("LightingEffects/SetEnableChromaStudio", "value=" + value);
+            // The value goes as the query argument of the global app settings' PUT action.
+            await _http.SendAsync(HttpMethod.Put, "api/GlobalAppSettings/setenablechromastudio?value=" + value, null);
         }
 
         /// <summary>
@@ -105,11 +106,12 @@ namespace Ixtelin.Welbevia.Common
             }
         }
         /// <summary>
-        /// Stop previewing driver effect,then revert back to Lightpac
+        /// Stop previewing driver effect,then revert back to Lightpac: the service applies the
+        /// active light pac again (setlasteffect with isApplyLightPac).
         /// </summary>
         public async Task SetPreviewForActivePac()
         {
-            await _http.GetCallAsync("ChromaEffect/SetPreviewForActivePac");
+            await SetLastEffect(true);
         }
 
         /// <summary>
@@ -118,9 +120,9 @@ namespace Ixtelin.Welbevia.Common
         /// <param name="item">light pac object</param>
         public async Task SetAsync(LightingEffects item)
         {
-            // The whole object is serialized with default Json.NET settings, so the property names
-            // must match what the service expects.
-            await _http.PostCallAsync("LightingEffects/SetAsync", JsonConvert.SerializeObject(item));
+            // Saved (mode "advanced", which also makes it the active pac) or only applied (mode
+            // "preview") by the service's putbyfeature, as Set does.
+            await _http.PutByFeatureAsync("LightingEffects", item);
         }
 
         /// <summary>

@@ -102,6 +102,9 @@ namespace Ixtelin.ValtaRio.UI
             ApplicationSetting._instance.PlugedDevices.CollectionChanged += PlugedDevices_CollectionChanged;
 
             this.Unloaded += MainControl_Unloaded;
+            // Each time the page is shown (after the main window has set its TabMenuVM DataContext)
+            // it lists the devices already connected; Unloaded empties the list again.
+            this.Loaded += (sender, e) => InitializeDevicesTab();
 
             try
             {
@@ -117,8 +120,8 @@ namespace Ixtelin.ValtaRio.UI
 
         /// <summary>
         /// Repeats the constructor setup so a reused control returns to its first-load state, with
-        /// new collections, clients and token source. Unlike the constructor it adds no Unloaded
-        /// handler, since the one attached there stays.
+        /// new collections, clients and token source. Unlike the constructor it adds no Loaded or
+        /// Unloaded handler, since the ones attached there stay.
         /// </summary>
         public void InitializePlugin()
         {
