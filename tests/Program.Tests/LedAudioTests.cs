@@ -340,11 +340,20 @@ namespace Program.Tests
             public BasicConfigurator(IDevice device, params Guid[] features) { Device = device; Features.AddRange(features); }
         }
 
+        // A device module of the older API that keeps a speaker volume of 0..100.
+        class VolumeModule : BasicConfigurator, Feature.Basic.SpeakerVolume.IBasicSpeakerVolumeResolver
+        {
+            Feature.Basic.SpeakerVolume.IBasicSpeakerVolume held;
+            public VolumeModule(IDevice device) : base(device, new Feature.Basic.SpeakerVolume.BasicSpeakerVolume().Id) { }
+            public Feature.Basic.SpeakerVolume.IBasicSpeakerVolume GetBasicStereoVolume() => held;
+            public bool SetBasicStereoVolume(Feature.Basic.SpeakerVolume.IBasicSpeakerVolume vol) { if (vol.Value > 100) return false; held = vol; return true; }
+        }
+
         [Fact]
         public void BasicSpeakerVolumeIsWrittenOnlyToItsOwnDeviceAndARefusedWriteIsAnError()
         {
             var factory = new Feature.Basic.SpeakerVolume.BasicSpeakerVolumeCommandFactory(new ListLogger());
-            var headset = _container.GetInstance<SimulatedHeadsetBasicAudio>();
+            var headset = new VolumeModule(Headset);
             var volume = new Feature.Basic.SpeakerVolume.BasicSpeakerVolume { Device = Headset, Value = 30 };
             var put = factory.PutCommand(volume);
 

@@ -2,8 +2,7 @@
 // for the simulated headset, with the headset's device-side audio modules (native firmware
 // features, not in the repo). It gives the audio controllers (speaker channels 046, sound
 // normalization 357, input source 310, calibration 362), the equalizer and Dolby speaker
-// (Controller.AudioLib) and the older Feature.Basic speaker volume (271) and microphone boost (264)
-// a device that keeps what it is given.
+// (Controller.AudioLib) a device that keeps what it is given.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,8 +16,6 @@ using Contract.Audio.InputSourceLib;
 using Contract.Audio.SpeakerChannelsLib;
 using Contract.Audio.SpeakerSoundNormalizationLib;
 using Contract.Common;
-using Feature.Basic.MicrophoneBoost;
-using Feature.Basic.SpeakerVolume;
 
 namespace DeviceSimulator
 {
@@ -40,8 +37,7 @@ namespace DeviceSimulator
     }
 
     /// <summary>
-    /// Feature ids the simulated headset advertises: the audio features, and the older API's
-    /// speaker volume and microphone boost (served by SimulatedHeadsetBasicAudio).
+    /// Feature ids the simulated headset advertises: the audio features.
     /// </summary>
     public class SimulatedHeadsetFeatureList : List<Guid>, IConfiguratorFeatures
     {
@@ -53,8 +49,6 @@ namespace DeviceSimulator
             Add(Calibration._id);
             Add(Equalizer._id);
             Add(DolbySpeaker._id);
-            Add(new BasicSpeakerVolume().Id);
-            Add(new BasicMicrophoneBoost().Id);
 
             DeviceInstance = instance;
             Features = this;
@@ -149,69 +143,6 @@ namespace DeviceSimulator
             SimulatedHeadsetFeatureList features, SimulatedHeadsetFeatureImpl implementation)
             : base(logger, connectedDevices, instance, features, implementation)
         {
-        }
-    }
-
-    /// <summary>
-    /// The headset as the older Feature.Basic API sees it (Contract.Internal.BaseConfigurator): one
-    /// device, the speaker volume and microphone boost ids, and the resolvers that the
-    /// Feature.Basic commands cast it to. Both settings live in the headset's memory.
-    /// </summary>
-    public class SimulatedHeadsetBasicAudio : Contract.Internal.BaseConfigurator, IBasicSpeakerVolumeResolver, IBasicMicrophoneBoostResolver
-    {
-        private readonly SimulatedHeadsetAudio _audio;
-        private readonly Device _headset;
-
-        public SimulatedHeadsetBasicAudio(SimulatedHeadsetAudio audio, SimulatedHeadsetFeatureList features)
-        {
-            _audio = audio;
-            _headset = SimulatedDevice.Headset.ToDevice();
-            Device = _headset;
-            Features.AddRange(features);
-        }
-
-        /// <summary>
-        /// Full volume, playing, at power on.
-        /// </summary>
-        public IBasicSpeakerVolume GetBasicStereoVolume()
-        {
-            var held = _audio.Held(_headset, new BasicSpeakerVolume { Value = SimulatedHeadsetAudio.FullLevel, State = 1 });
-            return new BasicSpeakerVolume { Device = _headset, Value = held.Value, State = held.State, Flags = held.Flags };
-        }
-
-        /// <summary>
-        /// The volume is a level of 0..100; State 0 mutes, 1 plays.
-        /// </summary>
-        public bool SetBasicStereoVolume(IBasicSpeakerVolume vol)
-        {
-            if (vol == null || vol.Value > SimulatedHeadsetAudio.FullLevel || vol.State > 1)
-            {
-                return false;
-            }
-            _audio.Keep(_headset, new BasicSpeakerVolume { Value = vol.Value, State = vol.State, Flags = vol.Flags });
-            return true;
-        }
-
-        /// <summary>
-        /// No boost at power on.
-        /// </summary>
-        public IBasicMicrophoneBoost GetBasicMicrophoneBoost()
-        {
-            var held = _audio.Held(_headset, new BasicMicrophoneBoost());
-            return new BasicMicrophoneBoost { Device = _headset, Value = held.Value, State = held.State, Flags = held.Flags };
-        }
-
-        /// <summary>
-        /// The boost is a level of 0..100; State 0 is off, 1 on.
-        /// </summary>
-        public bool SetBasicMicrophoneBoost(IBasicMicrophoneBoost boost)
-        {
-            if (boost == null || boost.Value > SimulatedHeadsetAudio.FullLevel || boost.State > 1)
-            {
-                return false;
-            }
-            _audio.Keep(_headset, new BasicMicrophoneBoost { Value = boost.Value, State = boost.State, Flags = boost.Flags });
-            return true;
         }
     }
 }
