@@ -242,11 +242,11 @@ namespace Ixtelin.Welbevia.ChromaStudio.ChromaUtilities
                     break;
                 case EffectType.AudioMeter:
                     objReaderSerializer = new XmlSerializer(typeof(AudioMeterEffectProperties_Serializable));
-                    objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_Starlight_Default.xml");
-                    StarlightEffectProperties_Serializable objSerializableA;
-                    objSerializableA = new StarlightEffectProperties_Serializable();
-                    objSerializableA = (StarlightEffectProperties_Serializable)objReaderSerializer.Deserialize(objReader);
-                    StarlightEffectProperties objPropA = new StarlightEffectProperties();
+                    objReader = new StreamReader(UtilityFunctions.GetUISettingsPath() + "\\Chroma_AudioMeter_Default.xml");
+                    AudioMeterEffectProperties_Serializable objSerializableA;
+                    objSerializableA = new AudioMeterEffectProperties_Serializable();
+                    objSerializableA = (AudioMeterEffectProperties_Serializable)objReaderSerializer.Deserialize(objReader);
+                    AudioMeterEffectProperties objPropA = new AudioMeterEffectProperties();
                     objPropA.MappingOnRefresh(objSerializableA);
                     propRes = objPropA;
                     break;
