@@ -1,9 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Configurator.Charlotte;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.Configurator;
+using Ixtelin.Synpase3.AudioMeterEffectProperties;
+using Ixtelin.Synpase3.RippleEffectProperties;
+using Ixtelin.Synpase3.StarlightEffectProperties;
+using Ixtelin.Synpase3.WaveEffectProperties;
 using Xunit;
 
 namespace Program.Tests
@@ -25,9 +30,7 @@ namespace Program.Tests
         [Fact]
         public void ClientLoadsEachPluginFromTheFolderItSearches()
         {
-            var bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent; // tests/Program.Tests/bin/<Configuration>
-            string client = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "319_IxtelinWelbevia", "bin", bin.Name, "Framework", "Ixtelin Synapse 3 Host") + "/";
-            Assert.True(File.Exists(client + "Ixtelin Synapse 3.exe"), "build the solution first: " + client);
+            string client = ClientFolder();
             uint[] layouts = new CharlotteDeviceInstance().Supported_Layouts.ToArray();
             var domain = AppDomain.CreateDomain("PluginTree", null, new AppDomainSetup { ApplicationBase = client, ConfigurationFile = client + "Ixtelin Synapse 3.exe.config" });
             try
@@ -48,6 +51,35 @@ namespace Program.Tests
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        // The effects whose defaults are read into a serializable form and mapped onto the live settings
+        // (342 GetDefaultProperties, the property classes and panes): the files that the README's install
+        // step copies from the tree into the client's settings folder read with the readers' serializers,
+        // each into a colour pattern of opaque stops, from which MappingOnRefresh builds the gradient.
+        // The other effects' files hold WPF colours, whose types do not load under Mono.
+        [Fact]
+        public void TreeHoldsTheEffectDefaultsThatTheReadersRead()
+        {
+            string settings = ClientFolder() + "../Ixtelin.Welbevia.CommonResources/Settings/";
+            foreach (var (file, type) in new[] { ("Ripple", typeof(RippleEffectProperties_Serializable)), ("Starlight", typeof(StarlightEffectProperties_Serializable)),
+                ("Wave", typeof(WaveEffectPoperties_Serializable)), ("AudioMeter", typeof(AudioMeterEffectProperties_Serializable)) })
+            {
+                object defaults;
+                using (var reader = new StreamReader(settings + "Chroma_" + file + "_Default.xml"))
+                    defaults = new XmlSerializer(type).Deserialize(reader);
+                var pattern = (RzPatternItem)type.GetProperty("Pattern").GetValue(defaults);
+                Assert.NotEmpty(pattern.Stops);
+                Assert.All(pattern.Stops, stop => Assert.Equal(255, (int)stop.Color.Alpha));
+            }
+        }
+
+        private static string ClientFolder()
+        {
+            var bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent; // tests/Program.Tests/bin/<Configuration>
+            string client = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "319_IxtelinWelbevia", "bin", bin.Name, "Framework", "Ixtelin Synapse 3 Host") + "/";
+            Assert.True(File.Exists(client + "Ixtelin Synapse 3.exe"), "build the solution first: " + client);
+            return client;
         }
 
         public class ClientSide : MarshalByRefObject
