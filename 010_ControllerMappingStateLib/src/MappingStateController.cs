@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Web.Http;
 using Common.Configurator;
@@ -41,9 +42,10 @@ namespace Controller.MappingStateLib
                 //Execute command 
                 IConfiguratorCommand<Keymappings, bool> keymappingCommand = new PutKeyMappingStateCommand(_logger ,item);
                 _manager.ExecuteCommand(keymappingCommand);
-                // Only means neither command threw; the commands' own Result and Error values are
-                // never read here.
-                result = true;
+                // True only when neither command threw and each command reports success. A
+                // feature that no unit with devices has is skipped, not failed.
+                result = (mappingCommand.Result || !HasDevicesWith(Mappings._id))
+                         && (keymappingCommand.Result || !HasDevicesWith(Keymappings._id));
             }
             catch (NullReferenceException null_ex)
             {
@@ -56,6 +58,11 @@ namespace Controller.MappingStateLib
                 return InternalServerError();
             }
             return Ok(result);
+        }
+
+        private bool HasDevicesWith(Guid feature)
+        {
+            return _manager.Configurators.Any(c => c.HasFeature(feature) && c.Devices.Any());
         }
     }
 }
