@@ -62,9 +62,8 @@ namespace Contract.GlobalShortcutsLib
     {
       unchecked
       {
-        // Hashes the list reference, matching the reference comparison in Equals; adding or
-        // removing entries does not change it.
-        return (19 * 87) + GlobalShortcutList.GetHashCode();
+        // Combines the hashes of the entries in order, matching the content comparison in Equals.
+        return GlobalShortcutList.Aggregate(19 * 87, (hash, s) => (hash * 87) + (s == null ? 0 : s.GetHashCode()));
       }
     }
 
@@ -80,9 +79,8 @@ namespace Contract.GlobalShortcutsLib
     public bool Equals(GlobalShortcuts other)
     {
       if (other == null) return false;
-      // List.Equals compares references, so two instances are equal only when they hold the same
-      // list object, not equal contents.
-      return this.GlobalShortcutList.Equals(other.GlobalShortcutList);
+      // Two instances are equal when their lists hold equal entries in the same order.
+      return this.GlobalShortcutList.SequenceEqual(other.GlobalShortcutList);
     }
 
 
