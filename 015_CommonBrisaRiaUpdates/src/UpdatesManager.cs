@@ -158,9 +158,9 @@ namespace Common.BrisaRia.Updates
                                 _logger.Info(String.Format("Unregistering device from update client. Name: {0} PID: {1} EID: {2}",
                                                 dev.DeviceName, dev.Pid, dev.Edition));
 
-                                // This goes through the local pid list, so entries unknown to this
-                                // instance are skipped and only logged at debug level.
-                                UnregisterDeviceForUpdates(dev.Pid, dev.Edition, dev.Vid);
+                                // Removed directly on the client, since this instance keeps no local
+                                // record of devices registered in an earlier session.
+                                _client.UnregisterDevice(dev);
                             }
                         }
                     }
