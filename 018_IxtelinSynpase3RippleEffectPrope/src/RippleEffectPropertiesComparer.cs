@@ -28,9 +28,8 @@ namespace Ixtelin.Synpase3.RippleEffectProperties
             // The same instance, or two nulls, are equal; a single null never is.
             if (Object.ReferenceEquals(x, y)) return true;
             if (Object.ReferenceEquals(x, null) || Object.ReferenceEquals(y, null)) return false;
-            // Only x is type-checked, so y is expected to carry a RippleEffectProperties whenever
-            // x does.
-            if (!(x.AssignedEffect is RippleEffectProperties))
+            // Both x and y must carry a RippleEffectProperties to be compared.
+            if (!(x.AssignedEffect is RippleEffectProperties) || !(y.AssignedEffect is RippleEffectProperties))
                 return false;
 
             var ret = UtilityFunctions.ComapreGradients((x.AssignedEffect as RippleEffectProperties).ColorGradient, (y.AssignedEffect as RippleEffectProperties).ColorGradient) &&
