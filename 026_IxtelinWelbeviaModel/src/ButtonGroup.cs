@@ -127,11 +127,10 @@ namespace Ixtelin.Welbevia.Model
                 {
                     List<ButtonModel> old = this.objButtonList;
                     this.objButtonList = value;
-                    // The event is raised with the field name "objButtonList", not the property
-                    // name ButtonList, so listeners bound to "ButtonList" will not see this
-                    // change. Replacing the list is compared by reference, so changes inside the
-                    // same list raise nothing.
-                    OnPropertyChanged("objButtonList", old, this.objButtonList);
+                    // The event is raised with the property name ButtonList, so listeners bound
+                    // to "ButtonList" see this change. Replacing the list is compared by
+                    // reference, so changes inside the same list raise nothing.
+                    OnPropertyChanged("ButtonList", old, this.objButtonList);
                 }
             }
         }
