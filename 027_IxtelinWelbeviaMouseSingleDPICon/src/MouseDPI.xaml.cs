@@ -194,6 +194,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                     dPIStages2.DataContext = base.DataContext;
                     objMouseDPI = (MouseDPIModel)base.DataContext;
                     dPIStages2.DataContext = base.DataContext;
+                    StagesToggleButton.IsChecked = true;
                     txtStagesLabel.Visibility = Visibility.Visible;
                     cmbStages.Visibility = Visibility.Visible;
                 }
@@ -206,8 +207,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                     singleWithoutStages.VerticalAlignment = VerticalAlignment.Stretch;
                     ControlContent.Content = singleWithoutStages;
                     singleWithoutStages.DataContext = base.DataContext;
-                    // The single view forces the toggle off. The stage branch leaves the toggle as
-                    // it is.
+                    // The single view forces the toggle off. The stage branch sets the toggle on.
                     StagesToggleButton.IsChecked = false;
                     txtStagesLabel.Visibility = Visibility.Hidden;
                     cmbStages.Visibility = Visibility.Hidden;
@@ -286,7 +286,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
         private void cmbStages_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The content is cast to DPIStages, so this expects the stage view to be showing.
-            if (ControlContent.Content != null)
+            if (ControlContent.Content != null && cmbStages.SelectedItem != null)
             {
                 int num = Convert.ToInt32((cmbStages.SelectedItem as ComboBoxItem).Content);
                 for (int i = 0; i <= num - 1; i++)
@@ -347,7 +347,11 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
         /// </summary>
         public void SetNoOFStagesValue(int numberOfStages)
         {
-            cmbStages.SelectedValue = numberOfStages;
+            ComboBoxItem selectedItem = cmbStages.SelectedItem as ComboBoxItem;
+            if (selectedItem == null || selectedItem.Content.ToString() != numberOfStages.ToString())
+            {
+                cmbStages.SelectedValue = numberOfStages;
+            }
             foreach (object item in (IEnumerable)cmbStages.Items)
             {
                 if (((ComboBoxItem)item).Content.ToString() == numberOfStages.ToString())

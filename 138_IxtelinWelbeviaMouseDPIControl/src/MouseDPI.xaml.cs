@@ -246,6 +246,7 @@ namespace Ixtelin.Welbevia.MouseDPIControl
 						objDPIStages.DataContext = DataContext;
 						objMouseDPI = (MouseDPIModel)DataContext;
 						objDPIStages.DataContext = DataContext;
+						StagesToggleButton.IsChecked = true;
 
 						txtStagesLabel.Visibility = Visibility.Visible;
 						cmbStages.Visibility = Visibility.Visible;
