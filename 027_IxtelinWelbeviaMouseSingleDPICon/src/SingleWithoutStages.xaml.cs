@@ -48,9 +48,10 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
             this.isLoading = true;
             this.DataContextChanged += singleUIWithoutStage_DataContextChanged;
             this.Loaded += singleUIWithoutStage_Loaded;
+            this.Unloaded += singleUIWithoutStage_Unloaded;
             this.dec = DeviceEventsClient.getInstance();
-            // The singleton's events keep this control alive, and no handler here ever
-            // unsubscribes from them.
+            // The singleton's events keep this control alive, so the handlers are removed on
+            // Unloaded and added again on Loaded.
             this.dec.OnDPIChanged += Dec_OnDPIChanged;
             this.dec.OnDPIStageChanged += ObjDeviceEventClient_OnDPIStageChanged;
             this.objStagesClient = new Ixtelin.Welbevia.Common.DPIStagesControllerClient();
@@ -76,6 +77,10 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 if (!isLoadFromKeyMapping && ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Product_ID == d.Product_ID)
                 {
                     MouseDPIModel model = this.DataContext as MouseDPIModel;
+                    if (model == null)
+                    {
+                        return;
+                    }
                     // activeStageNumber is used directly as an index into Stages, so it must fall
                     // within that collection's range.
                     model.SelectedSensitivityStageNumber = activeStageNumber;
@@ -103,7 +108,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 {
                     var device = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
                     MouseDPIModel model = this.DataContext as MouseDPIModel;
-                    if (currentDevice.Product_ID == ((Device)device).Product_ID)
+                    if (model != null && currentDevice.Product_ID == ((Device)device).Product_ID)
                     {
                         // The new values go into the stage the model has selected, not one named
                         // by the device.
@@ -129,6 +134,16 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
         {
             // Until Loaded, a Y slider change is not saved and device writes are held back.
             this.isLoading = false;
+            this.dec.OnDPIChanged -= Dec_OnDPIChanged;
+            this.dec.OnDPIChanged += Dec_OnDPIChanged;
+            this.dec.OnDPIStageChanged -= ObjDeviceEventClient_OnDPIStageChanged;
+            this.dec.OnDPIStageChanged += ObjDeviceEventClient_OnDPIStageChanged;
+        }
+
+        private void singleUIWithoutStage_Unloaded(object sender, RoutedEventArgs e)
+        {
+            this.dec.OnDPIChanged -= Dec_OnDPIChanged;
+            this.dec.OnDPIStageChanged -= ObjDeviceEventClient_OnDPIStageChanged;
         }
 
         /// <summary>
@@ -501,15 +516,16 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
         /// <param name="e">Events arguments.</param>
         private void DPIBoxX_LostFocus(object sender, RoutedEventArgs e)
         {
-            // An empty box, zero, or anything below 100 becomes 100 before rounding. A value with
-            // too many digits for an int makes Convert.ToInt32 throw here.
+            // An empty box, zero, anything below 100, or a value that does not fit an int becomes
+            // 100 before rounding.
             if (this.DPIBoxX.Text == string.Empty)
             {
                 this.DPIBoxX.Text = "100";
             }
             else
             {
-                if (Convert.ToInt32(this.DPIBoxX.Text) == 0 || Convert.ToInt32(this.DPIBoxX.Text) < 100)
+                int typedValue;
+                if (!int.TryParse(this.DPIBoxX.Text, out typedValue) || typedValue < 100)
                 {
                     this.DPIBoxX.Text = "100";
                 }
@@ -572,7 +588,8 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                     // This applies the same floor of 100 as losing focus, but only on Return.
                     // PreviewKeyDown has already marked Return as handled, yet KeyUp is still
                     // raised.
-                    if (Convert.ToInt32(((TextBox)sender).Text) == 0 || Convert.ToInt32(((TextBox)sender).Text) < 100)
+                    int typedValue;
+                    if (!int.TryParse(((TextBox)sender).Text, out typedValue) || typedValue < 100)
                     {
                         this.DPIBoxX.Text = "100";
                     }
