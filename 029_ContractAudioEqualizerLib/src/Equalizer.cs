@@ -20,7 +20,15 @@ namespace Contract.Audio.EqualizerLib
         public static readonly string _name = "Equalizer";
         public static readonly Guid   _id   = Guid.Parse("821944F6-A4E0-4769-8E66-29393F223392");
 
-        private readonly Feature _feature;
+        private Feature _feature;
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            _feature = new Feature();
+            Feature.Name = _name;
+            Feature.Id   = _id;
+        }
 
         public Equalizer()
         {
@@ -106,9 +114,20 @@ namespace Contract.Audio.EqualizerLib
                 return ((((hashingBase * hashingMultiplier + Feature.GetHashCode()) * hashingMultiplier 
                     + Profile.GetHashCode()) * hashingMultiplier 
                     + Mode.GetHashCode()) * hashingMultiplier 
-                    + CustomBands.GetHashCode())*hashingMultiplier 
-                    + PresetBands.GetHashCode();
+                    + SequenceHash(CustomBands))*hashingMultiplier 
+                    + SequenceHash(PresetBands);
 
+            }
+        }
+
+        private static int SequenceHash<T>(IEnumerable<T> items)
+        {
+            unchecked
+            {
+                var hash = 19;
+                foreach (var item in items)
+                    hash = hash * 87 + (item == null ? 0 : item.GetHashCode());
+                return hash;
             }
         }
 
