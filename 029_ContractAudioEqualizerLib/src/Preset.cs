@@ -59,7 +59,8 @@ namespace Contract.Audio.EqualizerLib
                 const int hashingBase                                   = 19;
                 const int hashingMultiplier                             = 87;
 
-                return (hashingBase * hashingMultiplier + Mode.GetHashCode()) * hashingMultiplier + Bands.GetHashCode();
+                return (hashingBase * hashingMultiplier + Mode.GetHashCode()) * hashingMultiplier
+                     + Bands.Aggregate(0, (h, b) => h * hashingMultiplier + (b == null ? 0 : b.GetHashCode()));
             }
         }
 
