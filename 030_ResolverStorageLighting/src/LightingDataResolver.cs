@@ -211,24 +211,27 @@ namespace Resolver.Storage.Lighting
                 }
                 else
                 {
-                    // This lookup and the replace that follows run outside the lock.
-                    var oldItem = _lightPacs.SingleOrDefault(x => x.Guid.Equals(item.Guid));
-
-                    if (oldItem == null)
+                    // This lookup and the replace that follows run under the lock.
+                    lock (_lock)
                     {
-                        _logger.Error(String.Format("{0}: {1}", MethodBase.GetCurrentMethod().Name, "lighting pack does not exist, restart server"));
-                        return false;
-                    }
+                        var oldItem = _lightPacs.SingleOrDefault(x => x.Guid.Equals(item.Guid));
 
-                    var index = _lightPacs.ToList().FindIndex(x => x.Guid.Equals(oldItem.Guid));
-                    if (index < 0 || index >= _lightPacs.Count)
-                    {
-                        _logger.Error(String.Format("{0}: {1}", MethodBase.GetCurrentMethod().Name, "lighting pack does not exist, restart server"));
-                        return false;
+                        if (oldItem == null)
+                        {
+                            _logger.Error(String.Format("{0}: {1}", MethodBase.GetCurrentMethod().Name, "lighting pack does not exist, restart server"));
+                            return false;
+                        }
+
+                        var index = _lightPacs.ToList().FindIndex(x => x.Guid.Equals(oldItem.Guid));
+                        if (index < 0 || index >= _lightPacs.Count)
+                        {
+                            _logger.Error(String.Format("{0}: {1}", MethodBase.GetCurrentMethod().Name, "lighting pack does not exist, restart server"));
+                            return false;
+                        }
+                        // Replacing at the same index keeps the pack's position in the list.
+                        _lightPacs.RemoveAt(index);
+                        _lightPacs.Insert(index, item);
                     }
-                    // Replacing at the same index keeps the pack's position in the list.
-                    _lightPacs.RemoveAt(index);
-                    _lightPacs.Insert(index, item);
                 }
 
                 var result = _serverStorage.Write(_util.GetLightingPackPath(), item.Guid.ToString(), item);
