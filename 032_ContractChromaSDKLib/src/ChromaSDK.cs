@@ -92,7 +92,7 @@ namespace Contract.ChromaSDKLib
             // The hash starts from 19 and multiplies by 87 before adding each field; for example,
             // the first step gives 19 * 87 = 1653. Unchecked lets the arithmetic wrap on overflow
             // instead of throwing.
-            return unchecked((((19 * 87) + GenericFeature.GetHashCode()) * 87 + GlobalEnabled.GetHashCode()) * 87 + ChromaApplications.GetHashCode());
+            return unchecked((((19 * 87) + GenericFeature.GetHashCode()) * 87 + GlobalEnabled.GetHashCode()) * 87 + ChromaApplications.Aggregate(19, (h, a) => unchecked(h * 87 + a.GetHashCode())));
         }
         public override Boolean Equals(Object obj)
         {
@@ -105,7 +105,7 @@ namespace Contract.ChromaSDKLib
         }
         public Boolean Equals(ChromaSDK other)
         {
-            return other != null && GenericFeature.Equals(other.GenericFeature) && GlobalEnabled.Equals(other.GlobalEnabled) && ChromaApplications.Equals(other.ChromaApplications);
+            return other != null && GenericFeature.Equals(other.GenericFeature) && GlobalEnabled.Equals(other.GlobalEnabled) && ChromaApplications.SequenceEqual(other.ChromaApplications);
         }
         public override string ToString()
         {
@@ -210,7 +210,7 @@ namespace Contract.ChromaSDKLib
         {
             // This uses the same 19/87 scheme as ChromaSDK, with one multiply-and-add step per
             // field in the order they are compared. Unchecked lets overflow wrap silently.
-            return unchecked((((((((((19 * 87) + Id.GetHashCode()) * 87 + Enabled.GetHashCode()) * 87 + ExePath.GetHashCode()) * 87 + Title.GetHashCode()) * 87 + Description.GetHashCode()) * 87 + Developer.GetHashCode()) * 87 + WebSite.GetHashCode()) * 87 + AppType.GetHashCode()) * 87 + SupportedDeviceTypes.GetHashCode());
+            return unchecked((((((((((19 * 87) + Id.GetHashCode()) * 87 + Enabled.GetHashCode()) * 87 + ExePath.GetHashCode()) * 87 + Title.GetHashCode()) * 87 + Description.GetHashCode()) * 87 + Developer.GetHashCode()) * 87 + WebSite.GetHashCode()) * 87 + AppType.GetHashCode()) * 87 + SupportedDeviceTypes.Aggregate(19, (h, d) => unchecked(h * 87 + d)));
         }
         public override Boolean Equals(Object obj)
         {
@@ -224,7 +224,7 @@ namespace Contract.ChromaSDKLib
         {
             return other != null && Id.Equals(other.Id) && Enabled.Equals(other.Enabled) && ExePath.Equals(other.ExePath) && Title.Equals(other.Title) &&
                 Description.Equals(other.Description) && Developer.Equals(other.Developer) && WebSite.Equals(other.WebSite) && AppType.Equals(other.AppType) &&
-                SupportedDeviceTypes.Equals(other.SupportedDeviceTypes);
+                SupportedDeviceTypes.SequenceEqual(other.SupportedDeviceTypes);
         }
         public override string ToString()
         {
