@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using System;
 using Contract.Common;
@@ -62,7 +63,8 @@ namespace Contract.ImportExport
             int hash = 19;
             hash = hash * 87 + Device.GetHashCode();
             hash = hash * 87 + CloudDevice.GetHashCode();
-            hash = hash * 87 + ProfileIds.GetHashCode();
+            foreach (Guid id in ProfileIds)
+                hash = hash * 87 + id.GetHashCode();
 
             return hash;
         }
@@ -81,7 +83,7 @@ namespace Contract.ImportExport
             return other != null &&
                    Device.Equals(other.Device) &&
                    CloudDevice.Equals(other.CloudDevice) &&
-                   ProfileIds.Equals(other.ProfileIds);
+                   ProfileIds.SequenceEqual(other.ProfileIds);
         }
 
         public override string ToString()
