@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using Contract.Common;
@@ -74,8 +75,8 @@ namespace Contract.ImportExport
             // 19*87 = 1653 plus the device hash.
             int hash = 19;
             hash = hash * 87 + Device.GetHashCode();
-            hash = hash * 87 + ProfileIds.GetHashCode();
-            hash = hash * 87 + MacroIds.GetHashCode();
+            hash = hash * 87 + ProfileIds.Count;
+            hash = hash * 87 + MacroIds.Count;
             hash = hash * 87 + FilePath.GetHashCode();
 
             return hash;
@@ -94,8 +95,8 @@ namespace Contract.ImportExport
         {
             return other != null &&
                    Device.Equals(other.Device) &&
-                   ProfileIds.Equals(other.ProfileIds) &&
-                   MacroIds.Equals(other.MacroIds) &&
+                   ProfileIds.SequenceEqual(other.ProfileIds) &&
+                   MacroIds.SequenceEqual(other.MacroIds) &&
                    FilePath.Equals(other.FilePath);
         }
 
