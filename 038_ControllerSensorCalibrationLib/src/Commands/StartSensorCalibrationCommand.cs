@@ -66,9 +66,9 @@ namespace Controller.SensorCalibrationLib.Commands
             {
                 var manager = resolver as ISensorCalibrationResolver;
 
-                // _surface is dereferenced without a check, so a null surface throws here rather
-                // than setting Error. The controller doesn't check the surface for this action.
-                if (manager != null && manager.StartCalibration(_device, _surface.SurfaceID, _surface.Id))
+                // A null _surface fails the start and sets Error here.
+                // The controller doesn't check the surface for this action.
+                if (manager != null && _surface != null && manager.StartCalibration(_device, _surface.SurfaceID, _surface.Id))
                 {
                     Result = true;
                 }
