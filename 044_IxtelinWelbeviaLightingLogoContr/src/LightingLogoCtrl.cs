@@ -103,16 +103,11 @@ namespace Ixtelin.Welbevia.LightingLogoControl
 
         private async void LoadLogoLightingEffect()
         {
-            if (effect.Effect != null)
-            {
-                // This only ever switches the toggle on. A "none" or null effect leaves the toggle
-                // as it was.
-                if (effect.Effect != EffectType.None.ToString()
-                                            .ToLower())
-                {
-                    btnLightLogoToggle.IsChecked = true;
-                }
-            }
+            // The toggle is on for any stored effect other than "none". A "none" or null effect
+            // switches it off.
+            btnLightLogoToggle.IsChecked = effect.Effect != null
+                                            && effect.Effect != EffectType.None.ToString()
+                                            .ToLower();
             if (effect.Effect == EffectType.Breathing.ToString()
                                             .ToLower())
             {
