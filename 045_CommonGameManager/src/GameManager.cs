@@ -682,7 +682,7 @@ namespace Common.GameManager
                         //Find another running game
                         foreach (KeyValuePair<Guid, Guid> games in _activeLightPacks)
                         {
-                            if (_runningGames.Any(x => x.Equals(games)))
+                            if (_runningGames.Any(x => x.Equals(games.Key)))
                             {
                                 isRunning = true;
                             }
@@ -790,18 +790,19 @@ namespace Common.GameManager
                     // game becomes the key the active effect is saved under.
                     LinkedLightPackGames linkedGames = _gameResolver?.LinkedLightPackGames().FirstOrDefault(x => x.LinkedLightPack.Equals(activeEffect.Guid));
 
-                    if (_activeLightPacks.Any(x => x.Equals(activeEffect.Guid)))
+                    // An effect is keyed by its game only when more than one game is running
+                    // and the effect is linked to a game. Otherwise it goes under Guid.Empty,
+                    // which DoStopGameLightPack reads as the pre-game effect. A key that is
+                    // already present is not added again.
+                    Guid packKey = ((_runningGames.Count > 1) && (linkedGames != null)) ? linkedGames.GameEntryGUID : Guid.Empty;
+
+                    if (_activeLightPacks.ContainsKey(packKey) || _activeLightPacks.Any(x => x.Value.Equals(activeEffect.Guid)))
                     {
                         _logger.Debug($"{nameof(LightPackSwitch)}: {activeEffect.Guid} already exists in the collection.");
                     }
                     else
                     {
-                        // An effect is keyed by its game only when more than one game is running
-                        // and the effect is linked to a game. Otherwise it goes under Guid.Empty,
-                        // which DoStopGameLightPack reads as the pre-game effect. Because
-                        // dictionary keys are unique, a second entry with an empty key makes Add
-                        // throw; the exception reaches the caller.
-                        _activeLightPacks.Add(((_runningGames.Count > 1) && (linkedGames != null)) ? linkedGames.GameEntryGUID : Guid.Empty, activeEffect.Guid);
+                        _activeLightPacks.Add(packKey, activeEffect.Guid);
                         _logger.Debug($"{nameof(LightPackSwitch)}: {activeEffect.Guid} added in the collection.");
                     }
                 }
