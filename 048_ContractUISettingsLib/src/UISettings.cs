@@ -98,9 +98,8 @@ namespace Contract.UISettingsLib
             unchecked
             {
                 int hash = (19 * 87) + this.GenericFeature.GetHashCode();
-                // The list's hash is its reference hash, so equal features holding different list
-                // instances can hash differently, and an empty list still adds to the product.
-                return hash * this.Settings.GetHashCode();
+                // Only GenericFeature is hashed, matching what Equals compares.
+                return hash;
             }
         }
 
