@@ -87,14 +87,15 @@ namespace Common.PowerSettingsHandlerLib
             switch (status)
             {
                 case DisplayStatus.POWERDISPLAY_ON:
+                    DoSleepResume(false);
                     break;
                 case DisplayStatus.POWERDISPLAY_OFF:
                     // Display off turns lighting off.
                     DoSleepResume(true);
                     break;
                 case DisplayStatus.POWERDISPLAY_DIM:
-                    // Only a dim event triggers the resume path here, not ON. Lighting switched
-                    // off at display-off comes back on the following dim event or through
+                    // Both ON and dim events trigger the resume path here. Lighting switched
+                    // off at display-off comes back on the following ON or dim event or through
                     // ResetState.
                     DoSleepResume(false);
                     break;

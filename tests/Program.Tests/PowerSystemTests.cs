@@ -22,6 +22,7 @@ using Contract.Central;
 using Contract.Common;
 using Contract.HardwareModuleLib;
 using Contract.LedPowerSettingsLib;
+using Contract.LedPowerStateLib;
 using Contract.MappingsLib;
 using Contract.PowerManagementLib;
 using Contract.PowerSourceLib;
@@ -396,6 +397,26 @@ namespace Program.Tests
             Assert.False(LightingOn(keyboard));
             idle.SetLastInputInfo(1);
             Assert.True(LightingOn(keyboard));
+        }
+
+        // 051 turns the keyboard's lighting off each time the display goes off: the display
+        // coming back on resumes the keyboard, so the next display-off darkens it again.
+        [Fact]
+        public void LightingGoesOffWithTheDisplayEachTime()
+        {
+            var keyboard = SignedInKeyboard();
+            IFeatureResolver<LedPowerSettings> settings = _container.GetInstance<CharlotteFeatureImpl>();
+            Assert.True(settings.Set(new LedPowerSettings { Device = keyboard, DisplayState = 1 }));
+            var system = _container.GetInstance<ISystemStatus>();
+            var lightingOn = new LedStateCommand(_container.GetInstance<ITextLogger>(), new LedPowerState { Device = keyboard, State = 1 });
+
+            system.OnDisplayState(false);
+            Assert.False(LightingOn(keyboard));
+            system.OnDisplayState(true);
+            Assert.True(_container.GetInstance<IConfiguratorManager>().ExecuteCommand(lightingOn));
+            system.OnDisplayState(false);
+            Assert.False(LightingOn(keyboard));
+            Assert.True(_container.GetInstance<IConfiguratorManager>().ExecuteCommand(lightingOn));
         }
 
         static bool LightingOn(Device device)
