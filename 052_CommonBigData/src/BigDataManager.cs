@@ -9,6 +9,11 @@ namespace Common.BigData
     {
         private readonly ITextLogger _logger;
 
+        public BigDataManager(ITextLogger logger)
+        {
+            _logger = logger;
+        }
+
         /// <summary>
         /// Every save reads the whole file back and rewrites it, so cost grows with the number of
         /// cached records of this type.
@@ -18,6 +23,8 @@ namespace Common.BigData
             var savePath = GetBigDataPath<T>();
 
             var bigData = ReadFromCache<T>();
+            if (bigData == null)
+                return false;
             bigData.Add(data);
 
             // The Avro writers must be disposed before copying, so the container is fully flushed
@@ -45,10 +52,9 @@ namespace Common.BigData
             {
                 using (MemoryStream InputStream = new MemoryStream())
                 {
-                    // A failed read yields an empty list, so the next save overwrites the file
-                    // with just the new record.
+                    // A failed read yields null, so the save is abandoned and the file is kept.
                     if (!ReadFile(InputStream, savePath))
-                        return data;
+                        return null;
 
                     // CopyTo leaves the position at the end; rewind before the reader parses the
                     // container.
