@@ -156,6 +156,8 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
         {
             // Set macro
             this.Macro = new MacroViewModel(contract.MacroGroup.Guid, contract.MacroGroup.Name);
+            // Set delay
+            this.Delay = (int)contract.Delay;
         }
     }
 }
