@@ -119,19 +119,13 @@ namespace Welbevia.Macros.Plugins.Macro.EventViewModels
         /// <param name="contract">Contract</param>
         public void LoadContract(Contract.MacroLib.MouseMovementEvent contract)
         {
-            if (Application.Current.MainWindow == null)
+            // Get device dpi, default scale when no window is presented yet
+            var dpiAwareness = System.Windows.Media.Matrix.Identity;
+            var presentationSource = Application.Current.MainWindow == null ? null : PresentationSource.FromVisual(Application.Current.MainWindow);
+            if (presentationSource != null)
             {
-                return;
+                dpiAwareness = presentationSource.CompositionTarget.TransformToDevice;
             }
-
-            var presentationSource = PresentationSource.FromVisual(Application.Current.MainWindow);
-            if (presentationSource == null)
-            {
-                return;
-            }
-
-            // Get device dpi
-            var dpiAwareness = presentationSource.CompositionTarget.TransformToDevice;
 
             // Set type
             this.Type = contract.Type;
