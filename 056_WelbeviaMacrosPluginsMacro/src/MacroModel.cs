@@ -30,6 +30,7 @@ namespace Welbevia.Macros.Plugins.Macro
 
             Guid = guid;
             this.name = name;
+            Type = type;
             macroClient = new MacroClient();
             fetched = false;
         }
