@@ -45,6 +45,30 @@ namespace Welbevia.Macros.Plugins.Macro
 
             InternalEvents.OnUpdateLocalizationEvent += InternalEvents_OnUpdateLocalizationEvent;
             InternalEvents_OnUpdateLocalizationEvent();
+
+            Loaded += MacroView_Loaded;
+            Unloaded += MacroView_Unloaded;
+        }
+
+        private void MacroView_Loaded(object sender, RoutedEventArgs e)
+        {
+            MacroView_Unloaded(sender, e);
+            DropTargetInsertionAdorner.OnDrawInsertionLine += OnDrawInsertionLineEvent;
+            DefaultDropHandler.OnDropEvent += OnDropEvent;
+            GongSolutions.Wpf.DragDrop.DragDrop.OnDropLeaveEvent += OnDropLeaveEvent;
+            InternalEvents.OnThemeChangedEvent += InternalEvents_OnThemeChangedEvent;
+            InternalEvents.OnUpdateLocalizationEvent += InternalEvents_OnUpdateLocalizationEvent;
+            InternalEvents_OnThemeChangedEvent(Common.Clients.UiCentralClient.GetInstance().CurrentTheme);
+            InternalEvents_OnUpdateLocalizationEvent();
+        }
+
+        private void MacroView_Unloaded(object sender, RoutedEventArgs e)
+        {
+            DropTargetInsertionAdorner.OnDrawInsertionLine -= OnDrawInsertionLineEvent;
+            DefaultDropHandler.OnDropEvent -= OnDropEvent;
+            GongSolutions.Wpf.DragDrop.DragDrop.OnDropLeaveEvent -= OnDropLeaveEvent;
+            InternalEvents.OnThemeChangedEvent -= InternalEvents_OnThemeChangedEvent;
+            InternalEvents.OnUpdateLocalizationEvent -= InternalEvents_OnUpdateLocalizationEvent;
         }
 
         private void InternalEvents_OnUpdateLocalizationEvent() 
@@ -261,7 +285,7 @@ namespace Welbevia.Macros.Plugins.Macro
                 }
                 // Same check going forward: a matching event whose partner lies further down caps
                 // max at that partner.
-                for (int i = index; i < max; i++)
+                for (int i = index + 1; i < max; i++)
                 {
                     IMacroEventViewModel insert = EventsListBox.Items.GetItemAt(i) as IMacroEventViewModel;
                     if (insert.Type != e.Type || insert.Description != e.Description)
@@ -305,6 +329,7 @@ namespace Welbevia.Macros.Plugins.Macro
             List<IMacroEventViewModel> list = new List<IMacroEventViewModel>();
             foreach (var eve in EventsListBox.SelectedItems)
                 list.Add(eve as IMacroEventViewModel);
+            list.Sort((a, b) => EventsListBox.Items.IndexOf(a).CompareTo(EventsListBox.Items.IndexOf(b)));
 
             var vm = EventsListBox.DataContext as MacroViewModel;
             
