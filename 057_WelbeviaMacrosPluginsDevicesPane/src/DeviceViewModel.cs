@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Welbevia.Macros.Common.MVVM;
 
 namespace Welbevia.Macros.Plugins.DevicesPanel
@@ -18,8 +20,8 @@ namespace Welbevia.Macros.Plugins.DevicesPanel
 
         /// <summary>
         /// File name is built from product and edition numbers; for example Pid 5 and EditionId 2
-        /// give "5_2_0_selector.png" inside the fixed folder.
+        /// give "5_2_0_selector.png" inside the temp folder under the application directory.
         /// </summary>
-        public string ImageSource { get { return @"C:\Users\Sample User\Desktop\Workspaces\Welbevia.Macros\temp\" + string.Format("{0}_{1}_0_selector.png", deviceM.Pid, deviceM.EditionId); } }
+        public string ImageSource { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "temp", string.Format("{0}_{1}_0_selector.png", deviceM.Pid, deviceM.EditionId)); } }
     }
 }
