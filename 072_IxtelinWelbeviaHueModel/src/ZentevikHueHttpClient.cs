@@ -20,12 +20,19 @@ namespace Ixtelin.Welbevia.HueModel
         }
 
         /// <summary>
-        /// async void, so callers cannot await it and any exception escapes to the synchronization
-        /// context; the response is not checked.
+        /// async void, so callers cannot await it; any exception is logged rather than rethrown;
+        /// the response is not checked.
         /// </summary>
         public async void Discover()
         {
-            HttpResponseMessage response = await _http.Connection.GetAsync(EndpointHelper._discover, null);
+            try
+            {
+                HttpResponseMessage response = await _http.Connection.GetAsync(EndpointHelper._discover, null);
+            }
+            catch (Exception ex)
+            {
+                RzLogger.WriteLine("BACKEND - HueClient: Exception in Discover" + Environment.NewLine + ex.ToString());
+            }
         }
 
         public async Task Unpair()
