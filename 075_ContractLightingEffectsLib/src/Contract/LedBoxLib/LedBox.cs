@@ -77,8 +77,8 @@ namespace Contract.LedBoxLib
         }
 
         /// <summary>
-        /// The list hash uses reference identity, so two boxes that are equal by Equals (same
-        /// strips in order) can still hash differently.
+        /// The list hash combines each strip's hash in order, so boxes that are equal by Equals
+        /// (same strips in order) hash the same.
         /// </summary>
         public override int GetHashCode()
         {
@@ -86,7 +86,10 @@ namespace Contract.LedBoxLib
             {
                 int hash = 19;
                 hash = (hash * 87) + GenericFeature.GetHashCode();
-                hash = (hash * 87) + LedStrips.GetHashCode();
+                foreach (var strip in LedStrips)
+                {
+                    hash = (hash * 87) + (strip == null ? 0 : strip.GetHashCode());
+                }
                 return hash;
             }
         }
