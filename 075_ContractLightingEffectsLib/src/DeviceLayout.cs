@@ -100,11 +100,20 @@ namespace Contract.LightingEffectsLib
         }
 
         /// <summary>
-        /// Uses the reference hash, so layouts that Equals calls equal can hash differently.
+        /// Combines the X, Y and Z of every device regardless of order, matching Equals.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = DevPositions.Count;
+                foreach (var dev in DevPositions)
+                {
+                    hash += ((dev.Value.X.GetHashCode() * 397) ^ dev.Value.Y.GetHashCode()) * 397 ^
+                            dev.Value.Z.GetHashCode();
+                }
+                return hash;
+            }
         }
     }
 }
