@@ -281,12 +281,12 @@ namespace Resolver.Storage.GlobalShortcutsLib
                     {
                         var guidExist = 0;
                         foreach (var gs in _globalShortcuts.GlobalShortcutList)
-                            if (gs.Modifier.Equals(updatedShortcut.Modifier) && gs.Mapping.IsSameKey(updatedShortcut.Mapping))
+                            if (!gs.Guid.Equals(id) && gs.Modifier.Equals(updatedShortcut.Modifier) && gs.Mapping.IsSameKey(updatedShortcut.Mapping))
                                 guidExist++;
 
-                        // The list still holds the old entry, so a count of 1 may be that entry
-                        // itself; 2 or more means another shortcut already uses this combination.
-                        if (guidExist <= 1)
+                        // The old entry itself is not counted, so 1 or more means another shortcut
+                        // already uses this combination.
+                        if (guidExist == 0)
                         {
                             _globalShortcuts.GlobalShortcutList[index] = updatedShortcut;
                             SaveToAccount(updatedShortcut);

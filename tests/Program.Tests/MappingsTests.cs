@@ -639,6 +639,7 @@ namespace Program.Tests
         {
             var store = _container.GetInstance<IDataGlobalShortcuts>();
             var shortcut = new GlobalShortcut { Modifier = Modifier.None, Mapping = EscKey(MappingGroup.Macro) };
+            var other = new GlobalShortcut { Modifier = Modifier.Left_Ctrl, Mapping = EscKey(MappingGroup.Macro) };
 
             Assert.False(store.Add(new GlobalShortcut()));
             Assert.True(store.Add(shortcut));
@@ -646,10 +647,14 @@ namespace Program.Tests
             {
                 Assert.False(store.Add(new GlobalShortcut { Modifier = Modifier.None, Mapping = EscKey(MappingGroup.Macro) }));
                 Assert.False(store.Update(shortcut.Guid, new GlobalShortcut { Guid = Guid.NewGuid(), Mapping = EscKey(MappingGroup.Profile) }));
+
+                Assert.True(store.Add(other));
+                Assert.False(store.Update(other.Guid, new GlobalShortcut { Guid = other.Guid, Modifier = Modifier.None, Mapping = EscKey(MappingGroup.Macro) }));
             }
             finally
             {
                 store.Delete(shortcut);
+                store.Delete(other);
             }
         }
     }
