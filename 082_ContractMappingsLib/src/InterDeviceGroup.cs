@@ -116,9 +116,11 @@ namespace Contract.MappingsLib
             PID = other.PID;
             InterDeviceType = other.InterDeviceType;
             Guid = other.Guid;
+            ProfileGuid = other.ProfileGuid;
             X = other.X;
             Y = other.Y;
             Independent = other.Independent;
+            DeviceName = other.DeviceName;
         }
 
         /// <summary>
