@@ -200,7 +200,8 @@ namespace Contract.MappingsLib
         {
             JoystickMode = other.JoystickMode;
             JoystickButtonAssignment = other.JoystickButtonAssignment;
-            JoystickAxisAssignment = other.JoystickAxisAssignment;
+            JoystickAxisAssignment = (other.JoystickAxisAssignment == null)
+                ? null : new JoystickAxisAssignment(other.JoystickAxisAssignment);
         }
 
         /// <summary>
