@@ -934,8 +934,8 @@ namespace Contract.MappingsLib
          */
         public KeyGroup(KeyGroup other)
         {
-            KeyAssignment = other.KeyAssignment;
-            TurboMode = other.TurboMode;
+            KeyAssignment = other.KeyAssignment == null ? null : new KeyAssignment(other.KeyAssignment);
+            TurboMode = other.TurboMode == null ? null : new TurboMode(other.TurboMode);
         }
 
         /// <summary>
