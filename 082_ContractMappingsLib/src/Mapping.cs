@@ -340,9 +340,28 @@ namespace Contract.MappingsLib
         {
             unchecked
             {
-                // Only the key-side fields are hashed, a subset of what Equals compares, so equal
-                // mappings always hash alike. KeyInput must not be null here.
-                return ((((((((unchecked(19 * 87) + IsDefault.GetHashCode()) * 87 + IsHyperShift.GetHashCode()) * 87 + MappingGroup.GetHashCode()) * 87 + InputType.GetHashCode()) * 87 + DKMInput.GetHashCode()) * 87 + MouseInput.GetHashCode()) * 87 + KeyInput.GetHashCode()) * 87 + ControllerInput.GetHashCode()) * 87 + DPADInput.GetHashCode();
+                // Only fields that Equals compares are hashed, and only the input selected by
+                // InputType, so equal mappings always hash alike. A selected KeyInput must not be null here.
+                return (((unchecked(19 * 87) + IsHyperShift.GetHashCode()) * 87 + MappingGroup.GetHashCode()) * 87 + InputType.GetHashCode()) * 87 + SelectedInputHashCode();
+            }
+        }
+
+        private Int32 SelectedInputHashCode()
+        {
+            switch (InputType)
+            {
+                case InputType.DKMInput:
+                    return DKMInput.GetHashCode();
+                case InputType.MouseInput:
+                    return MouseInput.GetHashCode();
+                case InputType.KeyInput:
+                    return KeyInput.GetHashCode();
+                case InputType.ControllerInput:
+                    return ControllerInput.GetHashCode();
+                case InputType.DPADInput:
+                    return DPADInput.GetHashCode();
+                default:
+                    return 0;
             }
         }
 
