@@ -82,9 +82,8 @@ namespace Contract.MappingsLib
         {
             unchecked
             {
-                // MappingList contributes its reference hash, so two lists with the same contents
-                // still hash differently.
-                return ((((19 * 87) + _feature.GetHashCode()) * 87 + Profile.GetHashCode()) * 87 + MappingList.GetHashCode());
+                // MappingList is left out, matching Equals, which does not compare it.
+                return (((19 * 87) + _feature.GetHashCode()) * 87 + Profile.GetHashCode());
             }
         }
 

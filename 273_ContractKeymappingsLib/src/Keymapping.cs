@@ -85,9 +85,6 @@ namespace Contract.KeymappingsLib
 
                 hash = hash * 87 + Name.GetHashCode();
                 hash = hash * 87 + Id.GetHashCode();
-                // MappingList contributes its reference hash, not its contents, so two equal
-                // keymappings with distinct list instances usually hash differently.
-                hash = hash * 87 + MappingList.GetHashCode();
                 hash = hash * 87 + DPADMode.GetHashCode();
                 hash = hash * 87 + Slot.GetHashCode();
 

@@ -91,9 +91,6 @@ namespace Contract.KeymappingsLib
                 hash = hash * 87 + Feature.GetHashCode();
                 hash = hash * 87 + Profile.GetHashCode();
                 hash = hash * 87 + ActiveKeymapId.GetHashCode();
-                // KeymapList adds its reference hash, so equal objects with different list
-                // instances usually hash differently.
-                hash = hash * 87 + KeymapList.GetHashCode();
                 return hash;
             }
         }
