@@ -334,7 +334,13 @@ namespace Ixtelin.Welbevia.SelectGameWindow
                 // Reads the first pixel's bytes in reverse order as red, green and blue, which
                 // matches a blue-green-red byte layout such as Bgra32; any other format would give
                 // wrong colours.
-                CoverBackground.Background = new SolidColorBrush(System.Windows.Media.Color.FromRgb(pixels[2], pixels[1], pixels[0]));
+                System.Windows.Media.Color pickedColor = System.Windows.Media.Color.FromRgb(pixels[2], pixels[1], pixels[0]);
+                CoverArtBackGround = pickedColor.ToString();
+                CoverBackground.Background = new SolidColorBrush(pickedColor);
+                if (saveBtn != null)
+                {
+                    saveBtn.IsEnabled = true;
+                }
             }
             // Restores the normal cursor and removes the global hook after one click, so each pick
             // takes a single sample.
