@@ -179,8 +179,8 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 									GameSignature gameSigInfo = new GameSignature();
 									gameSigInfo.GameSignatureInfo = allGames[i];
 									// ConvertFromString throws on a null or unparsable Color. The
-									// exception ends the whole load in the catch below, and the
-									// busy indicator stays visible.
+									// exception ends the whole load in the catch below, which
+									// restores the refresh icon and the Add button.
 									gameSigInfo.GameColor = (Color)ColorConverter.ConvertFromString(allGames[i].Color);
 									if (System.IO.File.Exists(allGames[i].LaunchExe))
 									{
@@ -248,7 +248,7 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 										string imageUrl = objGameManagerClient.GetCoverArt(gameSig.Game.EntryGUID);
 										if (cancellationTokenSource.IsCancellationRequested) return;
 										// GetCoverArt gives one of three results. An empty string
-										// means no art. A well-formed URI is downloaded. Anything
+										// means no art. A well-formed absolute URI is downloaded. Anything
 										// else is treated as a custom image file name already in
 										// imageFolder.
 										if (imageUrl == string.Empty)
@@ -256,7 +256,7 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 											gameSig.IsCoverArtAvailable = false;
 											gameCoverArtInfo.Add(new CoverArtObject { gameName = gameSig.Game.DisplayName, GameDefaultImage = string.Empty, GameCustomImage = string.Empty });
 										}
-										else if (Uri.IsWellFormedUriString(imageUrl, UriKind.RelativeOrAbsolute))
+										else if (Uri.IsWellFormedUriString(imageUrl, UriKind.Absolute))
 										{
 											using (WebClient wc = new WebClient())
 											{
@@ -331,6 +331,12 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 							{
 								Ixtelin.Welbevia.Logging.RzLogger.WriteLogs("Device Name: " + Ixtelin.Welbevia.Common.ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Stack Trace: " + Environment.NewLine +
 									(ex.InnerException ?? ex).ToString());
+								this.Dispatcher.BeginInvoke(new Action(() =>
+								{
+									refreshCanvas.Visibility = Visibility.Visible;
+									loadingBusyAnimation.Visibility = Visibility.Collapsed;
+									AddGamesBtn.IsEnabled = true;
+								}));
 							}
 
 						}, ct);
@@ -518,7 +524,7 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 								gameSig.IsCoverArtAvailable = false;
 								gameCoverArtInfo.Add(new CoverArtObject { gameName = gameSig.Game.DisplayName, GameDefaultImage = string.Empty, GameCustomImage = string.Empty });
 							}
-							else if (Uri.IsWellFormedUriString(imageUrl, UriKind.RelativeOrAbsolute))
+							else if (Uri.IsWellFormedUriString(imageUrl, UriKind.Absolute))
 							{
 								using (WebClient wc = new WebClient())
 								{
@@ -578,6 +584,12 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 				{
 					Ixtelin.Welbevia.Logging.RzLogger.WriteLogs("Device Name: " + Ixtelin.Welbevia.Common.ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Stack Trace: " + Environment.NewLine +
 						(ex.InnerException ?? ex).ToString());
+					this.Dispatcher.BeginInvoke(new Action(() =>
+					{
+						refreshCanvas.Visibility = Visibility.Visible;
+						loadingBusyAnimation.Visibility = Visibility.Collapsed;
+						AddGamesBtn.IsEnabled = true;
+					}));
 				}
 
 			}, ct);
@@ -956,7 +968,7 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 										gameSigInfo.IsCoverArtAvailable = false;
 										gameCoverArtInfo.Add(new CoverArtObject { gameName = gameSigInfo.GameSignatureInfo.DisplayName, GameDefaultImage = string.Empty, GameCustomImage = string.Empty });
 									}
-									else if (Uri.IsWellFormedUriString(imageUrl, UriKind.RelativeOrAbsolute))
+									else if (Uri.IsWellFormedUriString(imageUrl, UriKind.Absolute))
 									{
 										using (WebClient wc = new WebClient())
 										{
@@ -1164,7 +1176,7 @@ namespace Ixtelin.Welbevia.SelectGameWindow {
 										gameSigInfo.IsCoverArtAvailable = false;
 										gameCoverArtInfo.Add(new CoverArtObject { gameName = gameSigInfo.GameSignatureInfo.DisplayName, GameDefaultImage = string.Empty, GameCustomImage = string.Empty });
 									}
-									else if (Uri.IsWellFormedUriString(imageUrl, UriKind.RelativeOrAbsolute))
+									else if (Uri.IsWellFormedUriString(imageUrl, UriKind.Absolute))
 									{
 										using (WebClient wc = new WebClient())
 										{

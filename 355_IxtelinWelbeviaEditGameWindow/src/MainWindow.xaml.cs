@@ -381,7 +381,7 @@ namespace Ixtelin.Welbevia.EditGameWindow
                 if (CoverArtInfo.Where(x => x.gameName == linkedGame.GameSignatureInfo.DisplayName).FirstOrDefault() == null)
                 {
                     // The first time a game appears, its default art is fetched. An empty string
-                    // means there is none. A well-formed URL is downloaded and saved under its
+                    // means there is none. A well-formed absolute URL is downloaded and saved under its
                     // last path segment, and that segment is recorded as the default image name.
                     // For example, ".../img/cover.jpg" is saved as "cover.jpg".
                     string coverArt = objGameManagerClient.GetCoverArt(linkedGame.GameSignatureInfo.EntryGUID);
@@ -389,7 +389,7 @@ namespace Ixtelin.Welbevia.EditGameWindow
                     {
                         CoverArtInfo.Add(new CoverArtObject { gameName = linkedGame.GameSignatureInfo.DisplayName, GameDefaultImage = string.Empty, GameCustomImage = imageName + new FileInfo(CoverArt.CoverArtImagePath).Extension });
                     }
-                    else if (Uri.IsWellFormedUriString(coverArt, UriKind.RelativeOrAbsolute))
+                    else if (Uri.IsWellFormedUriString(coverArt, UriKind.Absolute))
                     {
                         using (WebClient client = new WebClient())
                         {
