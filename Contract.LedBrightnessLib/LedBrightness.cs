@@ -69,7 +69,7 @@ namespace Contract.LedBrightnessLib
 
         public Feature Feature
         {
-            get { return _feature; }
+            get { return _feature ?? new Feature { Name = _name, Id = _id }; }
         }
 
         [DataMember(Order = 2)]

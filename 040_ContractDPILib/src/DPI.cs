@@ -70,7 +70,7 @@ namespace Contract.DPILib
         }
 
         public Feature Feature {
-            get { return _feature; }
+            get { return _feature ?? new Feature { Name = _name, Id = _id }; }
         }
 
         public override int GetHashCode() {

@@ -102,7 +102,7 @@ namespace Contract.System.LightingLib
             set { Profile.Device = value; }
         }
 
-        public Feature Feature { get { return _feature; } }
+        public Feature Feature { get { return _feature ?? new Feature { Name = _name, Id = _id }; } }
 
         /// <summary>
         /// Every member, including Profile and the three nested objects, must be non-null or this

@@ -84,7 +84,7 @@ namespace Contract.LedBrightnessRegionLib
             set { this.Profile.Device = value; }
         }
 
-        public Feature Feature { get { return _feature; } }
+        public Feature Feature { get { return _feature ?? new Feature { Name = _name, Id = _id }; } }
 
         #region Equality
         public override int GetHashCode()

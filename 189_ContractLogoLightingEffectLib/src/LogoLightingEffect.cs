@@ -40,7 +40,7 @@ namespace Contract.LogoLightingEffectLib
 		}
 
 		public Device Device { get { return Profile.Device; } set { Profile.Device = value; } }
-		public Feature Feature { get { return _feature; } }
+		public Feature Feature { get { return _feature ?? new Feature { Name = _name, Id = _id }; } }
 
 
 		object ICloneable.Clone()

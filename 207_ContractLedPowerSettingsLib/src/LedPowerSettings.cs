@@ -84,7 +84,7 @@ namespace Contract.LedPowerSettingsLib
 
         public Feature Feature
         {
-            get { return _feature; }
+            get { return _feature ?? new Feature { Name = _name, Id = _id }; }
         }
 
         public override int GetHashCode()
