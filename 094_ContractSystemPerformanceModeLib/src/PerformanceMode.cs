@@ -16,7 +16,7 @@ namespace Contract.System.PerformanceModeLib
     {
         public static readonly string _name = "PerformanceMode";
         public static readonly Guid _id = Guid.Parse("0B3325B5-3F0C-4D5D-9450-227420101D5D");
-        private readonly Feature _feature;
+        private Feature _feature;
 
         /// <summary>
         /// Profile is serialized as a data contract but skipped by XmlSerializer, so XML output
@@ -48,7 +48,7 @@ namespace Contract.System.PerformanceModeLib
 
         public PerformanceMode()
         {
-            // _feature is readonly, so identity is set only here or in the copy constructor; Name
+            // _feature is set only here, in the copy constructor or before deserialization; Name
             // and Id are written through the Feature getter.
             _feature = new Feature();
             Feature.Name = _name;
@@ -88,6 +88,14 @@ namespace Contract.System.PerformanceModeLib
         }
 
         public Feature Feature => _feature;
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            _feature = new Feature();
+            Feature.Name = _name;
+            Feature.Id = _id;
+        }
 
         public override int GetHashCode()
         {
