@@ -103,9 +103,9 @@ namespace Resolver.Storage.System.PerformanceModeLib
 
                         if (ret)
                         {
-                            // The cache key comes from item.Profile, which may differ from the
-                            // resolved local profile when the default file replaced the item.
-                            base.Add(item.Profile.ProfileId, item);
+                            // The cache key comes from the resolved local profile, which may differ
+                            // from item.Profile when the default file replaced the item.
+                            base.Add(profile.ProfileId, item);
                         }
                     }
                 }
