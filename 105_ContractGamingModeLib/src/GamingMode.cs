@@ -15,7 +15,7 @@ namespace Contract.GamingModeLib
 
         public static readonly string _name = "GamingMode";
         public static readonly Guid _id = Guid.Parse("A04163A1-1BC0-4155-BDB6-55385F77472A");
-        readonly Common.Feature _feature;
+        Common.Feature _feature;
 
         #endregion Fields
 
@@ -61,6 +61,14 @@ namespace Contract.GamingModeLib
             DisableWindowsKeyState = 0;
             DisableAltTabState = 0;
             DisableAltF4State = 0;
+        }
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            _feature = new Common.Feature();
+            Feature.Name = _name;
+            Feature.Id = _id;
         }
 
         object ICloneable.Clone()

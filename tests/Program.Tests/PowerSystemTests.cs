@@ -348,6 +348,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void SystemFeaturesReadByTheDataContractSerializerKeepTheirFeature()
+        {
+            foreach (IFeature item in new IFeature[] { new SystemLighting(), new PerformanceMode(), new Contract.GamingModeLib.GamingMode() })
+            {
+                var serializer = new System.Runtime.Serialization.DataContractSerializer(item.GetType());
+                var stream = new MemoryStream();
+                serializer.WriteObject(stream, item);
+                stream.Position = 0;
+
+                Assert.Equal(item.Feature, ((IFeature)serializer.ReadObject(stream)).Feature);
+            }
+        }
+
+        [Fact]
         public void ABatteryEventReappliesTheSavedSystemLightingToTheKeyboard()
         {
             var keyboard = SignedInKeyboard();
