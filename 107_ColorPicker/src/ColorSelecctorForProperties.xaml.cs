@@ -665,17 +665,18 @@ namespace ColorPicker
                 if (!CallfromColorChanged)
                 {
                     FireColorChangeEventForUndoRedo();
+                    Color current = Color == Colors.Transparent ? Colors.Black : Color;
                     if (sender == txtR)
                     {
-                        Color = setR(Color, byte.Parse(txtR.Text));
+                        Color = setR(current, byte.Parse(txtR.Text));
                     }
                     if (sender == txtG)
                     {
-                        Color = setG(Color, byte.Parse(txtG.Text));
+                        Color = setG(current, byte.Parse(txtG.Text));
                     }
                     if (sender == txtB)
                     {
-                        Color = setB(Color, byte.Parse(txtB.Text));
+                        Color = setB(current, byte.Parse(txtB.Text));
                     }
 
                 }
