@@ -84,8 +84,8 @@ namespace Contract.Basic.LedPowerSettings {
 
 		public override int GetHashCode()
 		{
-            // Hashes BasicFeature through its own GetHashCode while Equals compares it by
-            // reference. This throws if BasicFeature is null. Only the first step is in an
+            // Hashes BasicFeature through its own GetHashCode, matching how Equals compares it.
+            // This throws if BasicFeature is null. Only the first step is in an
             // unchecked context.
             return ((unchecked (19 * 87 + BasicFeature.GetHashCode ())
                 * 87 + DisplayState.GetHashCode ())
@@ -118,11 +118,10 @@ namespace Contract.Basic.LedPowerSettings {
         /// <see cref="BasicLedPowerSettings"/>; otherwise, <c>false</c>.</returns>
         public bool Equals(BasicLedPowerSettings other)
         {
-            // Equality compares BasicFeature by reference, so two instances are equal only when
-            // they share one BasicFeature object. The copy constructor keeps that sharing, so a
-            // copy equals its source.
+            // Equality compares BasicFeature through its own Equals, so separately created
+            // instances with equal content are equal. A copy equals its source.
             return other != null                
-				&& ReferenceEquals(BasicFeature, other.BasicFeature)
+				&& object.Equals(BasicFeature, other.BasicFeature)
 				&& DisplayState == other.DisplayState
 				&& IdleState == other.IdleState
 				&& IdleStateValue == other.IdleStateValue

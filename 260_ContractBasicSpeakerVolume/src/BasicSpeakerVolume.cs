@@ -79,10 +79,9 @@ namespace Contract.Basic.SpeakerVolume
         /// </summary>
         public bool Equals ( BasicSpeakerVolume other )
         {
-            // BasicFeature is compared by reference. A copy made with the copy constructor is
-            // equal to its source, but two default-constructed instances with the same Value and
-            // Mute are not equal.
-            return ((other != null) && ReferenceEquals(BasicFeature, other.BasicFeature) && (Value == other.Value) && (Mute == other.Mute));
+            // BasicFeature is compared through its own Equals, so two separately created
+            // instances with the same content, Value and Mute are equal.
+            return ((other != null) && object.Equals(BasicFeature, other.BasicFeature) && (Value == other.Value) && (Mute == other.Mute));
         } 
 
         public override string ToString ( )
