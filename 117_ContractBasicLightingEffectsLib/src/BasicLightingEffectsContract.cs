@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Contract.Common;
@@ -135,7 +136,7 @@ namespace Contract.BasicLightingEffectsLib
 
             // Equality depends only on Feature and Effects; Version and Profile are not compared.
             return Feature.Equals(other.Feature)
-                && Effects.Equals(other.Effects);
+                && other.Effects != null && Effects.SequenceEqual(other.Effects);
         }
 
         #endregion
@@ -277,14 +278,14 @@ namespace Contract.BasicLightingEffectsLib
                     break;
                 case "static":
                 case "ripple":
-                    equal &= Colors.Equals(other.Colors);
+                    equal &= other.Colors != null && Colors.SequenceEqual(other.Colors);
                     break;
                 case "reactive":
-                    equal &= Duration.Equals(other.Duration) && Colors.Equals(other.Colors);
+                    equal &= Duration.Equals(other.Duration) && other.Colors != null && Colors.SequenceEqual(other.Colors);
                     break;
                 case "starlight":
                 case "breathing":
-                    equal &= Duration.Equals(other.Duration) && RandomColor.Equals(other.RandomColor) && Colors.Equals(other.Colors);
+                    equal &= Duration.Equals(other.Duration) && RandomColor.Equals(other.RandomColor) && other.Colors != null && Colors.SequenceEqual(other.Colors);
                     break;
             }
 

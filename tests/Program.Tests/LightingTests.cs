@@ -221,6 +221,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void BasicLightingEffectsEqualTheirClone()
+        {
+            var item = new BasicLightingEffects();
+            item.Effects.Add(new BasicLightingEffect { RegionId = 0, Effect = "static", Colors = { Rgb(0xFF, 0, 0) } });
+
+            Assert.Equal(item, item.Clone());
+        }
+
+        [Fact]
         public void LogoLightingPutIsAppliedStoredAndReturned()
         {
             SignIn();
