@@ -312,7 +312,7 @@ namespace Ixtelin.Synpase3.ReactiveEffectProperties
             // Check whether any of the compared objects is null. 
             if (Object.ReferenceEquals(x, null) || Object.ReferenceEquals(y, null))
                 return false;
-            else if (!(x.AssignedEffect is ReactiveEffectProperties))
+            else if (!(x.AssignedEffect is ReactiveEffectProperties) || !(y.AssignedEffect is ReactiveEffectProperties))
                 return false;
 
             return (((ReactiveEffectProperties)x.AssignedEffect).Color1 == ((ReactiveEffectProperties)y.AssignedEffect).Color1)
