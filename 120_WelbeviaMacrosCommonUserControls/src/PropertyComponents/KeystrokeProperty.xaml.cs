@@ -87,6 +87,11 @@ namespace Welbevia.Macros.Common.UserControls.PropertyComponents
 
         private void GlobalHook_KeyDownExt(object sender, KeyEventArgsExt e)
         {
+            if (!valueTextBox.IsKeyboardFocused)
+            {
+                return;
+            }
+
             // Marks the key as handled so the capture keystroke does not reach other applications.
             e.Handled = true;
             var strKey = string.Format("{0} {1}", e.ScanCode, e.IsExtended);
