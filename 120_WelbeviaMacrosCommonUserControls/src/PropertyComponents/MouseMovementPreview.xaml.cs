@@ -52,7 +52,7 @@ namespace Welbevia.Macros.Common.UserControls.PropertyComponents
         private void EventDelegates_OnMacroRecordingStopped()
         {
             isRecording = false;
-            if (itemsControl.Items.Count > 0)
+            if (itemsControl.Items.Count > 0 && storyboard != null)
             {
                 // Jumps the finished storyboard to its end so the whole path shows at once until
                 // Play is pressed.
