@@ -15,8 +15,8 @@ namespace Welbevia.Macros.Common.UserControls
     public partial class RecordOptions
     {
         /// <summary>
-        /// Mirrors IsSequenceProperty; the property callback writes here directly, skipping the
-        /// IsSequence setter.
+        /// Mirrors IsSequenceProperty; the property callback writes here through the IsSequence
+        /// setter.
         /// </summary>
         private bool isSequence;
         /// <summary>
@@ -68,12 +68,12 @@ namespace Welbevia.Macros.Common.UserControls
         }
 
         /// <summary>
-        /// Bound or styled changes update only the field; the delay buttons are enabled or disabled
-        /// only when the CLR setter runs.
+        /// Bound or styled changes go through the CLR setter, so the delay buttons are enabled or
+        /// disabled as well.
         /// </summary>
         private static void onIsSequencePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as RecordOptions).isSequence = (bool)e.NewValue;
+            (d as RecordOptions).IsSequence = (bool)e.NewValue;
         }
 
         /// <summary>
