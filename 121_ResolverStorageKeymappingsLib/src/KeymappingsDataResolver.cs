@@ -187,9 +187,8 @@ namespace Resolver.Storage.KeymappingsLib
             {
                 success = GetKeymap(ref item);
 
-                // This overwrites GetKeymap's result, so Get reports true whenever item is
-                // non-null, even if the load itself failed.
-                success = item != null;
+                // Get reports true only when the load succeeded and item is non-null.
+                success = success && item != null;
             }
             catch (Exception e)
             {
