@@ -451,10 +451,9 @@ namespace EffectsLayer
             // profile then counts as committed only if the selected effect has no regions left.
             leffect.RegionsList.Clear();
             leffect.objDevices.Clear();
-            // The event carries the type of this.SelectedEffect, not of leffect. This relies on
-            // the edited effect being the selected one.
-            OnSelectedEffectChanged(new SelectedEffectEventArgs { Effect = this.SelectedEffect.EffectType });
-            (DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.IsCommitted = (!(DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.RegionsList.Any());
+            // The event carries the new type of the edited effect.
+            OnSelectedEffectChanged(new SelectedEffectEventArgs { Effect = leffect.EffectType });
+            (DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.IsCommitted = (!((DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect ?? leffect).RegionsList.Any());
         }
 
         private void Grid_MouseUp(object sender, MouseButtonEventArgs e)
@@ -1024,6 +1023,9 @@ namespace EffectsLayer
         {
             if (effect != null)
             {
+                oldEffectName = effect.IsMainGroup ? effect.GroupName : effect.EffectName;
+                profileBeforeChange = new LightingStudioProfile();
+                (DataContext as ChromaStudioVM).CopyPacEffects((DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile, profileBeforeChange);
                 if (effect.IsPartofGroup)
                 {
                     LightingEffects parenteff = FindParentEffect(effect);
@@ -1229,9 +1231,10 @@ namespace EffectsLayer
                             // Undo restores the whole effect list from the snapshot taken when
                             // rename began, not only this one name. Every path that starts a
                             // rename fills profileBeforeChange before the text can be edited.
+                            LightingStudioProfile snapshot = profileBeforeChange;
                             UndoRedoManager.Instance().Push<EffectsList>((a) =>
                             {
-                                (DataContext as ChromaStudioVM).ApplyEffectListForUndoRedo(profileBeforeChange.LightingEffectsList, true);
+                                (DataContext as ChromaStudioVM).ApplyEffectListForUndoRedo(snapshot.LightingEffectsList, true);
                             }, this, string.Empty);
                             lEffect.IsRenameEnabled = false;
                             (DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.IsCommitted = false;
