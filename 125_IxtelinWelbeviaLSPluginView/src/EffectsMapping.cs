@@ -109,8 +109,10 @@ namespace Ixtelin.Welbevia.LS.PluginView
                             (((ReactiveEffectProperties)properties)).Color1 = System.Windows.Media.Color.FromRgb(objRegion.Colors[0].Red, objRegion.Colors[0].Green, objRegion.Colors[0].Blue);
                         }
 
-                        // Reactive reads its duration only when a second colour exists. With fewer
-                        // than two colours, the factory duration remains.
+                        // Reactive reads its duration whenever a colour exists. The second colour
+                        // is read only when present.
+                        (((ReactiveEffectProperties)properties)).EffectDurationValue = UtilityFunctions.AssignEffectDuration(objRegion.Duration);
+
                         if (objRegion.Colors.Count > 1)
                         {
                             if (objRegion.Colors[1].IsBlank)
@@ -121,8 +123,6 @@ namespace Ixtelin.Welbevia.LS.PluginView
                             {
                                 (((ReactiveEffectProperties)properties)).Color2 = System.Windows.Media.Color.FromRgb(objRegion.Colors[1].Red, objRegion.Colors[1].Green, objRegion.Colors[1].Blue);
                             }
-
-                            (((ReactiveEffectProperties)properties)).EffectDurationValue = UtilityFunctions.AssignEffectDuration(objRegion.Duration);
                         }
                     }
                     break;
@@ -456,10 +456,10 @@ namespace Ixtelin.Welbevia.LS.PluginView
             }
 
             // Add number of LEDs for the built-in mouse mat, if any
-            if ((uint)objDeviceControl.GetValue(LED.ProductType) == (uint)(int)SynapseProductType.ProductType_ChromaMouseMat_RZ07_00891)
+            if ((uint)objDeviceControl.GetValue(LED.ProductType) == (uint)(int)SynapseProductType.ProductType_ChromaMouseMat_RZ07_00891 || (uint)objDeviceControl.GetValue(LED.ProductType) == (uint)(int)SynapseProductType.ProductType_MousePad)
             {
                 Canvas objMouseMatCanvas = objDeviceControl.FindName("cnvMousePlacement") as Canvas;
-                if (objMouseMatCanvas.Children.Count > 0)
+                if (objMouseMatCanvas != null && objMouseMatCanvas.Children.Count > 0)
                 {
                     DeviceInfo inMouseMatSelectedLEDList = ((ControlInterface)objMouseMatCanvas.Children.OfType<UserControl>().First()).GetSelectedLEDs();
 
