@@ -61,7 +61,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
 				{
 					// The offset stops at the panel whose Name matches the fourth value; if none
 					// matches, it runs past the last panel.
-					if (item.Name == values[3].ToString())
+					if (values.Length > 3 && item.Name == values[3].ToString())
 					{
 						break;
 					}
