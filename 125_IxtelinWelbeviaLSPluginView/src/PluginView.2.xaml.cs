@@ -58,7 +58,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                         }
                         // Spectrum effects are pushed to the LEDs as soon as they are selected;
                         // other effect types are only loaded from the LEDs here.
-                        if ((this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties.GetType() == typeof(SpectrumEffectProperties))
+                        if ((this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties != null && (this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties.GetType() == typeof(SpectrumEffectProperties))
                         {
                             List<DeviceInfo> allSelectedLEDs = GetAllSelectedLeds();
                             if (allSelectedLEDs.Any(q => q.LEDs.Any()))
