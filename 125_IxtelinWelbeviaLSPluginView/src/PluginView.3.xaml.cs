@@ -526,7 +526,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
 
                 case "DontSave":
                     // Don't save: reload the stored copy of the old profile and put it in place of
-                    // the edited one, found by profile name, before saving the model.
+                    // the edited one, found by profile id, before saving the model.
                     List<Contract.LightingEffectsLib.LightingEffects> listLightpacs = await _lightingClient.LoadLightPacs();
                     Contract.LightingEffectsLib.LightingEffects objEffects = listLightpacs.Where(p => p.Guid == objOldProfile.Id).FirstOrDefault();
                     LightingStudioProfile profile = ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).GetModelFromLightPac(objEffects);
@@ -535,7 +535,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                         break;
                     if (profile.Id != Guid.Empty)
                     {
-                        var index = ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.LightingProfiles.IndexOf(((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.LightingProfiles.Where(p => p.ProfileName == profile.ProfileName).FirstOrDefault());
+                        var index = ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.LightingProfiles.IndexOf(((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.LightingProfiles.Where(p => p.Id == objOldProfile.Id).FirstOrDefault());
                         ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).StudioModel.LightingProfiles[index] = profile;
                     }
                     await ((ChromaStudioViewModel.ChromaStudioVM)(DataContext)).SaveLightingModel(true);
