@@ -72,15 +72,13 @@ namespace Ixtelin.Welbevia.LS.PluginView {
                     if (objOriginalProfile.Id == Guid.Empty)
                     {
                         ((ChromaStudioVM)this.DataContext).StudioModel.LightingProfiles.Remove(objOldProfile);
-                        ((ChromaStudioVM)this.DataContext).StudioModel.SavedLightingProfiles.Remove(objOldProfile);
+                        ((ChromaStudioVM)this.DataContext).StudioModel.SavedLightingProfiles.Remove(objOriginalProfile);
                     }
                     else
                     {
-                        // The copy from GetProfileCopy is discarded on the next line. The profile
-                        // that ends up in the working list is the instance taken from
-                        // SavedLightingProfiles itself.
+                        // The profile that ends up in the working list is a copy made by
+                        // GetProfileCopy, not the instance held in SavedLightingProfiles.
                         var afterClonedProfile = ((ChromaStudioVM)this.DataContext).GetProfileCopy(objOriginalProfile);
-                        afterClonedProfile = ((ChromaStudioVM)this.DataContext).StudioModel.SavedLightingProfiles.Where(p => p.ProfileName == objOldProfile.ProfileName).FirstOrDefault();
                         afterClonedProfile.IsCommitted = true;
 
                         // The undo and redo history refers to the discarded edits, so it is
@@ -102,7 +100,7 @@ namespace Ixtelin.Welbevia.LS.PluginView {
                     // during the save are then seen as automatic.
                     callFromAutomaticSelectionChange = true;
                     await ((ChromaStudioVM)this.DataContext).SaveLightingModel(false);
-                    ((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.IsCommitted = true;
+                    objOldProfile.IsCommitted = true;
                     // After a save, earlier edits can no longer be undone against the stored
                     // state, so the history is cleared.
                     ClearUndoRedoStacks();
