@@ -533,11 +533,11 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                     {
                                         if (listCopiedEffects[i] != null)
                                         {
-                                            newLED.AssignedEffect = listCopiedEffects[i];
+                                            objDeviceInfo.LEDs.First(p => p.Row == selectedLED.Row && p.Column == selectedLED.Column).AssignedEffect = listCopiedEffects[i];
                                         }
                                         else
                                         {
-                                            newLED.AssignedEffect = string.Empty;
+                                            objDeviceInfo.LEDs.First(p => p.Row == selectedLED.Row && p.Column == selectedLED.Column).AssignedEffect = string.Empty;
                                         }
                                     }
                                 }
