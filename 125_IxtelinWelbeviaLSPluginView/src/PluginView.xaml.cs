@@ -262,15 +262,15 @@ namespace Ixtelin.Welbevia.LS.PluginView
         public async Task LoadDevice(Device objDevice)
         {
             RzLogger.WriteLine("LoadDevice:" + objDevice);
-            //if refreshevents are triggered twice then the load device will be called two times, so it should prevented in the LoadDevice function itself.
-            if (deviceCollection.Where(z => z.Product_ID == objDevice.Product_ID && z.Edition_ID == objDevice.Edition_ID).FirstOrDefault() == null)
+            uint ParentId = objDevice.Product_ID;
+            if (DeviceHelper.GetDeviceInstance(objDevice).ParentId != 0)
             {
-                uint ParentId = objDevice.Product_ID;
+                ParentId = DeviceHelper.GetDeviceInstance(objDevice).ParentId;
+            }
+            //if refreshevents are triggered twice then the load device will be called two times, so it should prevented in the LoadDevice function itself.
+            if (deviceCollection.Where(z => z.Product_ID == ParentId && z.Edition_ID == objDevice.Edition_ID).FirstOrDefault() == null)
+            {
                 deviceInstance = DeviceHelper.GetDeviceInstance(objDevice);
-                if (DeviceHelper.GetDeviceInstance(objDevice).ParentId != 0)
-                {
-                    ParentId = DeviceHelper.GetDeviceInstance(objDevice).ParentId;
-                }
                 // The incoming Device is changed in place, so after this line its Product_ID is
                 // the parent id whenever the instance reports a nonzero ParentId. The duplicate
                 // check above and the onboard lookup below both compare against this rewritten
@@ -384,7 +384,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                     deviceInfo.Edition_ID = (uint)Convert.ToUInt16(mousepad.GetValue(LED.EditionID));
                                     // deviceInfo is replaced by the matching entry from
                                     // PlugedDevices. If no entry matches, it becomes null, and the
-                                    // check after arranging then reads a null deviceInfo.
+                                    // check after arranging then skips the reload.
                                     deviceInfo = ApplicationSetting._instance.PlugedDevices.Where(x => x.Product_ID == deviceInfo.Product_ID && x.Edition_ID == deviceInfo.Edition_ID).FirstOrDefault();
                                     isbasePlughassetting = true;
                                     break;
@@ -408,7 +408,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
             // The docked plugin is reloaded only if the removed base held one and that device is
             // still in deviceCollection. Its entry and preset group are dropped first so that
             // LoadDevice passes its duplicate check and places it again as a standalone plugin.
-            if (isbasePlughassetting && deviceCollection.Where(p => p.Product_ID == deviceInfo.Product_ID && p.Edition_ID == deviceInfo.Edition_ID).FirstOrDefault() != null)
+            if (isbasePlughassetting && deviceInfo != null && deviceCollection.Where(p => p.Product_ID == deviceInfo.Product_ID && p.Edition_ID == deviceInfo.Edition_ID).FirstOrDefault() != null)
             {
                 for (int i = 0; i < deviceCollection.Count(); i++)
                 {
