@@ -201,9 +201,11 @@ namespace Controller.LogoLightingEffectLib
         {
             // Only handles that have gone through Put since the process started are known here;
             // others return 500, not 404.
-            if (!_devices.ContainsKey(handle)) return Content(HttpStatusCode.InternalServerError, "invalid device handle");
-
-            var logoLightingEffect = _devices[handle];
+            LogoLightingEffect logoLightingEffect;
+            lock (_devices)
+            {
+                if (!_devices.TryGetValue(handle, out logoLightingEffect)) return Content(HttpStatusCode.InternalServerError, "invalid device handle");
+            }
 
             return Ok(logoLightingEffect);
         }
@@ -258,7 +260,10 @@ namespace Controller.LogoLightingEffectLib
 
                 // Cached before the result is checked, so a failed apply still replaces the value
                 // returned by getbydevicehandle.
-                _devices[item.Device.Handle] = item;
+                lock (_devices)
+                {
+                    _devices[item.Device.Handle] = item;
+                }
 
                 if (put.Result)
                 {

@@ -242,10 +242,12 @@ namespace Controller.BasicLightingEffectsLib
         public IHttpActionResult Get(long handle)
         {
             // check if we have the handle for device
-            if (!_devices.ContainsKey(handle))
-                return Content(HttpStatusCode.InternalServerError, "invalid device handle");
-
-            var item = _devices[handle];
+            BasicLightingEffects item;
+            lock (_devices)
+            {
+                if (!_devices.TryGetValue(handle, out item))
+                    return Content(HttpStatusCode.InternalServerError, "invalid device handle");
+            }
 
             return Ok(item);
         }
@@ -285,7 +287,10 @@ namespace Controller.BasicLightingEffectsLib
                 var cmd = _factory.PutCommand<BasicLightingEffects, bool, IFeature>(item);
                 // The cache is updated even when applying failed, so the get action can return an
                 // effect the device rejected.
-                _devices[item.Device.Handle] = item; // cache the lastest copy
+                lock (_devices)
+                {
+                    _devices[item.Device.Handle] = item; // cache the lastest copy
+                }
 
                 // store to profile
                 if (cmd.Result)
