@@ -93,9 +93,10 @@ namespace Contract.ZentevikHue
                 hash = hash * 87 + ID.GetHashCode();
                 hash = hash * 87 + IPAddress.GetHashCode();
                 hash = hash * 87 + ActiveEntertainmentGroupID.GetHashCode();
-                // This hashes the list reference, not its contents, while Equals compares contents
+                // This hashes the list contents in order, as Equals compares contents
                 // with SequenceEqual.
-                hash = hash * 87 + EntertainmentGroups.GetHashCode();
+                foreach (EntertainmentGroup group in EntertainmentGroups)
+                    hash = hash * 87 + (group == null ? 0 : group.GetHashCode());
                 hash = hash * 87 + IsBridgeLightingEnabled.GetHashCode();
 
                 return hash;
