@@ -63,9 +63,9 @@ namespace Contract.ZentevikHue
 
                 hash = hash * 87 + Name.GetHashCode();
                 hash = hash * 87 + ID.GetHashCode();
-                // Hashes the list reference, so two groups that are equal by content can still
-                // hash differently.
-                hash = hash * 87 + LightBulbs.GetHashCode();
+                // Hashes the bulbs in order, matching the ordered comparison in Equals.
+                foreach (LightBulb bulb in LightBulbs)
+                    hash = hash * 87 + (bulb == null ? 0 : bulb.GetHashCode());
 
                 return hash;
             }
