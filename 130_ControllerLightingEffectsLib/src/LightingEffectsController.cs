@@ -301,10 +301,12 @@ namespace Controller.LightingEffectsLib
         [ActionName("getbydevicehandle")]
         public IHttpActionResult Get(long handle)
         {
-            if (!_devices.ContainsKey(handle))
-                return Content(System.Net.HttpStatusCode.InternalServerError, "invalid device handle");
-
-            LightingEffects lightingEffect = _devices[handle];
+            LightingEffects lightingEffect;
+            lock (_devices)
+            {
+                if (!_devices.TryGetValue(handle, out lightingEffect))
+                    return Content(System.Net.HttpStatusCode.InternalServerError, "invalid device handle");
+            }
             return Ok(lightingEffect);
         }
 
@@ -434,20 +436,25 @@ namespace Controller.LightingEffectsLib
                         for (int i = 0; i < deviceList.Count; i++)
                         {
                             Device device = deviceList[i];
-                            _devices[device.Handle] = item;
+                            // Each handle keeps its own copy; the last device takes item itself.
+                            LightingEffects deviceItem = i < deviceList.Count - 1 ? item.Clone() : item;
+                            lock (_devices)
+                            {
+                                _devices[device.Handle] = deviceItem;
+                            }
                             if (i < profileList.Count)
                             {
                                 Contract.Common.Profile profile = profileList[i];
                                 try
                                 {
-                                    item.Device = device;
-                                    item.Devices.Clear();
-                                    item.Profiles.Clear();
+                                    deviceItem.Device = device;
+                                    deviceItem.Devices.Clear();
+                                    deviceItem.Profiles.Clear();
 
-                                    item.Devices.Add(device);
-                                    item.Profiles.Add(profile);
+                                    deviceItem.Devices.Add(device);
+                                    deviceItem.Profiles.Add(profile);
 
-                                    bool succ = GetLightingDataResolver(device).Set(item);
+                                    bool succ = GetLightingDataResolver(device).Set(deviceItem);
                                     if (!succ)
                                         return Content(HttpStatusCode.InternalServerError, "write lighting profile to server failed");
                                 }

@@ -268,6 +268,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LightingEffectsPutForTwoDevicesKeepsEachDevicesOwnProfile()
+        {
+            SignIn();
+            var mouse = Mouse;
+            var keyboard = _container.GetInstance<IThreadSafeList<ConnectedDevice>>().List.Single(x => x.Device.Handle == SimulatedDevice.CharlotteKeyboard.Handle).Device;
+            var mouseProfile = NewProfile(mouse);
+            var keyboardProfile = NewProfile(keyboard);
+            var controller = _container.GetInstance<LightingEffectsController>();
+            var item = new LightingEffects { Mode = "basic", Effect = "static", Colors = { Rgb(0, 0, 0xFF) }, Devices = { mouse, keyboard }, Profiles = { mouseProfile, keyboardProfile } };
+
+            Assert.True(Ok<bool>(controller.Put(item)));
+
+            Assert.Equal(mouseProfile.ProfileId, Ok<LightingEffects>(controller.Get(mouse.Handle)).Profiles.Single().ProfileId);
+            Assert.Equal(keyboardProfile.ProfileId, Ok<LightingEffects>(controller.Get(keyboard.Handle)).Profiles.Single().ProfileId);
+        }
+
+        [Fact]
         public void LightingEffectsHubGetListFramePixelShowsWhatTheDeviceRuns()
         {
             var mouse = Mouse;
