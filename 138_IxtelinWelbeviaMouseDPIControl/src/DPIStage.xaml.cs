@@ -753,6 +753,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                 {
                     (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Minimum.ToString();
                 }
+                else if (ExceedsInt32((sender as TextBox).Text))
+                {
+                    (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Maximum.ToString();
+                }
                 else if (Convert.ToInt32((sender as TextBox).Text) == 0 || Convert.ToInt32((sender as TextBox).Text) < (DataContext as MouseDPIModel).Limit.Minimum)
                 {
                     (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Minimum.ToString();
@@ -785,6 +789,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                 if ((sender as TextBox).Text == string.Empty)
                 {
                     (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Minimum.ToString();
+                }
+                else if (ExceedsInt32((sender as TextBox).Text))
+                {
+                    (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Maximum.ToString();
                 }
                 else if (Convert.ToInt32((sender as TextBox).Text) == 0 || Convert.ToInt32((sender as TextBox).Text) < (DataContext as MouseDPIModel).Limit.Minimum)
                 {
@@ -902,6 +910,15 @@ namespace Ixtelin.Welbevia.MouseDPIControl
 
 
         /// <summary>
+        /// True when the digit text does not fit in an Int32.
+        /// </summary>
+        private static bool ExceedsInt32(string text)
+        {
+            int parsedValue;
+            return !int.TryParse(text, out parsedValue);
+        }
+
+        /// <summary>
         /// Applies a single stage to the device for the current device and profile.
         /// </summary>
         private void SetDPI(Contract.DPIStagesLib.DPIStage objDPIStage)
@@ -946,6 +963,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                     if ((sender as TextBox).Text == string.Empty)
                     {
                         (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Minimum.ToString();
+                    }
+                    else if (ExceedsInt32((sender as TextBox).Text))
+                    {
+                        (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Maximum.ToString();
                     }
                     else if (Convert.ToInt32((sender as TextBox).Text) == 0 || Convert.ToInt32((sender as TextBox).Text) < (DataContext as MouseDPIModel).Limit.Minimum)
                     {
@@ -1003,6 +1024,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                     if ((sender as TextBox).Text == string.Empty)
                     {
                         (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Minimum.ToString();
+                    }
+                    else if (ExceedsInt32((sender as TextBox).Text))
+                    {
+                        (sender as TextBox).Text = (DataContext as MouseDPIModel).Limit.Maximum.ToString();
                     }
                     else if (Convert.ToInt32((sender as TextBox).Text) == 0 || Convert.ToInt32((sender as TextBox).Text) < (DataContext as MouseDPIModel).Limit.Minimum)
                     {
