@@ -116,8 +116,11 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 if (currentDevice.Product_ID == currentDevice2.Product_ID && mouseDPIModel != null)
                 {
                     int selectedSensitivityStageNumber = mouseDPIModel.SelectedSensitivityStageNumber;
-                    mouseDPIModel.Stages[selectedSensitivityStageNumber].X = Convert.ToInt32(x);
-                    mouseDPIModel.Stages[selectedSensitivityStageNumber].Y = Convert.ToInt32(y);
+                    if (selectedSensitivityStageNumber >= 0)
+                    {
+                        mouseDPIModel.Stages[selectedSensitivityStageNumber].X = Convert.ToInt32(x);
+                        mouseDPIModel.Stages[selectedSensitivityStageNumber].Y = Convert.ToInt32(y);
+                    }
                     mouseDPIModel.X = Convert.ToInt32(x);
                     mouseDPIModel.Y = Convert.ToInt32(y);
                 }

@@ -110,11 +110,14 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                     MouseDPIModel model = this.DataContext as MouseDPIModel;
                     if (model != null && currentDevice.Product_ID == ((Device)device).Product_ID)
                     {
-                        // The new values go into the stage the model has selected, not one named
-                        // by the device.
+                        // The new values go into the stage the model has selected, if any, not
+                        // one named by the device.
                         int currentActiverStage = model.SelectedSensitivityStageNumber;
-                        model.Stages[currentActiverStage].X = Convert.ToInt32(x);
-                        model.Stages[currentActiverStage].Y = Convert.ToInt32(y);
+                        if (currentActiverStage >= 0)
+                        {
+                            model.Stages[currentActiverStage].X = Convert.ToInt32(x);
+                            model.Stages[currentActiverStage].Y = Convert.ToInt32(y);
+                        }
                         model.X = Convert.ToInt32(x);
                         model.Y = Convert.ToInt32(y);
                         singleTickSlider.Value = ((MouseDPIModel)this.DataContext).X;

@@ -133,10 +133,13 @@ namespace Ixtelin.Welbevia.MouseDPIControl
 					if (model != null)
 					{
 						int activeStage = model.SelectedSensitivityStageNumber;
-						// The reported value is written into the selected stage and into the
-						// top-level X/Y, so the stage list and the main value stay equal.
-						model.Stages[activeStage].X = Convert.ToInt32(x);
-						model.Stages[activeStage].Y = Convert.ToInt32(y);
+						// The reported value is written into the selected stage, if any, and into
+						// the top-level X/Y, so the stage list and the main value stay equal.
+						if (activeStage >= 0)
+						{
+							model.Stages[activeStage].X = Convert.ToInt32(x);
+							model.Stages[activeStage].Y = Convert.ToInt32(y);
+						}
 						model.X = Convert.ToInt32(x);
 						model.Y = Convert.ToInt32(y);
 					}

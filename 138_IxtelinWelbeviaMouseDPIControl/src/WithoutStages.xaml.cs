@@ -89,7 +89,7 @@ namespace Ixtelin.Welbevia.MouseDPIControl
 
         /// <summary>
         /// Shows a sensitivity change reported by the device and stores it in the currently
-        /// selected stage.
+        /// selected stage, if any.
         /// </summary>
         private void Dec_OnDPIChanged(Device currentDevice, uint x, uint y)
         {
@@ -102,8 +102,11 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                     if (currentDevice.Product_ID == device.Product_ID)
                     {
                         int activeStageNumber = objDpiModelParam.SelectedSensitivityStageNumber;
-                        objDpiModelParam.Stages[activeStageNumber].X = Convert.ToInt32(x);
-                        objDpiModelParam.Stages[activeStageNumber].Y = Convert.ToInt32(y);
+                        if (activeStageNumber >= 0)
+                        {
+                            objDpiModelParam.Stages[activeStageNumber].X = Convert.ToInt32(x);
+                            objDpiModelParam.Stages[activeStageNumber].Y = Convert.ToInt32(y);
+                        }
                         objDpiModelParam.X = Convert.ToInt32(x);
                         objDpiModelParam.Y = Convert.ToInt32(y);
                         singleTickSlider.Value = ((MouseDPIModel)this.DataContext).X;
