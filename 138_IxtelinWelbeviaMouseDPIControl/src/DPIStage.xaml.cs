@@ -912,7 +912,7 @@ namespace Ixtelin.Welbevia.MouseDPIControl
         /// <summary>
         /// True when the digit text does not fit in an Int32.
         /// </summary>
-        private static bool ExceedsInt32(string text)
+        internal static bool ExceedsInt32(string text)
         {
             int parsedValue;
             return !int.TryParse(text, out parsedValue);

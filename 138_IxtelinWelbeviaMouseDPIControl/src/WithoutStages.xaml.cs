@@ -295,8 +295,11 @@ namespace Ixtelin.Welbevia.MouseDPIControl
             {
                 ((MouseDPIModel)this.DataContext).ThumbText = "X";
                 YTickSlider.Visibility = Visibility.Visible;
-                DPIBoxY.Text = DPIBoxX.Text;
-                YTickSlider.Value = singleTickSlider.Value;
+                if (!((MouseDPIModel)this.DataContext).IsXYSensitivity)
+                {
+                    DPIBoxY.Text = DPIBoxX.Text;
+                    YTickSlider.Value = singleTickSlider.Value;
+                }
                 ((MouseDPIModel)this.DataContext).IsXYSensitivity = true;
             }
             TextBlock endvalue = ((TextBlock)singleTickSlider.Template.FindName("lblMin", singleTickSlider));
@@ -458,6 +461,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                 {
                     DPIBoxX.Text = ((MouseDPIModel)this.DataContext).Limit.Minimum.ToString();
                 }
+                else if (DPIStages.ExceedsInt32(DPIBoxX.Text))
+                {
+                    DPIBoxX.Text = ((MouseDPIModel)this.DataContext).Limit.Maximum.ToString();
+                }
                 else if (Convert.ToInt32(DPIBoxX.Text) == 0 || Convert.ToInt32(DPIBoxX.Text) < ((MouseDPIModel)this.DataContext).Limit.Minimum)
                 {
                     DPIBoxX.Text = ((MouseDPIModel)this.DataContext).Limit.Minimum.ToString();
@@ -495,6 +502,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                 if (DPIBoxY.Text == string.Empty)
                 {
                     DPIBoxY.Text = ((MouseDPIModel)this.DataContext).Limit.Minimum.ToString();
+                }
+                else if (DPIStages.ExceedsInt32(DPIBoxY.Text))
+                {
+                    DPIBoxY.Text = ((MouseDPIModel)this.DataContext).Limit.Maximum.ToString();
                 }
                 else if (Convert.ToInt32(DPIBoxY.Text) == 0 || Convert.ToInt32(DPIBoxY.Text) < ((MouseDPIModel)this.DataContext).Limit.Minimum)
                 {
@@ -562,9 +573,9 @@ namespace Ixtelin.Welbevia.MouseDPIControl
             }
             if (isTextAllowed)
             {
-                // The empty-text check comes before Convert.ToInt32, which would throw on empty
-                // text.
-                if (DPIBoxX.Text != string.Empty && Convert.ToInt32(((TextBox)sender).Text) >= ((MouseDPIModel)this.DataContext).Limit.Minimum && Convert.ToInt32(((TextBox)sender).Text) <= ((MouseDPIModel)this.DataContext).Limit.Maximum)
+                // The empty-text check comes before the text is parsed.
+                int typedValue;
+                if (DPIBoxX.Text != string.Empty && int.TryParse(((TextBox)sender).Text, out typedValue) && typedValue >= ((MouseDPIModel)this.DataContext).Limit.Minimum && typedValue <= ((MouseDPIModel)this.DataContext).Limit.Maximum)
                 {
                     double temp = calulateChangedValue(Convert.ToInt32(DPIBoxX.Text));
                     ((MouseDPIModel)this.DataContext).X = Convert.ToInt32(temp);
@@ -590,6 +601,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                     if (DPIBoxX.Text == string.Empty)
                     {
                         DPIBoxX.Text = ((MouseDPIModel)this.DataContext).Limit.Minimum.ToString();
+                    }
+                    else if (DPIStages.ExceedsInt32(((TextBox)sender).Text))
+                    {
+                        DPIBoxX.Text = ((MouseDPIModel)this.DataContext).Limit.Maximum.ToString();
                     }
                     else if (Convert.ToInt32(((TextBox)sender).Text) == 0 || Convert.ToInt32(((TextBox)sender).Text) < ((MouseDPIModel)this.DataContext).Limit.Minimum)
                     {
@@ -650,7 +665,8 @@ namespace Ixtelin.Welbevia.MouseDPIControl
             }
             if (isTextAllowed)
             {
-                if (DPIBoxY.Text != string.Empty && Convert.ToInt32(((TextBox)sender).Text) > ((MouseDPIModel)this.DataContext).Limit.Minimum && Convert.ToInt32(((TextBox)sender).Text) < ((MouseDPIModel)this.DataContext).Limit.Maximum)
+                int typedValue;
+                if (DPIBoxY.Text != string.Empty && int.TryParse(((TextBox)sender).Text, out typedValue) && typedValue > ((MouseDPIModel)this.DataContext).Limit.Minimum && typedValue < ((MouseDPIModel)this.DataContext).Limit.Maximum)
                 {
                     double temp = calulateChangedValue(Convert.ToInt32(DPIBoxY.Text));
                     ((MouseDPIModel)this.DataContext).Y = Convert.ToInt32(temp);
@@ -675,6 +691,10 @@ namespace Ixtelin.Welbevia.MouseDPIControl
                     if (DPIBoxY.Text == string.Empty)
                     {
                         DPIBoxY.Text = ((MouseDPIModel)this.DataContext).Limit.Minimum.ToString();
+                    }
+                    else if (DPIStages.ExceedsInt32(((TextBox)sender).Text))
+                    {
+                        DPIBoxY.Text = ((MouseDPIModel)this.DataContext).Limit.Maximum.ToString();
                     }
                     else if (Convert.ToInt32(((TextBox)sender).Text) == 0 || Convert.ToInt32(((TextBox)sender).Text) < ((MouseDPIModel)this.DataContext).Limit.Minimum)
                     {
