@@ -209,7 +209,7 @@ namespace Ixtelin.Welbevia.MouseDPIControl
         {
             // An external change of the selected stage is applied with the flag set, so SetStage
             // reselects and repaints without saving the same values back.
-            if (e.PropertyName == "SensitivityStage")
+            if (e.PropertyName == "SelectedSensitivityStageNumber")
             {
                 isFromCallBack = true;
                 SetStage((sender as MouseDPIModel).SelectedSensitivityStageNumber);

@@ -252,7 +252,7 @@ namespace Ixtelin.Welbevia.Model
         {
           bool temp = isStages;
           isStages = value;
-          OnPropertyChanged("isStages", temp, value);
+          OnPropertyChanged("IsStages", temp, value);
         }
       }
     }
@@ -291,7 +291,7 @@ namespace Ixtelin.Welbevia.Model
         {
           int temp = selectedStage;
           selectedStage = value;
-          OnPropertyChanged("SensitivityStage", temp, value);
+          OnPropertyChanged("SelectedSensitivityStageNumber", temp, value);
         }
       }
     }
@@ -311,7 +311,7 @@ namespace Ixtelin.Welbevia.Model
         {
           List<SensitivityStages> temp = stages;
           stages = value;
-          OnPropertyChanged("SensitivityStages", temp, value);
+          OnPropertyChanged("Stages", temp, value);
         }
       }
     }
@@ -400,7 +400,7 @@ namespace Ixtelin.Welbevia.Model
         {
           bool temp = m_XYVisible;
           m_XYVisible = value;
-          OnPropertyChanged("IsXYSensitivity", temp, value);
+          OnPropertyChanged("XYVisible", temp, value);
         }
       }
     }
