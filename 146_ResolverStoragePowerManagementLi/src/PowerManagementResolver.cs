@@ -95,14 +95,20 @@ namespace Resolver.Storage.PowerManagementLib
         {
             // On a miss TryGetValue sets item to null, so callers must check the result before
             // using item.
-            return _powerManagements.TryGetValue(item.Device.Handle, out item);
+            lock (_lock)
+            {
+                return _powerManagements.TryGetValue(item.Device.Handle, out item);
+            }
         }
 
         public virtual bool Set(Contract.PowerManagementLib.PowerManagement item)
         {
             // The in-memory entry is updated before the account write, and true is returned
             // whether or not that write succeeds.
-            _powerManagements[item.Device.Handle] = item;
+            lock (_lock)
+            {
+                _powerManagements[item.Device.Handle] = item;
+            }
             SaveToAccount(item);
             _logger.Info("Set - {0}", item);
             return true;
@@ -155,7 +161,10 @@ namespace Resolver.Storage.PowerManagementLib
                     // Seeds the account with the defaults so later loads find a stored copy.
                     SaveToAccount(item);
                 }
-                _powerManagements[device.Handle] = item;
+                lock (_lock)
+                {
+                    _powerManagements[device.Handle] = item;
+                }
             }
             catch (Exception ex)
             {
@@ -171,7 +180,7 @@ namespace Resolver.Storage.PowerManagementLib
                 {
                     return;
                 }
-                // Removal takes the lock; the load paths write the dictionary without it.
+                // Removal takes the same lock as the load and set paths.
                 lock (_lock)
                 {
                     _powerManagements.Remove(device.Handle);
