@@ -258,6 +258,7 @@ namespace Ixtelin.Synpase3.WaveEffectProperties
         public void MappingOnRefresh(WaveEffectPoperties_Serializable objProperty)
         {
             Mapping(objProperty);
+            Cycle = objProperty.Cycle;
             // Mapping never sets the gradient, so it is built here from the serialized pattern. It
             // must come after Mapping, which assigns the remaining properties.
             ColorGradient = UtilityFunctions.ToGradient(objProperty.Pattern);
@@ -549,10 +550,10 @@ namespace Ixtelin.Synpase3.WaveEffectProperties
                 return false;
 
             //Check whether is the same type. 
-            if(!(x.AssignedEffect is WaveEffectProperties))
+            if(!(x.AssignedEffect is WaveEffectProperties) || !(y.AssignedEffect is WaveEffectProperties))
                 return false;
 
-            // Only x is type-checked, so y must also carry a WaveEffectProperties whenever x does.
+            // Both effects are type-checked above, so the casts below are safe.
             // The field list must stay in step with GetHashCode, or LEDs that compare equal could
             // hash differently and Distinct would fail to merge them.
             return UtilityFunctions.ComapreGradients(((WaveEffectProperties)x.AssignedEffect).ColorGradient, ((WaveEffectProperties)y.AssignedEffect).ColorGradient) &&
