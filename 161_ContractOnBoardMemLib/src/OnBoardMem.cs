@@ -36,7 +36,7 @@ namespace Contract.OnBoardMemLib
         public List<OnBoardMemSlot> OnBoardMemSlots { get; set; }
 
         [DataMember(Order = 3)]
-        [DefaultValue(0)]
+        [DefaultValue(1)]
         public int MaxProfiles { get; set; }
 
         [DataMember(Order = 4)]
@@ -54,8 +54,8 @@ namespace Contract.OnBoardMemLib
             GenericFeature.Feature.Name = _name;
             GenericFeature.Feature.Id = _id;
 
-            // The constructor sets 1 while DefaultValue says 0, so an XML writer can still emit
-            // MaxProfiles for a freshly built object.
+            // The constructor sets 1, matching DefaultValue, so an omitted MaxProfiles reads back
+            // as 1.
             MaxProfiles = 1;
             AvailableMemory = 100.0;
 
@@ -125,9 +125,9 @@ namespace Contract.OnBoardMemLib
                 int hash = 19;
 
                 hash = hash * 87 + GenericFeature.GetHashCode();
-                // List<T> does not override GetHashCode, so this hashes the list reference and not
-                // its contents.
-                hash = hash * 87 + OnBoardMemSlots.GetHashCode();
+                // Hashes the slot count, which stays consistent with the element-wise comparison
+                // in Equals.
+                hash = hash * 87 + OnBoardMemSlots.Count;
                 hash = hash * 87 + MaxProfiles.GetHashCode();
                 hash = hash * 87 + AvailableMemory.GetHashCode();
 
@@ -158,9 +158,8 @@ namespace Contract.OnBoardMemLib
                 return false;
             }
 
-            // List<T>.Equals is reference equality: separate lists holding equal slots compare
-            // unequal, so a deep copy never equals its source.
-            if (!OnBoardMemSlots.Equals(other.OnBoardMemSlots))
+            // Slots are compared element by element, in order.
+            if (!OnBoardMemSlots.SequenceEqual(other.OnBoardMemSlots))
             {
                 return false;
             }

@@ -362,6 +362,20 @@ namespace Program.Tests
             Assert.EndsWith("Device instance is null.", Error(controller.Get(0x7777)));
         }
 
+        // 161: a record read back from XML or deep-copied equals its source, a zero MaxProfiles
+        // included.
+        [Fact]
+        public void OnBoardMemReadBackOrCopiedEqualsItsSource()
+        {
+            var source = new OnBoardMem { MaxProfiles = 0, OnBoardMemSlots = { new OnBoardMemSlot { Index = 1, Profile = new Profile { ProfileId = Guid.NewGuid(), Name = "slot" } } } };
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(OnBoardMem));
+            var writer = new StringWriter();
+            serializer.Serialize(writer, source);
+
+            Assert.Equal(0, ((OnBoardMem)serializer.Deserialize(new StringReader(writer.ToString()))).MaxProfiles);
+            Assert.Equal(source, source.Clone());
+        }
+
         // A profile written into an on-board slot keeps its own sensitivity, stages, brightness and
         // mappings until the slot is deleted; a reset empties the memory.
         [Fact]
