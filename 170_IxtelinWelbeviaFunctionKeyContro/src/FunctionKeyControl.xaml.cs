@@ -67,6 +67,9 @@ namespace Ixtelin.Welbevia.FunctionKeyControl
 
             SetAndLoadDevice(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice); 
 
+            if (objFunctionSwitch == null)
+                return;
+
             //Update the function key state based on service
             this.Dispatcher.Invoke((Action)(() =>
             {
@@ -89,7 +92,7 @@ namespace Ixtelin.Welbevia.FunctionKeyControl
             try
             {
                 // Cleared before the request so a failed lookup leaves null rather than the
-                // previous device's switch; callers then dereference null.
+                // previous device's switch; callers then skip the switch while it is null.
                 objFunctionSwitch = null;
                 this.objDevice = objDevice;
 
@@ -188,6 +191,9 @@ namespace Ixtelin.Welbevia.FunctionKeyControl
         /// <param name="fnState">function key state</param>
         private void UpdateKeyState(bool fnState)
         {
+            if (objFunctionSwitch == null)
+                return;
+
             // fnState true selects standard function keys; the backend flag is its inverse, e.g.
             // fnState true sends FNKeyState false.
             functionKeysRB.IsChecked = fnState;
