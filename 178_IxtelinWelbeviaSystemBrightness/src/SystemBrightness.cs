@@ -1107,25 +1107,32 @@ namespace Ixtelin.Welbevia.SystemBrightness
         {
             if (objBrightnessClient != null && SystemLightingGetter != null)
             {
-                SystemLightingGetter = objBrightnessClient.GetByDeviceHandle(objDevice.Handle);
-                SystemLighting setting = new SystemLighting();
-                setting.Device = objDevice.ConvertDevice();
-                setting.PluggedInBrightness.Brightness = (uint)BrightnessSlider1.Value;
-                setting.PluggedInBrightness.IsOn = btnBrightnessToggle1.IsChecked ?? false;
-                // The selected index maps back to an effect name through InvertLogoEffectMap.
-                // Index 0 is breathing, 1 static and 2 off.
-                setting.PluggedInBrightness.LogoEffect = InvertLogoEffectMap[cmbLogoLighting1.SelectedIndex];
-                setting.OnBatteryBrightness.IsOn = SystemLightingGetter.OnBatteryBrightness.IsOn;
-                setting.OnBatteryBrightness.Brightness = SystemLightingGetter.OnBatteryBrightness.Brightness;
-                setting.OnBatteryBrightness.LogoEffect = SystemLightingGetter.OnBatteryBrightness.LogoEffect;
-                setting.IsOn = SystemLightingGetter.IsOn;
-                setting.Brightness = SystemLightingGetter.Brightness;
-                setting.LogoEffect = SystemLightingGetter.LogoEffect;
-                setting.IsLinked = SystemLightingGetter.IsLinked;
-                setting.TurnOffOnBatteryLevel.Percentage = SystemLightingGetter.TurnOffOnBatteryLevel.Percentage;
-                setting.TurnOffOnBatteryLevel.State = SystemLightingGetter.TurnOffOnBatteryLevel.State;
-                setting.Profile = GetSetProfile;
-                objBrightnessClient.Set(setting);
+                try
+                {
+                    SystemLightingGetter = objBrightnessClient.GetByDeviceHandle(objDevice.Handle);
+                    SystemLighting setting = new SystemLighting();
+                    setting.Device = objDevice.ConvertDevice();
+                    setting.PluggedInBrightness.Brightness = (uint)BrightnessSlider1.Value;
+                    setting.PluggedInBrightness.IsOn = btnBrightnessToggle1.IsChecked ?? false;
+                    // The selected index maps back to an effect name through InvertLogoEffectMap.
+                    // Index 0 is breathing, 1 static and 2 off.
+                    setting.PluggedInBrightness.LogoEffect = InvertLogoEffectMap[cmbLogoLighting1.SelectedIndex];
+                    setting.OnBatteryBrightness.IsOn = SystemLightingGetter.OnBatteryBrightness.IsOn;
+                    setting.OnBatteryBrightness.Brightness = SystemLightingGetter.OnBatteryBrightness.Brightness;
+                    setting.OnBatteryBrightness.LogoEffect = SystemLightingGetter.OnBatteryBrightness.LogoEffect;
+                    setting.IsOn = SystemLightingGetter.IsOn;
+                    setting.Brightness = SystemLightingGetter.Brightness;
+                    setting.LogoEffect = SystemLightingGetter.LogoEffect;
+                    setting.IsLinked = SystemLightingGetter.IsLinked;
+                    setting.TurnOffOnBatteryLevel.Percentage = SystemLightingGetter.TurnOffOnBatteryLevel.Percentage;
+                    setting.TurnOffOnBatteryLevel.State = SystemLightingGetter.TurnOffOnBatteryLevel.State;
+                    setting.Profile = GetSetProfile;
+                    objBrightnessClient.Set(setting);
+                }
+                catch (Exception ex)
+                {
+                    RzLogger.WriteLogs("Device Name: " + objDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                }
             }
         }
 
@@ -1137,23 +1144,30 @@ namespace Ixtelin.Welbevia.SystemBrightness
         {
             if (objBrightnessClient != null && SystemLightingGetter != null)
             {
-                SystemLightingGetter = objBrightnessClient.GetByDeviceHandle(objDevice.Handle);
-                SystemLighting setting = new SystemLighting();
-                setting.Device = objDevice.ConvertDevice();
-                setting.PluggedInBrightness.IsOn = SystemLightingGetter.PluggedInBrightness.IsOn;
-                setting.PluggedInBrightness.Brightness = SystemLightingGetter.PluggedInBrightness.Brightness;
-                setting.PluggedInBrightness.LogoEffect = SystemLightingGetter.PluggedInBrightness.LogoEffect;
-                setting.OnBatteryBrightness.Brightness = (uint)BrightnessSlider2.Value;
-                setting.OnBatteryBrightness.IsOn = btnBrightnessToggle2.IsChecked ?? false;
-                setting.OnBatteryBrightness.LogoEffect = InvertLogoEffectMap[cmbLogoLighting2.SelectedIndex];
-                setting.IsOn = SystemLightingGetter.IsOn;
-                setting.Brightness = SystemLightingGetter.Brightness;
-                setting.LogoEffect = SystemLightingGetter.LogoEffect;
-                setting.IsLinked = SystemLightingGetter.IsLinked;
-                setting.TurnOffOnBatteryLevel.Percentage = SystemLightingGetter.TurnOffOnBatteryLevel.Percentage;
-                setting.TurnOffOnBatteryLevel.State = SystemLightingGetter.TurnOffOnBatteryLevel.State;
-                setting.Profile = GetSetProfile;
-                objBrightnessClient.Set(setting);
+                try
+                {
+                    SystemLightingGetter = objBrightnessClient.GetByDeviceHandle(objDevice.Handle);
+                    SystemLighting setting = new SystemLighting();
+                    setting.Device = objDevice.ConvertDevice();
+                    setting.PluggedInBrightness.IsOn = SystemLightingGetter.PluggedInBrightness.IsOn;
+                    setting.PluggedInBrightness.Brightness = SystemLightingGetter.PluggedInBrightness.Brightness;
+                    setting.PluggedInBrightness.LogoEffect = SystemLightingGetter.PluggedInBrightness.LogoEffect;
+                    setting.OnBatteryBrightness.Brightness = (uint)BrightnessSlider2.Value;
+                    setting.OnBatteryBrightness.IsOn = btnBrightnessToggle2.IsChecked ?? false;
+                    setting.OnBatteryBrightness.LogoEffect = InvertLogoEffectMap[cmbLogoLighting2.SelectedIndex];
+                    setting.IsOn = SystemLightingGetter.IsOn;
+                    setting.Brightness = SystemLightingGetter.Brightness;
+                    setting.LogoEffect = SystemLightingGetter.LogoEffect;
+                    setting.IsLinked = SystemLightingGetter.IsLinked;
+                    setting.TurnOffOnBatteryLevel.Percentage = SystemLightingGetter.TurnOffOnBatteryLevel.Percentage;
+                    setting.TurnOffOnBatteryLevel.State = SystemLightingGetter.TurnOffOnBatteryLevel.State;
+                    setting.Profile = GetSetProfile;
+                    objBrightnessClient.Set(setting);
+                }
+                catch (Exception ex)
+                {
+                    RzLogger.WriteLogs("Device Name: " + objDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                }
             }
         }
 
@@ -1165,23 +1179,30 @@ namespace Ixtelin.Welbevia.SystemBrightness
         {
             if (objBrightnessClient != null && SystemLightingGetter != null)
             {
-                SystemLightingGetter = objBrightnessClient.GetByDeviceHandle(objDevice.Handle);
-                SystemLighting setting = new SystemLighting();
-                setting.Device = objDevice.ConvertDevice();
-                setting.PluggedInBrightness.IsOn = SystemLightingGetter.PluggedInBrightness.IsOn;
-                setting.PluggedInBrightness.Brightness = SystemLightingGetter.PluggedInBrightness.Brightness;
-                setting.PluggedInBrightness.LogoEffect = SystemLightingGetter.PluggedInBrightness.LogoEffect;
-                setting.OnBatteryBrightness.IsOn = SystemLightingGetter.OnBatteryBrightness.IsOn;
-                setting.OnBatteryBrightness.Brightness = SystemLightingGetter.OnBatteryBrightness.Brightness;
-                setting.OnBatteryBrightness.LogoEffect = SystemLightingGetter.OnBatteryBrightness.LogoEffect;
-                setting.Brightness = (uint)BrightnessSlider3.Value;
-                setting.IsOn = btnBrightnessToggle3.IsChecked ?? false;
-                setting.LogoEffect = InvertLogoEffectMap[cmbLogoLighting3.SelectedIndex];
-                setting.IsLinked = SystemLightingGetter.IsLinked;
-                setting.TurnOffOnBatteryLevel.Percentage = SystemLightingGetter.TurnOffOnBatteryLevel.Percentage;
-                setting.TurnOffOnBatteryLevel.State = SystemLightingGetter.TurnOffOnBatteryLevel.State;
-                setting.Profile = GetSetProfile;
-                objBrightnessClient.Set(setting);
+                try
+                {
+                    SystemLightingGetter = objBrightnessClient.GetByDeviceHandle(objDevice.Handle);
+                    SystemLighting setting = new SystemLighting();
+                    setting.Device = objDevice.ConvertDevice();
+                    setting.PluggedInBrightness.IsOn = SystemLightingGetter.PluggedInBrightness.IsOn;
+                    setting.PluggedInBrightness.Brightness = SystemLightingGetter.PluggedInBrightness.Brightness;
+                    setting.PluggedInBrightness.LogoEffect = SystemLightingGetter.PluggedInBrightness.LogoEffect;
+                    setting.OnBatteryBrightness.IsOn = SystemLightingGetter.OnBatteryBrightness.IsOn;
+                    setting.OnBatteryBrightness.Brightness = SystemLightingGetter.OnBatteryBrightness.Brightness;
+                    setting.OnBatteryBrightness.LogoEffect = SystemLightingGetter.OnBatteryBrightness.LogoEffect;
+                    setting.Brightness = (uint)BrightnessSlider3.Value;
+                    setting.IsOn = btnBrightnessToggle3.IsChecked ?? false;
+                    setting.LogoEffect = InvertLogoEffectMap[cmbLogoLighting3.SelectedIndex];
+                    setting.IsLinked = SystemLightingGetter.IsLinked;
+                    setting.TurnOffOnBatteryLevel.Percentage = SystemLightingGetter.TurnOffOnBatteryLevel.Percentage;
+                    setting.TurnOffOnBatteryLevel.State = SystemLightingGetter.TurnOffOnBatteryLevel.State;
+                    setting.Profile = GetSetProfile;
+                    objBrightnessClient.Set(setting);
+                }
+                catch (Exception ex)
+                {
+                    RzLogger.WriteLogs("Device Name: " + objDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                }
             }
         }
 
