@@ -128,7 +128,7 @@ namespace Ixtelin.Welbevia.SystemLighting
                 {
                     // The rule is inclusive: a battery at exactly the slider percentage also
                     // clears the checkbox.
-                    if (System.Windows.Forms.SystemInformation.PowerStatus.BatteryLifePercent <= BatteryLevelSlider.Value)
+                    if (System.Windows.Forms.SystemInformation.PowerStatus.BatteryLifePercent * 100 <= BatteryLevelSlider.Value)
                     {
                         // Setting IsChecked from code raises Unchecked but not Click. The flag is
                         // the only thing that lets isBatteryLevelEnabled_Unchecked persist this
