@@ -111,8 +111,9 @@ namespace Ixtelin.Welbevia.TurboMode
                         txtTurboSpeed.Text = txtTurboSpeed.Text.Replace("-", "");
                     }
                     // Only the upper bound is checked here; "0" was replaced above. A value past
-                    // the Int16 range makes Convert.ToInt16 throw.
-                    if (txtTurboSpeed.Text != string.Empty && Convert.ToInt16(txtTurboSpeed.Text) > maxvalue)
+                    // the Int16 range is treated like any other value above maxvalue.
+                    short parsedSpeed;
+                    if (txtTurboSpeed.Text != string.Empty && (!short.TryParse(txtTurboSpeed.Text, out parsedSpeed) || parsedSpeed > maxvalue))
                     {
                         txtTurboSpeed.Text = "7";
                     }
