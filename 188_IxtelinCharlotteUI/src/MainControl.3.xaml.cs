@@ -37,7 +37,7 @@ namespace Ixtelin.Charlotte.UI
 
                 // Changes to bound collections are marshalled to the UI thread. The controller
                 // calls between them run on the calling thread.
-                Dispatcher.Invoke(() => { objCharlotteVM.GetProfileList.Clear(); });
+                Dispatcher.Invoke(() => { objCharlotteVM.GetProfileList.Clear(); objCharlotteVM.GetCharlotte.GetProfileList.Clear(); });
 
                 objProfileList = objProfileControllerClient.GetProfilesByDeviceHandle(objCurrentDevice.Handle);
 
