@@ -112,9 +112,12 @@ namespace Ixtelin.Charlotte.UI
                     var assignmentValue = assignment.Split('|');
                     objInterdeviceModel.SelectedDevice = objInterdeviceModel.ConnectedDevices.Find(p => p.Product_ID == Convert.ToUInt16(assignmentValue[1]));
                     // SelectedDevice is null when the product id is not among the connected
-                    // devices, and dereferencing its Handle then throws.
-                    objInterdeviceModel.DeviceProfiles = GetDeviceProfiles(objInterdeviceModel.SelectedDevice.Handle);
-                    objInterdeviceModel.SelectedProfile = objInterdeviceModel.DeviceProfiles.Find(p => p.ProfileId.ToString() == assignmentValue[2]);
+                    // devices; profiles are then left unloaded.
+                    if (objInterdeviceModel.SelectedDevice != null)
+                    {
+                        objInterdeviceModel.DeviceProfiles = GetDeviceProfiles(objInterdeviceModel.SelectedDevice.Handle);
+                        objInterdeviceModel.SelectedProfile = objInterdeviceModel.DeviceProfiles.Find(p => p.ProfileId.ToString() == assignmentValue[2]);
+                    }
                 }
                 GetSetObjIBaseModel = objInterdeviceModel;
                 oldButtonActionBaseModel = objInterdeviceModel;
@@ -149,12 +152,9 @@ namespace Ixtelin.Charlotte.UI
 
                 GetSetObjIBaseModel = objSwitchProfileModel;
                 oldButtonActionBaseModel = objSwitchProfileModel;
-                // The change handler is attached only when a profile is selected, so with no
-                // selection later picks do not enable Save and Cancel.
-                if (objSwitchProfileModel.SelectedProfile != null)
-                {
-                    ((SwitchProfileModel)GetSetObjIBaseModel).PropertyChanged += SwitchProfileModel_PropertyChanged;
-                }
+                // The change handler is attached even with no selection, so later picks enable
+                // Save and Cancel.
+                ((SwitchProfileModel)GetSetObjIBaseModel).PropertyChanged += SwitchProfileModel_PropertyChanged;
             }
             else if (cChoice.ToUpper().Equals(Application.Current.TryFindResource("Function_Switch").ToString().ToUpper()))
             {
@@ -164,7 +164,7 @@ namespace Ixtelin.Charlotte.UI
                 // The active lighting pack is preselected only when packs are loaded.
                 if (objSwitchLightingModel.AllLightpacs != null && objSwitchLightingModel.AllLightpacs.Count > 0)
                     objSwitchLightingModel.SelectedLightpac = effectsClient.GetActiveLightPacSync();
-                if (assignment != string.Empty)
+                if (assignment != string.Empty && objLightPacks != null)
                 {
                     // Matches against objLightPacks directly rather than AllLightpacs; the two
                     // hold the same reference here.
@@ -174,11 +174,8 @@ namespace Ixtelin.Charlotte.UI
 
                 GetSetObjIBaseModel = objSwitchLightingModel;
                 oldButtonActionBaseModel = objSwitchLightingModel;
-                // Same rule as profiles: without a selection no change handler is attached.
-                if (objSwitchLightingModel.SelectedLightpac != null)
-                {
-                    ((SwitchLightingModel)GetSetObjIBaseModel).PropertyChanged += SwitchLightingModel_PropertyChanged;
-                }
+                // Same rule as profiles: the change handler is attached even without a selection.
+                ((SwitchLightingModel)GetSetObjIBaseModel).PropertyChanged += SwitchLightingModel_PropertyChanged;
             }
             else if (cChoice.ToUpper().Equals(Application.Current.TryFindResource("Function_LAUNCH_PROGRAM").ToString().ToUpper()))
             {
