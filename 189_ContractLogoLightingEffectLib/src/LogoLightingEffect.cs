@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Contract.Common;
@@ -57,15 +58,15 @@ namespace Contract.LogoLightingEffectLib
 		{
 			int hash = 19;
 
-			// unchecked lets hash*87 wrap on overflow instead of throwing. A null Effect or
-			// Duration throws here.
+			// unchecked lets hash*87 wrap on overflow instead of throwing. A null Effect, or a
+			// null Duration on a breathing effect, throws here.
 			unchecked
 			{
-				hash = hash*87 + Feature.GetHashCode();
-				hash = hash*87 + Profile.GetHashCode();
 				hash = hash*87 + Effect.GetHashCode();
-				hash = hash*87 + Colors.GetHashCode();
-				hash = hash*87 + Duration.GetHashCode();			
+				foreach (var color in Colors)
+					hash = hash*87 + EqualityComparer<RzColor>.Default.GetHashCode(color);
+				if (Effect == "breathing")
+					hash = hash*87 + Duration.GetHashCode();
 			}
 
 			return hash;
@@ -82,14 +83,14 @@ namespace Contract.LogoLightingEffectLib
 
 		public bool Equals(LogoLightingEffect other)
 		{
-			// Colors are compared with List.Equals, which is reference equality, so two effects
-			// with equal but separate colour lists are not equal. A clone whose Colors is a new
-			// list will not equal its source.
-			bool equals = other != null && string.Equals(Effect, other.Effect) && Colors.Equals(other.Colors);
+			// Colors are compared element by element, so two effects with equal but separate
+			// colour lists are equal.
+			bool equals = other != null && string.Equals(Effect, other.Effect) &&
+				(Colors == other.Colors || (other.Colors != null && Colors.SequenceEqual(other.Colors)));
 
 			// Duration only counts toward equality when Effect is "breathing"; for every other
-			// effect two instances with different Duration values compare equal. GetHashCode still
-			// mixes in Duration.
+			// effect two instances with different Duration values compare equal. GetHashCode likewise
+			// mixes in Duration only for "breathing".
 			if (Effect == "breathing")
 				equals = equals && string.Equals(Duration, other.Duration);
 

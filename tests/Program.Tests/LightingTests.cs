@@ -249,6 +249,19 @@ namespace Program.Tests
             Assert.Equal(Rgb(0, 0, 0xFF), stored.Colors.Single());
         }
 
+        // A profile switch re-applies the logo effect only when the stored one differs
+        // (LogoLightingDataResolver), so a copy with the same colours in its own list is equal.
+        [Fact]
+        public void ALogoEffectEqualsItsCopyAndHashesAlike()
+        {
+            var item = new LogoLightingEffect { Effect = "static", Colors = { Rgb(0, 0, 0xFF) } };
+            var copy = item.Clone();
+
+            Assert.True(item.Equals(copy));
+            Assert.Equal(item.GetHashCode(), copy.GetHashCode());
+            Assert.False(item.Equals(new LogoLightingEffect { Effect = "static", Colors = { Rgb(0xFF, 0, 0) } }));
+        }
+
         [Fact]
         public void LightingEffectsPutOfAQuickEffectIsAppliedStoredAndReturned()
         {
