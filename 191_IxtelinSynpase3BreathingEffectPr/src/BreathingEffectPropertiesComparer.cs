@@ -21,9 +21,8 @@ namespace Ixtelin.Synpase3.BreathingEffectProperties
             {
                 return true;
             }
-            // Only x is checked for the breathing type. If y holds another effect type, the cast
-            // below throws.
-            if (null == x || null == y || !(x.AssignedEffect is BreathingEffectProperties))
+            // Both x and y are checked for the breathing type before the casts below.
+            if (null == x || null == y || !(x.AssignedEffect is BreathingEffectProperties) || !(y.AssignedEffect is BreathingEffectProperties))
             {
                 return false;
             }
