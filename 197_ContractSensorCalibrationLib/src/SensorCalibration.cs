@@ -133,12 +133,12 @@ namespace Contract.SensorCalibrationLib
             unchecked
             {
                 var hashCode = 19;
-                // The two lists hash by reference, so equal objects holding different list
-                // instances can hash differently.
+                // The two lists hash by their elements, so equal objects holding different list
+                // instances hash alike.
                 hashCode = hashCode * 87 + GenericFeature.GetHashCode();
                 hashCode = hashCode * 87 + State.GetHashCode();
-                hashCode = hashCode * 87 + IxtelinSurfaces.GetHashCode();
-                hashCode = hashCode * 87 + Surfaces.GetHashCode();
+                hashCode = hashCode * 87 + IxtelinSurfaces.Aggregate(19, (h, s) => h * 87 + EqualityComparer<SurfaceID>.Default.GetHashCode(s));
+                hashCode = hashCode * 87 + Surfaces.Aggregate(19, (h, s) => h * 87 + EqualityComparer<Surface>.Default.GetHashCode(s));
                 hashCode = hashCode * 87 + ActiveSurfaceGuid.GetHashCode();
                 hashCode = hashCode * 87 + LiftOff.GetHashCode();
                 return hashCode;
@@ -165,10 +165,11 @@ namespace Contract.SensorCalibrationLib
         {
             if (other != null)
             {
-                // Neither surface list is compared, so two objects that differ only in supported
-                // or configured surfaces count as equal.
+                // Both surface lists are compared element by element.
                 if (GenericFeature.Equals(other.GenericFeature) &&
                     State.Equals(other.State) &&
+                    IxtelinSurfaces.SequenceEqual(other.IxtelinSurfaces) &&
+                    Surfaces.SequenceEqual(other.Surfaces) &&
                     ActiveSurfaceGuid.Equals(other.ActiveSurfaceGuid) &&
                     LiftOff.Equals(other.LiftOff))
                 {
