@@ -19,6 +19,7 @@ namespace Ixtelin.Welbevia.Installer
     {
         private string[] _modulesToInstall = null;
         private bool _isInstalling = false;
+        private readonly object _installLock = new object();
         private CancellationTokenSource cancel;
 
         private static string darkThemeFile = "pack://application:,,,/Ixtelin.Welbevia.CommonResources;component/Resources/ResourceStyles/Styles/RZR_Resource_Common_Dark.xaml";
@@ -149,9 +150,13 @@ namespace Ixtelin.Welbevia.Installer
         void InstallerWindow_OnInstallStart(string moduleName)
         {
             // This prevents a second call to install this module while it's already installing
-            if (_isInstalling)
+            lock (_installLock)
             {
-                return;
+                if (_isInstalling)
+                {
+                    return;
+                }
+                _isInstalling = true;
             }
             
             RzLogger.WriteLine("On Install STart:" + moduleName);
@@ -162,8 +167,8 @@ namespace Ixtelin.Welbevia.Installer
             Task.Run(() => {
                 return this.Dispatcher.Invoke(async () =>
                 {
-                    // The flag is set inside the dispatcher call, so a second start raised before
-                    // this runs can still pass the check above.
+                    // The flag is already set under the lock above, so a second start raised
+                    // before this runs is turned away by the check.
                     _isInstalling = true;
 
                     int cnt = 0; 
