@@ -597,8 +597,6 @@ namespace Ixtelin.Welbevia.LightingEffects
                             btnChroma.Visibility = Visibility.Visible;
                             ChromaText.Visibility = Visibility.Visible;
 
-                            effect = new Contract.LightingEffectsLib.LightingEffects();
-                            effect.Effect = EffectType.Breathing.ToString().ToLower();
                             if (effect != null && selectedEffectType == ((ComboBox)sender).SelectedValue.ToString())
                             {
                                 ColorPicker1.Color = RzColorToColor(effect.Colors[0]);
@@ -783,6 +781,10 @@ namespace Ixtelin.Welbevia.LightingEffects
                     {
                         RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine +
                                            "Exception: " + Environment.NewLine + ex.ToString());
+                    }
+                    finally
+                    {
+                        callfromSelectionChange = false;
                     }
 
                     IsSyncEffectEnabled();
