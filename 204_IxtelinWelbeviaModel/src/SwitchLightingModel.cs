@@ -55,7 +55,7 @@ namespace Ixtelin.Welbevia.Model
             if (obj.GetType() == typeof(SwitchLightingModel))
             {
                 if (((SwitchLightingModel)obj).SelectedLightpac == null)
-                    return true;
+                    return this.SelectedLightpac == null;
 
                 // Matching goes by the chosen effect's Guid alone, so two different
                 // LightingEffects instances that share a Guid count as the same setting.

@@ -58,9 +58,9 @@ namespace Ixtelin.Welbevia.Model
         #endregion
 
         /// <summary>
-        /// Returns true for another SwitchProfileModel whose selected profile is null, whatever
-        /// this one selects. Otherwise equal only when both select profiles with the same
-        /// ProfileId. Exact type match, so subclasses never compare equal.
+        /// Returns true for another SwitchProfileModel whose selected profile is null only when
+        /// this one selects none either. Otherwise equal only when both select profiles with the
+        /// same ProfileId. Exact type match, so subclasses never compare equal.
         /// </summary>
         public bool Compare(object obj)
         {
@@ -70,7 +70,7 @@ namespace Ixtelin.Welbevia.Model
             if (obj.GetType() == typeof(SwitchProfileModel))
             {
                 if ((object)((SwitchProfileModel)obj).selectedProfile == null)
-                    return true;
+                    return (object)selectedProfile == null;
                 if ((object)selectedProfile != null && selectedProfile.ProfileId == ((SwitchProfileModel)obj).selectedProfile.ProfileId)
                     return true;
             }

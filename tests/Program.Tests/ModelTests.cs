@@ -27,6 +27,20 @@ namespace Program.Tests
             Assert.False(same.Compare(null));
         }
 
+        // A switch whose saved copy selects nothing is changed once a target is picked, so the
+        // editor offers to save it.
+        [Fact]
+        public void SwitchPickedOverAnEmptySavedOneIsChanged()
+        {
+            var pickedProfile = new SwitchProfileModel { SelectedProfile = new Profile { ProfileId = Guid.NewGuid(), Name = "Work" } };
+            Assert.False(pickedProfile.Compare(new SwitchProfileModel()));
+            Assert.True(new SwitchProfileModel().Compare(new SwitchProfileModel()));
+
+            var pickedLightpac = new SwitchLightingModel { SelectedLightpac = new Contract.LightingEffectsLib.LightingEffects { Guid = Guid.NewGuid() } };
+            Assert.False(pickedLightpac.Compare(new SwitchLightingModel()));
+            Assert.True(new SwitchLightingModel().Compare(new SwitchLightingModel()));
+        }
+
         // The turbo editor copies the button's turbo settings into a local model: a speed is kept
         // only while turbo is on, except the default speed, which is always taken.
         [Fact]
