@@ -74,7 +74,7 @@ namespace Contract.DefaultMappingsLib
 		{
 			const int prime = 87, seed = 19;
 			int hash = unchecked(seed * prime) + GenericFeature.GetHashCode();
-			hash = (hash * prime) + MappingList.GetHashCode();
+			// Equals decides only on GenericFeature, so MappingList stays out of the hash.
 
 			return hash;
 		}
