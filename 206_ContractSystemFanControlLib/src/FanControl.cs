@@ -16,7 +16,7 @@ namespace Contract.System.FanControlLib
     {
         public static readonly string _name = "FanControl";
         public static readonly Guid _id = Guid.Parse("AF7BD209-E80F-425B-92B2-C68D19C3A714");
-        private readonly Feature _feature;
+        private Feature _feature;
 
         [DataMember(Order = 1)]
         [XmlIgnore]
@@ -28,14 +28,22 @@ namespace Contract.System.FanControlLib
 
         public FanControl()
         {
-            // _feature is readonly, so it is created here, before Name and Id are written through
-            // the Feature property.
+            // _feature is created here, before Name and Id are written through the Feature
+            // property.
             _feature = new Feature();
             Feature.Name = _name;
             Feature.Id = _id;
 
             Profile = new Profile();
             Mode = FanMode.Balanced;
+        }
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            _feature = new Feature();
+            Feature.Name = _name;
+            Feature.Id = _id;
         }
 
         object ICloneable.Clone()
