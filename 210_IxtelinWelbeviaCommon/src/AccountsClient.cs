@@ -44,6 +44,8 @@ namespace Ixtelin.Welbevia.Common
 
         string _token = string.Empty;
 
+        private volatile bool _stopRequested;
+
         /// <summary>
         /// Tokens are read through this client rather than through the hub proxy.
         /// </summary>
@@ -135,13 +137,14 @@ namespace Ixtelin.Welbevia.Common
         }
 
         /// <summary>
-        /// Runs on every close, including one caused by Stop, so after a stop the client reconnects
+        /// Runs on every close; unless the close was caused by Stop, the client reconnects
         /// again.
         /// </summary>
         private async void Connection_Closed()
         {
             try
             {
+                if (_stopRequested) { return; }
                 // The old helper is disposed before being replaced so that only one connection
                 // raises callbacks.
                 _hub?.Dispose();
@@ -237,6 +240,7 @@ namespace Ixtelin.Welbevia.Common
             try
             {
                 // Returns false instead of throwing when the connection cannot be opened.
+                _stopRequested = false;
                 await _hub.Connection.Start();
                 started = true;
             }
@@ -254,6 +258,7 @@ namespace Ixtelin.Welbevia.Common
 
             try
             {
+                _stopRequested = true;
                 _hub.Connection.Stop();
                 stopped = true;
             }
@@ -544,6 +549,7 @@ namespace Ixtelin.Welbevia.Common
             {
                 // Wait wraps start failures in an AggregateException, which is logged, and the
                 // method returns false.
+                _stopRequested = false;
                 _hub.Connection.Start().Wait();
                 started = true;
             }
@@ -561,6 +567,7 @@ namespace Ixtelin.Welbevia.Common
 
             try
             {
+                _stopRequested = true;
                 _hub.Connection.Stop();
                 stopped = true;
             }

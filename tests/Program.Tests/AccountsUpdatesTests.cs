@@ -176,6 +176,28 @@ namespace Program.Tests
             });
         }
 
+        // 210's AccountsClient against the hub, from an app domain of its own (it reads App.config's
+        // uri): once its caller stops it, the close that Stop raises does not connect it again.
+        [Fact]
+        public void AccountsClientStaysDisconnectedAfterStop()
+        {
+            var folder = "tests-" + Guid.NewGuid().ToString("N");
+            WithHubs((host, connect, hub, _) =>
+            {
+                var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "accounts-client-" + Guid.NewGuid().ToString("N"))).FullName;
+                try
+                {
+                    Assert.Equal(0u, host.SetSetting(folder, "Profile.xml"));
+                    var client = ClientTests.InDomain<AccountsClientSide>(ClientTests.ClientConfig(root, host.Uri()), "AccountsClient");
+                    Assert.Equal("True True True False", client.StartListStopAndList(folder));
+                }
+                finally
+                {
+                    Directory.Delete(root, true);
+                }
+            });
+        }
+
         [Fact]
         public void UpdatesHubRegistersTheSimulatedMouseAndListsItsUpdatesFromTheFolder()
         {
@@ -419,6 +441,31 @@ namespace Program.Tests
 
         public string Log() => _logger.Text + "\n" + _trace;
 
+        public string Uri() => System.Configuration.ConfigurationManager.AppSettings["uri"];
+
         public void Stop() => _app?.Dispose();
+    }
+
+    /// <summary>210's AccountsClient, in the app domain whose config points it at the host.</summary>
+    public class AccountsClientSide : MarshalByRefObject
+    {
+        /// <summary>
+        /// "started listed stopped listed-after-stop": the setting list is read while the hub is
+        /// connected, then again for five seconds after Stop.
+        /// </summary>
+        public string StartListStopAndList(string folder)
+        {
+            var client = Ixtelin.Welbevia.Common.AccountsClient.Instance();
+            bool started = client.StartAccountHub();
+            bool listed = client.GetSettingList(folder, (SettingSourceEnum)0).Result;
+            bool stopped = client.Stop();
+            bool listedAfter = false;
+            for (int i = 0; i < 25 && !listedAfter; i++)
+            {
+                Thread.Sleep(200);
+                listedAfter = client.GetSettingList(folder, (SettingSourceEnum)0).Result;
+            }
+            return started + " " + listed + " " + stopped + " " + listedAfter;
+        }
     }
 }
