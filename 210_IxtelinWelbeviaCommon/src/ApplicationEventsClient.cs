@@ -10,12 +10,13 @@ namespace Ixtelin.Welbevia.Common
 {
     /// <summary>
     /// SignalR client for ApplicationEventsHub; it relays lighting-app update notices and
-    /// reconnects itself whenever the connection closes.
+    /// reconnects itself whenever the connection closes, unless Stop was called.
     /// </summary>
     public class ApplicationEventsClient : IHubClient
     {
         private HubConnectionHelper _hub;
         private IHubProxy _hubProx;
+        private volatile bool _stopped;
 
         public event ChromSDKAppUpdated OnChromSDKAppUpdated;
 
@@ -47,13 +48,15 @@ namespace Ixtelin.Welbevia.Common
         }
 
         /// <summary>
-        /// Reconnects on every close, Stop included, so Stop does not leave the connection down.
+        /// Reconnects on every close except one caused by Stop.
         /// The retry waits 500 ms and blocks the thread that raised Closed.
         /// </summary>
         private void Connection_Closed()
         {
             try
             {
+                if (_stopped)
+                    return;
                 _hub?.Dispose();
                 RzLogger.WriteLine("ApplicationEventsClient Connection_Closed: Disconnected, retrying to reconnect...");
                 Thread.Sleep(500);
@@ -80,6 +83,7 @@ namespace Ixtelin.Welbevia.Common
             bool started = false;
             try
             {
+                _stopped = false;
                 await _hub.Connection.Start();
                 started = true;
             }
@@ -97,6 +101,7 @@ namespace Ixtelin.Welbevia.Common
             bool stopped = false;
             try
             {
+                _stopped = true;
                 _hub.Connection.Stop();
                 stopped = true;
             }
