@@ -70,7 +70,11 @@ namespace Ixtelin.Welbevia.Common
         {
             var isDarkTheme = e.NewTheme == UiTheme.Dark;
             // m_root is null until RegisterUI has built the tray root, so a theme change before
-            // that throws here, and nothing in this handler catches it.
+            // that has nothing to update.
+            if (m_root == null)
+            {
+                return;
+            }
             var tray_Items = m_root.GetItems();
             foreach (var item in tray_Items)
             {
