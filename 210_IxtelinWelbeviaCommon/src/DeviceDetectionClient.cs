@@ -147,6 +147,8 @@ namespace Ixtelin.Welbevia.Common
       {
         // Start is not awaited, so true means only that the connection attempt began without
         // throwing.
+        _hub.Connection.Closed -= Connection_Closed;
+        _hub.Connection.Closed += Connection_Closed;
         _hub.Connection.Start();                              
         success = true;
         RzLogger.WriteLine("DeviceDetectionClient Started");
@@ -164,6 +166,7 @@ namespace Ixtelin.Welbevia.Common
 
       try
       {
+        this._hub.Connection.Closed -= Connection_Closed;
         this._hub.Connection.Stop();
         success = true;
       }

@@ -415,6 +415,8 @@ namespace Ixtelin.Welbevia.Common
             bool result = false;
             try
             {
+                _hub.Connection.Closed -= Connection_Closed;
+                _hub.Connection.Closed += Connection_Closed;
                 _hub.Connection.Start();
                 result = true;
             }
@@ -433,6 +435,7 @@ namespace Ixtelin.Welbevia.Common
             bool result = false;
             try
             {
+                _hub.Connection.Closed -= Connection_Closed;
                 _hub.Connection.Stop();
                 result = true;
             }
