@@ -1,3 +1,4 @@
+using Ixtelin.Welbevia.Logging;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;
@@ -29,8 +30,15 @@ namespace Ixtelin.Welbevia.Common
         public async void DeleteAllMacros()
         {
             // Async void cannot be awaited, so callers get no completion signal, and an exception
-            // from the call is raised outside any caller's try block.
-            HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllMacros");
+            // from the call is handled here rather than raised outside any caller's try block.
+            try
+            {
+                HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllMacros");
+            }
+            catch (Exception ex)
+            {
+                RzLogger.WriteLine("BACKEND - ModulesClient: " + ex.ToString());
+            }
         }
 
         /// <summary>
@@ -38,7 +46,14 @@ namespace Ixtelin.Welbevia.Common
         /// </summary>
         public async void DeleteAllHue()
         {
-            HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllHue");
+            try
+            {
+                HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllHue");
+            }
+            catch (Exception ex)
+            {
+                RzLogger.WriteLine("BACKEND - ModulesClient: " + ex.ToString());
+            }
         }
 
         /// <summary>
@@ -46,7 +61,14 @@ namespace Ixtelin.Welbevia.Common
         /// </summary>
         public async void DeleteAllChromaEffects()
         {
-            HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllChromaEffects");
+            try
+            {
+                HttpResponseMessage response = await _http.GetCallAsync("Modules/DeleteAllChromaEffects");
+            }
+            catch (Exception ex)
+            {
+                RzLogger.WriteLine("BACKEND - ModulesClient: " + ex.ToString());
+            }
         }
     }
 }
