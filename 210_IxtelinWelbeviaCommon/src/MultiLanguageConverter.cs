@@ -28,7 +28,11 @@ namespace Ixtelin.Welbevia.Common
                 dict.Source = new Uri(@currentStringTable, UriKind.Absolute);
             }
             // The key is the value with spaces removed and lower-cased, so "Key Mapping" looks up
-            // "keymapping". A null value throws here.
+            // "keymapping". A null value yields null.
+            if (value == null)
+            {
+                return null;
+            }
             return dict[value.ToString().Replace(" ", string.Empty).ToLower()];
 
         }
