@@ -56,7 +56,7 @@ namespace Ixtelin.Welbevia.Common
                HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(webimage_url);
                // GetResponse throws on 4xx and 5xx, so those go to the catch and no file is
                // written.
-               HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+               using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
 
                // Check that the remote file was found. The ContentType
                // check is performed since a request for a non-existent
