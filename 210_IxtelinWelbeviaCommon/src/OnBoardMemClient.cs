@@ -110,7 +110,7 @@ namespace Ixtelin.Welbevia.Common
             }
             else
             {
-                var failureResult = await response.Content.ReadAsAsync<List<String>>();
+                var failureResult = await response.Content.ReadAsAsync<List<String>>() ?? new List<String> { response.StatusCode.ToString() };
                 throw new AggregateException(failureResult.Select(e => new Exception(e)));
             }
         }
