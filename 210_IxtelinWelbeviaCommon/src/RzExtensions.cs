@@ -16,7 +16,7 @@ namespace Ixtelin.Welbevia.Common
 		/// </summary>
 		public static string ShallowValue(this XElement xe)
 		{
-			return xe.Nodes().OfType<XText>().Aggregate(new StringBuilder(), (StringBuilder s, XText c) => s.Append(c), (StringBuilder s) => s.ToString());
+			return xe.Nodes().OfType<XText>().Aggregate(new StringBuilder(), (StringBuilder s, XText c) => s.Append(c.Value), (StringBuilder s) => s.ToString());
 		}
 	}
 }
