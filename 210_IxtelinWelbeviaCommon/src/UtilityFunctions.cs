@@ -184,7 +184,9 @@ namespace Ixtelin.Welbevia.Common
       {
         productId = DeviceHelper.GetDeviceInstance(device).ParentId;
       }
-      bool blnResourcesFound = Directory.GetFiles(Path.GetDirectoryName(UtilityFunctions.GetBaseDirectoryPath() + @"..\..\Ixtelin." + productId + "_" + device.Edition_ID + ".UI"), "Ixtelin.Welbevia_" + productId + "_" + device.Edition_ID + ".Resources.dll").Any();
+      string resourcesFolder = UtilityFunctions.GetBaseDirectoryPath() + @"..\..\Ixtelin." + productId + "_" + device.Edition_ID + ".UI";
+      // A device without a UI folder has no resources to remove.
+      bool blnResourcesFound = Directory.Exists(resourcesFolder) && Directory.GetFiles(resourcesFolder, "Ixtelin.Welbevia_" + productId + "_" + device.Edition_ID + ".Resources.dll").Any();
       if (blnResourcesFound)
       {
         string selectedLanguage = string.Empty;
@@ -218,9 +220,10 @@ namespace Ixtelin.Welbevia.Common
           }
         }
 
-        if (Application.Current.Resources.MergedDictionaries.Contains(resSource))
+        var mergedItem = Application.Current.Resources.MergedDictionaries.Where(p => p.Source == resSource.Source).FirstOrDefault();
+        if (mergedItem != null)
         {
-          Application.Current.Resources.MergedDictionaries.Remove(resSource);
+          Application.Current.Resources.MergedDictionaries.Remove(mergedItem);
         }        
       }
     }
@@ -234,7 +237,8 @@ namespace Ixtelin.Welbevia.Common
       {
         productId = DeviceHelper.GetDeviceInstance(device).ParentId;
       }
-      bool blnResourcesFound = Directory.GetFiles(GetBaseDirectoryPath() + @"..\..\Ixtelin." + productId + "_" + device.Edition_ID + ".UI", "Ixtelin.Welbevia_" + productId + "_" + device.Edition_ID + ".Resources.dll").Any();
+      string resourcesFolder = GetBaseDirectoryPath() + @"..\..\Ixtelin." + productId + "_" + device.Edition_ID + ".UI";
+      bool blnResourcesFound = Directory.Exists(resourcesFolder) && Directory.GetFiles(resourcesFolder, "Ixtelin.Welbevia_" + productId + "_" + device.Edition_ID + ".Resources.dll").Any();
       if (blnResourcesFound)
       {
         string selectedLanguage = string.Empty;
@@ -1959,9 +1963,9 @@ namespace Ixtelin.Welbevia.Common
         case 7:
           return "ru-RU";
         case 8:
-          return "zh-CHT";
-        case 9:
           return "zh-CN";
+        case 9:
+          return "zh-CHT";
         default:
           return "en-EN";
       }
