@@ -92,10 +92,9 @@ namespace Ixtelin.Welbevia.Lighting
             {
                 (this.DataContext as LightingModel).IsSwitchOffLightingWhenDisplayOff = Convert.ToBoolean(advanceLedGetter.DisplayState);
                 (this.DataContext as LightingModel).IsSwitchOffLightWhenIdle = Convert.ToBoolean(advanceLedGetter.IdleState);
-                (this.DataContext as LightingModel).SwitchOffMin = Convert.ToInt32(advanceLedGetter.IdleStateValue);
-                // DataContextChanged stores the raw stored idle value in SwitchOffMin, while
-                // SetAndLoadDevice stores it divided by 60; the slider here gets the divided value
-                // either way.
+                (this.DataContext as LightingModel).SwitchOffMin = Convert.ToInt32(advanceLedGetter.IdleStateValue) / 60;
+                // The stored idle value is in seconds; SwitchOffMin and the slider get it divided
+                // by 60, as in SetAndLoadDevice.
                 IdleSlider.Value = Convert.ToInt32(advanceLedGetter.IdleStateValue) / 60;
                 // Seeding previousValue with the loaded position makes the first rounding step
                 // compare against the stored setting instead of zero.
@@ -306,7 +305,7 @@ namespace Ixtelin.Welbevia.Lighting
             }
             catch (Exception Ex)
             {
-                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice).Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
+                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice)?.Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
             }
         }
 
@@ -356,7 +355,7 @@ namespace Ixtelin.Welbevia.Lighting
             }
             catch (Exception Ex)
             {
-                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice).Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
+                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice)?.Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
             }
         }
 
@@ -382,7 +381,7 @@ namespace Ixtelin.Welbevia.Lighting
             }
             catch (Exception Ex)
             {
-                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice).Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
+                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice)?.Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
             }
         }
 
@@ -418,7 +417,7 @@ namespace Ixtelin.Welbevia.Lighting
 
                 catch (Exception Ex)
                 {
-                    RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice).Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
+                    RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice)?.Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
                 }
             }
         }

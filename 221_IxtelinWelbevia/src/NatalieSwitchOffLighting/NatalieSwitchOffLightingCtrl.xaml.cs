@@ -96,7 +96,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
 
         /// <summary>
         /// Copies the saved settings into the LightingModel whenever a data context arrives. Here
-        /// IdleStateValue is copied without the /60 that SetAndLoadDevice applies.
+        /// IdleStateValue is divided by 60, as SetAndLoadDevice does.
         /// </summary>
         void LightingControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -116,7 +116,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                 {
                     ((LightingModel)this.DataContext).IsSwitchOffLightingWhenDisplayOff = Convert.ToBoolean(this.ledGetter.DisplayState);
                     ((LightingModel)this.DataContext).IsSwitchOffLightWhenIdle = Convert.ToBoolean(this.ledGetter.IdleState);
-                    ((LightingModel)this.DataContext).SwitchOffMin = Convert.ToInt32(this.ledGetter.IdleStateValue);
+                    ((LightingModel)this.DataContext).SwitchOffMin = Convert.ToInt32(this.ledGetter.IdleStateValue) / 60;
                 }
             }
             else
@@ -126,7 +126,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                 {
                     ((LightingModel)this.DataContext).IsSwitchOffLightingWhenDisplayOff = Convert.ToBoolean(this.advanceLedGetter.DisplayState);
                     ((LightingModel)this.DataContext).IsSwitchOffLightWhenIdle = Convert.ToBoolean(this.advanceLedGetter.IdleState);
-                    ((LightingModel)this.DataContext).SwitchOffMin = Convert.ToInt32(this.advanceLedGetter.IdleStateValue);
+                    ((LightingModel)this.DataContext).SwitchOffMin = Convert.ToInt32(this.advanceLedGetter.IdleStateValue) / 60;
                 }
             }
         }
@@ -271,13 +271,13 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                         {
                             return;
                         }
+                        _isUICall = false;
                         ((LightingModel)this.DataContext).IsSwitchOffLightingWhenDisplayOff = Convert.ToBoolean(this.advanceLedGetter.DisplayState);
                         ((LightingModel)this.DataContext).IsSwitchOffLightWhenIdle = Convert.ToBoolean(this.advanceLedGetter.IdleState);
                         ((LightingModel)this.DataContext).SwitchOffMin = Convert.ToInt32(this.advanceLedGetter.IdleStateValue) / 60;
                         // _isUICall is cleared while the loaded values are pushed into the
                         // controls, so IdleSlider_ValueChanged does not send them straight back to
                         // the backend; it must be restored afterwards.
-                        _isUICall = false;
                         updateControlsBinding();
                         _isUICall = true;
                     }));
@@ -356,7 +356,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
             }
             catch (Exception ex)
             {
-                RzLogger.WriteLogs("Device Name: " + objDevice.Name + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
+                RzLogger.WriteLogs("Device Name: " + (objDevice != null ? objDevice.Name : string.Empty) + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
             }
         }
 
@@ -416,7 +416,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
             }
             catch (Exception ex)
             {
-                RzLogger.WriteLogs("Device Name: " + objDevice.Name + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
+                RzLogger.WriteLogs("Device Name: " + (objDevice != null ? objDevice.Name : string.Empty) + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
             }
         }
 
@@ -440,6 +440,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                     LedPowerSettings ledSetter = new LedPowerSettings();
                     ledSetter.Device = this.objDevice;
                     ledSetter.IdleState = 1;
+                    ledSetter.IdleStateValue = (uint)(((Slider)sender).Value * 60);
                     ledSetter.DisplayState = (uint)(this.DisplayCheckBox.IsChecked.Value ? 1 : 0);
                     ledSetter.Profile = GetSetProfile;
                     _advancePowerSettingsClient.Set(ledSetter);
@@ -448,7 +449,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
             }
             catch (Exception ex)
             {
-                RzLogger.WriteLogs("Device Name: " + objDevice.Name + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
+                RzLogger.WriteLogs("Device Name: " + (objDevice != null ? objDevice.Name : string.Empty) + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
             }
         }
 
@@ -490,6 +491,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                                 LedPowerSettings ledSetter = new LedPowerSettings();
                                 ledSetter.Device = this.objDevice;
                                 ledSetter.IdleState = (uint)(this.isIdleEnabled.IsChecked.Value ? 1 : 0);
+                                ledSetter.IdleStateValue = (uint)(((Slider)sender).Value * 60);
                                 ledSetter.DisplayState = (uint)(this.DisplayCheckBox.IsChecked.Value ? 1 : 0);
                                 ledSetter.Profile = GetSetProfile;
                                 _advancePowerSettingsClient.Set(ledSetter);
@@ -497,7 +499,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                         }
                         catch (Exception ex)
                         {
-                            RzLogger.WriteLogs("Device Name: " + objDevice.Name + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
+                            RzLogger.WriteLogs("Device Name: " + (objDevice != null ? objDevice.Name : string.Empty) + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
                         }
                     }
                 }
