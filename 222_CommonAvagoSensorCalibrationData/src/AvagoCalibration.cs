@@ -33,9 +33,14 @@ namespace Common.AvagoSensorCalibrationDataLib
 
         public override int GetHashCode()
         {
-            // The list's hash is its reference hash, so two equal objects with separate lists can
-            // hash differently.
-            return (19 * 87 + this.Device.GetHashCode())  * 87 + this.CustomCalibrationData.GetHashCode();
+            // The entries are hashed in list order, matching Equals.
+            unchecked
+            {
+                int hash = 19 * 87 + this.Device.GetHashCode();
+                foreach (AvagoCalibrationData data in this.CustomCalibrationData)
+                    hash = hash * 87 + (data == null ? 0 : data.GetHashCode());
+                return (hash);
+            }
         }
 
         public override bool Equals(Object obj)
