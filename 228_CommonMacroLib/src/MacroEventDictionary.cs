@@ -149,7 +149,7 @@ namespace Common.MacroLib
             // check if it exists
             if (_collection.Values.Contains(data))
             {
-                return _collection.FirstOrDefault(x => x.Value.Text == data.Text && x.Value.MacroEventType == data.MacroEventType).Key;
+                return _collection.FirstOrDefault(x => Equals(x.Value, data)).Key;
             }
             else
             {
