@@ -232,6 +232,8 @@ namespace Ixtelin.Welbevia.DoubleValueControls
                 if (_IsNullPropertyValue)
                 {
                     Value = DefaultValue;
+                    _IsNullPropertyValue = true;
+                    spinnerMain.IsNullPropertyValue = true;
                 }
                 else
                 {
