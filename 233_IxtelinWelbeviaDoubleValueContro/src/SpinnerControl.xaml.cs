@@ -322,25 +322,28 @@ namespace Ixtelin.Welbevia.DoubleValueControls
         #region Update Display Values
 
         /// <summary>
-        /// Runs on every text change as well as on focus loss and Enter, so each keystroke is
-        /// parsed and clamped at once.
+        /// Runs on text changes made while the box is not focused, as well as on focus loss and
+        /// Enter, so typed text is parsed and clamped once it is committed.
         /// </summary>
         private void UpdateDisplayValueBasedOnTextInput()
         {
             try
             {
-                // Empty text resets to _Minimum; the assignment raises TextChanged, which
-                // re-enters this method.
+                // Empty text resets to _Minimum unless the value is marked null; the assignment
+                // raises TextChanged, which re-enters this method.
                 if (String.IsNullOrEmpty(txtValue.Text) || String.IsNullOrWhiteSpace(txtValue.Text))
                 {
+                    if (_IsNullPropertyValue)
+                    {
+                        return;
+                    }
                     Value = _Minimum;
                     txtValue.Text = _Minimum.ToString();
                 }
 
                 double actualValue;
-                // Parses with the current culture, while the separator accepted on input comes
-                // from the invariant format.
-                bool ret = Double.TryParse(txtValue.Text, out actualValue);
+                // Parses with the invariant format, matching the separator accepted on input.
+                bool ret = Double.TryParse(txtValue.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out actualValue);
                 if (ret)
                 {
                     // Make sure our value is within range...
@@ -358,7 +361,7 @@ namespace Ixtelin.Welbevia.DoubleValueControls
                     {
                         // Values that are not whole steps from the minimum are rejected and the
                         // old Value kept, e.g. with min 0 and step 0.5, 1.3 reverts.
-                        if (((actualValue - _Minimum) / _StepValue) % 1 != 0)
+                        if ((((decimal)actualValue - (decimal)_Minimum) / (decimal)_StepValue) % 1 != 0)
                         {
                             actualValue = Value;
                         }
@@ -383,7 +386,7 @@ namespace Ixtelin.Welbevia.DoubleValueControls
 
                     // Rewriting the text triggers TextChanged again, but by then Value equals the
                     // parsed number, so no second event fires.
-                    txtValue.Text = actualValue.ToString();
+                    UpdateDisplayValue();
 
                     if (txtValue.Text.Length == 1)
                     {
@@ -448,8 +451,9 @@ namespace Ixtelin.Welbevia.DoubleValueControls
                 if (_IsNullPropertyValue)
                 {
                     // Text is cleared after Value is set because the value change rewrites the
-                    // text; the emptied text then re-parses as _Minimum.
+                    // text; the emptied text is then left as it is.
                     Value = DefaultValue;
+                    _IsNullPropertyValue = true;
                     txtValue.Text = "";
                 }
                 else
@@ -497,7 +501,10 @@ namespace Ixtelin.Welbevia.DoubleValueControls
 
         private void txtValue_TextChanged(object sender, TextChangedEventArgs e)
         {
-            UpdateDisplayValueBasedOnTextInput();
+            if (!txtValue.IsKeyboardFocused)
+            {
+                UpdateDisplayValueBasedOnTextInput();
+            }
         }
     }
 }
