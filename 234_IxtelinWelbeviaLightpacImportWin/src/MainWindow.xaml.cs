@@ -140,6 +140,14 @@ namespace Ixtelin.Welbevia.LightpacImportWindow
                     }
                     catch (Exception ex)
                     {
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            importBusyAnimation.Visibility = Visibility.Collapsed;
+                            importLightpacGrid.Visibility = Visibility.Collapsed;
+                            btnImport.IsEnabled = false;
+                            browseBtn.IsEnabled = true;
+                            MessageBox.Show(this, ex.Message);
+                        });
                         RzLogger.WriteLogs(@"Device Name: " + Common.ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Stack Trace: " + Environment.NewLine + ex.ToString());
                     }
                 });
