@@ -112,14 +112,14 @@ namespace Resolver.Storage.LinkedGameLib
                 // The list is not cleared when there is no writer, so links from before survive.
                 if (_server is null)
                     return _linkedGames;
-                // The list is cleared before the folder is read. If ReadFiles fails, the result is
-                // an empty list, not the previous links.
-                _linkedGames.Clear();
+                // The list is cleared only after the folder is read. If ReadFiles fails, the
+                // previous links are kept.
                 // Start - Reading Game Guids
                 List<string> fileNames = new List<string>();
                 if (!_server.ReadFiles(path, ref fileNames))
                     return _linkedGames;
                 // End - Reading Game Guids
+                _linkedGames.Clear();
 
                 foreach (var fileName in fileNames)
                 {
@@ -151,11 +151,11 @@ namespace Resolver.Storage.LinkedGameLib
             try
             {
                 if (_server is null) return _linkedLightPackGames;
-                _linkedLightPackGames.Clear();
 
                 List<string> fileNames = new List<string>();
                 if (!_server.ReadFiles(path, ref fileNames))
                     return _linkedLightPackGames;
+                _linkedLightPackGames.Clear();
 
                 foreach (var fileName in fileNames)
                 {
@@ -196,12 +196,12 @@ namespace Resolver.Storage.LinkedGameLib
                         _logger.Error(string.Format("{0}: Game is already linked to a profile {1}.", MethodBase.GetCurrentMethod().Name, profile.ProfileId));
                         return false;
                     }
-                    currGame.LinkedProfiles.Add(profile);
                     // Dictionary.Add throws if this device's Product_ID is already a key. That
-                    // happens after LinkedProfiles was changed, so the two collections end up out
-                    // of step and nothing is written. The exception is caught, and false is
+                    // happens before LinkedProfiles is changed, so the two collections stay in
+                    // step and nothing is written. The exception is caught, and false is
                     // returned.
                     currGame.LinkedDeviceProfile.Add(profile.Device.Product_ID, profile);
+                    currGame.LinkedProfiles.Add(profile);
                 }
                 else
                 {
@@ -498,8 +498,9 @@ namespace Resolver.Storage.LinkedGameLib
                     var oldProfile = link.LinkedProfiles.Single(x => x.ProfileId.Equals(oldProfileId));
                     link.LinkedProfiles.Remove(oldProfile);
                     link.LinkedProfiles.Add(NewProfile);
+                    link.LinkedDeviceProfile.Remove(oldProfile.Device.Product_ID);
                     // The indexer adds or overwrites NewProfile's device key. The old profile's
-                    // key is left in place when its device differs.
+                    // key is removed first.
                     link.LinkedDeviceProfile[NewProfile.Device.Product_ID] = NewProfile;
 
 

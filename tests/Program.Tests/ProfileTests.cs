@@ -494,6 +494,24 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void GameManagerSwitchToAProfileOfAnotherDeviceFreesTheOldDevice()
+        {
+            var exe = NewFile(Path.Combine("user", "Flyer.exe"));
+            var controller = _container.GetInstance<GameManagerController>();
+            SignIn();
+            Assert.Equal(GameScannerErrorCodeEnum.GS_SUCCESS, Ok<GameScannerErrorCodeEnum>(controller.AddGameToUserGameList(exe)));
+            var game = Ok<List<GameSignatureInfo>>(controller.GetUserGameList()).Single(x => x.LaunchExe == exe);
+            var mouseProfile = new Profile { ProfileId = Guid.NewGuid(), Name = "flying", Device = Mouse };
+            var keyboardProfile = new Profile { ProfileId = Guid.NewGuid(), Name = "flying keys", Device = Keyboard };
+            Assert.True(Ok<bool>(controller.LinkGameToProfile(game.EntryGUID, mouseProfile)));
+
+            // After the game moves to a keyboard profile, a mouse profile can be linked again.
+            Assert.True(Ok<bool>(controller.SwitchToNewProfile(game.EntryGUID, mouseProfile.ProfileId, keyboardProfile)));
+            Assert.True(Ok<bool>(controller.LinkGameToProfile(game.EntryGUID, new Profile { ProfileId = Guid.NewGuid(), Name = "flying again", Device = Mouse })));
+            Assert.True(Ok<bool>(controller.UnLinkGameToAllProfiles(game.EntryGUID)));
+        }
+
+        [Fact]
         public void GameManagerScanListsTheExecutablesOfTheScanFolderUntilCleared()
         {
             NewFile(Path.Combine("games", "Arena", "arena.exe"));
