@@ -146,7 +146,7 @@ namespace Ixtelin.Welbevia.Model
                 {
                     var old = objKeybindsItem;
                     objKeybindsItem = value;
-                    OnPropertyChanged(nameof(Keybinds), old, value);
+                    OnPropertyChanged(nameof(GetKeybindItems), old, value);
                 }
             }
         }
