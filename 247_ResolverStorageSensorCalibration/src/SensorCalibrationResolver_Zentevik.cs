@@ -269,9 +269,8 @@ namespace Resolver.Storage.SensorCalibration_ZentevikLib
                     info.ZentevikCalibration = data;
                     info.SensorCalibration = calibration;
 
-                    // This locks on the dictionary, while other writers lock on _lock, so the two
-                    // do not exclude each other.
-                    lock (_calibrations)
+                    // This locks on _lock, as the other writers do, so they exclude each other.
+                    lock (_lock)
                     {
                         _calibrations[device.Handle] = info;
                     }

@@ -205,7 +205,7 @@ namespace Resolver.Storage.SensorCalibration_AvagoLib
 						SensorCalibration = comObj,
 					};
 
-					lock (_calibrations)
+					lock (_lock)
 					{
 						// Indexer assignment replaces any earlier entry, so a reload on sign-in
 						// overwrites stale data.
