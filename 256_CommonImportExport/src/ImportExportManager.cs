@@ -338,11 +338,11 @@ namespace Common.ImportExport
 			{
 				var cloudDevice = LoadDeviceInfoFromCloud(file);
 				// A device is listed only if it is a different product from the caller's and of a
-				// compatible type. The product lookup can return null, in which case
-				// Base_Product_ID throws.
+				// compatible type. The caller's base product, which holds the caller's own storage,
+				// is also left out.
 				if (cloudDevice != null &&
 					cloudDevice.Product_ID != device.Product_ID &&
-					product.Base_Product_ID != device.Product_ID &&
+					product?.Base_Product_ID != cloudDevice.Product_ID &&
 					IsCompatibleDeviceType(device.Type, cloudDevice.Type))
 				{
 					_logger.Info($"GetS3CloudDevices: Device added to list: {cloudDevice.Name}");
@@ -939,7 +939,7 @@ namespace Common.ImportExport
 			{
 				for (int mappingIndex = 0; mappingIndex < newKeymappings.KeymapList[keymappingIndex].MappingList.Count; mappingIndex++)
 				{
-					int index = newKeymappings.KeymapList[keymappingIndex].MappingList.FindIndex(x =>
+					int index = local.KeymapList[keymappingIndex].MappingList.FindIndex(x =>
 							x.IsSameKey(newKeymappings.KeymapList[keymappingIndex].MappingList[mappingIndex]));
 					if (index >= 0)
 					{
@@ -1190,7 +1190,7 @@ namespace Common.ImportExport
 			{
 				for (int mappingIndex = 0; mappingIndex < newKeymappings.KeymapList[keymappingIndex].MappingList.Count; mappingIndex++)
 				{
-					int index = newKeymappings.KeymapList[keymappingIndex].MappingList.FindIndex(x =>
+					int index = local.KeymapList[keymappingIndex].MappingList.FindIndex(x =>
 							x.IsSameKey(newKeymappings.KeymapList[keymappingIndex].MappingList[mappingIndex]));
 					if (index >= 0)
 					{
@@ -1320,12 +1320,12 @@ namespace Common.ImportExport
 		{
 			var cloud = new T();
 			var filename = guid.ToString("D");
-			// On a failed read the new T() object is returned unless the read set it to null.
-			// Callers that test for null will go on with an empty feature.
+			// On a failed read default(T) is returned, so callers that test for null skip the
+			// feature.
 			if (!_server.Read<T>(featureFolderPath, filename, ref cloud) || cloud == null)
 			{
 				_logger.Error($"LoadCloudFeature: Failed to load feature from path {featureFolderPath}");
-				return cloud;
+				return default(T);
 			}
 			return cloud;
 		}
