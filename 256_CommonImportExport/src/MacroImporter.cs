@@ -31,8 +31,8 @@ namespace Common.ImportExport
 
 
         /// <summary>
-        /// Parses one macro XML document and stores it. Returns false when there are no Event
-        /// elements, when a store step fails, or on any exception.
+        /// Parses one macro XML document and stores it. Returns false when there are no MOUSE or
+        /// KEYBOARD Event elements, when a store step fails, or on any exception.
         /// </summary>
         public bool ImportS2(byte[] arrMacro)
         {
@@ -101,10 +101,10 @@ namespace Common.ImportExport
 
                         case "DELAY":
                             delay = UInt16.Parse(@event.Element("Delay").Value);
-                            break;
+                            continue;
 
                         default:
-                            break;
+                            continue;
                     }
 
                     macro.MacroEvents.Add(macroEvent);

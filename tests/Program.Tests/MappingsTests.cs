@@ -480,6 +480,28 @@ namespace Program.Tests
             controller.PostDelete(imported);
         }
 
+        // 256: in a Synapse 2 macro file a DELAY only sets the next event's delay; it is no event.
+        [Fact]
+        public void ASynapse2MacroFileImportsOnlyItsKeyEventsWithTheirDelays()
+        {
+            var controller = _container.GetInstance<MacroController>();
+            var macro = new Macro { Guid = Guid.NewGuid() };
+            var xml = "<Macro><MacroName>Timed</MacroName><UUID>" + macro.Guid + "</UUID><MacroEvents>" +
+                "<Event id=\"DELAY\"><Delay>50</Delay></Event>" +
+                "<Event id=\"KEYBOARD\"><State>1</State><HID>070004</HID></Event></MacroEvents></Macro>";
+            try
+            {
+                Assert.True(_container.GetInstance<Common.ImportExport.IMacroImport>().ImportS2(System.Text.Encoding.UTF8.GetBytes(xml)));
+
+                var key = Assert.Single(Ok<Macro>(controller.Get(macro.Guid)).MacroEvents);
+                Assert.Equal(new object[] { (uint)MacroEventType.KeyEvent, 50u, (ushort)0x1E }, new object[] { key.Type, key.Delay, key.KeyEvent.Makecode });
+            }
+            finally
+            {
+                controller.PostDelete(macro);
+            }
+        }
+
         // 155/256: a profile exported to a file and imported again, and the same profile taken from
         // the account's cloud storage, come in as new profiles of the device with its mappings; the
         // cloud lists the device's profiles and mappings.
