@@ -173,6 +173,7 @@ namespace Welbevia.Macros.Plugins.MacroList
             if (hotKey != null)
             {
                 hotKey.Dispose();
+                hotKey = null;
             }
 
             // Key 0 with modifier 0 means no shortcut, so no hotkey is created.
