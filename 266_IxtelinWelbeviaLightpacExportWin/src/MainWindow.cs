@@ -52,8 +52,8 @@ namespace Ixtelin.Welbevia.LightpacExportWindow
             exportBusyAnimation.Visibility = Visibility.Visible;
             btnExport.IsEnabled = false;
             // The list only appears once loading finishes, and Export stays disabled until then.
-            // If loading throws, the catch only logs, so the busy indicator stays and Export never
-            // enables.
+            // If loading throws, the error is logged and shown, the busy indicator is hidden and
+            // Export stays disabled until a pack is ticked.
             Task.Factory.StartNew(async () =>
             {
                 try
@@ -96,6 +96,12 @@ namespace Ixtelin.Welbevia.LightpacExportWindow
                 {
                     RzLogger.WriteLogs(
                         string.Format("Device Name: {0}{1}Stack Trace: {1}{2}", ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name, Environment.NewLine, (ex.InnerException ?? ex).ToString()));
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        exportBusyAnimation.Visibility = Visibility.Collapsed;
+                        exportLightpacGrid.Visibility = Visibility.Visible;
+                        MessageBox.Show(this, (ex.InnerException ?? ex).Message);
+                    });
                 }
 
             });
@@ -125,7 +131,7 @@ namespace Ixtelin.Welbevia.LightpacExportWindow
             this.Close();
             // The owner's overlay border is hidden after closing, so the parent window is usable
             // again.
-            var mainWindow = Window.GetWindow(this.Owner);
+            var mainWindow = this.Owner != null ? Window.GetWindow(this.Owner) : null;
             if(mainWindow != null)
             {
                 var profilesOverlayBorder = (Border)mainWindow.FindName("profilesOverlayBorder");

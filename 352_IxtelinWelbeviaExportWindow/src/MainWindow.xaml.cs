@@ -360,7 +360,7 @@ namespace Ixtelin.Welbevia.ExportWindow
             // nothing happens.
             Close();
 
-            var currentAppWindow = Window.GetWindow(Owner);
+            var currentAppWindow = Owner != null ? Window.GetWindow(Owner) : null;
 
             // hide the profiles overlay border after closing the window
             if (currentAppWindow != null)
