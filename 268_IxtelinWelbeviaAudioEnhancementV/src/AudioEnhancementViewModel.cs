@@ -307,8 +307,11 @@ namespace Ixtelin.Welbevia.AudioEnhancementVM
             isLoading = true;
             Equalizer equalizer = this.equalizer;
             equalizer = await equalizerClient.GetByDeviceHandle(deviceInfo.Handle);
-            this.equalizer = equalizer;
-            string selectedPreset = string.Empty;
+            if (equalizer != null)
+            {
+                this.equalizer = equalizer;
+            }
+            string selectedPreset = null;
             if (equalizer != null)
             {
                 CompletePresetList.Clear();
