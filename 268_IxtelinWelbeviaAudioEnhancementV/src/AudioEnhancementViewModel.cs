@@ -305,44 +305,54 @@ namespace Ixtelin.Welbevia.AudioEnhancementVM
             // the value is still null, so nothing is sent to the device before the first load
             // completes.
             isLoading = true;
-            Equalizer equalizer = this.equalizer;
-            equalizer = await equalizerClient.GetByDeviceHandle(deviceInfo.Handle);
-            if (equalizer != null)
+            try
             {
-                this.equalizer = equalizer;
-            }
-            string selectedPreset = null;
-            if (equalizer != null)
-            {
-                CompletePresetList.Clear();
-                equalizer.PresetBands.ForEach(t =>
+                Equalizer equalizer = this.equalizer;
+                equalizer = await equalizerClient.GetByDeviceHandle(deviceInfo.Handle);
+                if (equalizer != null)
                 {
-                    CompletePresetList.Add(t.Mode.ToUpper());
-                });
-                // CUSTOM is found before sorting and then moved to the end of the list. The rest
-                // of the class treats the last entry of EqualizerPresetList as the custom preset
-                // whose bands the user edits.
-                string custom = CompletePresetList.FirstOrDefault(a => a.Equals(@"CUSTOM", StringComparison.CurrentCultureIgnoreCase));
-                CompletePresetList = new ObservableCollection<string>(CompletePresetList.OrderBy(t => t));
-                if (custom != null)
-                {
-                    CompletePresetList.Remove(custom);
-                    CompletePresetList.Add(custom);
+                    this.equalizer = equalizer;
                 }
-                // This stays null when the device's mode matches no preset, and
-                // LoadEnhancementAndEqualizer then leaves the screen unchanged.
-                selectedPreset = CompletePresetList.FirstOrDefault(t => t.ToString().Equals(equalizer.Mode, StringComparison.CurrentCultureIgnoreCase));
+                string selectedPreset = null;
+                if (equalizer != null)
+                {
+                    CompletePresetList.Clear();
+                    equalizer.PresetBands.ForEach(t =>
+                    {
+                        CompletePresetList.Add(t.Mode.ToUpper());
+                    });
+                    // CUSTOM is found before sorting and then moved to the end of the list. The rest
+                    // of the class treats the last entry of EqualizerPresetList as the custom preset
+                    // whose bands the user edits.
+                    string custom = CompletePresetList.FirstOrDefault(a => a.Equals(@"CUSTOM", StringComparison.CurrentCultureIgnoreCase));
+                    CompletePresetList = new ObservableCollection<string>(CompletePresetList.OrderBy(t => t));
+                    if (custom != null)
+                    {
+                        CompletePresetList.Remove(custom);
+                        CompletePresetList.Add(custom);
+                    }
+                    // This stays null when the device's mode matches no preset, and
+                    // LoadEnhancementAndEqualizer then leaves the screen unchanged.
+                    selectedPreset = CompletePresetList.FirstOrDefault(t => t.ToString().Equals(equalizer.Mode, StringComparison.CurrentCultureIgnoreCase));
+                }
+                DolbySpeaker dolbySpeaker = await dolbySpeakerClient.GetByDeviceHandle(deviceInfo.Handle);
+                // A missing Dolby record counts as disabled, and a State of 1 means enabled.
+                IsDolbyEnabled = false;
+                if (dolbySpeaker != null)
+                {
+                    //1 State
+                    IsDolbyEnabled = dolbySpeaker.State == 1;
+                }
+                LoadEnhancementAndEqualizer(selectedPreset, IsDolbyEnabled);
             }
-            DolbySpeaker dolbySpeaker = await dolbySpeakerClient.GetByDeviceHandle(deviceInfo.Handle);
-            // A missing Dolby record counts as disabled, and a State of 1 means enabled.
-            IsDolbyEnabled = false;
-            if (dolbySpeaker != null)
+            catch (Exception)
             {
-                //1 State
-                IsDolbyEnabled = dolbySpeaker.State == 1;
+                // The read failed; the screen keeps its current values.
             }
-            LoadEnhancementAndEqualizer(selectedPreset, IsDolbyEnabled);
-            isLoading = false;
+            finally
+            {
+                isLoading = false;
+            }
         }
 
         /// <summary>

@@ -65,14 +65,24 @@ namespace Ixtelin.Welbevia.DolbyVirtualViewModel
             //防止重复api重复加载
             if (isLoading != null && isLoading.Value) { return; }
             isLoading = true;
-            var dolbySpeaker = await dolbySpeakerClient.GetByDeviceHandle(deviceInfo.Handle);
-            // If the device returns no record, the switch shows off.
-            IsDolbyEnabled = false;
-            if (dolbySpeaker != null)
+            try
             {
-                IsDolbyEnabled = dolbySpeaker.State == 1;
+                var dolbySpeaker = await dolbySpeakerClient.GetByDeviceHandle(deviceInfo.Handle);
+                // If the device returns no record, the switch shows off.
+                IsDolbyEnabled = false;
+                if (dolbySpeaker != null)
+                {
+                    IsDolbyEnabled = dolbySpeaker.State == 1;
+                }
             }
-            isLoading = false;
+            catch (Exception)
+            {
+                // The read failed; the switch keeps its current value.
+            }
+            finally
+            {
+                isLoading = false;
+            }
         }
         /// <summary>
         /// 命令回调方法：杜比改变方法
