@@ -145,8 +145,9 @@ namespace Ixtelin.Welbevia.BatteryIndicator
                     {
                         // Timers are only created when none is running, so repeated loads do not
                         // stack them.
-                        if (_dispatcherTimer == null || _dispatcherTimer.IsEnabled == false)
+                        if (_animationDispatcherTimer == null || _animationDispatcherTimer.IsEnabled == false)
                         {
+                            _dispatcherTimer?.Stop();
                             _charging = _charging / 10 * 10;
                             _dispatcherTimer = new DispatcherTimer();
                             _dispatcherTimer.Tick += dispatcherTimer_Tick;
@@ -164,8 +165,9 @@ namespace Ixtelin.Welbevia.BatteryIndicator
 
                     if (State.BatteryState == BatteryState.NotCharging)
                     {
-                        if (_dispatcherTimer == null || _dispatcherTimer.IsEnabled == false)
+                        if (_dispatcherTimer == null || _dispatcherTimer.IsEnabled == false || (_animationDispatcherTimer != null && _animationDispatcherTimer.IsEnabled))
                         {
+                            _dispatcherTimer?.Stop();
                             // Stops the charging animation, leaving the last segment shown.
                             if (_animationDispatcherTimer != null)
                             {
