@@ -209,7 +209,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
         async private void _client_OnLightPacSwitched(Guid pac)
         {
             List<LightingEffects> objLightPacs = await _lightingClient.LoadLightPacs();
-            if (objLightPacs.Any())
+            if (objLightPacs != null && objLightPacs.Any())
             {
                 int value = objLightPacs.FindIndex(x => x.Guid.Equals(pac));
                 // Combo and window access must happen on the UI thread, so the rest is marshalled

@@ -111,7 +111,7 @@ namespace Ixtelin.Welbevia.CombinedLightingEffects
             // lightpacs holds when LoadUI reaches its first await.
             LoadUI();
 
-            if (lightpacs.Any())
+            if (lightpacs != null && lightpacs.Any())
             {
                 // FindIndex gives -1 when the announced pac is not in the loaded list. Setting
                 // SelectedIndex to -1 clears the combo box selection rather than throwing.
@@ -163,7 +163,7 @@ namespace Ixtelin.Welbevia.CombinedLightingEffects
 
             // The list is only searched when it is non-empty and the service reports an active
             // pac. Otherwise the combo box keeps no selection.
-            if (lightpacs.Any() && activeLightPac != null)
+            if (lightpacs != null && lightpacs.Any() && activeLightPac != null)
             {
                 var index = lightpacs.FindIndex(x => x.Guid.Equals(activeLightPac.Guid));
                 // Dispatcher.Invoke is synchronous, so the flag stays set for the whole time
@@ -439,7 +439,7 @@ namespace Ixtelin.Welbevia.CombinedLightingEffects
         private async void listEffects_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListBox listBox = sender as ListBox;
-            if (listBox == null)
+            if (listBox == null || listBox.SelectedItem == null)
                 return;
             bool value = false;
             if (listBox.SelectedItem.Equals("QuickEffectsHeader"))

@@ -200,7 +200,7 @@ namespace Ixtelin.Welbevia.DAElite.UserControls.CombinedLightingEffectsDestiny
 
             var lightpacs = await new LightingEffectsClient().LoadLightPacs();
             var lights = lightpacs;
-            if (lights.Any())
+            if (lights != null && lights.Any())
             {
                 var index = lights.FindIndex(x => x.Guid.Equals(pac));
                 // LoadLightPacs may resume off the UI thread, so the combo box and the shared
@@ -1193,7 +1193,7 @@ namespace Ixtelin.Welbevia.DAElite.UserControls.CombinedLightingEffectsDestiny
         private async void listEffects_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var listbox = sender as ListBox;
-            if(listbox==null)
+            if(listbox==null || listbox.SelectedItem == null)
                 return;
             
             var isChromeStudioEnabled = false;
