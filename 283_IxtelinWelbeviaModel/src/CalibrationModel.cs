@@ -65,7 +65,7 @@ namespace Ixtelin.Welbevia.Model
                 {
                     var old = isZenteVikensor;
                     isZenteVikensor = value;
-                    OnPropertyChanged("isZenteVikensor", old, value);
+                    OnPropertyChanged("IsZenteVikensor", old, value);
                 }
             }
 
