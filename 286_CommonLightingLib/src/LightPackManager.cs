@@ -78,16 +78,24 @@ namespace Common.LightingLib
                 return false;
             }
 
-            if (Directory.Exists(this._outputDirectory))
+            try
             {
-                // Every operation empties the shared temp folder first, so files left by an
-                // earlier import or export never mix into this archive's contents.
-                Directory.Delete(this._outputDirectory, true);
-            }
+                if (Directory.Exists(this._outputDirectory))
+                {
+                    // Every operation empties the shared temp folder first, so files left by an
+                    // earlier import or export never mix into this archive's contents.
+                    Directory.Delete(this._outputDirectory, true);
+                }
 
-            // ExtractToDirectory creates the folder again and throws if the archive is unreadable;
-            // this method has no catch, so the exception reaches the caller.
-            ZipFile.ExtractToDirectory(filePath, this._outputDirectory);
+                // ExtractToDirectory creates the folder again and throws if the archive is unreadable;
+                // the exception is logged and false is returned.
+                ZipFile.ExtractToDirectory(filePath, this._outputDirectory);
+            }
+            catch (Exception ex)
+            {
+                this._logger.Error($"{MethodBase.GetCurrentMethod().Name}: {ex}");
+                return false;
+            }
 
             var directoryInfo = new DirectoryInfo(this._outputDirectory);
 
@@ -181,8 +189,7 @@ namespace Common.LightingLib
                 Directory.Delete(this._outputDirectory, true);
             }
 
-            // This method has no catch; any exception from deleting, writing or zipping reaches
-            // the caller.
+            // Any exception from deleting or writing reaches the caller.
             foreach (var item in this._resolver.LightPacks)
             {
                 if (!this._resolver.LightPacks.Any(x => x.Guid.Equals(item.Guid)))
@@ -203,9 +210,17 @@ namespace Common.LightingLib
             }
 
             // If there are no packs nothing is written, and CreateFromDirectory throws when the
-            // temp folder does not exist.
-            ZipFile.CreateFromDirectory(this._outputDirectory, Path.Combine(exportPath, "LightPac_" + DateTime.Now.Ticks + _extension));
-            retVal = true;
+            // temp folder does not exist; that is logged and false is returned.
+            try
+            {
+                ZipFile.CreateFromDirectory(this._outputDirectory, Path.Combine(exportPath, "LightPac_" + DateTime.Now.Ticks + _extension));
+                retVal = true;
+            }
+            catch (Exception ex)
+            {
+                this._logger.Error($"{MethodBase.GetCurrentMethod().Name}: {ex}");
+                retVal = false;
+            }
 
             return retVal;
         }
@@ -346,14 +361,22 @@ namespace Common.LightingLib
                 return list;
             }
 
-            if (Directory.Exists(this._outputDirectory))
+            try
             {
-                Directory.Delete(this._outputDirectory, true);
-            }
+                if (Directory.Exists(this._outputDirectory))
+                {
+                    Directory.Delete(this._outputDirectory, true);
+                }
 
-            // The archive stays extracted in the temp folder after this call, which is what lets
-            // ImportMultipleLightPac pick packs from it by id.
-            ZipFile.ExtractToDirectory(filePath, this._outputDirectory);
+                // The archive stays extracted in the temp folder after this call, which is what lets
+                // ImportMultipleLightPac pick packs from it by id.
+                ZipFile.ExtractToDirectory(filePath, this._outputDirectory);
+            }
+            catch (Exception ex)
+            {
+                this._logger.Error($"{MethodBase.GetCurrentMethod().Name}: {ex}");
+                return list;
+            }
 
             var directoryInfo = new DirectoryInfo(this._outputDirectory);
 

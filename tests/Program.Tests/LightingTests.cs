@@ -337,6 +337,24 @@ namespace Program.Tests
             }
         }
 
+        // 286: a file with the pack extension that is no archive is refused, not thrown.
+        [Fact]
+        public void ALightPacFileThatIsNoArchiveIsRefused()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ChromaEffects");
+            File.WriteAllText(file, "not a zip");
+            try
+            {
+                var manager = _container.GetInstance<ILightPackManager>();
+                Assert.False(manager.ImportLightPack(file));
+                Assert.Empty(manager.GetAllLightingPac(file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void LightPacSwitchToAnUnknownPackAppliesNothing()
         {
