@@ -126,10 +126,10 @@ namespace Contract.Audio.MixerLib
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // Hashes the list reference, not its items, so two mixers that compare equal through
-            // SequenceEqual can still hash differently; equality here is by content while the hash
-            // is by identity of the list.
-            return (((19 * 87) + this.GenericFeature.GetHashCode()) * 87) + this.Mixers.GetHashCode();
+            // Hashes the items in order, so mixers that compare equal through SequenceEqual
+            // also hash equally.
+            int itemsHash = this.Mixers.Aggregate(19, (h, item) => unchecked((h * 87) + (item == null ? 0 : item.GetHashCode())));
+            return unchecked((((19 * 87) + this.GenericFeature.GetHashCode()) * 87) + itemsHash);
         }
 
         /// <summary>
