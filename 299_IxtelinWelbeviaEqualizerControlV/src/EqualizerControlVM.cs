@@ -167,9 +167,10 @@ namespace Ixtelin.Welbevia.EqualizerControlViewModel
 
         private void DragCompleted(object obj)
         {
-            // Any drag switches the selection to the last entry of the list. Last() throws on an
-            // empty list.
-            Equalizer.SelectedPreset = EqualizerPresetList.Last();
+            // While custom bands are visible, a drag switches the selection to the last entry of
+            // the list. Last() throws on an empty list.
+            if (IsCustomBandsVisible)
+                Equalizer.SelectedPreset = EqualizerPresetList.Last();
             isDragStarted = false;
             SetEqualizer();
         }
