@@ -134,13 +134,13 @@ namespace Ixtelin.Welbevia.ChromaApps
 
         public async Task InitilizeChromaApps()
         {
-            // Both collections are cleared before the await, so the panel shows an empty list
-            // while GetList is pending, and a repeated reload never leaves duplicates behind.
-            this.ObjChromaAppsVM.AllChromaApps.Clear();
-            this.ObjChromaAppsVM.GetChromaApps.ChromaApplications.Clear();
+            // Both collections are cleared after the await, right before refilling, so a repeated
+            // reload never leaves duplicates behind.
             RzLogger.WriteLine("ChromaApps Backend GetList() Called");
             ChromaSDK getChromaSDKState = await this.chromaSDKClient.GetList();
             RzLogger.WriteLine("ChromaApps Backend GetList() Completed");
+            this.ObjChromaAppsVM.AllChromaApps.Clear();
+            this.ObjChromaAppsVM.GetChromaApps.ChromaApplications.Clear();
             // When GetList returns null, both lists stay empty, but the saved filter and check
             // boxes are still restored and applied below.
             if (getChromaSDKState != null)
@@ -553,6 +553,8 @@ namespace Ixtelin.Welbevia.ChromaApps
             // Rebinding is required because the branches above may have replaced
             // ChromaApplications with a new instance.
             this.chromaAppsListBox.ItemsSource = this.ObjChromaAppsVM.GetChromaApps.ChromaApplications;
+            this.chromaAppsListBox.Visibility = Visibility.Visible;
+            this.noAppFoundPanel.Visibility = Visibility.Collapsed;
             RzLogger.WriteLine("ChromaApps UI Completed");
         }
 
