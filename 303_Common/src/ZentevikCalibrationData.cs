@@ -80,11 +80,14 @@ namespace Common
                 {
                     hashcode = (hashcode * 87) + this.Device.GetHashCode();
                     hashcode = (hashcode * 87) + this.PresetCalibrationData.GetHashCode();
-                    // This uses the list's reference hash and not its items, so two calibrations
-                    // that are Equal but hold different list instances give different hash codes.
-                    // Keep this in mind before using the type as a dictionary key or putting it in
-                    // a set.
-                    hashcode = (hashcode * 87) + this.CustomCalibrationData.GetHashCode();
+                    // The list is hashed from its items in order, matching the order sensitive
+                    // comparison in Equals.
+                    int customHash = 19;
+                    foreach (ZentevikCalibrationData item in this.CustomCalibrationData)
+                    {
+                        customHash = (customHash * 87) + (item != null ? item.GetHashCode() : 0);
+                    }
+                    hashcode = (hashcode * 87) + customHash;
                 }
                 return hashcode;
             }
