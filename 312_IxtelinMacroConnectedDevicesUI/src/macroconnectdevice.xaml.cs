@@ -325,6 +325,10 @@ namespace Ixtelin.MacroConnectedDevices.UI
             {
                 plugin = (PluginBase)pPlugin;
             }
+            if (plugin == null)
+            {
+                return;
+            }
             var ucPlugin = plugin.GetUiContent();
             ((MainControl)ucPlugin).currentDevice = objCurrentDevice;
             ApplicationSetting.GetApplicationSettingInstance().MacroSelectedDevice = objCurrentDevice;
