@@ -125,7 +125,7 @@ namespace Common.ChromaSDKWrapperLib
                     // The lookup does not depend on the device. An applicationID with no match
                     // gives index -1, and no devices are added.
                     int index = _chromaSDK.ChromaApplications.FindIndex(new FindIDPredicate(applicationID).Matched);
-                    if (index >= 0 && _chromaSDK.ChromaApplications[index].SupportedDeviceTypes.Contains((int)instance.Product_ID))
+                    if (index >= 0 && _chromaSDK.ChromaApplications[index].SupportedDeviceTypes.Contains((int)instance.Type))
                     {
                         supportedDevices.Add(instance.Name);
                     }

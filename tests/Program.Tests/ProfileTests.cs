@@ -550,5 +550,18 @@ namespace Program.Tests
                 controller.SetEnableChromaStudio(false);
             }
         }
+
+        [Fact]
+        public void ChromaSdkSupportedDevicesAreTheConnectedDevicesOfTheAppsTypes()
+        {
+            var features = _container.GetInstance<Common.Configurator.IFeatureManager>();
+            var chroma = _container.GetAllInstances<IDeviceInstance>().Where(x => features.HasFeature(x.Product_ID, Contract.ChromaSDKLib.ChromaSDK._id)).ToList();
+            Assert.NotEmpty(chroma);
+            RzAPIChromaSDK.ChromaSDKAPI.AppConnected("types-test.exe", "", "Types", "", "", "", RzAPIChromaSDK.ChromaSDKAPI.CATEGORY_GAME, chroma.Select(x => (int)x.Type).Distinct().ToArray());
+            var manager = _container.GetInstance<Common.ChromaSDKLib.IChromaSDKManager>();
+            manager.GetChromaSDK();
+
+            Assert.Equal(chroma.Select(x => x.Name).OrderBy(x => x), manager.GetSupportedChromaDevices("types-test.exe").OrderBy(x => x));
+        }
     }
 }
