@@ -213,10 +213,9 @@ namespace Ixtelin.Welbevia
                 if (!isUserLoggedin)
                 {
                     RzLogger.WriteLine($"user is not logged in. Waiting for user to log in.");
-                    // Blocks the UI thread with no timeout until _accounts_OnSuccessfulSync sets
-                    // mre. That call must come from a thread other than the UI thread, because a
-                    // handler queued to this dispatcher cannot run while it is blocked here.
-                    mre.WaitOne(-1);
+                    // Waits with no timeout, off the UI thread, until _accounts_OnSuccessfulSync
+                    // sets mre. The dispatcher stays free, so a shutdown request can still run.
+                    await Task.Run(() => mre.WaitOne(-1));
                     RzLogger.WriteLine($"user logged in successfully.");
                 }
                 BootLoader();
@@ -283,6 +282,7 @@ namespace Ixtelin.Welbevia
             catch (Exception ex)
             {
                 RzLogger.WriteLine("Stack Trace: " + Environment.NewLine + ex.Message.ToString());
+                Application.Current.Shutdown();
             }
             RzLogger.WriteLine("app ended");
 
