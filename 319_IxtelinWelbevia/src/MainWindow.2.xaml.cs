@@ -192,7 +192,7 @@ namespace Ixtelin.Welbevia
                     {
                         // The menu entry that matches both product and edition takes the same
                         // translated name as the device, so the two labels stay in step.
-                        PluginModel pluginModelObj = objTabMenuVM.GetAllPlugins.Where(x => x.ProductID == pluggedDevice.Product_ID && x.EditionID == pluggedDevice.Edition_ID).FirstOrDefault();
+                        PluginModel pluginModelObj = objTabMenuVM?.GetAllPlugins.Where(x => x.ProductID == pluggedDevice.Product_ID && x.EditionID == pluggedDevice.Edition_ID).FirstOrDefault();
 
                         if (!string.IsNullOrEmpty(Application.Current.TryFindResource(pluggedDevice.Product_ID + "_" + pluggedDevice.Edition_ID)?.ToString()))
                         {
@@ -210,8 +210,8 @@ namespace Ixtelin.Welbevia
                 {
                     foreach (Module module in ApplicationSetting.GetApplicationSettingInstance().OptionalInstalledModules)
                     {
-                        PluginModel pluginModelObj = objTabMenuVM.GetAllPlugins.Where(x => x.PluginCode == module.Name).FirstOrDefault();
-                        PluginTypeModel pluginTypeModelObj = objTabMenuVM.GetPluginTypeList.Where(x => x.Type == module.Name).FirstOrDefault();
+                        PluginModel pluginModelObj = objTabMenuVM?.GetAllPlugins.Where(x => x.PluginCode == module.Name).FirstOrDefault();
+                        PluginTypeModel pluginTypeModelObj = objTabMenuVM?.GetPluginTypeList.Where(x => x.Type == module.Name).FirstOrDefault();
                         if (!string.IsNullOrEmpty(Application.Current.TryFindResource(module.Name?.ToUpper())?.ToString()))
                         {
                             if (pluginTypeModelObj != null)
