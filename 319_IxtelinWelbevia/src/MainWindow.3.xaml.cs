@@ -240,8 +240,11 @@ namespace Ixtelin.Welbevia
                 var targetElement = mainTab.ItemContainerGenerator.ContainerFromIndex(index) as FrameworkElement;
                 // The handler is removed before it is added. Repeated plug events then leave one
                 // subscription per tab container instead of stacking handlers.
-                targetElement.LayoutUpdated -= TargetElement_LayoutUpdated;
-                targetElement.LayoutUpdated += TargetElement_LayoutUpdated;
+                if (targetElement != null)
+                {
+                    targetElement.LayoutUpdated -= TargetElement_LayoutUpdated;
+                    targetElement.LayoutUpdated += TargetElement_LayoutUpdated;
+                }
                 // The flag tells the layout handler to position the profiles pointer once the tab
                 // container has been laid out.
                 updateProfileAnimation = true;
@@ -266,8 +269,11 @@ namespace Ixtelin.Welbevia
                 var targetElement1 = mainTab.ItemContainerGenerator.ContainerFromIndex(index1) as FrameworkElement;
                 // Removing the handler before adding it keeps one subscription per container, even
                 // though several categories and repeated plug events reach this code.
-                targetElement1.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement1.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement1 != null)
+                {
+                    targetElement1.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement1.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -279,8 +285,11 @@ namespace Ixtelin.Welbevia
             {
                 int index2 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "KEYBOARD").FirstOrDefault());
                 var targetElement2 = mainTab.ItemContainerGenerator.ContainerFromIndex(index2) as FrameworkElement;
-                targetElement2.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement2.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement2 != null)
+                {
+                    targetElement2.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement2.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -293,8 +302,11 @@ namespace Ixtelin.Welbevia
             {
                 int index3 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "AUDIO").FirstOrDefault());
                 var targetElement3 = mainTab.ItemContainerGenerator.ContainerFromIndex(index3) as FrameworkElement;
-                targetElement3.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement3.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement3 != null)
+                {
+                    targetElement3.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement3.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -307,8 +319,11 @@ namespace Ixtelin.Welbevia
             {
                 int index4 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "KEYPAD").FirstOrDefault());
                 var targetElement4 = mainTab.ItemContainerGenerator.ContainerFromIndex(index4) as FrameworkElement;
-                targetElement4.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement4.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement4 != null)
+                {
+                    targetElement4.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement4.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -320,8 +335,11 @@ namespace Ixtelin.Welbevia
             {
                 int index5 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "MOUSEMAT").FirstOrDefault());
                 var targetElement5 = mainTab.ItemContainerGenerator.ContainerFromIndex(index5) as FrameworkElement;
-                targetElement5.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement5.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement5 != null)
+                {
+                    targetElement5.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement5.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -336,8 +354,11 @@ namespace Ixtelin.Welbevia
             {
                 int index6 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "MOUSE+MAT").FirstOrDefault());
                 var targetElement6 = mainTab.ItemContainerGenerator.ContainerFromIndex(index6) as FrameworkElement;
-                targetElement6.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement6.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement6 != null)
+                {
+                    targetElement6.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement6.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -351,8 +372,11 @@ namespace Ixtelin.Welbevia
             {
                 int index7 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "CHROMA HDK").FirstOrDefault());
                 var targetElement7 = mainTab.ItemContainerGenerator.ContainerFromIndex(index7) as FrameworkElement;
-                targetElement7.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement7.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement7 != null)
+                {
+                    targetElement7.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement7.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -365,8 +389,11 @@ namespace Ixtelin.Welbevia
             {
                 int index8 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "SYSTEM").FirstOrDefault());
                 var targetElement8 = mainTab.ItemContainerGenerator.ContainerFromIndex(index8) as FrameworkElement;
-                targetElement8.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement8.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement8 != null)
+                {
+                    targetElement8.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement8.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
@@ -379,8 +406,11 @@ namespace Ixtelin.Welbevia
             {
                 int index9 = (mainTab.DataContext as TabMenuVM).GetPluginTypeList.IndexOf((mainTab.DataContext as TabMenuVM).GetPluginTypeList.Where(x => x.Type.ToUpper() == "ACCESSORY").FirstOrDefault());
                 var targetElement9 = mainTab.ItemContainerGenerator.ContainerFromIndex(index9) as FrameworkElement;
-                targetElement9.LayoutUpdated -= DeviceType_LayoutUpdated;
-                targetElement9.LayoutUpdated += DeviceType_LayoutUpdated;
+                if (targetElement9 != null)
+                {
+                    targetElement9.LayoutUpdated -= DeviceType_LayoutUpdated;
+                    targetElement9.LayoutUpdated += DeviceType_LayoutUpdated;
+                }
                 updateDeviceTypeAnimation = true;
             }
             else
