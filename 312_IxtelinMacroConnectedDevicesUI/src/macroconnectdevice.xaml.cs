@@ -613,9 +613,9 @@ namespace Ixtelin.MacroConnectedDevices.UI
                 deviceListDocument.XmlResolver = null;
                 
                 String dir = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                // The relative path is resolved against the process working directory, not the
-                // assembly directory.
-                deviceListDocument.Load(@"../DataFiles/DeviceList.xml");
+                // The relative path is resolved against the client's base directory, not the
+                // process working directory.
+                deviceListDocument.Load(System.IO.Path.Combine(UtilityFunctions.GetBaseDirectoryPath(), @"../DataFiles/DeviceList.xml"));
                 // Product_ID is placed directly into the XPath query, so a value containing a
                 // quote breaks the expression.
                 XmlNode deviceNode = deviceListDocument.SelectSingleNode("/PluginDevices/Device[@PID='" + Product_ID + "']");

@@ -97,9 +97,12 @@ namespace Ixtelin.Welbevia
                                 // and the pointer is placed at the tab's horizontal centre.
                                 // ContainerFromIndex returns null before the container is
                                 // generated.
-                                Point p = element.TransformToAncestor(this).Transform(new Point(0, 0));
+                                if (element != null)
+                                {
+                                    Point p = element.TransformToAncestor(this).Transform(new Point(0, 0));
 
-                                Canvas.SetLeft(animationPointerProfiles, p.X + (element.ActualWidth / 2));
+                                    Canvas.SetLeft(animationPointerProfiles, p.X + (element.ActualWidth / 2));
+                                }
                             }
                             else
                             {
@@ -141,9 +144,9 @@ namespace Ixtelin.Welbevia
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
                 apppath = UtilityFunctions.GetBaseDirectoryPath();
-                // The path is relative to the process's current directory, not to apppath. Any
+                // The path is relative to apppath. Any
                 // failure here is logged, and the method returns null.
-                xmlDoc.Load("../DataFiles/DeviceList.xml");
+                xmlDoc.Load(System.IO.Path.Combine(apppath, "../DataFiles/DeviceList.xml"));
 
                 // Product_ID is placed straight into the XPath attribute test, so an ID containing
                 // a single quote breaks the query.
@@ -185,7 +188,7 @@ namespace Ixtelin.Welbevia
                         return;
                     }
 
-                    if (objTabMenuVM.CurentPlugin.Name == Application.Current.TryFindResource(Constants.IXTELIN_MACRO_MODULE).ToString().ToUpper())
+                    if (objTabMenuVM.CurentPlugin != null && objTabMenuVM.CurentPlugin.Name == Application.Current.TryFindResource(Constants.IXTELIN_MACRO_MODULE).ToString().ToUpper())
                     {
                         EventDelegates.RefreshBindings();
                     }
