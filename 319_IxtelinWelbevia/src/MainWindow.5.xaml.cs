@@ -692,11 +692,11 @@ namespace Ixtelin.Welbevia
                 if (obj != null)
                 {
                     ((PluginBase)obj).GetSetPluginModel = GetSettingsPlugin();
-                    pluginContent.Content = obj.GetUiContent();
+                    var uiContent = obj.GetUiContent();
+                    pluginContent.Content = uiContent;
+                    // The settings data is bound to the same instance that is shown.
+                    uiContent.DataContext = objSettingsVM.GetSettings;
                 }
-                // This runs even when GetPlugin returned null, and it calls GetUiContent a second
-                // time.
-                obj.GetUiContent().DataContext = objSettingsVM.GetSettings;
             }
 
             objPlugin = null;
