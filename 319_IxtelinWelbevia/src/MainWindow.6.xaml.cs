@@ -362,12 +362,13 @@ namespace Ixtelin.Welbevia
                         bool isstatus = objTabMenuVM.GetPluginTypeList.ToList().Where(x => x.Type == "MOUSE" || x.Type == "KEYBOARD" || x.Type == "CHROMA HDK" || x.Type == "AUDIO" || x.Type == "SYSTEM" || x.Type == "MOUSE+MAT").ToList().Any(t => t.DeviceCollection.Count != 0);
                         if (isstatus)
                         {
+                            isBackOrForward = true;
                             LoadChromaPlugin(obModel, CurrentPlugin, 1);
                             UpdatePluginList();
                             objPlugin = null;
 
-                            // Unlike the back handler, isBackOrForward is not set and other
-                            // selections are not cleared before the Chroma tab is marked.
+                            // Unlike the back handler, other selections are not cleared before
+                            // the Chroma tab is marked.
                             var plugin = objTabMenuVM.GetPluginTypeList.Where(p => p.Type.Equals(Constants.IXTELIN_CHROMA_MODULE));
                             if (plugin.FirstOrDefault() != null)
                             {
