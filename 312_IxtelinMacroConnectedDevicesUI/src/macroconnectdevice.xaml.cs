@@ -490,9 +490,9 @@ namespace Ixtelin.MacroConnectedDevices.UI
                     // Product ID 90 uses the folder and resource assembly of product 89. For
                     // example, PID 90 with edition 2 looks for Ixtelin.Welbevia_89_2.Resources.dll
                     // in Ixtelin.89_2.UI, two levels above the base directory. If that folder does
-                    // not exist, Directory.GetFiles throws, and the outer try does not catch it
-                    // because this code runs later on the dispatcher.
-                    if (Directory.GetFiles($"{UtilityFunctions.GetBaseDirectoryPath()}..\\..\\Ixtelin.{(basePID == 90 ? "89" : basePID.ToString())}_{device.Edition_ID}.UI", $"Ixtelin.Welbevia_" + $"{(basePID == 90 ? "89" : basePID.ToString())}_{device.Edition_ID}.Resources.dll").Any())
+                    // not exist, the common image is kept and the device is still listed.
+                    string resourcesFolder = $"{UtilityFunctions.GetBaseDirectoryPath()}..\\..\\Ixtelin.{(basePID == 90 ? "89" : basePID.ToString())}_{device.Edition_ID}.UI";
+                    if (Directory.Exists(resourcesFolder) && Directory.GetFiles(resourcesFolder, $"Ixtelin.Welbevia_" + $"{(basePID == 90 ? "89" : basePID.ToString())}_{device.Edition_ID}.Resources.dll").Any())
                     {
                         // The pack URI is built from PID_Edition_Layout, for example 89_2_1.png.
                         // Here it is only assigned, so a missing image is not detected.

@@ -218,9 +218,10 @@ namespace Ixtelin.Welbevia
                 }
                 // The image is taken from a per-product resource assembly only when its DLL exists
                 // on disk two folders above the base directory. A child device uses its parent's
-                // ID, so it shares the parent's assembly. Directory.GetFiles throws if that folder
-                // is missing; the catch then logs the error and the device is not added.
-                if (Directory.GetFiles(UtilityFunctions.GetBaseDirectoryPath() + "..\\..\\Ixtelin." + parentID + "_" + device.Edition_ID + ".UI", "Ixtelin.Welbevia_" + parentID + "_" + device.Edition_ID + ".Resources.dll").Any())
+                // ID, so it shares the parent's assembly. If that folder is missing, the common
+                // image is kept and the device is still added.
+                string resourcesFolder = UtilityFunctions.GetBaseDirectoryPath() + "..\\..\\Ixtelin." + parentID + "_" + device.Edition_ID + ".UI";
+                if (Directory.Exists(resourcesFolder) && Directory.GetFiles(resourcesFolder, "Ixtelin.Welbevia_" + parentID + "_" + device.Edition_ID + ".Resources.dll").Any())
                 {
                     item.PluginImagePath = "pack://application:,,,/Ixtelin.Welbevia_" + parentID + "_" + device.Edition_ID + ".Resources;component/PluginImages/" + parentID.ToString() + "_" + device.Edition_ID.ToString() + "_" + device.Layout.ToString() + ".png";
                     // A child device first gets the parent's image, which is swapped for its own
@@ -402,7 +403,8 @@ namespace Ixtelin.Welbevia
                 {
                     parentID = deviceInstance.ParentId;
                 }
-                if (Directory.GetFiles(UtilityFunctions.GetBaseDirectoryPath() + "..\\..\\Ixtelin." + parentID + "_" + device.Edition_ID + ".UI", "Ixtelin.Welbevia_" + parentID + "_" + device.Edition_ID + ".Resources.dll").Any())
+                string resourcesFolder = UtilityFunctions.GetBaseDirectoryPath() + "..\\..\\Ixtelin." + parentID + "_" + device.Edition_ID + ".UI";
+                if (Directory.Exists(resourcesFolder) && Directory.GetFiles(resourcesFolder, "Ixtelin.Welbevia_" + parentID + "_" + device.Edition_ID + ".Resources.dll").Any())
                 {
                     item.PluginImagePath = "pack://application:,,,/Ixtelin.Welbevia_" + parentID + "_" + device.Edition_ID + ".Resources;component/PluginImages/" + parentID.ToString() + "_" + device.Edition_ID.ToString() + "_" + device.Layout.ToString() + ".png";
                 }
@@ -479,16 +481,18 @@ namespace Ixtelin.Welbevia
             try
             {
                 MainTabMenu.HideProductSelector();
-                // This runs on every left-button press, so each press adds one more Click handler
-                // to these buttons. UpgardeBtn_Click then fires once per handler added.
+                // This runs on every left-button press; the handler is removed before it is added,
+                // so each button keeps a single Click handler.
                 Button btnUpgradeInSettings = FindElementByName<Button>(pluginContent, "UpgardeBtn");
                 if (btnUpgradeInSettings != null)
                 {
+                    btnUpgradeInSettings.Click -= new RoutedEventHandler(UpgardeBtn_Click);
                     btnUpgradeInSettings.Click += new RoutedEventHandler(UpgardeBtn_Click);
                 }
                 Button btnUpgradeEffectsInSettings = FindElementByName<Button>(pluginContent, "UpgardeBtnEffects");
                 if (btnUpgradeEffectsInSettings != null)
                 {
+                    btnUpgradeEffectsInSettings.Click -= new RoutedEventHandler(UpgardeBtn_Click);
                     btnUpgradeEffectsInSettings.Click += new RoutedEventHandler(UpgardeBtn_Click);
                 }
             }
