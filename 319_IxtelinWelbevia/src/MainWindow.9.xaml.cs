@@ -100,7 +100,7 @@ namespace Ixtelin.Welbevia
                     // ends up last. The resulting tail order is ProductID 2, the insights tile,
                     // ProductID 1, then ProductID 3. Any exception in this block is caught and
                     // ignored, which leaves whatever moves already happened in place.
-                    objTabMenuVM.GetAllPlugins.Move(objTabMenuVM.GetAllPlugins.IndexOf(SupportService.Where(p => p.ProductID == 2).FirstOrDefault()), objTabMenuVM.GetAllPlugins.Count - 1);
+                    objTabMenuVM.GetAllPlugins.Move(objTabMenuVM.GetAllPlugins.IndexOf(objTabMenuVM.GetAllPlugins.Where(p => p.ProductID == 2 && p.UIType == UtilityFunctions.pluginListDictionary.Where(q => q.Value == (int)UtilityFunctions.PluginTypeEnum.BRISARIA_LINKS).Select(q => q.Key).FirstOrDefault()).FirstOrDefault()), objTabMenuVM.GetAllPlugins.Count - 1);
                     if (IxtelinInsights != null)
                         objTabMenuVM.GetAllPlugins.Move(objTabMenuVM.GetAllPlugins.IndexOf(IxtelinInsights), objTabMenuVM.GetAllPlugins.Count - 1);
                     objTabMenuVM.GetAllPlugins.Move(objTabMenuVM.GetAllPlugins.IndexOf(SupportService.Where(p => p.ProductID == 1).FirstOrDefault()), objTabMenuVM.GetAllPlugins.Count - 1);
