@@ -324,6 +324,7 @@ namespace Ixtelin.Welbevia
             try
             {
                 ServerThread = new Thread(PipeServer);
+                ServerThread.IsBackground = true;
                 ServerThread.Start();
             }
             catch (Exception e)
@@ -349,11 +350,10 @@ namespace Ixtelin.Welbevia
         {
             try
             {
-                // The pipe is opened to the World SID with read and write rights, so any local
-                // account can connect and send a command byte, not only the user who started this
-                // window.
+                // The pipe is opened to the current user's SID with read and write rights, so only
+                // the account that started this window can connect and send a command byte.
                 var pipeSecurity = new PipeSecurity();
-                var pipeAccessRule = new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), PipeAccessRights.ReadWrite, AccessControlType.Allow);
+                var pipeAccessRule = new PipeAccessRule(WindowsIdentity.GetCurrent().User, PipeAccessRights.ReadWrite, AccessControlType.Allow);
                 pipeSecurity.AddAccessRule(pipeAccessRule);
                 // Only one server instance is allowed, so a second copy of this window cannot also
                 // listen on this name; the constructor would fail here and the thread would log
