@@ -39,8 +39,7 @@ public sealed class SingleInstance
     public bool Start()
     {
         var isInstanceOpen = false;
-        var assembly = Assembly.GetExecutingAssembly();
-        var mutexID = string.Format("Global\\{0}", assembly.GetType().GUID);
+        var mutexID = string.Format("Global\\{0}", typeof(SingleInstance).GUID);
         // Returns true only when this call created the mutex, and then the calling thread owns it.
         // When the mutex already exists, ownership is not granted and false is returned. The field
         // keeps the handle referenced for Stop.
