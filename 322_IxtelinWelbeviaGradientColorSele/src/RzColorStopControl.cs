@@ -286,6 +286,8 @@ namespace Ixtelin.Welbevia.GradientColorSelectorControl
                     newGradient.GradientStops.Insert(index, new GradientStop((_ActiveSlider.Foreground as SolidColorBrush).Color, activeValue + spaceAmount));
                     ActiveGradient = newGradient;
                     SelectSlider(_Sliders[index]);  //Select new thumb
+                    if (OnSelectedStopChanged != null)
+                        OnSelectedStopChanged(this, new EventArgs());
                 }
                 else
                 {
@@ -307,6 +309,8 @@ namespace Ixtelin.Welbevia.GradientColorSelectorControl
                             newGradient.GradientStops.Insert(i, new GradientStop((_Sliders[i].Foreground as SolidColorBrush).Color, activeValue + spaceAmount));
                             ActiveGradient = newGradient;
                             SelectSlider(_Sliders[i]);  //Select new thumb
+                            if (OnSelectedStopChanged != null)
+                                OnSelectedStopChanged(this, new EventArgs());
                             break;
                         }
                         else // Continue finding the next space
@@ -357,6 +361,9 @@ namespace Ixtelin.Welbevia.GradientColorSelectorControl
                 EnableDeleteButton();
                 SelectFirstSlider();
 
+                if (OnSelectedStopChanged != null)
+                    OnSelectedStopChanged(this, new EventArgs());
+
                 if (OnPatternChanged != null)
                     OnPatternChanged(this, new EventArgs());
             }
@@ -393,6 +400,7 @@ namespace Ixtelin.Welbevia.GradientColorSelectorControl
             get { return _IsNullPropertyValue; }
             set
             {
+                bool wasNull = _IsNullPropertyValue;
                 _IsNullPropertyValue = value;
                 if (_IsNullPropertyValue)
                 {
@@ -412,6 +420,8 @@ namespace Ixtelin.Welbevia.GradientColorSelectorControl
                 else
                 {
                     boxGradient.Fill = _ActiveGradient;
+                    if (wasNull)
+                        GenerateColorStopsBasedOnGradient(_ActiveGradient);
                 }
             }
         }
