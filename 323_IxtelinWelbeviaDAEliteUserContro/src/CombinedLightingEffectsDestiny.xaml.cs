@@ -596,8 +596,6 @@ namespace Ixtelin.Welbevia.DAElite.UserControls.CombinedLightingEffectsDestiny
                         ColorPicker2.IsEnabled = true;
                         btnChroma.Visibility = Visibility.Visible;
                         ChromaText.Visibility = Visibility.Visible;
-                        effect = new LightingEffects();
-                        effect.Effect = EffectType.Watches.ToString().ToLower();
                         if (effect != null && selectedEffectType == ((ComboBox)sender).SelectedValue.ToString())
                         {
                             ColorPicker1.Color = RzColorToColor(effect.Colors[0]);
@@ -767,6 +765,10 @@ namespace Ixtelin.Welbevia.DAElite.UserControls.CombinedLightingEffectsDestiny
                 catch (Exception ex)
                 {
                     RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                }
+                finally
+                {
+                    callfromSelectionChange = false;
                 }
                 IsSyncEffectEnabled();
                 if (e != null)
