@@ -99,10 +99,11 @@ namespace Ixtelin.ValtaRio.UI
 
         private void WorkerLoadingGamesDataCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Cancelled)
+            if (e.Cancelled || workerToLoadGamesData.CancellationPending)
             {
-                // The event is set only for a cancelled run, because the only thread waiting on it
-                // is one started after CancelAsync.
+                // The event is set for any run that CancelAsync was called on, even one that ended
+                // before seeing it, because the only thread waiting on it is one started after
+                // CancelAsync.
                 _resetEvent.Set();
             }
         }
@@ -175,7 +176,7 @@ namespace Ixtelin.ValtaRio.UI
                                 }
 
                                 GameSignature gameSigInfo = new GameSignature();
-                                objProfileAndLinkedGames.LinkedGames.Add(gameSigInfo);
+                                Dispatcher.Invoke(() => { objProfileAndLinkedGames.LinkedGames.Add(gameSigInfo); });
                                 gameSigInfo.GameSignatureInfo = linkedGames[j];
                                 // The game's color string is parsed into a WPF Color.
                                 // ConvertFromString throws on text it cannot parse.
@@ -211,7 +212,7 @@ namespace Ixtelin.ValtaRio.UI
                                         // A URI is downloaded into imageFolder under its last path
                                         // segment. For example, ".../art/abc.png" becomes
                                         // imageFolder/abc.png and is cached as the default image.
-                                        if (Uri.IsWellFormedUriString(coverArtPath, UriKind.RelativeOrAbsolute))
+                                        if (Uri.IsWellFormedUriString(coverArtPath, UriKind.Absolute))
                                         {
                                             using (WebClient wc = new WebClient())
                                             {
@@ -313,7 +314,7 @@ namespace Ixtelin.ValtaRio.UI
                                 }
 
                                 GameSignature gameSigInfo = new GameSignature();
-                                objProfileAndLinkedGames.LinkedGames.Add(gameSigInfo);
+                                Dispatcher.Invoke(() => { objProfileAndLinkedGames.LinkedGames.Add(gameSigInfo); });
                                 gameSigInfo.GameSignatureInfo = linkedGames[j];
                                 gameSigInfo.GameColor = (System.Windows.Media.Color)(System.Windows.Media.ColorConverter.ConvertFromString(linkedGames[j].Color));
                                 if (System.IO.File.Exists(linkedGames[j].LaunchExe))
@@ -337,7 +338,7 @@ namespace Ixtelin.ValtaRio.UI
                                     }
                                     else
                                     {
-                                        if (Uri.IsWellFormedUriString(coverArtPath, UriKind.RelativeOrAbsolute))
+                                        if (Uri.IsWellFormedUriString(coverArtPath, UriKind.Absolute))
                                         {
                                             using (WebClient wc = new WebClient())
                                             {
