@@ -215,10 +215,18 @@ namespace Ixtelin.ValtaRio.UI
                 duplicatedProfile.Guid = Guid.Empty;
                 duplicatedProfile.Name = ChromaUtilityHelper.GetNewCopiedName(duplicatedProfile.Name);
 
-                await objLightingControllerClient.SetAsync(duplicatedProfile);
-                // The entry added to the list is whatever GetActiveLightPac returns after the
-                // save, not the local clone.
-                duplicatedProfile = await objLightingControllerClient.GetActiveLightPac();
+                try
+                {
+                    await objLightingControllerClient.SetAsync(duplicatedProfile);
+                    // The entry added to the list is whatever GetActiveLightPac returns after the
+                    // save, not the local clone.
+                    duplicatedProfile = await objLightingControllerClient.GetActiveLightPac();
+                }
+                catch (Exception E)
+                {
+                    Welbevia.Logging.RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + System.Environment.NewLine + "Stack Trace: " + System.Environment.NewLine + (E.InnerException ?? E).ToString());
+                    return;
+                }
                 chromaEffectAndLinkedGames.Add(new ChromaEffectAndLinkedGames());
                 chromaEffectAndLinkedGames[chromaEffectAndLinkedGames.Count - 1].ObjProfile = duplicatedProfile;
                 chromaEffectAndLinkedGames = new ObservableCollection<ChromaEffectAndLinkedGames>(chromaEffectAndLinkedGames.OrderBy(x => x.ObjProfile.Name).ToList());
