@@ -134,7 +134,7 @@ namespace Ixtelin.ValtaRio.UI
                             coverArtObjList.Add(new CoverArtObject { gameName = gameSig.GameSignatureInfo.DisplayName, GameDefaultImage = string.Empty, GameCustomImage = string.Empty });
                         }
                         /// Check whether the cover art is a downloadable address
-                        else if (Uri.IsWellFormedUriString(gameCoverArtImgPath, UriKind.RelativeOrAbsolute))
+                        else if (Uri.IsWellFormedUriString(gameCoverArtImgPath, UriKind.Absolute))
                         {
                             /// Download the image to the imagefolder
                             using (WebClient wc = new WebClient())
@@ -275,6 +275,12 @@ namespace Ixtelin.ValtaRio.UI
                 // Only the inner exception is logged when present, which hides the outer one.
                 RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine + 
                     "Stack Trace: " + Environment.NewLine + (ex.InnerException ?? ex).ToString());
+                Dispatcher.Invoke(() =>
+                {
+                    refreshCanvas.Visibility = Visibility.Visible;
+                    loadingBusyAnimation.Visibility = Visibility.Hidden;
+                    AddGamesBtn.IsEnabled = true;
+                });
             }
         }
 
