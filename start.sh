@@ -16,7 +16,9 @@
 #     (START_SLNX=other.slnx reads the project list from another solution file.)
 #  2. Make a throwaway self-signed code-signing certificate (openssl, in a temporary folder that is
 #     deleted on exit; no key is ever kept) and write its public part as ixtelin.cer beside the host exe:
-#     BootStrapper loads only the DLLs whose Authenticode signer equals that certificate.
+#     BootStrapper loads only the DLLs whose Authenticode signer equals that certificate and whose
+#     signature WinVerifyTrust accepts. The stand-in's trusted root store, trusted-roots.pem beside
+#     libwin32native.so, is given the same certificate, as a Windows machine would have its root.
 #  3. Fill the staging folder (App.config staging_binary_path under CommonApplicationData, which is
 #     /usr/share under Mono) with every DLL of those projects' build outputs that the host does not have
 #     beside its exe: the ones built here are Authenticode-signed with the certificate (osslsigncode), the
@@ -132,6 +134,7 @@ openssl req -x509 -newkey rsa:2048 -nodes -sha256 -days 30 \
   -subj "/CN=Ixtelin Welbevia local build" -addext "extendedKeyUsage=codeSigning" \
   -keyout "$work/signing.key" -out "$work/signing.pem" 2>/dev/null
 openssl x509 -in "$work/signing.pem" -outform DER -out "$hostdir/ixtelin.cer"
+cp "$work/signing.pem" "$hostdir/trusted-roots.pem"
 
 # --- 3. staging ------------------------------------------------------------------------------------
 progdata=/usr/share   # Environment.SpecialFolder.CommonApplicationData under Mono

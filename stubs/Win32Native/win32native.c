@@ -1,8 +1,9 @@
 /*
- * win32native: stands in for the Windows DLLs (advapi32.dll, user32.dll) that the service host calls
- * through P/Invoke (Common.Host Win32PInvoke). These machines have no Windows; the host's .config maps
- * those DLL names onto this library with Mono <dllmap> entries, so Service and DebugServiceForm run
- * their registration code paths instead of failing with DllNotFoundException.
+ * win32native: stands in for the Windows DLLs (advapi32.dll, user32.dll, wintrust.dll) that the service
+ * host calls through P/Invoke (Common.Host Win32PInvoke, BootStrapper). These machines have no Windows;
+ * the host's .config maps those DLL names onto this library with Mono <dllmap> entries, so Service and
+ * DebugServiceForm run their registration code paths and BootStrapper its signature check instead of
+ * failing with DllNotFoundException.
  *
  * Exports, with the entry points and parameter types of the declarations in Win32PInvoke.cs:
  *   advapi32  RegisterServiceCtrlHandlerExW(LPCWSTR, LPHANDLER_FUNCTION_EX, LPVOID) -> SERVICE_STATUS_HANDLE
@@ -10,6 +11,7 @@
  *   user32    UnregisterPowerSettingNotification(HPOWERNOTIFY)                      -> BOOL
  *   user32    RegisterDeviceNotificationW(HANDLE, LPVOID, DWORD)                     -> HDEVNOTIFY
  *   user32    UnregisterDeviceNotification(HDEVNOTIFY)                              -> BOOL
+ *   wintrust  WinVerifyTrust(HWND, GUID *, WINTRUST_DATA *)                         -> LONG
  *
  * Like the real calls, a registration returns a non-zero handle that is unique and stays valid until it
  * is unregistered; the registered service control handler (with its context and service name) and each
@@ -17,16 +19,26 @@
  * source exists here, so nothing is ever delivered by itself. The one extra export,
  * win32native_service_control, plays the service control manager's side: it calls the handler that was
  * registered for a service name, as the SCM would when an event arrives.
+ * WinVerifyTrust checks a file's Authenticode signature with osslsigncode (verify): the signed digest
+ * must match the file and the signer's chain must end in a trusted root. The machine's trusted root
+ * store is the PEM file trusted-roots.pem beside this library (start.sh puts its certificate there).
  * Failures return 0/FALSE and set the last error (errno, which Mono's SetLastError reads) to the
  * Windows error code the real call gives.
  *
  * Build: build.sh (gcc -shared -fPIC -O2 -Wall -o bin/libwin32native.so win32native.c -lpthread)
  */
+#define _GNU_SOURCE
+#include <dlfcn.h>
 #include <errno.h>
+#include <fcntl.h>
+#include <limits.h>
 #include <pthread.h>
+#include <spawn.h>
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/wait.h>
+#include <unistd.h>
 
 typedef int32_t BOOL;
 typedef uint32_t DWORD;
@@ -46,6 +58,21 @@ typedef struct { DWORD dbch_size; DWORD dbch_devicetype; DWORD dbch_reserved; } 
 #define ERROR_INVALID_DATA          13
 #define ERROR_INVALID_PARAMETER     87
 #define ERROR_SERVICE_DOES_NOT_EXIST 1060
+
+#define TRUST_E_PROVIDER_UNKNOWN     ((int32_t)0x800B0001)
+#define TRUST_E_SUBJECT_FORM_UNKNOWN ((int32_t)0x800B0003)
+#define TRUST_E_FAIL                 ((int32_t)0x800B010B)
+#define WTD_CHOICE_FILE              1
+
+/* WINTRUST_FILE_INFO and WINTRUST_DATA (wintrust.h), as far as WinVerifyTrust reads them */
+typedef struct { DWORD cbStruct; const WCHAR *pcwszFilePath; HANDLE hFile; const GUID *pgKnownSubject; } WINTRUST_FILE_INFO;
+typedef struct {
+    DWORD cbStruct; void *pPolicyCallbackData; void *pSIPClientData; DWORD dwUIChoice;
+    DWORD fdwRevocationChecks; DWORD dwUnionChoice; WINTRUST_FILE_INFO *pFile;
+} WINTRUST_DATA;
+
+/* WINTRUST_ACTION_GENERIC_VERIFY_V2 {00AAC56B-CD44-11d0-8CC2-00C04FC295EE} */
+static const GUID generic_verify_v2 = { 0x00AAC56B, 0xCD44, 0x11d0, { 0x8C, 0xC2, 0x00, 0xC0, 0x4F, 0xC2, 0x95, 0xEE } };
 
 #define DEVICE_NOTIFY_SERVICE_HANDLE        0x00000001
 #define DEVICE_NOTIFY_CALLBACK              0x00000002
@@ -276,4 +303,58 @@ DWORD win32native_service_control(const WCHAR *lpServiceName, DWORD control, DWO
 
     /* Called outside the lock: the handler may register or unregister notifications itself. */
     return handler ? handler(control, eventType, eventData, context) : ERROR_SERVICE_DOES_NOT_EXIST;
+}
+
+/* UTF-16 to UTF-8 into out (size n); returns 0 when it does not fit. */
+static int to_utf8(const WCHAR *s, char *out, size_t n)
+{
+    size_t o = 0;
+    for (; *s; s++) {
+        uint32_t c = *s;
+        if (c >= 0xD800 && c < 0xDC00 && s[1] >= 0xDC00 && s[1] < 0xE000)
+            c = 0x10000 + ((c - 0xD800) << 10) + (*++s - 0xDC00);
+        int len = c < 0x80 ? 1 : c < 0x800 ? 2 : c < 0x10000 ? 3 : 4;
+        if (o + len >= n)
+            return 0;
+        if (len == 1)
+            out[o++] = (char)c;
+        else {
+            out[o++] = (char)((len == 2 ? 0xC0 : len == 3 ? 0xE0 : 0xF0) | (c >> (6 * (len - 1))));
+            while (--len)
+                out[o++] = (char)(0x80 | ((c >> (6 * (len - 1))) & 0x3F));
+        }
+    }
+    out[o] = 0;
+    return 1;
+}
+
+/* wintrust WinVerifyTrust for WINTRUST_ACTION_GENERIC_VERIFY_V2 on a file: 0 when osslsigncode
+ * verifies the file's signature against trusted-roots.pem, TRUST_E_FAIL otherwise. */
+int32_t WinVerifyTrust(HANDLE hwnd, const GUID *pgActionID, WINTRUST_DATA *pWVTData)
+{
+    char path[PATH_MAX], roots[PATH_MAX];
+    Dl_info self;
+    posix_spawn_file_actions_t quiet;
+    pid_t pid;
+    int status;
+
+    (void)hwnd;
+    if (!pgActionID || memcmp(pgActionID, &generic_verify_v2, sizeof(GUID)) != 0)
+        return TRUST_E_PROVIDER_UNKNOWN;
+    if (!pWVTData || pWVTData->dwUnionChoice != WTD_CHOICE_FILE || !pWVTData->pFile || !pWVTData->pFile->pcwszFilePath
+        || !to_utf8(pWVTData->pFile->pcwszFilePath, path, sizeof path))
+        return TRUST_E_SUBJECT_FORM_UNKNOWN;
+    if (!dladdr((void *)WinVerifyTrust, &self) || strlen(self.dli_fname) + sizeof "trusted-roots.pem" > sizeof roots)
+        return TRUST_E_FAIL;
+    strcpy(roots, self.dli_fname);
+    strcpy(strrchr(roots, '/') ? strrchr(roots, '/') + 1 : roots, "trusted-roots.pem");
+
+    char *argv[] = { "osslsigncode", "verify", "-in", path, "-CAfile", roots, NULL };
+    posix_spawn_file_actions_init(&quiet);
+    posix_spawn_file_actions_addopen(&quiet, 1, "/dev/null", O_WRONLY, 0);
+    posix_spawn_file_actions_addopen(&quiet, 2, "/dev/null", O_WRONLY, 0);
+    int verified = posix_spawnp(&pid, "osslsigncode", &quiet, NULL, argv, environ) == 0
+        && waitpid(pid, &status, 0) == pid && WIFEXITED(status) && WEXITSTATUS(status) == 0;
+    posix_spawn_file_actions_destroy(&quiet);
+    return verified ? 0 : TRUST_E_FAIL;
 }

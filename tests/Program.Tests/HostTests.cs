@@ -94,11 +94,13 @@ namespace Program.Tests
         {
             var root = NewTempDir();
             var cer = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ixtelin.cer");
+            var roots = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "trusted-roots.pem");
             try
             {
                 var bin = Directory.CreateDirectory(Path.Combine(root, "Bin")).FullName;
                 var keys = SigningKeys.Make(root);
                 File.Copy(keys.Certificate, cer, true);
+                File.Copy(keys.Root, roots, true);
                 keys.Sign(typeof(OfflineAccountsPackage).Assembly.Location, Path.Combine(bin, "Accounts.Offline.dll"));
                 File.Copy(typeof(DeviceControllerPackage).Assembly.Location, Path.Combine(bin, "Controller.DeviceLib.dll"));
 
@@ -113,6 +115,7 @@ namespace Program.Tests
             finally
             {
                 File.Delete(cer);
+                File.Delete(roots);
                 if (Directory.Exists(root))
                     Directory.Delete(root, true);
             }
@@ -258,6 +261,9 @@ namespace Program.Tests
         private string _pem;
 
         public string Certificate { get; private set; }
+
+        /// <summary>The certificate as PEM, for the stand-in's trusted root store.</summary>
+        public string Root { get { return _pem; } }
 
         public static SigningKeys Make(string dir)
         {
