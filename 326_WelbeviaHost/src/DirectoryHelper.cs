@@ -104,7 +104,7 @@ namespace Welbevia.Host
 
                 foreach (DirectoryInfo diSourceSubDir in source.GetDirectories())
                 {
-                    count += CopyDirectoryTreeBinaries(diSourceSubDir, target);
+                    count += CopyDirectoryTreeBinaries(diSourceSubDir, target, filter, bForce);
                 }
             }
 

@@ -76,6 +76,26 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void CopyFileToBin_CopiesThatFileAloneFromItsFolderTree()
+        {
+            var root = NewTempDir();
+            try
+            {
+                var sdk = Directory.CreateDirectory(Path.Combine(root, "bin")).FullName;
+                File.WriteAllText(Path.Combine(sdk, "RzAPIChromaSDK.dll"), "api");
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(sdk, "x64")).FullName, "Other.dll"), "other");
+                var target = Path.Combine(root, "ChromaAPI");
+
+                Assert.Equal(1u, DirectoryHelper.CopyFileToBin(Path.Combine(sdk, "RzAPIChromaSDK.dll"), target));
+                Assert.Equal(new[] { "RzAPIChromaSDK.dll" }, Directory.GetFiles(target).Select(Path.GetFileName));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void DeviceDetectionThread_UnplugAndPlugReachTheSimulatedMouseAndTheHostHearsThem()
         {
             using (var host = new HostDomain(NewTempDir()))
