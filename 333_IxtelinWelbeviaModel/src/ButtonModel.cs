@@ -781,8 +781,8 @@ namespace Ixtelin.Welbevia.Model
         #endregion TurboMode
 
         /// <summary>
-        /// The notice raised here carries a name other than the property's own, so listeners must
-        /// look for that name to see changes to IsDisabled.
+        /// The notice raised here carries the property's own name, so listeners bound to IsDisabled
+        /// see its changes.
         /// </summary>
         public bool IsDisabled
         {
@@ -793,7 +793,7 @@ namespace Ixtelin.Welbevia.Model
                 {
                     bool oldValue = isDisabled;
                     isDisabled = value;
-                    OnPropertyChanged("IsActive", oldValue, value);
+                    OnPropertyChanged("IsDisabled", oldValue, value);
                 }
             }
         }

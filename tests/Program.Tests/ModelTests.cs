@@ -58,5 +58,19 @@ namespace Program.Tests
             turbo.TurboSpeed = 7;
             Assert.Equal(7, turbo.TurboSpeed);
         }
+
+        // The button lists (188 MainControl, the customize views) grey a key out through a binding
+        // on IsDisabled, so disabling a button must tell listeners IsDisabled changed.
+        [Fact]
+        public void DisablingAButtonTellsIsDisabled()
+        {
+            var button = new ButtonModel();
+            var told = new System.Collections.Generic.List<string>();
+            button.PropertyChanged += (s, e) => told.Add(e.PropertyName);
+
+            button.IsDisabled = true;
+
+            Assert.Equal(new[] { "IsDisabled" }, told);
+        }
     }
 }
