@@ -397,12 +397,15 @@ namespace Configurator.Charlotte
         public BaseConfigurator Configurator { get; set; }
         /// <summary>
         /// Forwards a display change to the UI under the handle of the device matching this
-        /// keyboard's Product_ID. If no connected device matches, device is null and dereferencing
-        /// its Handle throws.
+        /// keyboard's Product_ID. If no connected device matches, the change is not forwarded.
         /// </summary>
         private void _displayChangedCallback_DisplayChangedEvent(uint setting, uint width, uint height)
         {
             Contract.Common.Device device = Configurator.Devices.FirstOrDefault(d => d.Product_ID == Configurator.DeviceInstance.Product_ID);
+            if (device == null)
+            {
+                return;
+            }
 
             _logger.Debug("_displayChangedCallback_DisplayChangedEvent: Passing of the Display Setting to UI.");
 
