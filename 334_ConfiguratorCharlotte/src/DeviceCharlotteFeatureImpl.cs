@@ -576,11 +576,11 @@ namespace Configurator.Charlotte
         /// </summary>
         public bool Get(ref Contract.System.ScreenRefreshRateLib.ScreenRefreshRate item)
         {
-            if (_screenRefreshRateResolver != null)
+            if (_screenRefreshRateResolver != null && _displaySettingInfo != null)
             {
                 // A failed refresh rate read returns at once, without requesting the display
                 // setting.
-                if (item != null && (_screenRefreshRateResolver.Get(ref item) == false))
+                if (item == null || _screenRefreshRateResolver.Get(ref item) == false)
                 {
                     _logger.Error($"Failed to get using device _screenRefreshRateResolver: {item}");
                     return false;
@@ -634,9 +634,9 @@ namespace Configurator.Charlotte
         // System Power Status Changed Callback
         public bool SetPowerStatusChanged(Common.PowerSettingsHandlerLib.PowerStatusEnum powerStatus)
         {
-            // The guard tests _systemLightingResolver, while the call itself goes to
-            // _systemPowerResolver. The two were chosen independently in the constructor.
-            if (_systemLightingResolver != null)
+            // The guard tests _systemPowerResolver, which the call itself goes to. It is chosen
+            // independently of _systemLightingResolver in the constructor.
+            if (_systemPowerResolver != null)
             {
                 if (!_systemPowerResolver.SetPowerStatusChanged(powerStatus))
                 {
@@ -646,14 +646,14 @@ namespace Configurator.Charlotte
 
                 return true;
             }
-            _logger.Error("_systemLightingResolver is null");
+            _logger.Error("_systemPowerResolver is null");
             return false;
         }
 
         // System Battery percentage
         public bool SetBatteryPercentageValue(uint percentage)
         {
-            if (_systemLightingResolver != null)
+            if (_systemPowerResolver != null)
             {
                 if (!_systemPowerResolver.SetBatteryPercentageValue(percentage))
                 {
@@ -663,7 +663,7 @@ namespace Configurator.Charlotte
 
                 return true;
             }
-            _logger.Error("_systemLightingResolver is null");
+            _logger.Error("_systemPowerResolver is null");
             return false;
         }
 
@@ -673,12 +673,12 @@ namespace Configurator.Charlotte
         /// </summary>
         public bool GetBatteryPercentageValue(ref uint percentage)
         {
-            if (_systemLightingResolver != null)
+            if (_systemPowerResolver != null)
             {
                 percentage = _systemPowerResolver.GetBatteryPercentageValue();
                 return true; ;
             }
-            _logger.Error("_systemLightingResolver is null");
+            _logger.Error("_systemPowerResolver is null");
             return false;
         }
 

@@ -395,6 +395,24 @@ namespace Program.Tests
             Assert.Equal(40u, held.Brightness);
         }
 
+        // A keyboard with a system lighting resolver but no power resolver reports the power line
+        // and battery calls as failed.
+        [Fact]
+        public void PowerAndBatteryCallsFailWithoutAPowerResolver()
+        {
+            var device = new DeviceCharlotteFeatureImpl(_container.GetInstance<ITextLogger>(), new CharlotteDeviceInstance(), null,
+                None<Contract.Feature.Mode.FeatureMode>(), None<LedPowerState>(), None<Contract.GamingModeLib.GamingMode>(), None<Contract.LedBrightnessLib.LedBrightness>(),
+                _container.GetAllInstances<IDeviceFeatureResolver<SystemLighting>>(), None<PerformanceMode>(), None<ScreenRefreshRate>(),
+                new IDeviceMappingsResolver[0], new IDeviceMappingsFunctionLock[0], new ISystemPowerResolver[0], null, null, null, null, null);
+            uint percentage = 7;
+
+            Assert.False(device.SetPowerStatusChanged(PowerStatusEnum.OnPowerPluggedIn));
+            Assert.False(device.SetBatteryPercentageValue(50));
+            Assert.False(device.GetBatteryPercentageValue(ref percentage));
+        }
+
+        static IDeviceFeatureResolver<T>[] None<T>() where T : IFeature => new IDeviceFeatureResolver<T>[0];
+
         // 051 turns the keyboard's lighting off once the user has been idle for the keyboard's idle
         // time, and on again at the next input.
         [Fact]
