@@ -839,58 +839,76 @@ namespace Ixtelin.Welbevia.ImportWindow
         {
             // The import runs on a worker thread, and the window closes when it completes.
             this.importingBusyAnimation.Visibility = Visibility.Visible;
+            // The grids' visibility is read here: the worker may not touch UI elements.
+            bool localImport = this.localGrid.Visibility == Visibility.Visible;
+            bool cloudImport = this.cloudGrid.Visibility == Visibility.Visible;
             Task.Factory.StartNew(
                 () =>
                 {
-                    if (this.localGrid.Visibility == Visibility.Visible)
+                    try
                     {
-                        this.ImportItems.Device = this.Device;
-                        this.ImportItems.FilePath = this.filePath;
-                        // ImportItems persists for the window's lifetime, and ids are appended to
-                        // its lists. Macro ids are de-duplicated afterwards, because selected
-                        // profiles can share macros.
-                        var profilesToImport = this.Profiles.Where(x => (x.IsSelected ? true : false));
-                        this.ImportItems.ProfileIds.AddRange(
-                            profilesToImport.Select(x => x.Profile.ProfileId));
-
-                        foreach (CustomProfile profile in profilesToImport)
+                        if (localImport)
                         {
-                            if (profile.CustomMacrosList.Where(x => (x.IsSelected ? true : false)).Count()
-                                != 0)
+                            this.ImportItems.Device = this.Device;
+                            this.ImportItems.FilePath = this.filePath;
+                            // ImportItems persists for the window's lifetime, and ids are appended to
+                            // its lists. Macro ids are de-duplicated afterwards, because selected
+                            // profiles can share macros.
+                            var profilesToImport = this.Profiles.Where(x => (x.IsSelected ? true : false));
+                            this.ImportItems.ProfileIds.AddRange(
+                                profilesToImport.Select(x => x.Profile.ProfileId));
+
+                            foreach (CustomProfile profile in profilesToImport)
                             {
-                                this.ImportItems.MacroIds.AddRange(
-                                    profile.CustomMacrosList.Where(x => (x.IsSelected ? true : false))
-                                        .Select(x => x.Macro.Guid));
+                                if (profile.CustomMacrosList.Where(x => (x.IsSelected ? true : false)).Count()
+                                    != 0)
+                                {
+                                    this.ImportItems.MacroIds.AddRange(
+                                        profile.CustomMacrosList.Where(x => (x.IsSelected ? true : false))
+                                            .Select(x => x.Macro.Guid));
+                                }
+                            }
+
+                            var distinctMacroIds = this.ImportItems.MacroIds.Distinct();
+                            this.ImportItems.MacroIds = distinctMacroIds.ToList();
+
+                            this._importExportClient.S3ImportFromFile(this.ImportItems);
+                        }
+                        else if (cloudImport)
+                        {
+                            var profilesToImport = this.CompatibleCloudProfiles.Where(x => (x.IsSelected ? true : false));
+                            this.CloudImportItems.ProfileIds.AddRange(
+                                profilesToImport.Select(x => x.Profile.ProfileId));
+
+                            // The cloud import is sent only when both the local target device and a
+                            // cloud source device are set.
+                            if (CloudImportItems.Device != null && CloudImportItems.CloudDevice != null)
+                            {
+                                this._importExportClient.S3ImportFromCloud(this.CloudImportItems);
                             }
                         }
 
-                        var distinctMacroIds = this.ImportItems.MacroIds.Distinct();
-                        this.ImportItems.MacroIds = distinctMacroIds.ToList();
+                        // The device is registered after either import path, even when the cloud
+                        // import was not sent.
+                        BrisaRiaClientUI.Instance().RegisterDevice(Device);
 
-                        this._importExportClient.S3ImportFromFile(this.ImportItems);
+                        this.IsProfilesImported = true;
+                        // Reuses the cancel path to delete the temp folder, close the window and hide
+                        // the owner's overlay. That path marshals to the UI thread itself.
+                        this.CancelButton_Click(null, null);
                     }
-                    else if (this.cloudGrid.Visibility == Visibility.Visible)
+                    catch (Exception exc)
                     {
-                        var profilesToImport = this.CompatibleCloudProfiles.Where(x => (x.IsSelected ? true : false));
-                        this.CloudImportItems.ProfileIds.AddRange(
-                            profilesToImport.Select(x => x.Profile.ProfileId));
-
-                        // The cloud import is sent only when both the local target device and a
-                        // cloud source device are set.
-                        if (CloudImportItems.Device != null && CloudImportItems.CloudDevice != null)
-                        {
-                            this._importExportClient.S3ImportFromCloud(this.CloudImportItems);
-                        }
+                        RzLogger.WriteLogs(
+                            "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
+                            + "Stack Trace: " + Environment.NewLine + exc.ToString());
+                        this.Dispatcher.Invoke(
+                            () =>
+                            {
+                                this.importingBusyAnimation.Visibility = Visibility.Collapsed;
+                                MessageBox.Show(this, exc.Message);
+                            });
                     }
-
-                    // The device is registered after either import path, even when the cloud
-                    // import was not sent.
-                    BrisaRiaClientUI.Instance().RegisterDevice(Device);
-
-                    this.IsProfilesImported = true;
-                    // Reuses the cancel path to delete the temp folder, close the window and hide
-                    // the owner's overlay. That path marshals to the UI thread itself.
-                    this.CancelButton_Click(null, null);
                 });
         }
 
@@ -1197,6 +1215,14 @@ namespace Ixtelin.Welbevia.ImportWindow
                                     RzLogger.WriteLogs(
                                         "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
                                         + "Stack Trace: " + Environment.NewLine + exc.ToString());
+                                    this.Dispatcher.Invoke(
+                                        () =>
+                                        {
+                                            this.CloudDevices.Clear();
+                                            this.compatibleDevicesLoaded = false;
+                                            this.cloudBusyAnimation.Visibility = Visibility.Collapsed;
+                                            this.cloudProfilesScrollViewer.Visibility = Visibility.Collapsed;
+                                        });
                                 }
                             });
                         this.compatibleDevicesLoaded = true;
