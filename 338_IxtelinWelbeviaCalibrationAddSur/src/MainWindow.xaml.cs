@@ -91,9 +91,9 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
                 else
                 {
 
-                    // Same numbering as getNextCustomMatName: only the last character of the
-                    // highest-sorting custom name is parsed, then incremented.
-                    int matno = int.Parse(custommatnameitems.OrderBy(p => p.MatName).Last().MatName.Last().ToString());
+                    // Same numbering as getNextCustomMatName: the number ending the
+                    // highest-numbered custom name is parsed, then incremented.
+                    int matno = int.Parse(custommatnameitems.OrderBy(p => p.MatName.Length).ThenBy(p => p.MatName).Last().MatName.Split(' ').Last());
                     ((TextBlock)dependmatName).Text = string.Format("{0} {1}", Application.Current.TryFindResource("MouseMat1").ToString(), matno + 1);
                 }
             }
@@ -646,9 +646,9 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
         }
 
         /// <summary>
-        /// The next custom name is the base text plus (last digit + 1). Only the final character of
-        /// the highest name in ordinal order is read. "Mat 2" gives "Mat 3", while "Mat 10" yields
-        /// digit 0 and gives "Mat 1". int.Parse throws if a custom name does not end in a digit.
+        /// The next custom name is the base text plus (highest number + 1). The number ending the
+        /// highest-numbered name (longest, then highest-sorting) is read, so "Mat 9" gives "Mat 10"
+        /// and "Mat 10" gives "Mat 11". int.Parse throws if a custom name does not end in a number.
         /// </summary>
         private string getNextCustomMatName()
         {
@@ -657,7 +657,7 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
             {
                 return $"{Application.Current.TryFindResource("MouseMat1").ToString()} 1";
             }
-            int matno = int.Parse(custommatnameitems.OrderBy(p => p.MatName).Last().MatName.Last().ToString());
+            int matno = int.Parse(custommatnameitems.OrderBy(p => p.MatName.Length).ThenBy(p => p.MatName).Last().MatName.Split(' ').Last());
             var nexttName = String.Format("{0} {1}", Application.Current.TryFindResource("MouseMat1").ToString(), matno + 1);
             return nexttName;
 
@@ -938,8 +938,9 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
         }
 
         /// <summary>
-        /// For custom surfaces the newest one is taken as the highest-sorting name with the same
-        /// NameID. For Ixtelin mats the first match is taken. Returns null on any exception.
+        /// For custom surfaces the newest one is taken as the highest-numbered name (longest, then
+        /// highest-sorting) with the same NameID. For Ixtelin mats the first match is taken.
+        /// Returns null on any exception.
         /// </summary>
         private ZalriNo GetTempSurface()
         {
@@ -947,7 +948,7 @@ namespace Ixtelin.Welbevia.CalibrationAddSurfacePopUp
             try
             {
                 return ((ZalriNo)SurfaceList.SelectedItem).MatType == MatType.Custom.ToString() ?
-             ((CalibrationModel)this.DataContext).GetDeviceMatCollection.Where(p => p.MatNameID == ((ZalriNo)SurfaceList.SelectedItem).MatNameID).OrderBy(p => p.MatName).LastOrDefault()
+             ((CalibrationModel)this.DataContext).GetDeviceMatCollection.Where(p => p.MatNameID == ((ZalriNo)SurfaceList.SelectedItem).MatNameID).OrderBy(p => p.MatName.Length).ThenBy(p => p.MatName).LastOrDefault()
             : ((CalibrationModel)this.DataContext).GetDeviceMatCollection.Where(p => p.MatNameID == ((ZalriNo)SurfaceList.SelectedItem).MatNameID).FirstOrDefault();
             }
             catch(Exception ex)
