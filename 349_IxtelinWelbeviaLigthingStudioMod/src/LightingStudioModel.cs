@@ -206,9 +206,9 @@ namespace Ixtelin.Welbevia.LigthingStudioModel
         public LightingStudioProfile()
         {
             objEffectList = new ObservableCollection<LightingEffects>();
-            // The handler is attached only to the collection made here. If LightingEffectsList is
-            // replaced through its setter, the new collection is not subscribed, and changes to it
-            // no longer update CanDeleteEffectLayer or the preview.
+            // The handler is attached to the collection made here. If LightingEffectsList is
+            // replaced through its setter, the handler moves to the new collection, so changes to
+            // it keep updating CanDeleteEffectLayer and the preview.
             objEffectList.CollectionChanged += ObjEffectList_CollectionChanged;
             // A new profile starts out committed. It becomes uncommitted only when IsCommitted is
             // set to false, which also refreshes the preview.
@@ -307,7 +307,11 @@ namespace Ixtelin.Welbevia.LigthingStudioModel
                 if (objEffectList != value)
                 {
                     ObservableCollection<LightingEffects> oldValue = objEffectList;
+                    if (oldValue != null)
+                        oldValue.CollectionChanged -= ObjEffectList_CollectionChanged;
                     objEffectList = value;
+                    if (value != null)
+                        value.CollectionChanged += ObjEffectList_CollectionChanged;
                     OnPropertyChanged("LightingEffectsList", oldValue, value);
                 }
             }
