@@ -366,7 +366,7 @@ namespace Ixtelin.Macros.Customize.UI
                 {
                     // Unbinding puts the button back to its default text and keeps it focused, so
                     // a new row can be added right away.
-                    objSelectedButtonModel = objBg.ButtonList.Where(obj => obj.DefaultValue == objKeyBindDataContext.RemovedKeybind.KeybindName).FirstOrDefault();
+                    objSelectedButtonModel = objBg.ButtonList.Where(obj => obj.DefaultValue == (objKeyBindDataContext.RemovedKeybind.KeybindName == "ScrollButton" ? "Scroll Click" : objKeyBindDataContext.RemovedKeybind.KeybindName)).FirstOrDefault();
                     if (objSelectedButtonModel != null)
                     {
                         objSelectedButtonModel.IsFocused = true;
