@@ -1306,7 +1306,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                         pac.EffectLayers.Clear();
                         pac.Devices.Clear();
                         pac.Profiles.Clear();
-                        if (ChromaConnectedDevices.Count > 0)
+                        if (!isPreview && ChromaConnectedDevices.Count > 0)
                         {
 
                             Contract.LightingEffectsLib.LightingEffects effect = new Contract.LightingEffectsLib.LightingEffects(); ;
@@ -1378,9 +1378,6 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                                 pac.DeviceLayout.AddLayout(abc, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
                                     deviceItem.DevicePosition.Angle, deviceItem.DevicePosition.AlignmentOffsetX, deviceItem.DevicePosition.AlignmentOffsetY);
                             }
-                            // The mode is set last, so whatever was assigned earlier is
-                            // overwritten and the isPreview flag decides the mode that is sent.
-                            pac.Mode = isPreview ? "preview" : "advanced";
                             _lightingClient.Set(pac);
                             LoadLightPacIntoModel();
                             return;
