@@ -199,12 +199,21 @@ namespace Ixtelin.Welbevia.BasicLightingEffects
 
         /// <summary>
         /// Detaches the plugged-devices and theme handlers so a control that has been unloaded
-        /// stops reacting. The language handler and Loaded are not reattached.
+        /// stops reacting. They are attached again when the control is loaded again.
         /// </summary>
         private void LightingEffectsCtl_Unloaded(object sender, RoutedEventArgs e)
         {
             ApplicationSetting.GetApplicationSettingInstance().PlugedDevices.CollectionChanged -= PlugedDevices_CollectionChanged;
             UtilityFunctions.ThemeChange -= UtilityFunctions_ThemeChange;
+            Loaded -= LightingEffectsCtl_Reloaded;
+            Loaded += LightingEffectsCtl_Reloaded;
+        }
+
+        private void LightingEffectsCtl_Reloaded(object sender, RoutedEventArgs e)
+        {
+            Loaded -= LightingEffectsCtl_Reloaded;
+            ApplicationSetting.GetApplicationSettingInstance().PlugedDevices.CollectionChanged += PlugedDevices_CollectionChanged;
+            UtilityFunctions.ThemeChange += UtilityFunctions_ThemeChange;
         }
         /// <summary>
         /// This always returns false.
@@ -225,8 +234,8 @@ namespace Ixtelin.Welbevia.BasicLightingEffects
         private async void LightingEffects_Loaded(object sender, RoutedEventArgs e)
         {
             // Loaded is detached first, so the setup below runs once even if the control is
-            // unloaded and loaded again. Because of that, the CollectionChanged subscription
-            // removed in Unloaded is never added back.
+            // unloaded and loaded again. The CollectionChanged subscription removed in Unloaded
+            // is added back by the handler that Unloaded attaches.
             try
             {
                 Loaded -= LightingEffects_Loaded;
