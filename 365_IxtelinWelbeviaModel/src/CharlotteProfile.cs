@@ -122,9 +122,9 @@ namespace Ixtelin.Welbevia.Model
         }
 
         /// <summary>
-        /// The setter copies the outgoing profile's name into profileNameLocal before swapping in
-        /// the new profile. It uses the field directly, so no ProfileNameLocal notification is
-        /// raised. It also requires the current objProfile to be non-null.
+        /// The setter copies the incoming profile's name into ProfileNameLocal after swapping in
+        /// the new profile. It uses the property, so a ProfileNameLocal notification is raised
+        /// when the name changes.
         /// </summary>
         public Profile DeviceProfile
         {
@@ -134,9 +134,9 @@ namespace Ixtelin.Welbevia.Model
                 if (objProfile != value)
                 {
                     Profile oldValue = objProfile;
-                    // The name read here belongs to the old profile, not the incoming one.
-                    profileNameLocal = objProfile.Name;
                     objProfile = value;
+                    // The name read here belongs to the incoming profile.
+                    ProfileNameLocal = value != null ? value.Name : null;
                     OnPropertyChanged("DeviceProfile", oldValue, value);
                 }
             }
