@@ -82,10 +82,9 @@ namespace Ixtelin.Welbevia.ProfileControl
                 {
                     if (txtEditProfile.SelectionLength > 0)
                     {
-                        // Replace swaps every occurrence of the selected substring, not only the
-                        // selected span. With text "aa", "a" selected and "b" pasted, the result
-                        // is "bb".
-                        txtEditProfile.Text = txtEditProfile.Text.Replace(txtEditProfile.SelectedText, clipboardText);
+                        // Only the selected span is swapped for the paste. With text "aa", the
+                        // first "a" selected and "b" pasted, the result is "ba".
+                        txtEditProfile.Text = txtEditProfile.Text.Remove(txtEditProfile.SelectionStart, txtEditProfile.SelectionLength).Insert(txtEditProfile.SelectionStart, clipboardText);
                     }
                     else
                     {
