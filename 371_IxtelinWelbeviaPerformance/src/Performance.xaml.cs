@@ -93,7 +93,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _modeCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }                
             });
 
@@ -101,7 +101,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _ultraModeCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
 
@@ -109,7 +109,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _balancedModeCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
 
@@ -117,7 +117,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _prodModeCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
 
@@ -125,7 +125,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _gameModeCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
 
@@ -133,7 +133,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _ultraRpmCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
 
@@ -141,7 +141,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _balancedRpmCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
 
@@ -149,7 +149,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _prodRpmCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
 
@@ -157,7 +157,7 @@ namespace Ixtelin.Welbevia.Performance
             {
                 foreach (var action in _gameRpmCalls.GetConsumingEnumerable())
                 {
-                    action();
+                    RunBackendCall(action);
                 }
             });
         }
@@ -896,8 +896,21 @@ namespace Ixtelin.Welbevia.Performance
         /// </summary>
         private void ClearCollection(BlockingCollection<Action> collection)
         {
+            Action pending;
             while (collection.Count > 0)
-                collection.Take();
+                collection.TryTake(out pending);
+        }
+
+        private void RunBackendCall(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                RzLogger.WriteLogs("Device Name: " + objDevice?.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+            }
         }
     }
 }
