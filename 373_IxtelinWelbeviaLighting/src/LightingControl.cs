@@ -127,7 +127,7 @@ namespace Ixtelin.Welbevia.Lighting
                     // lets the timer switch the lighting off again later.
                     isLightingOff = false;
                 }
-                else if(DisplayCheckBox.IsChecked.Value)
+                else if(DisplayCheckBox.IsChecked.Value && !ApplicationSetting.GetApplicationSettingInstance().IsBasicMode)
                 {
                     RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, MonitorOnChanged, IsMonitorOn=False");
                     RzLogger.WriteLogs($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, MonitorOnChanged, IsMonitorOn=False");
@@ -401,10 +401,11 @@ namespace Ixtelin.Welbevia.Lighting
                     // SwitchOffMin is compared against the rounded slider value times 60, so a
                     // request is sent only when the rounded position differs from the stored
                     // value.
-                    if ((this.DataContext as LightingModel).SwitchOffMin != (CalculateAccelerationValue((sender as Slider).Value) * 60))
+                    double roundedValue = CalculateAccelerationValue((sender as Slider).Value);
+                    if ((this.DataContext as LightingModel).SwitchOffMin != (roundedValue * 60))
                     {
                         RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, IdleSlider_ValueChanged");
-                        (sender as Slider).Value = CalculateAccelerationValue((sender as Slider).Value);
+                        (sender as Slider).Value = roundedValue;
                         var settings = new LedPowerSettings();
                         settings.Device = (Contract.Common.Device)objDevice;
                         settings.IdleState = (uint)(isIdleEnabled.IsChecked.Value ? 1 : 0);
