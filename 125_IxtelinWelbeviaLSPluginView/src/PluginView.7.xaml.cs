@@ -1,8 +1,0 @@
-using System.Windows.Controls;
-
-namespace Ixtelin.Welbevia.LS.PluginView
-{
-    public partial class PluginView : UserControl
-    {
-    }
-}
