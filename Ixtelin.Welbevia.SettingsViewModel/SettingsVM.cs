@@ -4,7 +4,7 @@ namespace Ixtelin.Welbevia.SettingsViewModel
 {
     /// <summary>
     /// The view model behind the settings window (068) and the SETTING plug-in page (319
-    /// MainWindow.5): both bind to GetSettings, the client's application settings (start with
+    /// MainWindow.TabSelection): both bind to GetSettings, the client's application settings (start with
     /// Windows, minimise on start, culture, plugged devices...). Changes made through the bindings
     /// land in the shared ApplicationSetting instance that the rest of the client reads.
     /// </summary>
