@@ -294,7 +294,7 @@ namespace Ixtelin.Welbevia.Common
         } = true;
 
         /// <summary>
-        /// To evaluate if Dashboard Tutorial has been shown (Bug 23316)
+        /// To evaluate if Dashboard Tutorial has been shown
         /// </summary>
         public string DashboardTutorialDismiss
         {
@@ -368,7 +368,7 @@ namespace Ixtelin.Welbevia.Common
         public bool IsLastMaximized { get; set; }
 
         /// <summary>
-        /// Show Chroma Studio Tools (Bug 30647)
+        /// Show Chroma Studio Tools
         /// </summary>
         public bool ShowChromaStudioTools { get; set; } = true;
         

@@ -369,7 +369,7 @@ namespace Ixtelin.Welbevia.BasicLightingEffects
             // "None" is sorted to the end above and then removed here, so it is never offered.
             effectslist.Remove(Application.Current.TryFindResource("None").ToString());
 
-            # region Llc-8246
+            # region Reactive for mice
             // Mouse devices always list "Reactive", even when the device instance does not report
             // it. The list is sorted again after it is added.
             if (ApplicationSetting._instance.CurrentDevice.Type == Convert.ToUInt16(ProductType.Mouse) || ApplicationSetting._instance.CurrentDevice.Type == Convert.ToUInt16(ProductType.Mice) )
