@@ -44,7 +44,7 @@ namespace Ixtelin.Welbevia.SwitchKeymapModel
             get { return selectedKeymap; }
             set
             {
-                if ((object)selectedKeymap != (object)value)
+                if (selectedKeymap != value)
                 {
                     var oldValue = selectedKeymap;
                     selectedKeymap = value;
@@ -103,7 +103,7 @@ namespace Ixtelin.Welbevia.SwitchKeymapModel
                 return true;
 
             if (selectedKeymap == null || other.selectedKeymap == null)
-                return (object)selectedKeymap == (object)other.selectedKeymap;
+                return selectedKeymap == other.selectedKeymap;
 
             return selectedKeymap.Id == other.selectedKeymap.Id;
         }

@@ -51,7 +51,7 @@ namespace GongSolutions.Wpf.DragDrop
             }
 
             IList items = SourceItems as IList;
-            Data = items != null && items.Count > 1 ? (object)items : SourceItem;
+            Data = items != null && items.Count > 1 ? items : SourceItem;
         }
 
         public object Data { get; set; }

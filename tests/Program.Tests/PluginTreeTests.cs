@@ -70,7 +70,7 @@ namespace Program.Tests
                     defaults = new XmlSerializer(type).Deserialize(reader);
                 var pattern = (RzPatternItem)type.GetProperty("Pattern").GetValue(defaults);
                 Assert.NotEmpty(pattern.Stops);
-                Assert.All(pattern.Stops, stop => Assert.Equal(255, (int)stop.Color.Alpha));
+                Assert.All(pattern.Stops, stop => Assert.Equal(255, stop.Color.Alpha));
             }
         }
 
