@@ -39,7 +39,7 @@ namespace Contract.LedBrightnessLib
             Feature.Name = _name;
             Feature.Id = _id;
             Profile = new Profile();
-            State = 0;
+            State = (uint)BrightnessState.Off;
             Brightness = 0;
         }
 

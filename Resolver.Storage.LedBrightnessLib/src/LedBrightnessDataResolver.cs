@@ -109,7 +109,7 @@ namespace Resolver.Storage.LedBrightnessLib
                         else
                         {
                             item.Brightness = 100;
-                            item.State = 1;
+                            item.State = (uint)LedBrightness.BrightnessState.On;
                         }
 
                         // A missing or empty profile id is resolved to the logged-in user's

@@ -440,7 +440,7 @@ namespace Program.Tests
             IFeatureResolver<LedPowerSettings> settings = _container.GetInstance<CharlotteFeatureImpl>();
             Assert.True(settings.Set(new LedPowerSettings { Device = keyboard, DisplayState = 1 }));
             var system = _container.GetInstance<ISystemStatus>();
-            var lightingOn = new LedStateCommand(_container.GetInstance<ITextLogger>(), new LedPowerState { Device = keyboard, State = 1 });
+            var lightingOn = new LedStateCommand(_container.GetInstance<ITextLogger>(), new LedPowerState { Device = keyboard, State = (uint)LedPowerState.PowerState.On });
 
             system.OnDisplayState(false);
             Assert.False(LightingOn(keyboard));
