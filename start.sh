@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Installs and starts the service host 326_WelbeviaHost under Mono.
+# Installs and starts the service host Welbevia.Host under Mono.
 #
 #   bash start.sh               install, then run the host in the foreground (Ctrl-C ends it)
 #   bash start.sh --background  install, start the host in the background: PID in out/host.pid,
@@ -10,9 +10,8 @@
 # Install step:
 #  1. Build the native stand-in for the Windows DLLs (stubs/Win32Native) and the projects the host needs:
 #     the host project, and every project listed in Program.slnx that is a service part: folder
-#     NNN_Contract*, NNN_Common*, NNN_Controller*, NNN_Resolver*, NNN_Feature*, NNN_Hub*,
-#     NNN_Configurator*, NNN_Logger*, a root Contract.* / Common.* / Controller.* / Resolver.* / Hub.* folder, or a stubs/ project that
-#     holds an IPackage class. The UI projects (Ixtelin.*, Welbevia.Macros.*, ...) are not built.
+#     Contract.*, Common.*, Controller.*, Resolver(.*), Feature.*, Hub.*, Configurator.* or Logger.*,
+#     or a stubs/ project that holds an IPackage class. The UI projects (Ixtelin.*, Welbevia.Macros.*, ...) are not built.
 #     (START_SLNX=other.slnx reads the project list from another solution file.)
 #  2. Make a throwaway self-signed code-signing certificate (openssl, in a temporary folder that is
 #     deleted on exit; no key is ever kept) and write its public part as ixtelin.cer beside the host exe:
@@ -23,7 +22,7 @@
 #     /usr/share under Mono) with every DLL of those projects' build outputs that the host does not have
 #     beside its exe: the ones built here are Authenticode-signed with the certificate (osslsigncode), the
 #     registry packages among them (NLog, protobuf-net, ...) are copied unsigned. Also
-#     326_WelbeviaHost/DummyDevices.xml when it exists. At start the host replaces its runtime Bin
+#     Welbevia.Host/DummyDevices.xml when it exists. At start the host replaces its runtime Bin
 #     folder with the staging folder and loads from there the signed DLLs that hold an IPackage.
 #     Make the game scan's folder (App.config GameScannerFolder).
 #     The device defaults files those projects ship beside their DLLs (Defaults/<product id>/*.xml)
@@ -89,7 +88,7 @@ export DOTNET_NOLOGO=1 DOTNET_CLI_TELEMETRY_OPTOUT=1
 # --- 1. build --------------------------------------------------------------------------------------
 bash stubs/Win32Native/build.sh
 
-hostproj=$(ls 326_WelbeviaHost/*.csproj)
+hostproj=$(ls Welbevia.Host/*.csproj)
 # A project holds a package when one of its sources declares a class implementing IPackage.
 has_package() {
   grep -rqE --include='*.cs' --exclude-dir=bin --exclude-dir=obj \
@@ -98,9 +97,7 @@ has_package() {
 projects=()
 while read -r p; do
   case "$p" in
-    [0-9][0-9][0-9]_Contract*|[0-9][0-9][0-9]_Common*|[0-9][0-9][0-9]_Controller*|[0-9][0-9][0-9]_Resolver*| \
-    [0-9][0-9][0-9]_Feature*|[0-9][0-9][0-9]_Hub*|[0-9][0-9][0-9]_Configurator*|[0-9][0-9][0-9]_Logger*| \
-    Contract.*|Common.*|Controller.*|Resolver.*|Hub.*) projects+=("$p") ;;
+    Contract.*|Common.*|Controller.*|Resolver/*|Resolver.*|Feature.*|Hub.*|Configurator.*|Logger.*) projects+=("$p") ;;
     stubs/*) if has_package "$p"; then projects+=("$p"); fi ;;
   esac
 done < <(sed -n 's/.*<Project Path="\([^"]*\)".*/\1/p' "${START_SLNX:-Program.slnx}")
@@ -118,7 +115,7 @@ echo "start.sh: building the host and ${#projects[@]} service projects"
 dotnet build "$work/start.slnx" -c Debug -p:CopyLocalLockFileAssemblies=true -v:q -nologo
 
 hostname=$(basename "$hostproj" .csproj)
-hostdir=$repo/326_WelbeviaHost/bin/Debug/net48
+hostdir=$repo/Welbevia.Host/bin/Debug/net48
 hostexe=$hostdir/$hostname.exe
 config=$hostexe.config
 [ -f "$hostexe" ] && [ -f "$config" ] || { echo "start.sh: $hostexe or its .config is missing" >&2; exit 1; }
@@ -172,9 +169,9 @@ for p in "${projects[@]}"; do
     fi
   done
 done
-if [ -f 326_WelbeviaHost/DummyDevices.xml ]; then
+if [ -f Welbevia.Host/DummyDevices.xml ]; then
   # DummyDeviceManager reads it from the runtime Bin folder, which the host refills from staging.
-  cp 326_WelbeviaHost/DummyDevices.xml "$staging/"
+  cp Welbevia.Host/DummyDevices.xml "$staging/"
 fi
 stagingdev=$progdata/$(setting staging_device_path)
 rm -rf "$stagingdev"

@@ -1,5 +1,5 @@
 // Stand-in for ValdeNia_KeyboardKeysWrapper.KeyboardKeysWrapper, the C++/CLI wrapper around the
-// native keyboard-layout engine (CRSy3_KeyboardKeys; a decompiled copy is 240_CrtImplementationDetails
+// native keyboard-layout engine (CRSy3_KeyboardKeys; a decompiled copy is CrtImplementationDetails
 // /src/KeyboardKeysWrapper.cs, which cannot be compiled as C#). It is called by 102 Common.KeyboardKeysLib and
 // 078 Contract.MacroSyn2Lib. Instead of the native key table this holds a managed table of the common
 // keys of a 104/105-key keyboard plus the media keys: the HID usage (page 0x07 keyboard, page 0x0C

@@ -77,7 +77,7 @@ namespace Program.Tests
         private static string ClientFolder()
         {
             var bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent; // tests/Program.Tests/bin/<Configuration>
-            string client = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "319_IxtelinWelbevia", "bin", bin.Name, "Framework", "Ixtelin Synapse 3 Host") + "/";
+            string client = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "Ixtelin.Welbevia", "bin", bin.Name, "Framework", "Ixtelin Synapse 3 Host") + "/";
             Assert.True(File.Exists(client + "Ixtelin Synapse 3.exe"), "build the solution first: " + client);
             return client;
         }

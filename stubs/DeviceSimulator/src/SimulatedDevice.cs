@@ -1,6 +1,6 @@
 // Stand-in for the device hardware (not in the repo): the simulated devices that the other
 // stand-in classes here enumerate and talk to. The keyboard and the mouse are also listed in
-// 326_WelbeviaHost/DummyDevices.xml, which the host's install step copies into the runtime Bin
+// Welbevia.Host/DummyDevices.xml, which the host's install step copies into the runtime Bin
 // folder, where 066's DummyDeviceManager puts them into the connected list at start.
 using System.Collections.Generic;
 using Common.Internal;
