@@ -11,7 +11,7 @@ namespace Ixtelin.Welbevia.Model
     {
         double liftOffRange;
         ObservableCollection<ZalriNo> DeviceMatCollection;
-        bool isZenteVikensor = false;
+        bool isZentevikSensor = false;
         /// <summary>
         /// Defaults to right-handed; the other flags default to false.
         /// </summary>
@@ -56,16 +56,16 @@ namespace Ixtelin.Welbevia.Model
             }
             
         }
-        public bool IsZenteVikensor
+        public bool IsZentevikSensor
         {
-            get { return isZenteVikensor; }
+            get { return isZentevikSensor; }
             set
             {
-                if (isZenteVikensor != value)
+                if (isZentevikSensor != value)
                 {
-                    var old = isZenteVikensor;
-                    isZenteVikensor = value;
-                    OnPropertyChanged("IsZenteVikensor", old, value);
+                    var old = isZentevikSensor;
+                    isZentevikSensor = value;
+                    OnPropertyChanged("IsZentevikSensor", old, value);
                 }
             }
 
