@@ -179,7 +179,7 @@ namespace Common.DeviceDetection
                     if (pidCompare == 0)
                     {
                         deviceInstance = _deviceInstances.FirstOrDefault(x => x.Base_Product_ID.Equals(pid));
-                        pidCompare = (uint)(deviceInstance != null ? deviceInstance.Product_ID : 0);
+                        pidCompare = deviceInstance != null ? deviceInstance.Product_ID : 0;
                     }
 
                     //check for duplicates device types.

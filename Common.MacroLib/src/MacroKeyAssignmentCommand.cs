@@ -57,8 +57,8 @@ namespace Common.MacroLib
                 bool result = false;
                 // Read into clones so a failed Get leaves the caller's Device and Profile
                 // untouched.
-                var device = _mappings.Device.Clone() as Device;
-                var profile = _mappings.Profile.Clone() as Profile;
+                var device = _mappings.Device.Clone();
+                var profile = _mappings.Profile.Clone();
                 var clone = new Mappings() { Profile = profile, Device = device };
                 // fill in Profile and Device mappings object
                 result = resolver.Get(ref clone);

@@ -514,7 +514,7 @@ namespace Common.MacroLib
             }
 
             IDataProfileResolver profileResolver
-                = _profileResolvers.FirstOrDefault(resolver => resolver.Id == (long)device.Product_ID);
+                = _profileResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID);
             if (null == profileResolver)
             {
                 profileResolver = _profileResolvers.FirstOrDefault(resolver => resolver.Id == 0);
@@ -605,7 +605,7 @@ namespace Common.MacroLib
             }
 
             IDataProfileResolver profileResolver
-                = _profileResolvers.FirstOrDefault(resolver => resolver.Id == (long)device.Product_ID);
+                = _profileResolvers.FirstOrDefault(resolver => resolver.Id == device.Product_ID);
             if (null == profileResolver)
             {
                 profileResolver = _profileResolvers.FirstOrDefault(resolver => resolver.Id == 0);

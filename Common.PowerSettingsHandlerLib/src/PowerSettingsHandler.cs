@@ -140,7 +140,7 @@ namespace Common.PowerSettingsHandlerLib
 
                         // A DisplayState of zero means the device is not configured to go dark
                         // with the display, so the map stays false.
-                        if ((resolved as IFeatureResolver<LedPowerSettings>).Get(ref lps) && lps.DisplayState != 0)
+                        if (resolved.Get(ref lps) && lps.DisplayState != 0)
                         {
                             var state = new LedPowerState
                             {
@@ -222,7 +222,7 @@ namespace Common.PowerSettingsHandlerLib
                         // The device sleeps only if idle-off is enabled and the reported idle time
                         // has reached its own threshold. For example, IdleStateValue 300 with time
                         // 120 keeps the LEDs on until a later report of 300 or more.
-                        if ((resolved as IFeatureResolver<LedPowerSettings>).Get(ref lps) && lps.IdleState != 0 && lps.IdleStateValue <= time)
+                        if (resolved.Get(ref lps) && lps.IdleState != 0 && lps.IdleStateValue <= time)
                         {
                             var state = new LedPowerState
                             {

@@ -486,7 +486,7 @@ namespace Configurator.Charlotte
                     break;
                 case Contract.Feature.Mode.Mode.DRIVER:    // fall through
                 case Contract.Feature.Mode.Mode.FIRMWARE:
-                    if (item.Mode.Equals((uint)Contract.Feature.Mode.Mode.FIRMWARE))
+                    if (item.Mode.Equals(Mode.FIRMWARE))
                     {
                         _logger.Info($"Turning off GamingMode for device {item.Device.Product_ID}");
                         // Gaming mode is set on a clone of the device, so the item's own Device

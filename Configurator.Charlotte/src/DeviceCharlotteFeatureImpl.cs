@@ -707,7 +707,7 @@ namespace Configurator.Charlotte
                         // A fan control type of 2 is the only value treated as forced auto. Every
                         // other value, including the 0 left when the read fails, is reported to
                         // the callback as not forced auto.
-                        if (rType == (byte)2)
+                        if (rType == 2)
                         {
                             bforceAuto = true;
                             _logger.Debug(string.Format("Fan control type is set to: Auto Force."));

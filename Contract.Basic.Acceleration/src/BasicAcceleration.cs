@@ -62,7 +62,7 @@ namespace Contract.Basic.Acceleration
             // BasicFeature is compared by reference, so two instances with equal but separate
             // BasicFeature objects are not equal; the copy constructor keeps copies equal.
             return other != null &&
-                (object)this.BasicFeature == (object)other.BasicFeature &&
+                BasicFeature == other.BasicFeature &&
                 this.Value == other.Value;
         }
         public override string ToString()

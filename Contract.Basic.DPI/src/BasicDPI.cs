@@ -92,7 +92,7 @@ namespace Contract.Basic.DPI
             // Feature identity is by reference, not value: two BasicDPI built by separate default
             // constructors never compare equal even with identical X, Y and Independent, while a
             // copy made by the copy constructor does, since it shares the same BasicFeature.
-            return other != null && (object)this.BasicFeature == (object)other.BasicFeature && 
+            return other != null && BasicFeature == other.BasicFeature && 
                                     this.X == other.X &&
                                     this.Y == other.Y &&
                                     this.Independent == other.Independent;

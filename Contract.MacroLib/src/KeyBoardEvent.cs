@@ -68,7 +68,7 @@ namespace Contract.MacroLib
 		{
 			// Only the scan code decides presence; State and IsExtended alone do not count as
 			// data.
-			return !Makecode.Equals( (ushort) 0 );
+			return !Makecode.Equals(0);
 		}
 
 		/// <summary>

@@ -58,7 +58,7 @@ namespace Contract.MacroLib
 		{
 			// Type 0 with Count 0 is the only empty loop; any non-zero Type counts as data even
 			// with a zero count.
-			if ( Type.Equals( (ushort) 0 ) )
+			if ( Type.Equals(0) )
 			{
 				return !Count.Equals( 0u );
 			}

@@ -55,7 +55,7 @@ namespace Contract.MacroLib
 		public bool HasValue()
 		{
 			// Only the button decides presence; a State with button 0 still counts as no data.
-			return !MouseButton.Equals( (ushort) 0 );
+			return !MouseButton.Equals(0);
 		}
 
 		/// <summary>

@@ -23,7 +23,7 @@ namespace Contract.MappingStateLib
         object ICloneable.Clone() { return Clone(); }
         public MappingState Clone()
         {
-            return (MappingState)this.Copy<MappingState>();
+            return this.Copy<MappingState>();
         }
 
         public MappingState(MappingState other)

@@ -286,7 +286,7 @@ namespace Contract.MappingsLib
         /// </summary>
         public bool HasValue()
         {
-            return (!Scancode.Equals((ushort)0));
+            return (!Scancode.Equals(0));
         }
 
         /**
@@ -788,9 +788,9 @@ namespace Contract.MappingsLib
         /// </summary>
         public bool HasValue()
         {
-            if (HID_Page.Equals((ushort)0))
+            if (HID_Page.Equals(0))
             {
-                if (HID_Id.Equals((ushort)0))
+                if (HID_Id.Equals(0))
                 {
                     return (! ExtendedKey.Equals(ExtendedKey.None));
                 }

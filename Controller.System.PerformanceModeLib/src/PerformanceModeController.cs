@@ -48,7 +48,7 @@ namespace Controller.System.PerformanceModeLib
         public IHttpActionResult Put([FromBody] PerformanceMode item)
         {
             // The body is passed on as a feature, and the command reports success as a bool.
-            return DoPutByFeature<PerformanceMode, bool>((IFeature)item);
+            return DoPutByFeature<PerformanceMode, bool>(item);
         }
     }
 

@@ -293,7 +293,7 @@ namespace Resolver.Storage.DPILib
                     return false;
                 }
                 var profile = item;
-                if (((IFeatureResolver<Profile>)_profile).Get(ref profile))
+                if (_profile.Get(ref profile))
                 {
                     item.ProfileId = profile.ProfileId;
                     item.Name = profile.Name;

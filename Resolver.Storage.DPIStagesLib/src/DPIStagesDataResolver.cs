@@ -356,7 +356,7 @@ namespace Resolver.Storage.DPIStagesLib
             try
             {
                 var profile = item;
-                if (((IFeatureResolver<Contract.Common.Profile>)_profile).Get(ref profile))
+                if (_profile.Get(ref profile))
                 {
                     item.ProfileId = profile.ProfileId;
                     item.Name = profile.Name;

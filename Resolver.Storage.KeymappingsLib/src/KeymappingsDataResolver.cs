@@ -534,7 +534,7 @@ namespace Resolver.Storage.KeymappingsLib
                 var profile = item;
                 // The cast is needed because the Get(ref Profile) call is reached through
                 // IFeatureResolver and not through IDataProfileResolver.
-                if (((IFeatureResolver<Contract.Common.Profile>)_profile).Get(ref profile))
+                if (_profile.Get(ref profile))
                 {
                     // ProfileId is a Guid, so this check is always true and a successful Get
                     // always copies the Id and name.

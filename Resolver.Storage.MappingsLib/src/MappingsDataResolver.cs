@@ -308,19 +308,19 @@ namespace Resolver.Storage.MappingsLib
 									// HID usage page 7 is the keyboard page; 0x31 and 0x32 are the
 									// two alternate keys, and the clone gets the other one so both
 									// carry the same action.
-									if (m.KeyInput.HID_Page.Equals((ushort)7)) //  keyboard page
+									if (m.KeyInput.HID_Page.Equals(7)) //  keyboard page
 									{
 										//replicate mapping for the other SP key
-										if (m.KeyInput.HID_Id.Equals((ushort)0x31) || m.KeyInput.HID_Id.Equals((ushort)0x32)) /* keyboard [\] and ~ # */
+										if (m.KeyInput.HID_Id.Equals(0x31) || m.KeyInput.HID_Id.Equals(0x32)) /* keyboard [\] and ~ # */
 										{
 											var alt = m.Clone();
-											if (alt.KeyInput.HID_Id.Equals((ushort)0x31))
+											if (alt.KeyInput.HID_Id.Equals(0x31))
 											{
-												alt.KeyInput.HID_Id = (ushort)0x32;
+												alt.KeyInput.HID_Id = 0x32;
 											}
 											else
 											{
-												alt.KeyInput.HID_Id = (ushort)0x31;
+												alt.KeyInput.HID_Id = 0x31;
 											}
 											item.MappingList.Add(alt);
 										}

@@ -287,10 +287,10 @@ namespace Resolver.Storage.System.PerformanceModeLib
                     return false;
                 }
 
-                var itemBuffer = (Profile) item;
+                var itemBuffer = item;
                 // On a failed lookup item keeps its old id and name, so the result depends on the
                 // name it already had.
-                if (((IFeatureResolver<Profile>) _profile).Get(ref itemBuffer))
+                if (_profile.Get(ref itemBuffer))
                 {
                     item.ProfileId = itemBuffer.ProfileId;
                     item.Name = itemBuffer.Name;

@@ -130,7 +130,7 @@ namespace Welbevia.Host
                             {
                                 if (DriverHelper.IXTELIN_VID == vid)
                                 {
-                                    Trace.TraceInformation(String.Format("vid {0} pid {1} type {2}", vid, pid, (int)m.WParam == (int)Win32PInvoke.DBT_DEVICEARRIVAL ? "Plug" : "Unplug"));
+                                    Trace.TraceInformation(String.Format("vid {0} pid {1} type {2}", vid, pid, (int)m.WParam == Win32PInvoke.DBT_DEVICEARRIVAL ? "Plug" : "Unplug"));
                                     _deviceDetectionHandler?.Enqueue(vid, pid, (uint)m.WParam);
                                 }
                             }

@@ -64,7 +64,7 @@ namespace Welbevia.Host
         {
             // No duplicate removes on the queue
 
-            if (type == Win32PInvoke.DBT_DEVICEREMOVECOMPLETE && _queue.Any(x => x.Item1 == vid && x.Item2 == pid && x.Item3 == (uint)Win32PInvoke.DBT_DEVICEREMOVECOMPLETE))
+            if (type == Win32PInvoke.DBT_DEVICEREMOVECOMPLETE && _queue.Any(x => x.Item1 == vid && x.Item2 == pid && x.Item3 == Win32PInvoke.DBT_DEVICEREMOVECOMPLETE))
             {
                 Trace.TraceInformation(string.Format("Remove: {0} already in the queue. Ignoring...", pid));
                 return;

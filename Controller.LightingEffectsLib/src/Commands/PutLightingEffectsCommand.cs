@@ -40,7 +40,7 @@ namespace Controller.LightingEffectsLib.Commands
             _logger.Info("set lighting " + setting.Mode);
             // The whole apply runs inside the constructor; the command carries its outcome from
             // construction on.
-            bool x = ((IFeatureResolver<LightingEffects>)effects).Set(setting);
+            bool x = effects.Set(setting);
             _result = x;
 
             // Error is set only on a failed apply, never on a refusal by the studio setting.
@@ -54,7 +54,7 @@ namespace Controller.LightingEffectsLib.Commands
         public PutLightingEffectsCommand(ITextLogger logger, LightingEffects setting, IDeviceFeatureResolver<LightingEffects> effects)
             : base(logger,setting)
         {                      
-            bool x = ((IFeatureResolver<LightingEffects>)effects).Set(setting);
+            bool x = effects.Set(setting);
             _result = x;
 
             if (!x)

@@ -107,12 +107,12 @@ namespace Contract.MacroSyn2Lib
                     case "DELAY":
                         // Parse throws FormatException or OverflowException on bad text, which
                         // aborts the whole conversion.
-                        ms = (ev.Delay != null) ? UInt32.Parse(ev.Delay) : (uint)0;
+                        ms = (ev.Delay != null) ? UInt32.Parse(ev.Delay) : 0;
                         break;
                     case "MOUSE":
                         // Button is parsed as hex while the mouse State is parsed as decimal; both
                         // are truncated to ushort without a range check.
-                        uint btn = (ev.MouseButton != null) ? Convert.ToUInt32(ev.MouseButton, 16) : (uint)0;
+                        uint btn = (ev.MouseButton != null) ? Convert.ToUInt32(ev.MouseButton, 16) : 0;
                         uint state = (ev.State != null) ? Convert.ToUInt32(ev.State) : 0;
                         MouseButtonEvent mevent = new MouseButtonEvent() { MouseButton = (ushort)btn, State = (ushort)state };
                         MacroEvent mac = new MacroEvent() { Type = (uint)MacroEventType.MouseEvent, Delay = ms, MouseEvent = mevent };
@@ -120,7 +120,7 @@ namespace Contract.MacroSyn2Lib
                         ms = 0;
                         break;
                     case "KEYBOARD":
-                        uint hid = (ev.HID != null) ? Convert.ToUInt32(ev.HID,16) : (uint) 0;
+                        uint hid = (ev.HID != null) ? Convert.ToUInt32(ev.HID,16) : 0;
                         uint _state = (ev.State != null) ? UInt32.Parse(ev.State) : 0;
                         // The upper 16 bits of the hex HID value are passed as the first argument
                         // and the lower 16 bits as the second; for example 0x00040002 gives 0x0004
