@@ -314,7 +314,7 @@ namespace ColorPicker
                 }
             }
 
-            this.brd.Background = (Brush)new SolidColorBrush(color);
+            this.brd.Background = new SolidColorBrush(color);
 
 
             // This reads the property rather than the argument; inside the change callback both
@@ -346,8 +346,8 @@ namespace ColorPicker
                 this.SelectionPoint = this.NormalComponent.PointFromColor(color);
                 // The ring is centred in the plane, so the transform is the offset from the
                 // centre, e.g. point (200,50) on 256 pixels gives (72,-78).
-                this.selectionTransform.X = this.SelectionPoint.X - (double)(this.mSelectionPane.PixelWidth / 2);
-                this.selectionTransform.Y = this.SelectionPoint.Y - (double)(this.mSelectionPane.PixelHeight / 2);
+                this.selectionTransform.X = this.SelectionPoint.X - this.mSelectionPane.PixelWidth / 2;
+                this.selectionTransform.Y = this.SelectionPoint.Y - this.mSelectionPane.PixelHeight / 2;
                 // A zero-alpha color carries no real brightness, so the slider is left where it
                 // is.
                 if (color.A != 0)
@@ -355,7 +355,7 @@ namespace ColorPicker
                     // Turning slider events off stops this assignment from feeding back into Color
                     // through sNormal_ValueChanged.
                     this.ProcessSliderEvents = false;
-                    this.sNormal.Value = (double)this.NormalComponent.Value(color);
+                    this.sNormal.Value = this.NormalComponent.Value(color);
                     this.ProcessSliderEvents = true;
                 }
                 if (!this.NormalComponent.IsNormalIndependantOfColor)
@@ -364,7 +364,7 @@ namespace ColorPicker
             if (this.SelectionRingMode == ESelectionRingMode.BlackOrWhite)
                 this.AdjustSelectionRing(color);
             if (this.ColorChanged != null)
-                this.ColorChanged((object)this, new EventArgs<Color>(color));
+                this.ColorChanged(this, new EventArgs<Color>(color));
         }
 
         private void AdjustSelectionRing(Color c)
@@ -374,9 +374,9 @@ namespace ColorPicker
             // Reads the Color property, not the parameter c; a dark ring is used on bright colors
             // so it stays visible.
             if (Color.Brightness() > 0.6)
-                this.selectionEllipse.Stroke = (Brush)new SolidColorBrush(Colors.Black);
+                this.selectionEllipse.Stroke = new SolidColorBrush(Colors.Black);
             else
-                this.selectionEllipse.Stroke = (Brush)new SolidColorBrush(Colors.White);
+                this.selectionEllipse.Stroke = new SolidColorBrush(Colors.White);
         }
 
         /// <summary>
@@ -424,9 +424,9 @@ namespace ColorPicker
             this.selectionTransform.X = this.SelectionPoint.X - this.colorPlane.ActualWidth / 2.0;
             this.selectionTransform.Y = this.SelectionPoint.Y - this.colorPlane.ActualHeight / 2.0;
             this.ProcessSliderEvents = false;
-            this.sNormal.Minimum = (double)cc.MinValue;
-            this.sNormal.Maximum = (double)cc.MaxValue;
-            this.sNormal.Value = (double)cc.Value(this.Color);
+            this.sNormal.Minimum = cc.MinValue;
+            this.sNormal.Maximum = cc.MaxValue;
+            this.sNormal.Value = cc.Value(this.Color);
             this.ProcessSliderEvents = true;
             cc.UpdateNormalBitmap(this.mNormalPane, this.Color);
             // The plane is redrawn with a fixed component value of 100, not the current slider
@@ -462,15 +462,15 @@ namespace ColorPicker
             switch (selectionRingMode)
             {
                 case ESelectionRingMode.Black:
-                    this.selectionEllipse.Stroke = (Brush)new SolidColorBrush(Colors.Black);
+                    this.selectionEllipse.Stroke = new SolidColorBrush(Colors.Black);
                     this.selectionOuterEllipse.Visibility = Visibility.Collapsed;
                     break;
                 case ESelectionRingMode.white:
-                    this.selectionEllipse.Stroke = (Brush)new SolidColorBrush(Colors.White);
+                    this.selectionEllipse.Stroke = new SolidColorBrush(Colors.White);
                     this.selectionOuterEllipse.Visibility = Visibility.Collapsed;
                     break;
                 case ESelectionRingMode.BlackAndWhite:
-                    this.selectionEllipse.Stroke = (Brush)new SolidColorBrush(Colors.White);
+                    this.selectionEllipse.Stroke = new SolidColorBrush(Colors.White);
                     this.selectionOuterEllipse.Visibility = Visibility.Visible;
                     break;
                 case ESelectionRingMode.BlackOrWhite:
@@ -570,7 +570,7 @@ namespace ColorPicker
             // to 100, y=51 gives 80.
             double percent = 1.0 - position.Y / 255.0;
             int normalSliderRange = this.NormalComponent.MaxValue - this.NormalComponent.MinValue;
-            double newSliderPosition = (double)this.NormalComponent.MinValue + percent * (double)normalSliderRange;
+            double newSliderPosition = NormalComponent.MinValue + percent * normalSliderRange;
             FireColorChangeEventForUndoRedo();
             this.sNormal.Value = newSliderPosition;
         }
@@ -598,7 +598,7 @@ namespace ColorPicker
                 Point position = e.GetPosition((IInputElement)sender);
                 double percent = 1.0 - position.Y / 255.0;
                 int normalSliderRange = this.NormalComponent.MaxValue - this.NormalComponent.MinValue;
-                double newSliderPosition = (double)this.NormalComponent.MinValue + percent * (double)normalSliderRange;
+                double newSliderPosition = NormalComponent.MinValue + percent * normalSliderRange;
                 this.sNormal.Value = newSliderPosition;
             }
         }

@@ -176,7 +176,7 @@ namespace Ixtelin.Charlotte.UI
                 // objButtonModel ends up null and the HID lookup below throws.
                 foreach (ButtonGroup bg in objCharlotteVM.SelectedProfile.GetSetButtonGroup)
                 {
-                    objButtonModel = (ButtonModel)bg.ButtonList.Where(obj => obj.IsFocused).FirstOrDefault();
+                    objButtonModel = bg.ButtonList.Where(obj => obj.IsFocused).FirstOrDefault();
                     if (objButtonModel != null)
                         break;
                 }
@@ -260,7 +260,7 @@ namespace Ixtelin.Charlotte.UI
                 ButtonModel objButtonModel = null;
                 foreach (ButtonGroup bg in objCharlotteVM.SelectedProfile.GetSetButtonGroup)
                 {
-                    objButtonModel = (ButtonModel)bg.ButtonList.Where(obj => obj.IsFocused).FirstOrDefault();
+                    objButtonModel = bg.ButtonList.Where(obj => obj.IsFocused).FirstOrDefault();
                     if (objButtonModel != null)
                         break;
                 }
@@ -299,7 +299,7 @@ namespace Ixtelin.Charlotte.UI
             ButtonModel objButtonModel = null;
             foreach (ButtonGroup bg in objCharlotteVM.SelectedProfile.GetSetButtonGroup)
             {
-                objButtonModel = (ButtonModel)bg.ButtonList.Where(obj => obj.IsFocused).FirstOrDefault();
+                objButtonModel = bg.ButtonList.Where(obj => obj.IsFocused).FirstOrDefault();
                 if (objButtonModel != null)
                     break;
             }
@@ -322,7 +322,7 @@ namespace Ixtelin.Charlotte.UI
                         af.IsSelected = true;
                         ButtonAssignmentFunctions.SelectedItem = af;
                     }
-                    else if (objButtonModel.Assignment.ToUpper() == (string)Application.Current.TryFindResource("assignmentTypeKeyboard").ToString().ToUpper() && af.FunctionName.Replace(" ", "").ToUpper() == (string)Application.Current.TryFindResource("DEFAULT").ToString().Replace(" ", "").ToUpper())
+                    else if (objButtonModel.Assignment.ToUpper() == Application.Current.TryFindResource("assignmentTypeKeyboard").ToString().ToUpper() && af.FunctionName.Replace(" ", "").ToUpper() == Application.Current.TryFindResource("DEFAULT").ToString().Replace(" ", "").ToUpper())
                     {
                         af.IsSelected = true;
                         ButtonAssignmentFunctions.SelectedItem = af;
@@ -385,9 +385,9 @@ namespace Ixtelin.Charlotte.UI
                         string assignmentvalue = objButtonModel.AssignmentValue;
                         // The packed order for a macro is value|option id|option text|repeat
                         // count. SelectedPlybackOption must not be null here.
-                        assignmentvalue = assignmentvalue + "|" + ((MacrosConfigrationModel)((IBaseModel)objButtonModel.ButtonAssignmentModel)).SelectedPlybackOption.Id;
-                        assignmentvalue = assignmentvalue + "|" + ((MacrosConfigrationModel)((IBaseModel)objButtonModel.ButtonAssignmentModel)).SelectedPlybackOption.Option;
-                        assignmentvalue = assignmentvalue + "|" + ((MacrosConfigrationModel)((IBaseModel)objButtonModel.ButtonAssignmentModel)).RepeatCount.ToString();
+                        assignmentvalue = assignmentvalue + "|" + ((MacrosConfigrationModel)objButtonModel.ButtonAssignmentModel).SelectedPlybackOption.Id;
+                        assignmentvalue = assignmentvalue + "|" + ((MacrosConfigrationModel)objButtonModel.ButtonAssignmentModel).SelectedPlybackOption.Option;
+                        assignmentvalue = assignmentvalue + "|" + ((MacrosConfigrationModel)objButtonModel.ButtonAssignmentModel).RepeatCount.ToString();
                         DisplayUI(objButtonModel.Assignment, assignmentvalue);
                     }
                     else if (objButtonModel.ButtonAssignmentModel.GetType() == typeof(InterdeviceModel))
@@ -396,8 +396,8 @@ namespace Ixtelin.Charlotte.UI
                         // The packed order for an interdevice assignment is value|product
                         // id|profile id. Both the selected device and the selected profile must be
                         // set.
-                        assignmentvalue = assignmentvalue + "|" + ((InterdeviceModel)((IBaseModel)objButtonModel.ButtonAssignmentModel)).SelectedDevice.Product_ID;
-                        assignmentvalue = assignmentvalue + "|" + ((InterdeviceModel)((IBaseModel)objButtonModel.ButtonAssignmentModel)).SelectedProfile.ProfileId;
+                        assignmentvalue = assignmentvalue + "|" + ((InterdeviceModel)objButtonModel.ButtonAssignmentModel).SelectedDevice.Product_ID;
+                        assignmentvalue = assignmentvalue + "|" + ((InterdeviceModel)objButtonModel.ButtonAssignmentModel).SelectedProfile.ProfileId;
                         DisplayUI(objButtonModel.Assignment, assignmentvalue);
                     }
                     else

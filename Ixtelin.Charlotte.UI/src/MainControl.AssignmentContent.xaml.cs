@@ -33,7 +33,7 @@ namespace Ixtelin.Charlotte.UI
             // Basic mode shows no profiles, so the list is left untouched.
             if (!ApplicationSetting.GetApplicationSettingInstance().IsBasicMode)
             {
-                DeviceInfo objCurrentDevice = (DeviceInfo)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
+                DeviceInfo objCurrentDevice = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
 
                 // Changes to bound collections are marshalled to the UI thread. The controller
                 // calls between them run on the calling thread.

@@ -212,7 +212,7 @@ namespace Ixtelin.Charlotte.UI
             List<Device> connectedDevices = new List<Device>();
             // This relies on the main window having an element named "MainTabMenu" whose
             // DataContext is a TabMenuVM.
-            Ixtelin.Welbevia.ViewModel.TabMenuVM viewmodelTabMenu = (Ixtelin.Welbevia.ViewModel.TabMenuVM)((System.Windows.FrameworkElement)(Ixtelin.Welbevia.DynamicTabMenuControl.TabMenu)System.Windows.Application.Current.MainWindow.FindName("MainTabMenu")).DataContext;
+            Ixtelin.Welbevia.ViewModel.TabMenuVM viewmodelTabMenu = (Ixtelin.Welbevia.ViewModel.TabMenuVM)((Ixtelin.Welbevia.DynamicTabMenuControl.TabMenu)System.Windows.Application.Current.MainWindow.FindName("MainTabMenu")).DataContext;
             // Names are upper-cased before the lookup, so the exclusion ignores case. For example,
             // "Macros" is left out.
             List<String> exceptionList = new List<string>() { "MACROS", "SETTING", "SYNAPSE" };

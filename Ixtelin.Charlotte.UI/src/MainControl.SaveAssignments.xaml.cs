@@ -149,7 +149,7 @@ namespace Ixtelin.Charlotte.UI
                 newMapping.IsDefault = false;
 
                 //Added to cache the assignment of scanCode in case of key assignment again for JP mode
-                if (scanCode == 0 && virtualKey == 0 && extendedKey == (Contract.MappingsLib.ExtendedKey)0 && modifier == (Contract.MappingsLib.Modifier)0)
+                if (scanCode == 0 && virtualKey == 0 && extendedKey == 0 && modifier == 0)
                 {
                     // These are read from the copied mapping before KeyGroup is replaced two lines
                     // below. Reordering would lose them.
@@ -176,8 +176,8 @@ namespace Ixtelin.Charlotte.UI
 
                 //Reset cached values
                 scanCode = 0;
-                extendedKey = (Contract.MappingsLib.ExtendedKey)0;
-                modifier = (Contract.MappingsLib.Modifier)0;
+                extendedKey = 0;
+                modifier = 0;
                 virtualKey = 0;
             }
             else if (getSetObjIBaseModel.GetType() == typeof(MouseFunctionModel))
@@ -649,7 +649,7 @@ namespace Ixtelin.Charlotte.UI
             // search the stored state rather than the local copy.
             this.objMappingClient.Set(Mappings);
 
-            objKeyMappingList = this.objMappingClient.GetByDeviceHandle(((Contract.Common.Device) ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+            objKeyMappingList = this.objMappingClient.GetByDeviceHandle(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Handle);
 
             // This runs only outside dual mode, when the button's own assignment model is a
             // HypershiftModel. It takes the secondary-layer entry for the same HID and page from
@@ -673,7 +673,7 @@ namespace Ixtelin.Charlotte.UI
                 // The service is re-read after each Set so that objKeyMappingList always matches
                 // what was stored. Later lookups in this method and the next save read from it.
                 this.objMappingClient.Set(objKeyMappingList);
-                objKeyMappingList = this.objMappingClient.GetByDeviceHandle(((Contract.Common.Device) ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+                objKeyMappingList = this.objMappingClient.GetByDeviceHandle(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Handle);
             }
             // Saving a Hypershift assignment outside dual mode also needs the key to appear on the
             // secondary layer. If no such entry exists yet, the same Mappings batch is sent again
@@ -693,7 +693,7 @@ namespace Ixtelin.Charlotte.UI
                     // the flag here changes what the second Set sends.
                     newMapping.IsHyperShift = true;
                     this.objMappingClient.Set(Mappings);
-                    objKeyMappingList = this.objMappingClient.GetByDeviceHandle(((Contract.Common.Device) ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+                    objKeyMappingList = this.objMappingClient.GetByDeviceHandle(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Handle);
                 }
                 else
                 {
@@ -703,7 +703,7 @@ namespace Ixtelin.Charlotte.UI
                     MappingByHIDs1.FirstOrDefault<Contract.MappingsLib.Mapping>().IsDefault = false;
                     MappingByHIDs1.FirstOrDefault<Contract.MappingsLib.Mapping>().MappingGroup = Contract.MappingsLib.MappingGroup.HyperShift;
                     this.objMappingClient.Set(objKeyMappingList);
-                    objKeyMappingList = this.objMappingClient.GetByDeviceHandle(((Contract.Common.Device) ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+                    objKeyMappingList = this.objMappingClient.GetByDeviceHandle(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Handle);
                 }
 
             }

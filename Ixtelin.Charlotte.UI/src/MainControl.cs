@@ -132,7 +132,7 @@ namespace Ixtelin.Charlotte.UI
                 // The profile list comes from the current device and excludes the profile being
                 // edited, so a button cannot switch to its own profile.
                 SwitchProfileModel objSwitchProfileModel = new SwitchProfileModel();
-                objSwitchProfileModel.AllProfiles = objProfileControllerClient.GetProfilesByDeviceHandle(((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+                objSwitchProfileModel.AllProfiles = objProfileControllerClient.GetProfilesByDeviceHandle(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Handle);
                 objSwitchProfileModel.AllProfiles.Remove(objCurrentSelectedProfile);
                 // With other profiles present, the alphabetically first one is preselected so an
                 // empty assignment still shows a choice.

@@ -661,7 +661,7 @@ namespace Ixtelin.ChromaStudio.UI
 
                                 RzConfiguratorHost configuratorHost = new RzConfiguratorHost();
                                 configuratorHost.Initialize(UtilityFunctions.GetBaseDirectoryPath());
-                                IRzConfiguratorPlugin plugin = configuratorHost.GetPlugin((string)Constants.IXTELIN_CHROMA_MODULE);
+                                IRzConfiguratorPlugin plugin = configuratorHost.GetPlugin(Constants.IXTELIN_CHROMA_MODULE);
 
                                 // Set before GetUiContent so that reselecting STUDIO does not
                                 // rebuild the plugin again.
@@ -1090,7 +1090,7 @@ namespace Ixtelin.ChromaStudio.UI
             Label labelNow = (Label)sender;
             if (labelNow.Content.ToString() != label.Content.ToString())
             {
-                Control c = labelNow as Control;
+                Control c = labelNow;
                 if (c != null)
                 {
                     c.Foreground = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#4CFFFFFF"));

@@ -302,7 +302,7 @@ namespace Ixtelin.MacroConnectedDevices.UI
             PluginModel objModel = ((TabMenuVM)sender).CurentPlugin;
             DeviceInfo objCurrentDevice = new DeviceInfo();
             // Negative IDs are clamped to 0. EditionID is cast to uint only when it is positive.
-            objCurrentDevice.Edition_ID = objModel.EditionID > 0 ? (uint)objModel.EditionID : 0;
+            objCurrentDevice.Edition_ID = objModel.EditionID > 0 ? objModel.EditionID : 0;
             objCurrentDevice.Name = objModel.Name == "" ? "" : objModel.Name;
             objCurrentDevice.Product_ID = objModel.ProductID < 0 ? 0 : objModel.ProductID;
             objCurrentDevice.Serial_Number = objModel.SerialNumber == "" ? "" : objModel.SerialNumber;

@@ -95,8 +95,8 @@ namespace Ixtelin.Macros.Customize.UI
             _deviceDetectionClient.Start();
             // The device name is passed to the key list and then cleared on the shared device
             // object, so later readers of CurrentDevice see an empty name.
-            keyBindCtrl.SetDeviceName(((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name);
-            ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name = string.Empty;
+            keyBindCtrl.SetDeviceName(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name);
+            ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name = string.Empty;
             UtilityFunctions.ThemeChange += UtilityFunctions_ThemeChange;
             UtilityFunctions.LanguageChange += UtilityFunctions_LanguageChanged;
             UtilityFunctions.MacroDataLoaded += UtilityFunctions_MacroDataLoaded;
@@ -135,8 +135,8 @@ namespace Ixtelin.Macros.Customize.UI
             _deviceDetectionClient = new DeviceDetectionClient(DEVICEDATASOURCE);
             _deviceDetectionClient.OnDeviceRemoved += _deviceDetectionClient_OnDeviceRemoved;
             _deviceDetectionClient.Start();
-            keyBindCtrl.SetDeviceName(((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name);
-            ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name = string.Empty;
+            keyBindCtrl.SetDeviceName(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name);
+            ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name = string.Empty;
             UtilityFunctions.ThemeChange += UtilityFunctions_ThemeChange;
             UtilityFunctions.LanguageChange += UtilityFunctions_LanguageChanged;
             UtilityFunctions.MacroDataLoaded += UtilityFunctions_MacroDataLoaded;
@@ -175,7 +175,7 @@ namespace Ixtelin.Macros.Customize.UI
                         RzConfiguratorHost pluginConfiguratorService = new RzConfiguratorHost();
                         string baseDirectoryPath = UtilityFunctions.GetBaseDirectoryPath();
                         pluginConfiguratorService.Initialize(baseDirectoryPath);
-                        var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView") as IMacroPluginLib.IMacroPlugin;
+                        var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView");
                         if (plugin != null)
                         {
                             pluginContent.Content = (UserControl)plugin;
@@ -212,7 +212,7 @@ namespace Ixtelin.Macros.Customize.UI
                         RzConfiguratorHost pluginConfiguratorService = new RzConfiguratorHost();
                         string baseDirectoryPath = UtilityFunctions.GetBaseDirectoryPath();
                         pluginConfiguratorService.Initialize(baseDirectoryPath);
-                        var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView") as IMacroPluginLib.IMacroPlugin;
+                        var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView");
                         if (plugin != null)
                         {
                             pluginContent.Content = (UserControl)plugin;
@@ -401,7 +401,7 @@ namespace Ixtelin.Macros.Customize.UI
                         string baseDirectoryPath = UtilityFunctions.GetBaseDirectoryPath();
                         pluginConfiguratorService.Initialize(baseDirectoryPath);
 
-                        var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView") as IMacroPluginLib.IMacroPlugin;
+                        var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView");
                         if (plugin != null)
                         {
                             pluginContent.Content = (UserControl)plugin;
@@ -483,14 +483,14 @@ namespace Ixtelin.Macros.Customize.UI
                 catch (Exception ex)
                 {
                     RzLogger.WriteLogs(
-                                "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine +
+                                "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine +
                                 "Stack Trace: " + Environment.NewLine + ex.StackTrace.ToString());
                 }
             }
             catch (Exception ex1)
             {
                 RzLogger.WriteLogs(
-                                "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine +
+                                "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine +
                                 "Stack Trace: " + Environment.NewLine + ex1.StackTrace.ToString());
             }
         }
@@ -579,7 +579,7 @@ namespace Ixtelin.Macros.Customize.UI
             pluginConfiguratorService.Initialize(baseDirectoryPath);
 
             //Check for Keyboard Keymapping functionality
-            if (DeviceHelper.GetDeviceInstance((Device)currentDevice).HasKeymappings)
+            if (DeviceHelper.GetDeviceInstance(currentDevice).HasKeymappings)
             {
                 keymapCtrl.Visibility = Visibility.Visible;
             }
@@ -591,10 +591,10 @@ namespace Ixtelin.Macros.Customize.UI
             // Devices that report ShowMainControl host the full device plugin view inside this
             // screen, with its own hamburger menu, scrolling, canvas and profile icon turned off.
             // Other devices use the regular customize view next to the key list.
-            if (DeviceHelper.GetDeviceInstance((Device)currentDevice).ShowMainControl)
+            if (DeviceHelper.GetDeviceInstance(currentDevice).ShowMainControl)
             {
                 pluginService = (PluginBase)pluginConfiguratorService.GetPluginForMacro("", MacroPluginDeviceType.NadiaMacro);
-                ParentUserControl = (UserControl)pluginService.GetUiContent();
+                ParentUserControl = pluginService.GetUiContent();
                 var controlMacroData = ParentUserControl.DataContext;
                 this.DataContext = controlMacroData;
                 grdTextture.Visibility = Visibility.Collapsed;
@@ -606,31 +606,31 @@ namespace Ixtelin.Macros.Customize.UI
 
                 DeviceContentNadia.Visibility = Visibility.Visible;
 
-                DeviceContentNadia.Content = (UserControl)pluginService.GetUiContent();
+                DeviceContentNadia.Content = pluginService.GetUiContent();
                 DeviceContentNadia.Margin = new Thickness(0, -100, 0, 0);
                 // GetUiContent is called several times, and these lookups assume it returns the
                 // same control each time.
-                Canvas hamBurger = (Canvas)((UserControl)pluginService.GetUiContent()).FindName("HamburgerMenu");
+                Canvas hamBurger = (Canvas)pluginService.GetUiContent().FindName("HamburgerMenu");
                 if (hamBurger != null)
                 {
                     hamBurger.Visibility = Visibility.Collapsed;
                 }
-                var scroller = (ScrollViewer)((UserControl)pluginService.GetUiContent()).FindName("ScrllMain");
+                var scroller = (ScrollViewer)pluginService.GetUiContent().FindName("ScrllMain");
                 if (scroller != null)
                 {
                     scroller.VerticalScrollBarVisibility = ScrollBarVisibility.Disabled;
                     scroller.HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled;
                 }
-                ((Canvas)((UserControl)pluginService.GetUiContent()).FindName("canvas")).Visibility = Visibility.Collapsed;
-                ((ProfileDetails)((UserControl)pluginService.GetUiContent()).FindName("custProfile")).IsForMacro = true;
+                ((Canvas)pluginService.GetUiContent().FindName("canvas")).Visibility = Visibility.Collapsed;
+                ((ProfileDetails)pluginService.GetUiContent().FindName("custProfile")).IsForMacro = true;
 
-                Border customProfile = (Border)((UserControl)pluginService.GetUiContent()).FindName("onBoardProfilesIconBorder");
+                Border customProfile = (Border)pluginService.GetUiContent().FindName("onBoardProfilesIconBorder");
                 if (customProfile != null)
                     customProfile.Visibility = Visibility.Collapsed;
 
                 // The plugin view must contain "PluginViewContent" holding an ICustomizeView.
                 // Every later objTopView call depends on it.
-                objTopView = (ICustomizeView)((ContentControl)((UserControl)pluginService.GetUiContent()).FindName("PluginViewContent")).Content;
+                objTopView = (ICustomizeView)((ContentControl)pluginService.GetUiContent().FindName("PluginViewContent")).Content;
                 objTopView.SetDataContext(controlMacroData);
                 objTopView.SetIsFromMacro(true, controlMacroData);
                 objTopView.SetMacroName(objMacro.Name);
@@ -643,7 +643,7 @@ namespace Ixtelin.Macros.Customize.UI
             {
                 PluginBase pluginService1 = null;
                 pluginService1 = (PluginBase)pluginConfiguratorService.GetPluginForMacro("", MacroPluginDeviceType.RegularMacro);
-                ParentUserControl = (UserControl)pluginService1.GetUiContent();
+                ParentUserControl = pluginService1.GetUiContent();
                 objTopView = pluginService1.GetCustomizeView();
                 UserControl uc = objTopView.GetUserContrl();
                 var controlMacroData = ParentUserControl.DataContext;
@@ -660,11 +660,11 @@ namespace Ixtelin.Macros.Customize.UI
 
                 // Device Type 1 and Type 11 shift the layout left by 100, and Type 11 also moves
                 // it down by 30. Every other type is offset by 40 and 30.
-                if (((Device)currentDevice).Type == 1)
+                if (currentDevice.Type == 1)
                 {
                     DeviceContent.Margin = new Thickness(-100, 0, 0, 0);
                 }
-                else if (((Device)currentDevice).Type == 11)
+                else if (currentDevice.Type == 11)
                 {
                     DeviceContent.Margin = new Thickness(-100, 30, 0, 0);
                 }
@@ -697,9 +697,9 @@ namespace Ixtelin.Macros.Customize.UI
             objMacro.Guid = ApplicationSetting.GetApplicationSettingInstance().MacroID;
             // The device name shown comes from a resource keyed "ProductID_EditionID". With
             // product 1 and edition 2 the key is "1_2". A missing key throws from FindResource.
-            keyBindCtrl.SetDeviceName((string)Application.Current.FindResource(string.Format("{0}_{1}", ((Contract.Common.Device)currentDevice).Product_ID, ((Contract.Common.Device)currentDevice).Edition_ID)));
+            keyBindCtrl.SetDeviceName((string)Application.Current.FindResource(string.Format("{0}_{1}", currentDevice.Product_ID, currentDevice.Edition_ID)));
             objKeyBindDataContext.SelectedMacro = objMacro;
-            objKeyBindDataContext.CurrentDevice = (Device)currentDevice;
+            objKeyBindDataContext.CurrentDevice = currentDevice;
 
             objKeyBindDataContext.SelectedProfile = deviceProfie;
 
@@ -723,8 +723,8 @@ namespace Ixtelin.Macros.Customize.UI
             if (ApplicationSetting.GetApplicationSettingInstance().IsBasicMode != true)
             {
                 objTopView.ClearProfileList();
-                objProfileList = objProfileControllerClient.GetProfilesByDeviceHandle(((Device)currentDevice).Handle);
-                Profile selectedProfileInfo = objProfileControllerClient.GetActiveProfileByDeviceHandle(((Device)currentDevice).Handle);
+                objProfileList = objProfileControllerClient.GetProfilesByDeviceHandle(currentDevice.Handle);
+                Profile selectedProfileInfo = objProfileControllerClient.GetActiveProfileByDeviceHandle(currentDevice.Handle);
 
                 foreach (Profile p in objProfileList)
                 {
@@ -754,7 +754,7 @@ namespace Ixtelin.Macros.Customize.UI
             // Clears keybind rows from the previous profile before new mappings arrive.
             // objKeyBindDataContext must already exist, so this runs only after MacroDataLoaded.
             objKeyBindDataContext.GetKeybindItems.Clear();
-            objKeyMappingList.Device = (Device)currentDevice;
+            objKeyMappingList.Device = currentDevice;
             objKeyMappingList.Profile = objTopView.GetSelectedProfile();
 
             // Mapping retrieval runs off the UI thread. Every touch of the UI in this task goes
@@ -765,7 +765,7 @@ namespace Ixtelin.Macros.Customize.UI
                 ApplicationSetting.GetApplicationSettingInstance().CurrentDevice = currentDevice;
                 // For Product_ID 555, mappings are pushed to the parent only when the call comes
                 // from a profile change, not on first load.
-                if (((Device)currentDevice).Product_ID != 555 || fromProfileChange)
+                if (currentDevice.Product_ID != 555 || fromProfileChange)
                 {
                     this.Dispatcher.Invoke(() =>
                     {
@@ -1089,15 +1089,15 @@ namespace Ixtelin.Macros.Customize.UI
             {
                 pluginService = (PluginBase)connectedDevicesPlugin;
             }
-            ((UserControl)pluginService.GetUiContent()).Tag = objMacro.Name + "|" + objMacro.Guid;
-            pluginContent.Content = (UserControl)pluginService.GetUiContent();
+            pluginService.GetUiContent().Tag = objMacro.Name + "|" + objMacro.Guid;
+            pluginContent.Content = pluginService.GetUiContent();
         }
 
         private async void btnMacroSave_Click(object sender, RoutedEventArgs e)
         {
             // The mapping list is reloaded by device handle rather than reused from the
             // profile-based fetch, so the save starts from the stored state of the device.
-            objKeyMappingList = objMappingClient.GetByDeviceHandle(((Device)currentDevice).Handle);
+            objKeyMappingList = objMappingClient.GetByDeviceHandle(currentDevice.Handle);
             var objButtonGroups = new ObservableCollection<ButtonGroup>();
             objButtonGroups = (ObservableCollection<ButtonGroup>)objTopView.GetSetButtonGroup(DataContext);
             bool isDualModeEnabled = Convert.ToBoolean(btnDualModeToggle.IsChecked);
@@ -1176,7 +1176,7 @@ namespace Ixtelin.Macros.Customize.UI
                         // bound to this macro, and its result is not used below. A device with
                         // many buttons therefore makes that many round trips before saving.
                         var objDefaultMacroStore = new DefaultMappingClient();
-                        var DefaultMappingList = await objDefaultMacroStore.GetByDeviceHandle(((Device)currentDevice).Handle);
+                        var DefaultMappingList = await objDefaultMacroStore.GetByDeviceHandle(currentDevice.Handle);
                         // A button bound to something else reverts its hardware mapping to
                         // default. FirstOrDefault is dereferenced directly, so a key name with no
                         // matching mapping throws.
@@ -1204,7 +1204,7 @@ namespace Ixtelin.Macros.Customize.UI
             // The macro main view is reloaded the same way after a save, a cancel-like navigation,
             // a power-off or a device removal. The top and bottom margins are set to 30 and 45
             // each time, and the left and right margins are kept.
-            var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView") as IMacroPluginLib.IMacroPlugin;
+            var plugin = pluginConfiguratorService.GetModulePlugin(Constants.IXTELIN_MACRO_MODULE, "MainView");
             if (plugin != null)
             {
                 pluginContent.Content = (UserControl)plugin;

@@ -28,7 +28,7 @@ namespace Ixtelin.Synpase3.BreathingEffectPropertiesControl
             PlayBackExpander.Tag = Application.Current.TryFindResource("BreathingPBTT").ToString().FirstCharToUpper();
             this.Loaded += BreathingEffectPropertiesControl_Loaded;
             this.Unloaded += BreathingEffectPropertiesControl_Unloaded;
-            (ApplicationSetting.GetApplicationSettingInstance().PlugedDevices as ObservableCollection<Contract.Common.Device>).CollectionChanged += PlugedDevices_CollectionChanged;
+            ApplicationSetting.GetApplicationSettingInstance().PlugedDevices.CollectionChanged += PlugedDevices_CollectionChanged;
         }
         void UtilityFunctions_LanguageChanged()
         {

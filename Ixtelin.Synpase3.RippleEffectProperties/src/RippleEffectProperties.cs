@@ -367,8 +367,8 @@ namespace Ixtelin.Synpase3.RippleEffectProperties
             this.Speed = objProperty.Speed;
             this.Width = objProperty.Width;
             this.Pause = objProperty.Pause;
-            this.PlayBackStart = (EffectPlaybackStart)objProperty.PlayBackStart;
-            this.PlayBackEnd = (EffectPlaybackEnd)objProperty.PlayBackEnd;
+            this.PlayBackStart = objProperty.PlayBackStart;
+            this.PlayBackEnd = objProperty.PlayBackEnd;
             this.Cycle = objProperty.Cycle;
         }
 
@@ -380,8 +380,8 @@ namespace Ixtelin.Synpase3.RippleEffectProperties
             this.Speed = objProperty.Speed;
             this.Width = objProperty.Width;
             this.Pause = objProperty.Pause;
-            this.PlayBackStart = (EffectPlaybackStart)objProperty.PlayBackStart;
-            this.PlayBackEnd = (EffectPlaybackEnd)objProperty.PlayBackEnd;
+            this.PlayBackStart = objProperty.PlayBackStart;
+            this.PlayBackEnd = objProperty.PlayBackEnd;
             this.Cycle = objProperty.Cycle;
         }
         private void ReadDefaults()

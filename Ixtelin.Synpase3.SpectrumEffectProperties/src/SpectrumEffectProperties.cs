@@ -158,7 +158,7 @@ namespace Ixtelin.Synpase3.SpectrumEffectProperties
                         foreach (var objSingleDevice in objDeviceList)
                         {
                             //Get Device Info of device as per product ID
-                            var objDeviceInfo = ApplicationSetting.GetApplicationSettingInstance().PlugedDevices.Where(p => p.Product_ID == ((Contract.Common.Device)objSingleDevice).Product_ID).FirstOrDefault();
+                            var objDeviceInfo = ApplicationSetting.GetApplicationSettingInstance().PlugedDevices.Where(p => p.Product_ID == objSingleDevice.Product_ID).FirstOrDefault();
                             Contract.Common.Device objDevice = new Contract.Common.Device();
                             if (objDeviceInfo != null)
                             {
@@ -169,7 +169,7 @@ namespace Ixtelin.Synpase3.SpectrumEffectProperties
                                 objDevice.Handle = objDeviceInfo.Handle;
                                 objDevice.Serial_Number = objDeviceInfo.Serial_Number;
                                 objDevice.Vendor_ID = objDeviceInfo.Vendor_ID;
-                                objDevice.RegionId = ((Contract.Common.Device)objSingleDevice).RegionId;
+                                objDevice.RegionId = objSingleDevice.RegionId;
                             }
                             // Only LEDs whose effect is exactly this type and has the same
                             // duration as the distinct LED go into this region, so each region

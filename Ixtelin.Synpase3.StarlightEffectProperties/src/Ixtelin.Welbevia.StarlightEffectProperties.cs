@@ -227,7 +227,7 @@ namespace Ixtelin.Synpase3.StarlightEffectProperties
                                 }
                                 foreach (var objLED in leds)
                                 {
-                                    objTempRegion.AddCell(objDevice, (int)objLED.Row, (int)objLED.Column);
+                                    objTempRegion.AddCell(objDevice, objLED.Row, objLED.Column);
                                 }
                             }
                         }
@@ -337,7 +337,7 @@ namespace Ixtelin.Synpase3.StarlightEffectProperties
 
             // Both effects must be exactly StarlightEffectProperties, not a subclass; mixed or
             // other types are never equal, even when they hold the same values.
-            if (x.AssignedEffect is StarlightEffectProperties && ((object)x.AssignedEffect).GetType() == typeof(StarlightEffectProperties) && ((object)y.AssignedEffect).GetType() == typeof(StarlightEffectProperties))
+            if (x.AssignedEffect is StarlightEffectProperties && x.AssignedEffect.GetType() == typeof(StarlightEffectProperties) && y.AssignedEffect.GetType() == typeof(StarlightEffectProperties))
             {
                 return UtilityFunctions.ComapreGradients(((StarlightEffectProperties)x.AssignedEffect).ColorGradient, ((StarlightEffectProperties)y.AssignedEffect).ColorGradient) && ((StarlightEffectProperties)x.AssignedEffect).EffectDurationValue == ((StarlightEffectProperties)y.AssignedEffect).EffectDurationValue && ((StarlightEffectProperties)x.AssignedEffect).IsRandom == ((StarlightEffectProperties)y.AssignedEffect).IsRandom;
             }
@@ -354,7 +354,7 @@ namespace Ixtelin.Synpase3.StarlightEffectProperties
 
             // Gives hash 0 to anything Equals never treats as equal, which keeps hash codes
             // consistent with Equals.
-            if (!(((object)objLED.AssignedEffect).GetType() == typeof(StarlightEffectProperties)) || !(objLED.AssignedEffect is StarlightEffectProperties))
+            if (!(objLED.AssignedEffect.GetType() == typeof(StarlightEffectProperties)) || !(objLED.AssignedEffect is StarlightEffectProperties))
             {
                 return 0;
             }

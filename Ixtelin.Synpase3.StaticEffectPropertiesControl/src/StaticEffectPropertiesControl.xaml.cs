@@ -64,7 +64,7 @@ namespace Ixtelin.Synpase3.StaticEffectPropertiesControl
             // effect unchanged.
             m_staticEffectProps = (Ixtelin.Synpase3.StaticEffectProperties.StaticEffectProperties)xmlSer.Deserialize(xmlStreamReader);
 
-            ((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.Properties = m_staticEffectProps as Ixtelin.Welbevia.EffectPropertiesBase.EffectPropertiesBase;
+            ((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.Properties = m_staticEffectProps;
             ((ChromaStudioVM)this.DataContext).StudioModel.ResetCount += 1;
         }
     }

@@ -422,7 +422,7 @@ namespace Ixtelin.Synpase3.WaveEffectProperties
 
                         newRegion.Colors = colors;
                         newRegion.Stops = stops;
-                        newRegion.Speed = (int)((WaveEffectProperties)objDistinctEffect.AssignedEffect).Speed;
+                        newRegion.Speed = ((WaveEffectProperties)objDistinctEffect.AssignedEffect).Speed;
                         newRegion.Width = ((WaveEffectProperties)objDistinctEffect.AssignedEffect).Width;
                         newRegion.Pause = ((WaveEffectProperties)objDistinctEffect.AssignedEffect).Pause;
                         newRegion.Start = UtilityFunctions.AssignPlaybackStartValuetoBackend(((WaveEffectProperties)objDistinctEffect.AssignedEffect).PlayBackStart);
@@ -439,7 +439,7 @@ namespace Ixtelin.Synpase3.WaveEffectProperties
                         {
                             // Plugged devices are matched on Product_ID alone, and the first match
                             // is taken.
-                            Device currentDevice = ApplicationSetting.GetApplicationSettingInstance().PlugedDevices.Where(p => p.Product_ID == ((Device)objSingleDevice).Product_ID).FirstOrDefault();
+                            Device currentDevice = ApplicationSetting.GetApplicationSettingInstance().PlugedDevices.Where(p => p.Product_ID == objSingleDevice.Product_ID).FirstOrDefault();
                             // If no plugged device matches, this default-constructed Device is
                             // still used as the key for any matching cells.
                             Device device = new Device();
@@ -454,7 +454,7 @@ namespace Ixtelin.Synpase3.WaveEffectProperties
                                 device.Vendor_ID = currentDevice.Vendor_ID;
                                 // RegionId comes from the device list passed in, not from the
                                 // plugged device.
-                                device.RegionId = ((Device)objSingleDevice).RegionId;
+                                device.RegionId = objSingleDevice.RegionId;
                             }
                                 
                             // Compare is called without compareNullGradients, so null gradients

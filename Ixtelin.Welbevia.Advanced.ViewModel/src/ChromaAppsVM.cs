@@ -135,7 +135,7 @@ namespace Ixtelin.Welbevia.Advanced.ViewModel
                 // The icon is read from the executable at ExePath. A missing or invalid path
                 // throws and is caught below.
                 Bitmap appImageBitmap = Icon.ExtractAssociatedIcon(app.ExePath).ToBitmap();
-                app.AppLogo = (ImageSource)this.BitmapToImageSource(appImageBitmap);
+                app.AppLogo = this.BitmapToImageSource(appImageBitmap);
 
                 // Colours are cached per app Title in a JSON list. An app already listed keeps its
                 // stored colour and skips the game lookup. If the file cannot be read, the

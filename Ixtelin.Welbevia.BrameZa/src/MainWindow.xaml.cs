@@ -117,7 +117,7 @@ namespace Ixtelin.Welbevia.BrameZa
             catch (Exception ex)
             {
                 // Also reads the current device, so a failure here escapes the handler.
-                RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)(Common.ApplicationSetting.GetApplicationSettingInstance().CurrentDevice)).Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                RzLogger.WriteLogs("Device Name: " + Common.ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
             }
         }
         #endregion

@@ -18,7 +18,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
 
         public UserControl GetUiContent()
         {
-            return (UserControl)_Panel;
+            return _Panel;
         }
     }
 }

@@ -72,7 +72,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
 
             // The limits are read from the current device once, at construction, so a device
             // switch afterwards is not reflected in this panel.
-            objBackendLimit = objLimitClient.GetByDeviceHandle(((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+            objBackendLimit = objLimitClient.GetByDeviceHandle(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Handle);
 
             objMouseDPIModel.Limit.Maximum = Convert.ToInt32(objBackendLimit.Maximum);
             objMouseDPIModel.Limit.Minimum = Convert.ToInt32(objBackendLimit.Minimum);
@@ -83,7 +83,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
             UtilityFunctions.LanguageChange += UtilityFunctions_LanguageChanged;
             this.DataContextChanged += SensitivityType_DataContextChanged;
             objMouseDPIModel.IsKeyMapping = true;
-            if (((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Product_ID == 99u || ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Product_ID == 97u || ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Product_ID == 98u || ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Product_ID == 106u)
+            if (ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID == 99u || ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID == 97u || ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID == 98u || ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID == 106u)
             {
                 objMouseDPIModel.XYVisible = false;
             }
@@ -205,7 +205,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
 
 
 
-            objBackendStagesListLocal = objStagesClient.GetByDeviceHandle(((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Handle);
+            objBackendStagesListLocal = objStagesClient.GetByDeviceHandle(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Handle);
 
 
             // Only active stages are listed; with none active the list is empty.

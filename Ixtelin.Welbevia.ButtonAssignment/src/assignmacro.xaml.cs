@@ -179,7 +179,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
                     // Exact type match: a DataContext of a derived type is not updated.
                     if (this.DataContext.GetType() == typeof(MacrosConfigrationModel))
                     {
-                        ((MacrosConfigrationModel)this.DataContext).RepeatCount =(int) Convert.ToInt16(this.txtRepetitionCount.Text);
+                        ((MacrosConfigrationModel)this.DataContext).RepeatCount = Convert.ToInt16(this.txtRepetitionCount.Text);
                     }
                 }
             }
@@ -204,7 +204,7 @@ namespace Ixtelin.Welbevia.ButtonAssignment
             {
                 if (this.DataContext.GetType() == typeof(MacrosConfigrationModel))
                 {
-                    ((MacrosConfigrationModel)this.DataContext).RepeatCount = (int)Convert.ToInt16(this.txtRepetitionCount.Text);
+                    ((MacrosConfigrationModel)this.DataContext).RepeatCount = Convert.ToInt16(this.txtRepetitionCount.Text);
                 }
             }
             dragStarted = false;// set dragging indicator to false as the dragging operation was ended

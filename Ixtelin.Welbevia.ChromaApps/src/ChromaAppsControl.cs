@@ -224,7 +224,7 @@ namespace Ixtelin.Welbevia.ChromaApps
             }
             catch (Exception ex)
             {
-                RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
             }
         }
 

@@ -50,7 +50,7 @@ namespace Ixtelin.Welbevia.ChromaStudioInstallWidget
             {
                 // This log line reads CurrentDevice and casts it to Device, so it can throw from
                 // inside the catch block.
-                RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
             }
         }
 

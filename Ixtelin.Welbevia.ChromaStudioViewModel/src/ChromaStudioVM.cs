@@ -382,7 +382,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                         // If a control for the device is on the studio canvas, its on-screen
                         // position wins and is also written back into the device. Otherwise the
                         // device's stored position is used.
-                        var uiElement = GetDeviceControl(abc) as UserControl;
+                        var uiElement = GetDeviceControl(abc);
                         if (uiElement == null)
                         {
                             effectpac.DeviceLayout.DevPositions.Remove(abc);
@@ -1759,7 +1759,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                         }
                         effectpac.Devices.Add(abc);
 
-                        var uiElement = GetDeviceControl(abc) as UserControl;
+                        var uiElement = GetDeviceControl(abc);
                         if (uiElement == null)
                         {
                             effectpac.DeviceLayout.DevPositions.Remove(abc);
@@ -2438,15 +2438,15 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                                 targetList = targetItem?.Groupeffects;
                                 if (targetList != null)
                                 {
-                                    (((LightingEffectsModel.LightingEffects)dropInfo.Data) as LightingEffectsModel.LightingEffects).IsPartofGroup = true;
-                                    (((LightingEffectsModel.LightingEffects)dropInfo.Data) as LightingEffectsModel.LightingEffects).GroupName = ((LightingEffectsModel.LightingEffects)targetList[0]).GroupName;
+                                    ((LightingEffectsModel.LightingEffects)dropInfo.Data).IsPartofGroup = true;
+                                    ((LightingEffectsModel.LightingEffects)dropInfo.Data).GroupName = ((LightingEffectsModel.LightingEffects)targetList[0]).GroupName;
                                 }
 
                             }
                             else
                             {
-                                (((LightingEffectsModel.LightingEffects)dropInfo.Data) as LightingEffectsModel.LightingEffects).IsPartofGroup = false;
-                                (((LightingEffectsModel.LightingEffects)dropInfo.Data) as LightingEffectsModel.LightingEffects).GroupName = null;
+                                ((LightingEffectsModel.LightingEffects)dropInfo.Data).IsPartofGroup = false;
+                                ((LightingEffectsModel.LightingEffects)dropInfo.Data).GroupName = null;
                                 targetList = StudioModel.SelectedLightingProfile.LightingEffectsList;
                             }
                             

@@ -1846,7 +1846,7 @@ namespace Ixtelin.Welbevia.Common
       for (int i = 0; i < childrenCount; i++)
       {
         DependencyObject child = VisualTreeHelper.GetChild(obj, i);
-        DependencyObject grandChild = FindDescendant<T>(child) as DependencyObject;
+        DependencyObject grandChild = child.FindDescendant<T>();
         if (grandChild != null && grandChild is T)
         {
           return grandChild as T;

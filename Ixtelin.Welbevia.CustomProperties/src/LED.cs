@@ -255,7 +255,7 @@ namespace Ixtelin.Welbevia.CustomProperties
         /// </summary>
         public static object GetCurrentEffect(DependencyObject d)
         {
-            return (object)d.GetValue(CurrentEffect);
+            return d.GetValue(CurrentEffect);
         }
 
         public static void SetCurrentEffect(DependencyObject d, object value)

@@ -48,7 +48,7 @@ namespace Ixtelin.Welbevia.EffectsControl
             {
                 // A second failure here, such as a null device, escapes the catch and the
                 // constructor.
-                RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
             }
         }
     }

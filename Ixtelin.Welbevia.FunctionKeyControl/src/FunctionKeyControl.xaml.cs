@@ -71,7 +71,7 @@ namespace Ixtelin.Welbevia.FunctionKeyControl
                 return;
 
             //Update the function key state based on service
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 // FNKeyState true means multimedia mode, so the function-keys button shows its
                 // inverse and the two buttons always disagree.
@@ -80,7 +80,7 @@ namespace Ixtelin.Welbevia.FunctionKeyControl
                 // multimedia button's state.
                 multimediaKeysRB.IsChecked = ((Model.FunctionKeyModel)this.DataContext).IsMultimediaEnabled = objFunctionSwitch.FNKeyState;
 
-            }));
+            });
 
         }
         /// <summary>

@@ -178,7 +178,7 @@ namespace Ixtelin.Welbevia.GamingModeControl
                         objGamingMode.DisableAltF4State = (uint)(this.chkDisableAltF4.IsChecked.Value ? 1 : 0);
                         objGamingMode.DisableAltTabState = (uint)(this.chkDisableAltTab.IsChecked.Value ? 1 : 0);
                         objGamingMode.DisableWindowsKeyState = (uint)(this.chkDisableWindowsKey.IsChecked.Value ? 1 : 0);
-                        objGamingMode.State = (Contract.GamingModeLib.GamingModeState)(UInt32)0;
+                        objGamingMode.State = 0;
                     }
 
                     // The profile taken in OnLoad goes with every save; GetSetProfile is null

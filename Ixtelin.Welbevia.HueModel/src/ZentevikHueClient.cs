@@ -68,7 +68,7 @@ namespace Ixtelin.Welbevia.HueModel
                     return text.Contains("HUE");
                 }))
                 {
-                    RzLogger.WriteLine("ZentevikHueClient: exception while InitConnection " + (object)ex);
+                    RzLogger.WriteLine("ZentevikHueClient: exception while InitConnection " + ex);
                 }
             }
         }

@@ -218,7 +218,7 @@ namespace Ixtelin.Welbevia.ImportWindow
                         catch (Exception exc)
                         {
                             RzLogger.WriteLogs(
-                                "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
+                                "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine
                                 + "Stack Trace: " + Environment.NewLine + exc.ToString());
                         }
                     });
@@ -404,7 +404,7 @@ namespace Ixtelin.Welbevia.ImportWindow
             catch (Exception exc)
             {
                 RzLogger.WriteLogs(
-                    "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
+                    "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine
                     + "Stack Trace: " + Environment.NewLine + exc.ToString());
                 return false;
             }
@@ -900,7 +900,7 @@ namespace Ixtelin.Welbevia.ImportWindow
                     catch (Exception exc)
                     {
                         RzLogger.WriteLogs(
-                            "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
+                            "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine
                             + "Stack Trace: " + Environment.NewLine + exc.ToString());
                         this.Dispatcher.Invoke(
                             () =>
@@ -1116,7 +1116,7 @@ namespace Ixtelin.Welbevia.ImportWindow
             catch (Exception exc)
             {
                 RzLogger.WriteLogs(
-                    "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
+                    "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine
                     + "Stack Trace: " + Environment.NewLine + exc.ToString());
             }
         }
@@ -1213,7 +1213,7 @@ namespace Ixtelin.Welbevia.ImportWindow
                                 catch (Exception exc)
                                 {
                                     RzLogger.WriteLogs(
-                                        "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
+                                        "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine
                                         + "Stack Trace: " + Environment.NewLine + exc.ToString());
                                     this.Dispatcher.Invoke(
                                         () =>
@@ -1308,7 +1308,7 @@ namespace Ixtelin.Welbevia.ImportWindow
                         catch (Exception exc)
                         {
                             RzLogger.WriteLogs(
-                                "Device Name: " + ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine
+                                "Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine
                                 + "Stack Trace: " + Environment.NewLine + exc.ToString());
                             this.Dispatcher.Invoke(
                                 () =>

@@ -456,7 +456,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
             }
 
             // Add number of LEDs for the built-in mouse mat, if any
-            if ((uint)objDeviceControl.GetValue(LED.ProductType) == (uint)(int)SynapseProductType.ProductType_ChromaMouseMat_RZ07_00891 || (uint)objDeviceControl.GetValue(LED.ProductType) == (uint)(int)SynapseProductType.ProductType_MousePad)
+            if ((uint)objDeviceControl.GetValue(LED.ProductType) == (int)SynapseProductType.ProductType_ChromaMouseMat_RZ07_00891 || (uint)objDeviceControl.GetValue(LED.ProductType) == (int)SynapseProductType.ProductType_MousePad)
             {
                 Canvas objMouseMatCanvas = objDeviceControl.FindName("cnvMousePlacement") as Canvas;
                 if (objMouseMatCanvas != null && objMouseMatCanvas.Children.Count > 0)

@@ -71,7 +71,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                         // does not yet carry the current spectrum effect. The
                                         // update re-applies the effect to all selected plugins, so
                                         // it can run once per mismatched LED.
-                                        if (dl.AssignedEffect.GetType() == typeof(string) || dl.AssignedEffect == string.Empty || !((Ixtelin.Welbevia.EffectPropertiesBase.EffectPropertiesBase)dl.AssignedEffect).Compare((object)(this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties, false))
+                                        if (dl.AssignedEffect.GetType() == typeof(string) || dl.AssignedEffect == string.Empty || !((Ixtelin.Welbevia.EffectPropertiesBase.EffectPropertiesBase)dl.AssignedEffect).Compare((DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.SelectedEffect.Properties, false))
                                         {
                                             objEffectMapping.UpdateEffectOnSelectedPlugin(canvasItems, this.DataContext);
                                             (this.DataContext as ChromaStudioVM).StudioModel.SelectedLightingProfile.IsCommitted = false;

@@ -305,7 +305,7 @@ namespace Ixtelin.Welbevia.LS.PluginView
         {
             // Picks the first device whose Type is 7 and reloads it by removing and loading it
             // again; when there is none, nothing is reloaded.
-            var objTypeStreadKeyboard = deviceCollection.Where(p => p.Type == (uint)00000007)
+            var objTypeStreadKeyboard = deviceCollection.Where(p => p.Type == 00000007)
                                             .FirstOrDefault();
 
             var objDevice = UtilityFunctions.ConvertDevice(objTypeStreadKeyboard);

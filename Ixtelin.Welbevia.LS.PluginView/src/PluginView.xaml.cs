@@ -380,8 +380,8 @@ namespace Ixtelin.Welbevia.LS.PluginView
                                 if ((canvasobj = plugin.FindName("cnvMousePlacement")) != null && ((Canvas)canvasobj).Children != null && ((Canvas)canvasobj).Children.Count > 0)
                                 {
                                     UserControl mousepad = (UserControl)((Canvas)canvasobj).Children[0];
-                                    deviceInfo.Product_ID = (uint)Convert.ToUInt16(mousepad.GetValue(LED.ProductId));
-                                    deviceInfo.Edition_ID = (uint)Convert.ToUInt16(mousepad.GetValue(LED.EditionID));
+                                    deviceInfo.Product_ID = Convert.ToUInt16(mousepad.GetValue(LED.ProductId));
+                                    deviceInfo.Edition_ID = Convert.ToUInt16(mousepad.GetValue(LED.EditionID));
                                     // deviceInfo is replaced by the matching entry from
                                     // PlugedDevices. If no entry matches, it becomes null, and the
                                     // check after arranging then skips the reload.

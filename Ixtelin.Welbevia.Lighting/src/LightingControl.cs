@@ -114,8 +114,8 @@ namespace Ixtelin.Welbevia.Lighting
                 // basic mode no request is sent.
                 if (PowerManager.IsMonitorOn)
                 {
-                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, MonitorOnChanged, IsMonitorOn=True");
-                    RzLogger.WriteLogs($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, MonitorOnChanged, IsMonitorOn=True");
+                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, MonitorOnChanged, IsMonitorOn=True");
+                    RzLogger.WriteLogs($"RequestToBackend, {objDevice.Name}, Lighting, MonitorOnChanged, IsMonitorOn=True");
                     if (!ApplicationSetting.GetApplicationSettingInstance().IsBasicMode)
                     {
                         var m_state = new LedPowerState();
@@ -129,8 +129,8 @@ namespace Ixtelin.Welbevia.Lighting
                 }
                 else if(DisplayCheckBox.IsChecked.Value && !ApplicationSetting.GetApplicationSettingInstance().IsBasicMode)
                 {
-                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, MonitorOnChanged, IsMonitorOn=False");
-                    RzLogger.WriteLogs($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, MonitorOnChanged, IsMonitorOn=False");
+                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, MonitorOnChanged, IsMonitorOn=False");
+                    RzLogger.WriteLogs($"RequestToBackend, {objDevice.Name}, Lighting, MonitorOnChanged, IsMonitorOn=False");
                     var m_state = new LedPowerState();
                     m_state.Device = UtilityFunctions.ConvertDevice(objDevice);
                     m_state.State = 0; 
@@ -141,7 +141,7 @@ namespace Ixtelin.Welbevia.Lighting
             }
             catch (Exception Ex)
             {
-                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice).Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
+                RzLogger.WriteLogs($"Device Name: {objDevice.Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
             }
         }
 
@@ -174,8 +174,8 @@ namespace Ixtelin.Welbevia.Lighting
                             // idle switches the lighting off once.
                             if ((idleTime / 1000) > ((this.DataContext as LightingModel).SwitchOffMin * 60) && !isLightingOff)
                             {
-                                RzLogger.WriteLogs($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, dispatcherTimer_Tick, isLightingOff=False");
-                                RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, dispatcherTimer_Tick, isLightingOff=False");
+                                RzLogger.WriteLogs($"RequestToBackend, {objDevice.Name}, Lighting, dispatcherTimer_Tick, isLightingOff=False");
+                                RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, dispatcherTimer_Tick, isLightingOff=False");
                                 var m_state = new LedPowerState();
                                 m_state.Device = UtilityFunctions.ConvertDevice(objDevice);
                                 m_state.State = 0;
@@ -184,8 +184,8 @@ namespace Ixtelin.Welbevia.Lighting
                             }
                             else if ((idleTime / 1000) < ((this.DataContext as LightingModel).SwitchOffMin * 60) && isLightingOff)
                             {
-                                RzLogger.WriteLogs($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, dispatcherTimer_Tick, isLightingOff=True");
-                                RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, dispatcherTimer_Tick, isLightingOff=True");
+                                RzLogger.WriteLogs($"RequestToBackend, {objDevice.Name}, Lighting, dispatcherTimer_Tick, isLightingOff=True");
+                                RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, dispatcherTimer_Tick, isLightingOff=True");
                                 var m_state = new LedPowerState();
                                 m_state.Device = UtilityFunctions.ConvertDevice(objDevice);
                                 m_state.State = 1; 
@@ -198,7 +198,7 @@ namespace Ixtelin.Welbevia.Lighting
             }
             catch (Exception Ex)
             {
-                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice).Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
+                RzLogger.WriteLogs($"Device Name: {objDevice.Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
             }
         }
 
@@ -211,7 +211,7 @@ namespace Ixtelin.Welbevia.Lighting
             try
             {
                 this.objDevice = objDevice;
-                var DevicePowerSettings = await _advancePowerSettingsClient.GetByDeviceHandle(((Contract.Common.Device)objDevice).Handle);
+                var DevicePowerSettings = await _advancePowerSettingsClient.GetByDeviceHandle(objDevice.Handle);
                 advanceLedGetter = DevicePowerSettings;
                 // SetAndLoadDevice can resume after the await on a non-UI thread, so the model and
                 // controls are only touched through the dispatcher.
@@ -242,7 +242,7 @@ namespace Ixtelin.Welbevia.Lighting
             }
             catch (Exception Ex)
             {
-                RzLogger.WriteLogs($"Device Name: {((Contract.Common.Device)objDevice).Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
+                RzLogger.WriteLogs($"Device Name: {objDevice.Name}{Environment.NewLine}Exception: {Environment.NewLine}{Ex.ToString()}");
             }
         }
 
@@ -265,7 +265,7 @@ namespace Ixtelin.Welbevia.Lighting
             try
             {
                 var rgbSettings = new BasicLedPowerSettings();
-                rgbSettings.Device = (Contract.Common.Device)objDevice;
+                rgbSettings.Device = objDevice;
                 // Both branches build the same request from the current control states.
                 // DisplayState follows the checkbox that was clicked.
                 if ((sender as CheckBox).IsChecked.Value)
@@ -273,7 +273,7 @@ namespace Ixtelin.Welbevia.Lighting
                     rgbSettings.IdleState = (uint)(isIdleEnabled.IsChecked.Value ? 1 : 0);
                     rgbSettings.IdleStateValue = (uint)IdleSlider.Value;
                     rgbSettings.DisplayState = (uint)(DisplayCheckBox.IsChecked.Value ? 1 : 0);
-                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, CheckBox_Click, IsChecked=True");
+                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, CheckBox_Click, IsChecked=True");
                     var advancedLed = new LedPowerSettings();
                     advancedLed.Device = UtilityFunctions.ConvertDevice(objDevice);
                     advancedLed.IdleState = (uint)(isIdleEnabled.IsChecked.Value ? 1 : 0);
@@ -290,7 +290,7 @@ namespace Ixtelin.Welbevia.Lighting
                     rgbSettings.IdleState = (uint)(isIdleEnabled.IsChecked.Value ? 1 : 0);
                     rgbSettings.IdleStateValue = (uint)IdleSlider.Value;
                     rgbSettings.DisplayState = (uint)(DisplayCheckBox.IsChecked.Value ? 1 : 0);
-                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, CheckBox_Click, IsChecked=False");
+                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, CheckBox_Click, IsChecked=False");
                     var advancedLed = new LedPowerSettings();
                     advancedLed.Device = UtilityFunctions.ConvertDevice(objDevice);
                     advancedLed.IdleState = (uint)(isIdleEnabled.IsChecked.Value ? 1 : 0);
@@ -314,18 +314,18 @@ namespace Ixtelin.Welbevia.Lighting
             try
             {
                 var rgbSettings = new BasicLedPowerSettings();
-                rgbSettings.Device = (Contract.Common.Device)objDevice;
+                rgbSettings.Device = objDevice;
 
                 if ((sender as CheckBox).IsChecked.Value)
                 {
                     rgbSettings.IdleState = 1;
                     rgbSettings.IdleStateValue = (uint)IdleSlider.Value;
                     rgbSettings.DisplayState = (uint)(DisplayCheckBox.IsChecked.Value ? 1 : 0);
-                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, isIdleEnabled_Click, IsChecked=True");
+                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, isIdleEnabled_Click, IsChecked=True");
                     var advancedLed = new LedPowerSettings();
                     // This handler passes the device as a cast, while DisplayCheckBox_Click passes
                     // it through UtilityFunctions.ConvertDevice.
-                    advancedLed.Device = (Contract.Common.Device)objDevice;
+                    advancedLed.Device = objDevice;
                     advancedLed.IdleState = 1;
                     advancedLed.IdleStateValue = (uint)IdleSlider.Value;
                     if (DisplayCheckBox.IsChecked.Value)
@@ -340,9 +340,9 @@ namespace Ixtelin.Welbevia.Lighting
                     rgbSettings.IdleState = 0;
                     rgbSettings.IdleStateValue = (uint)IdleSlider.Value;
                     rgbSettings.DisplayState = (uint)(DisplayCheckBox.IsChecked.Value ? 1 : 0);
-                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, isIdleEnabled_Click, IsChecked=False");
+                    RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, isIdleEnabled_Click, IsChecked=False");
                     var advancedLed = new LedPowerSettings();
-                    advancedLed.Device = (Contract.Common.Device)objDevice;
+                    advancedLed.Device = objDevice;
                     advancedLed.IdleState = 0;
                     advancedLed.IdleStateValue = (uint)IdleSlider.Value;
                     if (DisplayCheckBox.IsChecked.Value)
@@ -364,9 +364,9 @@ namespace Ixtelin.Welbevia.Lighting
             try
             {
                 (sender as Slider).Value = CalculateAccelerationValue((sender as Slider).Value);
-                RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, IdleSlider_DragCompleted");
+                RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, IdleSlider_DragCompleted");
                 var settings = new LedPowerSettings();
-                settings.Device = (Contract.Common.Device)objDevice;
+                settings.Device = objDevice;
                 // A completed drag always saves the idle option as enabled, whatever state
                 // isIdleEnabled is in.
                 settings.IdleState = 1;
@@ -404,10 +404,10 @@ namespace Ixtelin.Welbevia.Lighting
                     double roundedValue = CalculateAccelerationValue((sender as Slider).Value);
                     if ((this.DataContext as LightingModel).SwitchOffMin != (roundedValue * 60))
                     {
-                        RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {((Contract.Common.Device)objDevice).Name}, Lighting, IdleSlider_ValueChanged");
+                        RzLogger.FunctionExecutionTimeLog($"RequestToBackend, {objDevice.Name}, Lighting, IdleSlider_ValueChanged");
                         (sender as Slider).Value = roundedValue;
                         var settings = new LedPowerSettings();
-                        settings.Device = (Contract.Common.Device)objDevice;
+                        settings.Device = objDevice;
                         settings.IdleState = (uint)(isIdleEnabled.IsChecked.Value ? 1 : 0);
                         settings.IdleStateValue = (uint)IdleSlider.Value;
                         settings.DisplayState = (uint)(DisplayCheckBox.IsChecked.Value ? 1 : 0);

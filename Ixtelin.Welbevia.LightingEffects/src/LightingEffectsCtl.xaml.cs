@@ -816,9 +816,9 @@ namespace Ixtelin.Welbevia.LightingEffects
                 Color clr = new Color();
                 if (!rzClr.IsBlank)
                 {
-                    clr.R = (byte)rzClr.Red;
-                    clr.B = (byte)rzClr.Blue;
-                    clr.G = (byte)rzClr.Green;
+                    clr.R = rzClr.Red;
+                    clr.B = rzClr.Blue;
+                    clr.G = rzClr.Green;
                     clr.A = 255;
                 }
                 else

@@ -75,7 +75,7 @@ namespace Ixtelin.Welbevia.LowBatteryEffectsMadison
                 // Clearing the flag makes ValueChanged skip this assignment, so loading a device's
                 // stored level is not written back to it as if the user had moved the slider.
                 _isUICall = false;
-                lowbatterySlider.Value = (double)power.BlinkLedPercentage;
+                lowbatterySlider.Value = power.BlinkLedPercentage;
                 // Restored right away so later user changes to the slider are saved again.
                 _isUICall = true;
             }

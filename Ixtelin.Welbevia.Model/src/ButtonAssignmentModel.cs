@@ -18,7 +18,7 @@ namespace Ixtelin.Welbevia.Model
             {
                 // Casting both sides to object forces a reference comparison, so an equal but
                 // distinct instance still counts as a change and raises the notification.
-                if ((object)objIBaseModel != (object)value)
+                if (objIBaseModel != value)
                 {
                     // Captured before overwriting so listeners receive the previous value
                     // alongside the new one.

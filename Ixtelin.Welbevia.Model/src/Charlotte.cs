@@ -38,7 +38,7 @@ namespace Ixtelin.Welbevia.Model
             // The selected profile starts as a new CharlotteProfile that is not in objProfileList.
             // Constructing it also reads the layout file for button assignments.
             selectedProfile = new CharlotteProfile();
-            deviceName = ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name;
+            deviceName = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name;
             // Both panels start hidden.
             isButtonListVisible = false;
             isButtonActionVisible = false;

@@ -56,7 +56,7 @@ namespace Ixtelin.Welbevia.Model
                 // Reading the file depends on ApplicationSetting._instance already holding a
                 // current device that casts to Device. A missing instance or device throws here
                 // and is caught below.
-                using (StreamReader readbutton = new StreamReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "/ButtonAssignmentList_Charlotte_" + ((Device)ApplicationSetting._instance.CurrentDevice).Layout.ToString() + ".txt"))
+                using (StreamReader readbutton = new StreamReader(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "/ButtonAssignmentList_Charlotte_" + ApplicationSetting._instance.CurrentDevice.Layout.ToString() + ".txt"))
                 {
                     btnlist = readbutton.ReadToEnd();
                     // The deserialized list replaces the empty collection created above. Valid

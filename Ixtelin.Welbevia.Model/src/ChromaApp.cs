@@ -210,7 +210,7 @@ namespace Ixtelin.Welbevia.Model
             {
                 // Casting to object forces reference comparison, so an equal-looking but distinct
                 // image still counts as a change.
-                if ((object)applogo != (object)value)
+                if (applogo != value)
                 {
                     ImageSource oldsent = applogo;
                     applogo = value;

@@ -45,7 +45,7 @@ namespace Ixtelin.Welbevia.Model
             {
                 // Compared by reference so a Device equality override cannot hide the swap to a
                 // different instance.
-                if ((object)device != (object)value)
+                if (device != value)
                 {
                     Device oldsent = device;
                     device = value;

@@ -67,9 +67,9 @@ namespace Ixtelin.Welbevia.Model
         /// </summary>
         public static System.Windows.Media.Color ChangeColorBrightness(System.Windows.Media.Color color, float correctionFactor)
         {
-            float red = (float)color.R;
-            float green = (float)color.G;
-            float blue = (float)color.B;
+            float red = color.R;
+            float green = color.G;
+            float blue = color.B;
 
             // For a negative factor, each channel is scaled by 1 + factor. For example, R=200 with
             // -0.5 gives 200 * 0.5 = 100, and -1 gives black.

@@ -174,7 +174,7 @@ namespace Ixtelin.Welbevia.Model
                 // The cast to object forces a reference comparison and bypasses any == overload on
                 // GlobalShortcut. Assigning a distinct but equal instance still replaces the field
                 // and raises a notification.
-                if ((object)objBackendItem != (object)value)
+                if (objBackendItem != value)
                 {
                     GlobalShortcut oldVal = objBackendItem;
                     objBackendItem = value;
@@ -248,7 +248,7 @@ namespace Ixtelin.Welbevia.Model
             {
                 // This is a reference comparison through object, like the backend item. The field
                 // stays null until assigned, so consumers must handle a missing assignment model.
-                if ((object)buttonAssignmentModel != (object)value)
+                if (buttonAssignmentModel != value)
                 {
                     IBaseModel oldVal = buttonAssignmentModel;
                     buttonAssignmentModel = value;

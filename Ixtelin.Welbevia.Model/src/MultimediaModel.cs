@@ -204,7 +204,7 @@ namespace Ixtelin.Welbevia.Model
 
         public Type GetObjectType()
         {
-            return this.GetType() as Type;
+            return this.GetType();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Ixtelin.Welbevia.Model
                 // Casting to object forces a reference check, so an overloaded equality operator
                 // on Profile is bypassed and reassigning the same instance raises no change
                 // notification.
-                if ((object)selectedProfile != (object)value)
+                if (selectedProfile != value)
                 {
                     var oldValue = selectedProfile;
                     selectedProfile = value;
@@ -69,9 +69,9 @@ namespace Ixtelin.Welbevia.Model
 
             if (obj.GetType() == typeof(SwitchProfileModel))
             {
-                if ((object)((SwitchProfileModel)obj).selectedProfile == null)
-                    return (object)selectedProfile == null;
-                if ((object)selectedProfile != null && selectedProfile.ProfileId == ((SwitchProfileModel)obj).selectedProfile.ProfileId)
+                if (((SwitchProfileModel)obj).selectedProfile == null)
+                    return selectedProfile == null;
+                if (selectedProfile != null && selectedProfile.ProfileId == ((SwitchProfileModel)obj).selectedProfile.ProfileId)
                     return true;
             }
 

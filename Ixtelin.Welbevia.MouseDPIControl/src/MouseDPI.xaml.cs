@@ -88,13 +88,13 @@ namespace Ixtelin.Welbevia.MouseDPIControl
 		{
 			// The device is compared here and again inside the dispatcher call. The current device
 			// can change between the event arriving and the UI thread running it.
-			if (d.Product_ID != ((Contract.Common.Device)ApplicationSetting._instance.CurrentDevice).Product_ID)
+			if (d.Product_ID != ApplicationSetting._instance.CurrentDevice.Product_ID)
 			{
 				return;
 			}
 			Application.Current.Dispatcher.Invoke(() =>
 			{
-				if (((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Product_ID == d.Product_ID)
+				if (ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID == d.Product_ID)
 				{
 
 					MouseDPIModel model = (MouseDPIModel)DataContext;
@@ -128,7 +128,7 @@ namespace Ixtelin.Welbevia.MouseDPIControl
 
 				DeviceInfo currentDevice2 = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
 				MouseDPIModel model = (MouseDPIModel)DataContext;
-				if (currentDevice.Product_ID == ((Contract.Common.Device)currentDevice2).Product_ID)
+				if (currentDevice.Product_ID == currentDevice2.Product_ID)
 				{
 					if (model != null)
 					{

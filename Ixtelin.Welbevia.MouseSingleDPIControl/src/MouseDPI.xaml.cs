@@ -172,7 +172,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 ((MouseDPIModel)base.DataContext).Limit.Minimum = Convert.ToInt32(objDPILimits.Minimum);
                 ((MouseDPIModel)base.DataContext).Limit.Steps = Convert.ToInt32(objDPILimits.Step);
                 ((MouseDPIModel)base.DataContext).IsStages = ApplicationSetting.GetApplicationSettingInstance().SensitivityMode;
-                Contract.DPIStagesLib.DPIStages dPIStages = new DPIStagesControllerClient().GetByDeviceHandle(((Device)objDevice).Handle);
+                Contract.DPIStagesLib.DPIStages dPIStages = new DPIStagesControllerClient().GetByDeviceHandle(objDevice.Handle);
                 ((MouseDPIModel)base.DataContext).SelectedSensitivityStageNumber = dPIStages.Active;
                 // Device stages are copied by position. The model's Stages must have at least as
                 // many entries as the device reports.
@@ -355,7 +355,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
             {
                 cmbStages.SelectedValue = numberOfStages;
             }
-            foreach (object item in (IEnumerable)cmbStages.Items)
+            foreach (object item in cmbStages.Items)
             {
                 if (((ComboBoxItem)item).Content.ToString() == numberOfStages.ToString())
                 {

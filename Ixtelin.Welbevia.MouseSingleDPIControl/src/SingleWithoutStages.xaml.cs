@@ -66,7 +66,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
             int X = 0, Y = 0;
             // Changes reported for any device other than the current one are ignored. The same
             // check is made again on the UI thread after the dispatch.
-            if (d.Product_ID != ((Device)ApplicationSetting._instance.CurrentDevice).Product_ID)
+            if (d.Product_ID != ApplicationSetting._instance.CurrentDevice.Product_ID)
             {
                 return;
             }
@@ -74,7 +74,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
             // done through the dispatcher. Invoke blocks the caller until they finish.
             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                if (!isLoadFromKeyMapping && ((Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Product_ID == d.Product_ID)
+                if (!isLoadFromKeyMapping && ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Product_ID == d.Product_ID)
                 {
                     MouseDPIModel model = this.DataContext as MouseDPIModel;
                     if (model == null)
@@ -108,7 +108,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 {
                     var device = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
                     MouseDPIModel model = this.DataContext as MouseDPIModel;
-                    if (model != null && currentDevice.Product_ID == ((Device)device).Product_ID)
+                    if (model != null && currentDevice.Product_ID == device.Product_ID)
                     {
                         // The new values go into the stage the model has selected, if any, not
                         // one named by the device.
@@ -164,7 +164,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 {
                     // When the panel is not opened from key mapping, the model is first filled
                     // from the value the device reports, replacing the value it was bound with.
-                    var objCurrentDPI = await this.objDPIClient.GetByDeviceHandle(((Device)ApplicationSetting._instance.CurrentDevice).Handle);
+                    var objCurrentDPI = await this.objDPIClient.GetByDeviceHandle(ApplicationSetting._instance.CurrentDevice.Handle);
                     if (objCurrentDPI != null)
                     {
                         ((MouseDPIModel)this.DataContext).X = Convert.ToInt32(objCurrentDPI.X);
@@ -221,7 +221,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 if (e.PropertyName == "IsXYSensitivity")
                 {
                     Contract.DPILib.DPI objDPI = new Contract.DPILib.DPI();
-                    objDPI.Device = (Device)GetSetDevice;
+                    objDPI.Device = GetSetDevice;
                     var startValue = ((MouseDPIModel)this.DataContext).X;
                     startValue = calulateChangedValue(startValue);
                     ((MouseDPIModel)this.DataContext).X = Convert.ToInt32(startValue);
@@ -235,14 +235,14 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                         // With a single axis, Y is forced to X both in the request and in the
                         // model, so both axes always share one value. Convert.ToUInt16 throws if X
                         // is above 65535 or negative.
-                        objDPI.X = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).X));
-                        objDPI.Y = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).X));
+                        objDPI.X = Convert.ToUInt16(((MouseDPIModel)this.DataContext).X);
+                        objDPI.Y = Convert.ToUInt16(((MouseDPIModel)this.DataContext).X);
                         ((MouseDPIModel)this.DataContext).Y = ((MouseDPIModel)this.DataContext).X;
                     }
                     else
                     {
-                        objDPI.X = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).X));
-                        objDPI.Y = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).Y));
+                        objDPI.X = Convert.ToUInt16(((MouseDPIModel)this.DataContext).X);
+                        objDPI.Y = Convert.ToUInt16(((MouseDPIModel)this.DataContext).Y);
                     }
                     objDPI.Independent = Convert.ToBoolean(((MouseDPIModel)this.DataContext).IsXYSensitivity);
                     objDPI.Profile = GetSetProfile;
@@ -259,7 +259,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 else if (e.PropertyName == "X")
                 {
                     Contract.DPILib.DPI objDPI = new Contract.DPILib.DPI();
-                    objDPI.Device = (Device)GetSetDevice;
+                    objDPI.Device = GetSetDevice;
                     var startValue = ((MouseDPIModel)this.DataContext).X;
                     startValue = calulateChangedValue(startValue);
                     ((MouseDPIModel)this.DataContext).X = Convert.ToInt32(startValue);
@@ -270,14 +270,14 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
 
                     if (!((MouseDPIModel)this.DataContext).IsXYSensitivity)
                     {
-                        objDPI.X = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).X));
-                        objDPI.Y = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).X));
+                        objDPI.X = Convert.ToUInt16(((MouseDPIModel)this.DataContext).X);
+                        objDPI.Y = Convert.ToUInt16(((MouseDPIModel)this.DataContext).X);
                         ((MouseDPIModel)this.DataContext).Y = ((MouseDPIModel)this.DataContext).X;
                     }
                     else
                     {
-                        objDPI.X = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).X));
-                        objDPI.Y = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).Y));
+                        objDPI.X = Convert.ToUInt16(((MouseDPIModel)this.DataContext).X);
+                        objDPI.Y = Convert.ToUInt16(((MouseDPIModel)this.DataContext).Y);
                     }
                     objDPI.Independent = Convert.ToBoolean(((MouseDPIModel)this.DataContext).IsXYSensitivity);
                     objDPI.Profile = GetSetProfile;
@@ -290,7 +290,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                 else if (e.PropertyName == "Y")
                 {
                     Contract.DPILib.DPI objDPI = new Contract.DPILib.DPI();
-                    objDPI.Device = (Device)GetSetDevice;
+                    objDPI.Device = GetSetDevice;
 
                     // The Y branch rounds Y twice. It never copies X into Y, so the caller must
                     // keep the two axes in step when they are linked.
@@ -302,8 +302,8 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
                     startValue = calulateChangedValue(startValue);
                     ((MouseDPIModel)this.DataContext).Y = Convert.ToInt32(startValue);
 
-                    objDPI.X = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).X));
-                    objDPI.Y = (uint)(Convert.ToUInt16(((MouseDPIModel)this.DataContext).Y));
+                    objDPI.X = Convert.ToUInt16(((MouseDPIModel)this.DataContext).X);
+                    objDPI.Y = Convert.ToUInt16(((MouseDPIModel)this.DataContext).Y);
 
                     objDPI.Independent = Convert.ToBoolean(((MouseDPIModel)this.DataContext).IsXYSensitivity);
                     objDPI.Profile = GetSetProfile;
@@ -330,7 +330,7 @@ namespace Ixtelin.Welbevia.MouseSingleDPIControl
         {
             // Reads the device's current stage set and overwrites only the active stage. The other
             // stages keep the values the device reported.
-            Contract.DPIStagesLib.DPIStages objStagesDPI = this.objStagesClient.GetByDeviceHandle(((Device)GetSetDevice).Handle);
+            Contract.DPIStagesLib.DPIStages objStagesDPI = this.objStagesClient.GetByDeviceHandle(GetSetDevice.Handle);
             objStagesDPI.Profile = GetSetProfile;
             objStagesDPI.Stages[objStagesDPI.Active].X = Convert.ToUInt32(((MouseDPIModel)this.DataContext).X);
             objStagesDPI.Stages[objStagesDPI.Active].Y = Convert.ToUInt32(((MouseDPIModel)this.DataContext).Y);

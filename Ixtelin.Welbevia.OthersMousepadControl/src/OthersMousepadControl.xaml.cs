@@ -315,7 +315,7 @@ namespace Ixtelin.Welbevia.OthersMousepadControl
             {
                 // Failing to load the language dictionary is logged and not rethrown; the window
                 // keeps its built-in English texts.
-                RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
+                RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + "Exception: " + Environment.NewLine + ex.ToString());
             }
         }
     }

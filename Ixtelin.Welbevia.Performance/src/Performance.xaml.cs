@@ -593,7 +593,7 @@ namespace Ixtelin.Welbevia.Performance
         private void helpBtn_MouseEnter(object sender, MouseEventArgs e)
         {
             HelpBtnTooltip.IsOpen = true;
-            HelpBtnTooltip.PlacementTarget = (UIElement)helpBtn;
+            HelpBtnTooltip.PlacementTarget = helpBtn;
             HelpBtnTooltip.Placement = PlacementMode.Right;
         }
 
@@ -609,7 +609,7 @@ namespace Ixtelin.Welbevia.Performance
         private void helpBtn_PreviewMouseUp(object sender, MouseButtonEventArgs e)
         {
             HelpBtnTooltip.IsOpen = true;
-            HelpBtnTooltip.PlacementTarget = (UIElement)helpBtn;
+            HelpBtnTooltip.PlacementTarget = helpBtn;
             HelpBtnTooltip.Placement = PlacementMode.Right;
         }
 

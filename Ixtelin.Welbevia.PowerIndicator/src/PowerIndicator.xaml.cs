@@ -89,7 +89,7 @@ namespace Ixtelin.Welbevia.PowerIndicator
                 {
                     if (DataContext != null && DataContext is Ixtelin.Welbevia.Model.PowerIndicatorModel)
                     {
-                        ((Ixtelin.Welbevia.Model.PowerIndicatorModel)DataContext).Color1 = Color.FromArgb(powerIndicatorObj.Color.Alpha, (byte)powerIndicatorObj.Color.Red, (byte)powerIndicatorObj.Color.Green, (byte)powerIndicatorObj.Color.Blue);
+                        ((Ixtelin.Welbevia.Model.PowerIndicatorModel)DataContext).Color1 = Color.FromArgb(powerIndicatorObj.Color.Alpha, powerIndicatorObj.Color.Red, powerIndicatorObj.Color.Green, powerIndicatorObj.Color.Blue);
                         ((Ixtelin.Welbevia.Model.PowerIndicatorModel)DataContext).IsMouseIndicatorChecked = Convert.ToBoolean(powerIndicatorObj.MouseIndicatorState);
                         ((Ixtelin.Welbevia.Model.PowerIndicatorModel)DataContext).IsMouseMatIndicatorChecked = Convert.ToBoolean(powerIndicatorObj.MatIndicatorState);
                         // Pushes the model values into the controls directly, since the XAML

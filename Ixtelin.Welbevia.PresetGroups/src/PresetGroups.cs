@@ -23,7 +23,7 @@ namespace Ixtelin.Welbevia.PresetGroups
                 // Casting both sides to object forces a reference comparison, so an overloaded
                 // equality on DeviceInfo is bypassed; assigning a different but equal instance
                 // still raises the change.
-                if ((object)this.objDevice != (object)value)
+                if (objDevice != value)
                 {
                     DeviceInfo old = this.objDevice;
                     this.objDevice = value;

@@ -306,7 +306,7 @@ namespace Ixtelin.Welbevia.ProfileControl
             }
             catch (Exception ex)
             {
-                Logging.RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine +
+                Logging.RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine +
                    "Stack Trace: " + Environment.NewLine + (ex.InnerException ?? ex).ToString());
             }
         }
@@ -334,7 +334,7 @@ namespace Ixtelin.Welbevia.ProfileControl
             }
             catch (Exception ex)
             {
-                Logging.RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine +
+                Logging.RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine +
                    "Stack Trace: " + Environment.NewLine + (ex.InnerException ?? ex).ToString());
             }
         }

@@ -52,11 +52,11 @@ namespace Ixtelin.Welbevia.RippleEffectPropertiesControl
 
             foreach (var playbackItem in endIds)
             {
-                playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum) playbackItem));
+                playbackendoptions.Add(UtilityFunctions.GetLocalizedValue(playbackItem));
             }
             foreach (var playbackItem in startIds)
             {
-                playbackstartoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)playbackItem));
+                playbackstartoptions.Add(UtilityFunctions.GetLocalizedValue(playbackItem));
             }
 
             // SelectedIndex is read before ItemsSource is replaced, because swapping the source
@@ -94,11 +94,11 @@ namespace Ixtelin.Welbevia.RippleEffectPropertiesControl
 
             foreach (var playbackItem in endIds)
             {
-                playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)playbackItem));
+                playbackendoptions.Add(UtilityFunctions.GetLocalizedValue(playbackItem));
             }
             foreach (var playbackItem in startIds)
             {
-                playbackstartoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)playbackItem));
+                playbackstartoptions.Add(UtilityFunctions.GetLocalizedValue(playbackItem));
             }
             PlaybackEndCombo.ItemsSource = playbackendoptions;
             PlaybackStartCombo.ItemsSource = playbackstartoptions; 
@@ -131,23 +131,23 @@ namespace Ixtelin.Welbevia.RippleEffectPropertiesControl
             {
                 // Items are compared as localized text, so this check only matches when both
                 // strings come from the current language.
-                if ((string)comboBox.SelectedItem != UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackStart.OnKeyPress))
+                if ((string)comboBox.SelectedItem != UtilityFunctions.GetLocalizedValue(EffectPlaybackStart.OnKeyPress))
                 {
                     // A start choice other than Restart offers Time and Cycle as end options and
                     // defaults to Cycle.
                     playbackendoptions.Clear();
-                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle));
-                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Never));
+                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.OneCycle));
+                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.Never));
                     // Setting SelectedItem raises PlaybackEndCombo_SelectionChanged, which sets
                     // the cycle spinner's visibility.
-                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.Never);
+                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.Never);
                 }
                 else
                 {
                     // Restart leaves Time as the only end option.
                     playbackendoptions.Clear();
-                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle));
-                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle);
+                    playbackendoptions.Add(UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.OneCycle));
+                    PlaybackEndCombo.SelectedItem = UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.OneCycle);
                 }
             }
         }
@@ -160,7 +160,7 @@ namespace Ixtelin.Welbevia.RippleEffectPropertiesControl
                 if (comboBox.SelectedItem != null)
                 {
                     string selectedItem = (string)comboBox.SelectedItem;
-                    string endValue = UtilityFunctions.GetLocalizedValue((System.Enum)EffectPlaybackEnd.OneCycle);
+                    string endValue = UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.OneCycle);
                     if (selectedItem == endValue)
                     {
                         // Under the Time end option, a Cycle value above 100 is reset to 1; values

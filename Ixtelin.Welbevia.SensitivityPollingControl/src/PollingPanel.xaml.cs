@@ -164,7 +164,7 @@ namespace Ixtelin.Welbevia.SensitivityPollingControl
                                 RzLogger.FunctionExecutionTimeLog("RequestToBackend" + ", " + objDevice.Name + ", PollingControl, ComboBox_SelectionChanged");
                                 pollingRateClient.Set(pollingRate);
 
-                                ((SensitivityPollingRateModel)this.DataContext).PollingFrequency = (UInt16)Convert.ToUInt16(((ComboBox)sender).SelectedItem);
+                                ((SensitivityPollingRateModel)this.DataContext).PollingFrequency = Convert.ToUInt16(((ComboBox)sender).SelectedItem);
                                 PollingRate.SelectedItem = ((ComboBox)sender).SelectedItem;
                             }
                         }

@@ -57,9 +57,9 @@ namespace Ixtelin.Welbevia.SettingWindow
 
             // Any mode other than General opens on the RESET tab.
             if (mode == SettingsWindowMode.General)
-                this.SettingsList.SelectedIndex = (int)0;
+                this.SettingsList.SelectedIndex = 0;
             else
-                this.SettingsList.SelectedIndex = (int)1;
+                this.SettingsList.SelectedIndex = 1;
 
             this.PopulateLanguages();
             // Setting ItemsSource can raise SelectionChanged. The flag makes
@@ -100,17 +100,17 @@ namespace Ixtelin.Welbevia.SettingWindow
             // The radio buttons and _isUICall must only be touched on that thread.
             Task.Run(() =>
             {
-                Dispatcher.Invoke((System.Action)(() =>
+                Dispatcher.Invoke(() =>
                 {
                     this.SetCurrentTheme();
-                }));
+                });
             });
             dec.OnEventPowerSwitchStateChanged += Dec_OnEventPowerSwitchStateChanged;
         }
 
         void Dec_OnEventPowerSwitchStateChanged(Contract.Common.Device device, bool state)
         {
-            Dispatcher.Invoke((System.Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 if (state)
                 {
@@ -128,10 +128,10 @@ namespace Ixtelin.Welbevia.SettingWindow
                     // product ID. Every other plugged device that supports reset is listed.
                     if (DeviceHelper.GetDeviceInstance(device1).CanReset && device.Product_ID != device1.Product_ID)
                         dev.Add(device1);
-                    
+
                 }
                 resetDeviceList.ItemsSource = dev;
-            }));
+            });
         }
         private void SetCurrentTheme()
         {
@@ -209,7 +209,7 @@ namespace Ixtelin.Welbevia.SettingWindow
 
         private async void Dec_OnEventResetOnboardMemChanged(Contract.Common.Device device, bool success)
         {
-            await this.Dispatcher.BeginInvoke((System.Action)(() =>
+            await this.Dispatcher.BeginInvoke(() =>
             {
                 // Each reset adds one busy/error pair to the queue and each completion event
                 // removes one, so completions are matched to resets in order. This relies on the
@@ -224,9 +224,9 @@ namespace Ixtelin.Welbevia.SettingWindow
                 }
                 if (!success)
                 {
-                    error.Visibility = Visibility.Visible;                
-                 }
-            }));
+                    error.Visibility = Visibility.Visible;
+                }
+            });
         }
         private void PlugedDevices_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
@@ -308,20 +308,20 @@ namespace Ixtelin.Welbevia.SettingWindow
             // is left as it is.
             if (SettingsList.SelectedIndex >= 0)//the raw click on the selecteditem
             {
-                if (SettingsList.SelectedIndex == (int)0)
+                if (SettingsList.SelectedIndex == 0)
                 {
                     this.About.Visibility = Visibility.Collapsed;
                     this.General.Visibility = Visibility.Visible;
                     this.Reset.Visibility = Visibility.Collapsed;
                 }
-                else if (SettingsList.SelectedIndex == (int)1)
+                else if (SettingsList.SelectedIndex == 1)
                 {
                     this.About.Visibility = Visibility.Collapsed;
                     this.General.Visibility = Visibility.Collapsed;
                     this.Reset.Visibility = Visibility.Visible;
 
                 }
-                else if (SettingsList.SelectedIndex == (int)2)
+                else if (SettingsList.SelectedIndex == 2)
                 {
                     this.About.Visibility = Visibility.Visible;
                     this.General.Visibility = Visibility.Collapsed;
@@ -350,53 +350,53 @@ namespace Ixtelin.Welbevia.SettingWindow
             // This is the same description matching used by the selection handler. It must run
             // after PopulateLanguages has set SelectedItem, otherwise selectedValue is null and
             // ToString throws.
-            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English)) //en-US
+            if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.English)) //en-US
             {
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French)) //fr-FR
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.French)) //fr-FR
             {
               
                 this.linePath1.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German)) //de-DE
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.German)) //de-DE
             {             
                 this.linePath1.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese)) //ja-JP
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Japanese)) //ja-JP
             {             
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean)) //ko-KR
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Korean)) //ko-KR
             {            
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
             {               
                 this.linePath1.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish)) //es-ES
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Spanish)) //es-ES
             {             
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian)) //ru-RU
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Russian)) //ru-RU
             {                
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
             {              
                 this.linePath.Visibility = Visibility.Visible;
                 return;
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
             {
                 this.linePath.Visibility = Visibility.Visible;
                 return;
@@ -432,7 +432,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                             // Languages are matched by the Description text shown in the combo
                             // box, not by enum value. Two languages with the same description
                             // would make the first branch win.
-                            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English)) //en-US
+                            if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.English)) //en-US
                             {
                                 // Each branch keeps the stored culture string, the index, the
                                 // window dictionary, the thread culture and the account-service
@@ -445,7 +445,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.English);
 
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French)) //fr-FR
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.French)) //fr-FR
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "fr-FR";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.French;
@@ -455,7 +455,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.fr_french);
 
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German)) //de-DE
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.German)) //de-DE
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "de-DE";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.German;
@@ -465,7 +465,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.de_Deutsch);
 
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese)) //ja-JP
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Japanese)) //ja-JP
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ja-JP";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Japanese;
@@ -474,7 +474,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.ja_japanese);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean)) //ko-KR
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Korean)) //ko-KR
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ko-KR";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Korean;
@@ -483,7 +483,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.ko_korean);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "pt-BR";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.PortugueseBrazil;
@@ -492,7 +492,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.linePath1.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.pt_brazil);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish)) //es-ES
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Spanish)) //es-ES
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "es-ES";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Spanish;
@@ -501,7 +501,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.es_espanol);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian)) //ru-RU
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Russian)) //ru-RU
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ru-RU";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Russian;
@@ -510,7 +510,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.ru_russian);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHS";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseSimplified;
@@ -519,7 +519,7 @@ namespace Ixtelin.Welbevia.SettingWindow
                                 this.linePath.Visibility = Visibility.Visible;
                                 this.objAccManagerClient.SetUILanguage(Ixtelin.ActionService.Languages.zh_chinese_simplified);
                             }
-                            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
+                            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
                             {
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHT";
                                 ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseTraditional;
@@ -734,44 +734,44 @@ namespace Ixtelin.Welbevia.SettingWindow
             // A file suffix is appended to the base URL according to the selected language. For
             // example, a base ".../guide_" with Korean selected gives ".../guide_kr.pdf". When no
             // language matches, the base URL is returned unchanged.
-            if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English)) //en-US
+            if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.English)) //en-US
             {
                 masterGuideURL += "en.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French)) //fr-FR
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.French)) //fr-FR
             {
                 masterGuideURL += "fr.pdf";
 
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German)) //de-DE
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.German)) //de-DE
             {
                 masterGuideURL += "de.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese)) //ja-JP
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Japanese)) //ja-JP
             {
                 masterGuideURL += "ja.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean)) //ko-KR
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Korean)) //ko-KR
             {
                 masterGuideURL += "kr.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.PortugueseBrazil)) //pt-BR
             {
                 masterGuideURL += "pt-BR.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish)) //es-ES
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Spanish)) //es-ES
             {
                 masterGuideURL += "es.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian)) //ru-RU
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.Russian)) //ru-RU
             {
                 masterGuideURL += "ru.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.ChineseSimplified)) //zh-CHS
             {
                 masterGuideURL += "zh-CN.pdf";
             }
-            else if (selectedValue.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
+            else if (selectedValue.ToString() == GetDescription(UtilityFunctions.Languages.ChineseTraditional)) //'zh-CHT'
             {
                 masterGuideURL += "zh-TW.pdf";
             }
@@ -806,7 +806,7 @@ namespace Ixtelin.Welbevia.SettingWindow
             {
                 // Closing applies the last language chosen in this window to the whole
                 // application. Until now, only this window's resources had been switched.
-                if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.English))
+                if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.English))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "en-US";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.English;
@@ -814,14 +814,14 @@ namespace Ixtelin.Welbevia.SettingWindow
                     SetCulture(UtilityFunctions.Languages.English);
 
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.French))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.French))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "fr-FR";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.French;
                     this.SetLanguageDictionaryGlobal("fr-FR");
                     SetCulture(UtilityFunctions.Languages.French);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.German))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.German))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "de-DE";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.German;
@@ -829,49 +829,49 @@ namespace Ixtelin.Welbevia.SettingWindow
                     SetCulture(UtilityFunctions.Languages.German);
                 }
 
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Japanese))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.Japanese))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ja-JP";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Japanese;
                     this.SetLanguageDictionaryGlobal("ja-JP");
                     SetCulture(UtilityFunctions.Languages.Japanese);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Korean))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.Korean))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ko-KR";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Korean;
                     this.SetLanguageDictionaryGlobal("ko-KR");
                     SetCulture(UtilityFunctions.Languages.Korean);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.PortugueseBrazil))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.PortugueseBrazil))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "pt-BR";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.PortugueseBrazil;
                     this.SetLanguageDictionaryGlobal("pt-BR");
                     SetCulture(UtilityFunctions.Languages.PortugueseBrazil);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Spanish))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.Spanish))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "es-ES";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Spanish;
                     this.SetLanguageDictionaryGlobal("es-ES");
                     SetCulture(UtilityFunctions.Languages.Spanish);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.Russian))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.Russian))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "ru-RU";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.Russian;
                     this.SetLanguageDictionaryGlobal("ru-RU");
                     SetCulture(UtilityFunctions.Languages.Russian);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseSimplified))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.ChineseSimplified))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHS";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseSimplified;
                     this.SetLanguageDictionaryGlobal("zh-CHS");
                     SetCulture(UtilityFunctions.Languages.ChineseSimplified);
                 }
-                else if (selectedLang.ToString() == GetDescription((Enum)UtilityFunctions.Languages.ChineseTraditional))
+                else if (selectedLang.ToString() == GetDescription(UtilityFunctions.Languages.ChineseTraditional))
                 {
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCulture = "zh-CHT";
                     ApplicationSetting.GetApplicationSettingInstance().CurrentCultureIndex = (int)UtilityFunctions.Languages.ChineseTraditional;

@@ -119,12 +119,12 @@ namespace Ixtelin.Welbevia.TurboMode
                     }
                     if (txtTurboSpeed.Text != string.Empty)
                     {
-                        singleTickSlider.Value = (short)Convert.ToInt16(txtTurboSpeed.Text);
+                        singleTickSlider.Value = Convert.ToInt16(txtTurboSpeed.Text);
                         // The model is updated only when DataContext is exactly TurboModeModel; a
                         // subclass is skipped.
                         if ((this.DataContext != null) && (this.DataContext.GetType() == typeof(TurboModeModel)) && (txtTurboSpeed.Text != string.Empty))
                         {
-                            (this.DataContext as TurboModeModel).TurboSpeed = (short)Convert.ToInt16(txtTurboSpeed.Text);
+                            (this.DataContext as TurboModeModel).TurboSpeed = Convert.ToInt16(txtTurboSpeed.Text);
                         }
                     }
                 }
@@ -156,10 +156,10 @@ namespace Ixtelin.Welbevia.TurboMode
             txtTurboSpeed.Text = (Math.Round(singleTickSlider.Value, MidpointRounding.AwayFromZero)).ToString();
             // Setting the rounded value while dragStarted is still true keeps ValueChanged from
             // rewriting the box again.
-            singleTickSlider.Value = (short)Convert.ToInt16(txtTurboSpeed.Text);
+            singleTickSlider.Value = Convert.ToInt16(txtTurboSpeed.Text);
             if ((this.DataContext != null) && (this.DataContext.GetType() == typeof(TurboModeModel)))
             {                
-                (this.DataContext as TurboModeModel).TurboSpeed = (short)Convert.ToInt16(txtTurboSpeed.Text);
+                (this.DataContext as TurboModeModel).TurboSpeed = Convert.ToInt16(txtTurboSpeed.Text);
             }
             // This is cleared only after the model is written, so TextChanged skips the text set
             // above.
@@ -173,7 +173,7 @@ namespace Ixtelin.Welbevia.TurboMode
                 txtTurboSpeed.Text = (Math.Round(singleTickSlider.Value, MidpointRounding.AwayFromZero)).ToString();
                 // Writing the rounded value back raises ValueChanged again, but the second pass
                 // finds the value unchanged and stops.
-                singleTickSlider.Value = (short)Convert.ToInt16(txtTurboSpeed.Text);
+                singleTickSlider.Value = Convert.ToInt16(txtTurboSpeed.Text);
             }
         }
 
@@ -190,7 +190,7 @@ namespace Ixtelin.Welbevia.TurboMode
                 if (txtTurboSpeed.Text == "0" || txtTurboSpeed.Text == "00")
                 {
                     txtTurboSpeed.Text = "7";
-                    ((TurboModeModel)this.DataContext).TurboSpeed = (short)Convert.ToInt16(txtTurboSpeed.Text);
+                    ((TurboModeModel)this.DataContext).TurboSpeed = Convert.ToInt16(txtTurboSpeed.Text);
                 }
 
             }

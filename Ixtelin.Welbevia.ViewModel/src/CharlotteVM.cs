@@ -167,7 +167,7 @@ namespace Ixtelin.Welbevia.ViewModel
                     DeviceInfo currentDevice = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
                     // The active profile is read after the delete so that the selection can move
                     // to whatever profile the device now reports as active.
-                    Contract.Common.Profile synapseProfile = profileControllerClient.GetActiveProfileByDeviceHandle(((Contract.Common.Device)currentDevice).Handle);
+                    Contract.Common.Profile synapseProfile = profileControllerClient.GetActiveProfileByDeviceHandle(currentDevice.Handle);
                     // The flag is raised only around the removal so that the model can tell this
                     // list change apart from other removals; it is cleared again right after.
                     objCharlotte.IsCallFromRemoveProfile = true;

@@ -655,13 +655,13 @@ namespace Ixtelin.Welbevia
                         "==========================================");
             }
 
-            Application.Current.Dispatcher.Invoke((Action)(()=>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 Mouse.OverrideCursor = Cursors.Arrow;
                 // Invoke lets this run from non-UI threads, such as the AppDomain handler. The
                 // cursor is reset so that a busy cursor does not stay over the message box.
                 MessageBox.Show(Application.Current.TryFindResource("appException").ToString(), "Ixtelin Synapse");
-            }));
+            });
         }
 
         private void RunSynapseService()

@@ -628,7 +628,7 @@ namespace Ixtelin.Welbevia
                 DeviceInfo deviceInfo = new DeviceInfo();
                 // Negative IDs become 0. Because EditionID must be above 0 to be used, an
                 // EditionID of 0 also yields 0.
-                deviceInfo.Edition_ID = plugin.EditionID > 0 ? (uint)plugin.EditionID : 0;
+                deviceInfo.Edition_ID = plugin.EditionID > 0 ? plugin.EditionID : 0;
                 deviceInfo.Name = plugin.Name == "" ? "" : plugin.Name;
                 deviceInfo.Product_ID = plugin.ProductID < 0 ? 0 : plugin.ProductID;
                 deviceInfo.Serial_Number = plugin.SerialNumber == "" ? "" : plugin.SerialNumber;

@@ -81,7 +81,7 @@ namespace Ixtelin.Welbevia
             {
                 if (updateProfileAnimation)
                 {
-                    TabControl maintab = (TabControl)UtilityFunctions.FindElementByName<TabControl>(MainTabMenu, "MainTab");
+                    TabControl maintab = UtilityFunctions.FindElementByName<TabControl>(MainTabMenu, "MainTab");
                     if (maintab != null && maintab.DataContext != null && maintab.DataContext is TabMenuVM)
                     {
                         PluginTypeModel objPluginTypeModel = ((TabMenuVM)maintab.DataContext).GetPluginTypeList.Where(x => x.Type.ToUpper() == "PROFILES").FirstOrDefault();

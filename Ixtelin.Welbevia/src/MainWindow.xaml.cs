@@ -229,7 +229,7 @@ namespace Ixtelin.Welbevia
                 reason == SyncStatusEnum.SERVER_ERROR || reason == SyncStatusEnum.UPDATE_REQUIRED ||
                 reason == SyncStatusEnum.ERROR || reason == SyncStatusEnum.DEVICE_NOT_CONFIGURED)
             {
-                Dispatcher.BeginInvoke((Action)delegate ()
+                Dispatcher.BeginInvoke(delegate ()
                 {
                     chkSync.Visibility = Visibility.Hidden;
                 });
@@ -239,7 +239,7 @@ namespace Ixtelin.Welbevia
 
         private void _accounts_OnSyncProgress(SyncProgressEventArgsInfo args)
         {
-            Dispatcher.BeginInvoke((Action)delegate ()
+            Dispatcher.BeginInvoke(delegate ()
             {
                 // The indicator stays visible while items are outstanding, for example 3 of 10
                 // done, and hides when CompleteItems equals TotalItems, including 0 of 0.

@@ -77,13 +77,13 @@ namespace Ixtelin.ValtaRio.UI
             var stackPanel = ((StackPanel)((Button)sender).Parent);
             // First throws when no button is named optionsBtn, so the null check below never skips
             // anything; the Grid is expected to hold this button and deletePanel.
-            Button btnOption = (Button)((Grid)stackPanel.Parent).Children.OfType<Button>().Where(p => p.Name == "optionsBtn").First();
+            Button btnOption = ((Grid)stackPanel.Parent).Children.OfType<Button>().Where(p => p.Name == "optionsBtn").First();
             if (btnOption != null)
             {
                 btnOption.Visibility = Visibility.Visible;
             }
 
-            StackPanel deletePanel = (StackPanel)((Grid)stackPanel.Parent).Children.OfType<StackPanel>().Where(p => p.Name == "deletePanel").First();
+            StackPanel deletePanel = ((Grid)stackPanel.Parent).Children.OfType<StackPanel>().Where(p => p.Name == "deletePanel").First();
             if (deletePanel != null)
             {
                 deletePanel.Visibility = Visibility.Collapsed;
@@ -191,14 +191,14 @@ namespace Ixtelin.ValtaRio.UI
             // rather than 4294967295.
             Contract.Common.Device objDevice = new Contract.Common.Device()
             {
-                Edition_ID = plugin.EditionID > 0 ? (uint)(plugin.EditionID) : 0,
+                Edition_ID = plugin.EditionID > 0 ? plugin.EditionID : 0,
                 Name = plugin.Name == "" ? "" : plugin.Name,
-                Product_ID = plugin.ProductID < 0 ? 0 : (uint)(plugin.ProductID),
+                Product_ID = plugin.ProductID < 0 ? 0 : plugin.ProductID,
                 Serial_Number = plugin.SerialNumber == "" ? "" : plugin.SerialNumber,
-                Type = plugin.TypeValue < 0 ? 0 : (uint)(plugin.TypeValue),
-                Vendor_ID = plugin.VendorID < 0 ? 0 : (uint)(plugin.VendorID),
-                Layout = plugin.Layout < 0 ? 0 : (uint)(plugin.Layout),
-                Handle = plugin.Handle < 0 ? 0 : (long)(plugin.Handle)
+                Type = plugin.TypeValue < 0 ? 0 : plugin.TypeValue,
+                Vendor_ID = plugin.VendorID < 0 ? 0 : plugin.VendorID,
+                Layout = plugin.Layout < 0 ? 0 : plugin.Layout,
+                Handle = plugin.Handle < 0 ? 0 : plugin.Handle
             };
             return objDevice;
         }
@@ -209,14 +209,14 @@ namespace Ixtelin.ValtaRio.UI
             // change to one mapping should be made to both.
             DeviceInfo objDevice = new DeviceInfo()
             {
-                Edition_ID = plugin.EditionID > 0 ? (uint)(plugin.EditionID) : 0,
+                Edition_ID = plugin.EditionID > 0 ? plugin.EditionID : 0,
                 Name = plugin.Name == "" ? "" : plugin.Name,
-                Product_ID = plugin.ProductID < 0 ? 0 : (uint)(plugin.ProductID),
+                Product_ID = plugin.ProductID < 0 ? 0 : plugin.ProductID,
                 Serial_Number = plugin.SerialNumber == "" ? "" : plugin.SerialNumber,
-                Type = plugin.TypeValue < 0 ? 0 : (uint)(plugin.TypeValue),
-                Vendor_ID = plugin.VendorID < 0 ? 0 : (uint)(plugin.VendorID),
-                Layout = plugin.Layout < 0 ? 0 : (uint)(plugin.Layout),
-                Handle = plugin.Handle < 0 ? 0 : (long)(plugin.Handle)
+                Type = plugin.TypeValue < 0 ? 0 : plugin.TypeValue,
+                Vendor_ID = plugin.VendorID < 0 ? 0 : plugin.VendorID,
+                Layout = plugin.Layout < 0 ? 0 : plugin.Layout,
+                Handle = plugin.Handle < 0 ? 0 : plugin.Handle
             };
             return objDevice;
         }

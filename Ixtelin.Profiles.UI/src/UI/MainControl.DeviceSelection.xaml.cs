@@ -494,7 +494,7 @@ namespace Ixtelin.ValtaRio.UI
             {
                 // For the lighting module, no pack is created here. The AddNewLightpac flag is set
                 // and the tab menu's current plugin is switched to the lighting module.
-                TabMenuVM tabMenuVM = (TabMenuVM)((System.Windows.FrameworkElement)(Ixtelin.Welbevia.DynamicTabMenuControl.TabMenu)System.Windows.Window.GetWindow(this).FindName("MainTabMenu")).DataContext;
+                TabMenuVM tabMenuVM = (TabMenuVM)((Ixtelin.Welbevia.DynamicTabMenuControl.TabMenu)System.Windows.Window.GetWindow(this).FindName("MainTabMenu")).DataContext;
                 ApplicationSetting.GetApplicationSettingInstance().AddNewLightpac = true;
                 tabMenuVM.CurentPlugin = new PluginModel { Name = System.Windows.Application.Current.TryFindResource(Constants.IXTELIN_CHROMA_MODULE).ToString().ToUpper(), PluginCode = Constants.IXTELIN_CHROMA_MODULE, Type = UtilityFunctions.pluginListDictionary.Where(p => p.Value == 21).Select(p => p.Key).FirstOrDefault() };
             }

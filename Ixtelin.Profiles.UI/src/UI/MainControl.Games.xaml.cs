@@ -273,7 +273,7 @@ namespace Ixtelin.ValtaRio.UI
             catch (Exception ex)
             {
                 // Only the inner exception is logged when present, which hides the outer one.
-                RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine + 
+                RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + 
                     "Stack Trace: " + Environment.NewLine + (ex.InnerException ?? ex).ToString());
                 Dispatcher.Invoke(() =>
                 {
@@ -397,7 +397,7 @@ namespace Ixtelin.ValtaRio.UI
             }
             catch(Exception ex)
             {
-                RzLogger.WriteLogs("Device Name: " + ((Contract.Common.Device)ApplicationSetting.GetApplicationSettingInstance().CurrentDevice).Name + Environment.NewLine + 
+                RzLogger.WriteLogs("Device Name: " + ApplicationSetting.GetApplicationSettingInstance().CurrentDevice.Name + Environment.NewLine + 
                     "Exception: " + Environment.NewLine + ex.ToString());
             }
         }

@@ -32,14 +32,14 @@ namespace Ixtelin.ValtaRio.UI
             // finally the row Grid. It depends on the exact XAML tree. First throws if
             // "profileFirstPanel" or "profileName" is absent, so the null checks below never see
             // null.
-            TextBlock txtBlock = ((TextBlock)((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<StackPanel>()
+            TextBlock txtBlock = ((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<StackPanel>()
                 .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBlock>()
-                .First(p => p.Name == "profileName"));
+                .First(p => p.Name == "profileName");
             if (txtBlock != null)
                 txtBlock.Visibility = System.Windows.Visibility.Collapsed;
-            TextBox txtBox = ((TextBox)((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<StackPanel>()
+            TextBox txtBox = ((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<StackPanel>()
                 .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBox>()
-                .First(p => p.Name == "txtEditProfile"));
+                .First(p => p.Name == "txtEditProfile");
             if (txtBox != null)
                 txtBox.Visibility = System.Windows.Visibility.Visible;
             txtBox.Text = txtBlock.Text;
@@ -58,12 +58,12 @@ namespace Ixtelin.ValtaRio.UI
         {
             if (e.Key == Key.Escape)
             {
-                TextBlock txtBlock = ((TextBlock)((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
+                TextBlock txtBlock = ((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
                     .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBlock>()
-                    .First(p => p.Name == "profileName"));
-                TextBox txtBox = ((TextBox)((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
+                    .First(p => p.Name == "profileName");
+                TextBox txtBox = ((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
                     .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBox>()
-                    .First(p => p.Name == "txtEditProfile"));
+                    .First(p => p.Name == "txtEditProfile");
                 if (txtBlock != null)
                     txtBlock.Visibility = System.Windows.Visibility.Visible;
                 if (txtBox != null)
@@ -74,12 +74,12 @@ namespace Ixtelin.ValtaRio.UI
             }
             if (e.Key == Key.Return)
             {
-                TextBlock txtBlock = ((TextBlock)((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
+                TextBlock txtBlock = ((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
                     .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBlock>()
-                    .First(p => p.Name == "profileName"));
-                TextBox txtBox = ((TextBox)((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
+                    .First(p => p.Name == "profileName");
+                TextBox txtBox = ((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
                     .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBox>()
-                    .First(p => p.Name == "txtEditProfile"));
+                    .First(p => p.Name == "txtEditProfile");
                 EditProfile(txtBlock, txtBox.Text);
                 if (txtBlock != null)
                     txtBlock.Visibility = System.Windows.Visibility.Visible;
@@ -140,12 +140,12 @@ namespace Ixtelin.ValtaRio.UI
         {
             if (!isEscapeKeyPressed)
             {
-                TextBlock txtBlock = ((TextBlock)((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
+                TextBlock txtBlock = ((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
                     .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBlock>()
-                    .First(p => p.Name == "profileName"));
-                TextBox txtBox = ((TextBox)((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
+                    .First(p => p.Name == "profileName");
+                TextBox txtBox = ((Grid)((StackPanel)((TextBox)sender).Parent).Parent).Children.OfType<StackPanel>()
                     .First(p => p.Name == "profileFirstPanel").Children.OfType<TextBox>()
-                    .First(p => p.Name == "txtEditProfile"));
+                    .First(p => p.Name == "txtEditProfile");
                 EditProfile(txtBlock, txtBox.Text);
                 if (txtBlock != null)
                     txtBlock.Visibility = System.Windows.Visibility.Visible;
@@ -164,8 +164,8 @@ namespace Ixtelin.ValtaRio.UI
                 // Same reset as the popup rename path, so that losing focus saves the new name.
                 isEscapeKeyPressed = false;
                 ((TextBlock)sender).Visibility = System.Windows.Visibility.Collapsed;
-                TextBox txtBox = ((TextBox)((StackPanel)((TextBlock)sender).Parent).Children.OfType<TextBox>()
-                    .First(p => p.Name == "txtEditProfile"));
+                TextBox txtBox = ((StackPanel)((TextBlock)sender).Parent).Children.OfType<TextBox>()
+                    .First(p => p.Name == "txtEditProfile");
                 if (txtBox != null)
                     txtBox.Visibility = System.Windows.Visibility.Visible;
                 // The box starts with the current name, fully selected, so typing replaces it.
@@ -243,13 +243,13 @@ namespace Ixtelin.ValtaRio.UI
         /// </summary>
         private void DelTextBlock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Button optionsBtn = ((Button)((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<Button>()
-                .First(p => p.Name == "optionsBtn"));
+            Button optionsBtn = ((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<Button>()
+                .First(p => p.Name == "optionsBtn");
             if (optionsBtn != null)
                 optionsBtn.Visibility = System.Windows.Visibility.Collapsed;
 
-            StackPanel deletePanel = ((StackPanel)((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<StackPanel>()
-                .First(p => p.Name == "deletePanel"));
+            StackPanel deletePanel = ((Grid)((Popup)((Border)((StackPanel)((TextBlock)sender).Parent).Parent).Parent).Parent).Children.OfType<StackPanel>()
+                .First(p => p.Name == "deletePanel");
             if (deletePanel != null)
                 deletePanel.Visibility = System.Windows.Visibility.Visible;
         }

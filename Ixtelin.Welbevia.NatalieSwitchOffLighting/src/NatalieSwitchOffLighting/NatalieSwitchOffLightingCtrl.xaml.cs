@@ -204,13 +204,13 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                     // Environment.TickCount and dwTime are both milliseconds since boot, so the
                     // difference is the idle time in ms; e.g. 95000 - 5000 = 90000 ms is 90 s
                     // idle.
-                    decimal ideltime = (decimal)(Environment.TickCount - vLastInputInfo.dwTime);
+                    decimal ideltime = Environment.TickCount - vLastInputInfo.dwTime;
                     if (((LightingModel)this.DataContext).IsSwitchOffLightWhenIdle)
                     {
                         // Seconds idle are compared with SwitchOffMin minutes; with SwitchOffMin
                         // 1, 90000 ms / 1000 = 90 > 60 turns the lights off. The isLightingOff
                         // flag makes each off request go out once per idle period.
-                        if (ideltime / (decimal)1000 > ((LightingModel)this.DataContext).SwitchOffMin * 60 && !isLightingOff)
+                        if (ideltime / 1000 > ((LightingModel)this.DataContext).SwitchOffMin * 60 && !isLightingOff)
                         {
                             RzLogger.WriteLogs("RequestToBackend, " + objDevice.Name + ", Lighting, dispatcherTimer_Tick, isLightingOff=False");
                             RzLogger.FunctionExecutionTimeLog("RequestToBackend, " + objDevice.Name + ", Lighting, dispatcherTimer_Tick, isLightingOff=False");
@@ -224,7 +224,7 @@ namespace Ixtelin.Welbevia.NatalieSwitchOffLighting
                             }
                             isLightingOff = true;
                         }
-                        else if (ideltime / (decimal)1000 < ((LightingModel)this.DataContext).SwitchOffMin * 60 && isLightingOff)
+                        else if (ideltime / 1000 < ((LightingModel)this.DataContext).SwitchOffMin * 60 && isLightingOff)
                         {
                             RzLogger.WriteLogs("RequestToBackend, " + objDevice.Name + ", Lighting, dispatcherTimer_Tick, isLightingOff=True");
                             RzLogger.FunctionExecutionTimeLog("RequestToBackend, " + objDevice.Name + ", Lighting, dispatcherTimer_Tick, isLightingOff=True");

@@ -116,10 +116,10 @@ namespace Welbevia.Macros.Common.UserControls.PropertyComponents
             if (!strMouseButton.Equals(valueTextBox.Text))
             {
                 // Fire the event on the dispatcher to ensure thread safety.
-                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, () =>
                 {
                     valueTextBox.Text = strMouseButton;
-                }));
+                });
             }
         }
 

@@ -65,7 +65,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                 {
                     // Proportional scaling: delays 10 and 30 set to 80 use factor 2, giving 20 and
                     // 60.
-                    double modifier = (double)value / (double)Duration;
+                    double modifier = value / (double)Duration;
 
                     foreach (var movementPoint in MouseMovementPoints)
                     {

@@ -12,9 +12,9 @@ namespace ColorPicker.ColorModels.RGB
         /// </summary>
         public override int Value(Color c) => c.B;
 
-        public override double MinBound => ((byte)0);
+        public override double MinBound => 0;
 
-        public override double MaxBound => (byte)255;
+        public override double MaxBound => 255;
 
         public override Color ColorAtPoint(double x, double y, int normalCoordinate)
         {
