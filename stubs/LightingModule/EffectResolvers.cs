@@ -45,7 +45,7 @@ namespace ChromaEngine
                 if (device == null) { result = false; continue; }
                 using (var instance = new CDeviceInstM(device))
                 {
-                    uint? region = effect == "blink" ? device.RegionId : (uint?)null;
+                    uint? region = effect == "blink" ? device.RegionId : null;
                     result &= LightingModule.Lighting_SetEffect(instance.DeviceInst(), region, effect, colors);
                 }
             }

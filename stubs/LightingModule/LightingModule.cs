@@ -264,7 +264,7 @@ public static class LightingModule
             {
                 for (int col = 0; col < d.Cols; col++)
                 {
-                    uint region = (uint)((row * d.Cols + col) * (long)d.NumRegions / cells);
+                    uint region = (uint)((row * d.Cols + col) * d.NumRegions / cells);
                     frame[row, col] = Render(d, region, col, phase);
                 }
             }

@@ -457,13 +457,13 @@ namespace Program.Tests
         {
             var client = Ixtelin.Welbevia.Common.AccountsClient.Instance();
             bool started = client.StartAccountHub();
-            bool listed = client.GetSettingList(folder, (SettingSourceEnum)0).Result;
+            bool listed = client.GetSettingList(folder, 0).Result;
             bool stopped = client.Stop();
             bool listedAfter = false;
             for (int i = 0; i < 25 && !listedAfter; i++)
             {
                 Thread.Sleep(200);
-                listedAfter = client.GetSettingList(folder, (SettingSourceEnum)0).Result;
+                listedAfter = client.GetSettingList(folder, 0).Result;
             }
             return started + " " + listed + " " + stopped + " " + listedAfter;
         }
