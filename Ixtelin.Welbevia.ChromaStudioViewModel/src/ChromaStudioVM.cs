@@ -371,22 +371,22 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                     // appears only once. Its layout entry is replaced the same way.
                     foreach (var deviceItem in ChromaConnectedDevices)
                     {
-                        Contract.Common.Device abc = UtilityFunctions.ConvertDevice(deviceItem);
+                        Contract.Common.Device device = UtilityFunctions.ConvertDevice(deviceItem);
 
-                        if (effectpac.Devices.Contains(abc))
+                        if (effectpac.Devices.Contains(device))
                         {
-                            effectpac.Devices.Remove(abc);
+                            effectpac.Devices.Remove(device);
                         }
-                        effectpac.Devices.Add(abc);
+                        effectpac.Devices.Add(device);
 
                         // If a control for the device is on the studio canvas, its on-screen
                         // position wins and is also written back into the device. Otherwise the
                         // device's stored position is used.
-                        var uiElement = GetDeviceControl(abc);
+                        var uiElement = GetDeviceControl(device);
                         if (uiElement == null)
                         {
-                            effectpac.DeviceLayout.DevPositions.Remove(abc);
-                            effectpac.DeviceLayout.AddLayout(abc, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
+                            effectpac.DeviceLayout.DevPositions.Remove(device);
+                            effectpac.DeviceLayout.AddLayout(device, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
                                 deviceItem.DevicePosition.Angle, deviceItem.DevicePosition.AlignmentOffsetX, deviceItem.DevicePosition.AlignmentOffsetY);
                         }
                         else
@@ -394,8 +394,8 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             var control = (uiElement as ChromaStudio.ControlInterface.ControlInterface);
                             Contract.LightingEffectsLib.DevPos pos = control.GetPositioning();
                             deviceItem.DevicePosition = pos;
-                            effectpac.DeviceLayout.DevPositions.Remove(abc);
-                            effectpac.DeviceLayout.AddLayout(abc, pos.X, pos.Y, pos.Z, pos.Angle, pos.AlignmentOffsetX, pos.AlignmentOffsetY);
+                            effectpac.DeviceLayout.DevPositions.Remove(device);
+                            effectpac.DeviceLayout.AddLayout(device, pos.X, pos.Y, pos.Z, pos.Angle, pos.AlignmentOffsetX, pos.AlignmentOffsetY);
                         }
                     }
 
@@ -1152,7 +1152,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             foreach (var deviceItem in ChromaConnectedDevices)
                             {
 
-                                Contract.Common.Device abc = UtilityFunctions.ConvertDevice(deviceItem);
+                                Contract.Common.Device device = UtilityFunctions.ConvertDevice(deviceItem);
 
                                 Contract.Common.Profile abc1 = _profileClient.GetActiveProfileByDeviceHandle(deviceItem.Handle);
 
@@ -1165,15 +1165,15 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                                     }
                                 }
 
-                                if (pac.Devices.Contains(abc))
+                                if (pac.Devices.Contains(device))
                                 {
-                                    pac.Devices.Remove(abc);
+                                    pac.Devices.Remove(device);
                                 }
-                                pac.Devices.Add(abc);
+                                pac.Devices.Add(device);
 
-                                pac.DeviceLayout.DevPositions.Remove(abc);
+                                pac.DeviceLayout.DevPositions.Remove(device);
 
-                                pac.DeviceLayout.AddLayout(abc, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
+                                pac.DeviceLayout.AddLayout(device, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
                                     deviceItem.DevicePosition.Angle, deviceItem.DevicePosition.AlignmentOffsetX, deviceItem.DevicePosition.AlignmentOffsetY);
                             }
                             RzLogger.WriteLogs("Chroma Studio: SaveLightingModel" + Environment.NewLine + UtilityFunctions.GetSerializedString(pac));
@@ -1213,7 +1213,7 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                 foreach (DeviceInfo deviceItem in ChromaConnectedDevices)
                 {
 
-                    Contract.Common.Device abc = UtilityFunctions.ConvertDevice(deviceItem);
+                    Contract.Common.Device device = UtilityFunctions.ConvertDevice(deviceItem);
 
                     Contract.Common.Profile abc1 = _profileClient.GetActiveProfileByDeviceHandle(deviceItem.Handle);
 
@@ -1226,13 +1226,13 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                         }
                     }
 
-                    if (pac.Devices.Contains(abc))
+                    if (pac.Devices.Contains(device))
                     {
-                        pac.Devices.Remove(abc);
+                        pac.Devices.Remove(device);
                     }
-                    pac.Devices.Add(abc);
-                    pac.DeviceLayout.DevPositions.Remove(abc);
-                    pac.DeviceLayout.AddLayout(abc, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
+                    pac.Devices.Add(device);
+                    pac.DeviceLayout.DevPositions.Remove(device);
+                    pac.DeviceLayout.AddLayout(device, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
                         deviceItem.DevicePosition.Angle, deviceItem.DevicePosition.AlignmentOffsetX, deviceItem.DevicePosition.AlignmentOffsetY);
                 }
                 RzLogger.WriteLogs("Chroma Studio: SaveLightingModel" + Environment.NewLine + UtilityFunctions.GetSerializedString(pac));
@@ -1365,17 +1365,17 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             pac.EffectLayers.Add(effectLayer);
                             foreach (var deviceItem in ChromaConnectedDevices)
                             {
-                                Contract.Common.Device abc = UtilityFunctions.ConvertDevice(deviceItem);
+                                Contract.Common.Device device = UtilityFunctions.ConvertDevice(deviceItem);
 
-                                if (pac.Devices.Contains(abc))
+                                if (pac.Devices.Contains(device))
                                 {
-                                    pac.Devices.Remove(abc);
+                                    pac.Devices.Remove(device);
                                 }
-                                pac.Devices.Add(abc);
+                                pac.Devices.Add(device);
 
-                                pac.DeviceLayout.DevPositions.Remove(abc);
+                                pac.DeviceLayout.DevPositions.Remove(device);
 
-                                pac.DeviceLayout.AddLayout(abc, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
+                                pac.DeviceLayout.AddLayout(device, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
                                     deviceItem.DevicePosition.Angle, deviceItem.DevicePosition.AlignmentOffsetX, deviceItem.DevicePosition.AlignmentOffsetY);
                             }
                             _lightingClient.Set(pac);
@@ -1414,15 +1414,15 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                 foreach (DeviceInfo deviceItem in ChromaConnectedDevices)
                 {
 
-                    Contract.Common.Device abc = UtilityFunctions.ConvertDevice(deviceItem);
+                    Contract.Common.Device device = UtilityFunctions.ConvertDevice(deviceItem);
 
-                    if (pac.Devices.Contains(abc))
+                    if (pac.Devices.Contains(device))
                     {
-                        pac.Devices.Remove(abc);
+                        pac.Devices.Remove(device);
                     }
-                    pac.Devices.Add(abc);
-                    pac.DeviceLayout.DevPositions.Remove(abc);
-                    pac.DeviceLayout.AddLayout(abc, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
+                    pac.Devices.Add(device);
+                    pac.DeviceLayout.DevPositions.Remove(device);
+                    pac.DeviceLayout.AddLayout(device, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
                         deviceItem.DevicePosition.Angle, deviceItem.DevicePosition.AlignmentOffsetX, deviceItem.DevicePosition.AlignmentOffsetY);
                 }
 
@@ -1751,19 +1751,19 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
 
                     foreach (var deviceItem in ChromaConnectedDevices)
                     {
-                        Contract.Common.Device abc = UtilityFunctions.ConvertDevice(deviceItem);
+                        Contract.Common.Device device = UtilityFunctions.ConvertDevice(deviceItem);
 
-                        if (effectpac.Devices.Contains(abc))
+                        if (effectpac.Devices.Contains(device))
                         {
-                            effectpac.Devices.Remove(abc);
+                            effectpac.Devices.Remove(device);
                         }
-                        effectpac.Devices.Add(abc);
+                        effectpac.Devices.Add(device);
 
-                        var uiElement = GetDeviceControl(abc);
+                        var uiElement = GetDeviceControl(device);
                         if (uiElement == null)
                         {
-                            effectpac.DeviceLayout.DevPositions.Remove(abc);
-                            effectpac.DeviceLayout.AddLayout(abc, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
+                            effectpac.DeviceLayout.DevPositions.Remove(device);
+                            effectpac.DeviceLayout.AddLayout(device, deviceItem.DevicePosition.X, deviceItem.DevicePosition.Y, deviceItem.DevicePosition.Z,
                                 deviceItem.DevicePosition.Angle, deviceItem.DevicePosition.AlignmentOffsetX, deviceItem.DevicePosition.AlignmentOffsetY);
                         }
                         else
@@ -1772,8 +1772,8 @@ namespace Ixtelin.Welbevia.ChromaStudioViewModel
                             var control = (uiElement as ChromaStudio.ControlInterface.ControlInterface);
                             Contract.LightingEffectsLib.DevPos pos = control.GetPositioning();
                             deviceItem.DevicePosition = pos;
-                            effectpac.DeviceLayout.DevPositions.Remove(abc);
-                            effectpac.DeviceLayout.AddLayout(abc, pos.X, pos.Y, pos.Z, pos.Angle, pos.AlignmentOffsetX, pos.AlignmentOffsetY);
+                            effectpac.DeviceLayout.DevPositions.Remove(device);
+                            effectpac.DeviceLayout.AddLayout(device, pos.X, pos.Y, pos.Z, pos.Angle, pos.AlignmentOffsetX, pos.AlignmentOffsetY);
                         }
                     }
                     _lightingClient.Set(effectpac);
