@@ -11,7 +11,8 @@
 #  1. Build the native stand-in for the Windows DLLs (stubs/Win32Native) and the projects the host needs:
 #     the host project, and every project listed in Program.slnx that is a service part: folder
 #     Contract.*, Common.*, Controller.*, Resolver(.*), Feature.*, Hub.*, Configurator.* or Logger.*,
-#     or a stubs/ project that holds an IPackage class. The UI projects (Ixtelin.*, Welbevia.Macros.*, ...) are not built.
+#     or a stubs/ project that holds an IPackage class. The UI projects (Ixtelin.*, Welbevia.Macros.*,
+#     ...) are not built.
 #     (START_SLNX=other.slnx reads the project list from another solution file.)
 #  2. Make a throwaway self-signed code-signing certificate (openssl, in a temporary folder that is
 #     deleted on exit; no key is ever kept) and write its public part as ixtelin.cer beside the host exe:
