@@ -40,8 +40,13 @@ namespace Ixtelin.Synpase3.RippleEffectProperties
             var xPatternOffsets = new System.Collections.Generic.List<UInt32>();
             UtilityFunctions.GetColorsandOffsetsFromGradient(ref xPatternColors, ref xPatternOffsets, objProperty.ColorGradient);
 
-            // Only the scalar settings are copied here; Pattern keeps whatever value it already
-            // has.
+            // Store them in Pattern, with the offsets (0 to 100) as stops from 0 to 1.
+            Pattern = new RzPatternItem();
+            for (int i = 0; i < xPatternColors.Count; i++)
+            {
+                Pattern.Stops.Add(new RzPatternStop() { Color = xPatternColors[i], Stop = xPatternOffsets[i] / 100.0 });
+            }
+
             Speed = objProperty.Speed;
             Width = objProperty.Width;
             Pause = objProperty.Pause;
