@@ -397,9 +397,14 @@ namespace Ixtelin.Synpase3.StarlightEffectProperties
         {
             List<RzColor> clrs = new List<RzColor>();
             List<uint> stop = new List<uint>();
-            // Colours and offsets are taken from the gradient, but clrs and stop are not stored,
-            // so Pattern keeps its constructor value.
+            // Colours and offsets are taken from the gradient and stored in Pattern, with the
+            // offsets (0 to 100) as stops from 0 to 1.
             UtilityFunctions.GetColorsandOffsetsFromGradient(ref clrs, ref stop, objProperty.ColorGradient);
+            Pattern = new RzPatternItem();
+            for (int i = 0; i < clrs.Count; i++)
+            {
+                Pattern.Stops.Add(new RzPatternStop() { Color = clrs[i], Stop = stop[i] / 100.0 });
+            }
             IsRandom = objProperty.IsRandom;
             EffectDurationValue = objProperty.EffectDurationValue;
         }
