@@ -416,9 +416,14 @@ namespace Ixtelin.Synpase3.AudioMeterEffectProperties
             List<RzColor> colors = new List<RzColor>();
             List<uint> offsets = new List<uint>();
 
-            // The colours and offsets computed here are left in local lists and are never stored
-            // into Pattern. Only the duration is copied onto this object.
+            // The colours and offsets are stored in Pattern, with the offsets (0 to 100) as stops
+            // from 0 to 1, and the duration is copied onto this object.
             UtilityFunctions.GetColorsandOffsetsFromGradient(ref colors, ref offsets, objProperty.ColorGradient);
+            Pattern = new RzPatternItem();
+            for (int i = 0; i < colors.Count; i++)
+            {
+                Pattern.Stops.Add(new RzPatternStop() { Color = colors[i], Stop = offsets[i] / 100.0 });
+            }
             EffectDurationValue = objProperty.EffectDurationValue;
            
             
