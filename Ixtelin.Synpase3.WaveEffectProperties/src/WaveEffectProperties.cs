@@ -662,8 +662,13 @@ namespace Ixtelin.Synpase3.WaveEffectProperties
             List<uint> listStops = new List<uint>();
             UtilityFunctions.GetColorsandOffsetsFromGradient(ref listColors, ref listStops, objProperty.ColorGradient);
 
-            // Pattern is not updated here, so the serialized object keeps whatever pattern it
-            // already had.
+            // Store them in Pattern, with the offsets (0 to 100) as stops from 0 to 1.
+            Pattern = new RzPatternItem();
+            for (int i = 0; i < listColors.Count; i++)
+            {
+                Pattern.Stops.Add(new RzPatternStop() { Color = listColors[i], Stop = listStops[i] / 100.0 });
+            }
+
             Speed = objProperty.Speed;
             Width = objProperty.Width;
             Pause = objProperty.Pause;
