@@ -1,7 +1,7 @@
 using Ixtelin.Welbevia.ChromaStudioViewModel;
 using Ixtelin.Welbevia.Common;
 using Ixtelin.Welbevia.EffectPropertiesBase;
-using Ixtelin.Synpase3.StarlightEffectProperties;
+using Ixtelin.Synpase3.AudioMeterEffectProperties;
 using System.Windows;
 using System.Xml.Serialization;
 
@@ -47,15 +47,15 @@ namespace Ixtelin.Welbevia.AudioMeterPropertiesControl
 
         private void refreshBtn_Click(object sender, RoutedEventArgs e)
         {
-            XmlSerializer xs = new XmlSerializer(typeof(StarlightEffectProperties_Serializable));
-            StarlightEffectProperties_Serializable savedProperties = new StarlightEffectProperties_Serializable(); 
+            XmlSerializer xs = new XmlSerializer(typeof(AudioMeterEffectProperties_Serializable));
+            AudioMeterEffectProperties_Serializable savedProperties = new AudioMeterEffectProperties_Serializable(); 
             // Defaults are always reloaded from this file in the UI settings folder; a missing
             // file or malformed XML throws here.
-            using (System.IO.StreamReader stream = new System.IO.StreamReader(UtilityFunctions.GetUISettingsPath() + @"\Chroma_Starlight_Default.xml"))
+            using (System.IO.StreamReader stream = new System.IO.StreamReader(UtilityFunctions.GetUISettingsPath() + @"\Chroma_AudioMeter_Default.xml"))
             {
-                savedProperties = (StarlightEffectProperties_Serializable)xs.Deserialize(stream);
+                savedProperties = (AudioMeterEffectProperties_Serializable)xs.Deserialize(stream);
             }
-            StarlightEffectProperties props = new StarlightEffectProperties();
+            AudioMeterEffectProperties props = new AudioMeterEffectProperties();
             props.MappingOnRefresh(savedProperties);
             ((ChromaStudioVM)this.DataContext).StudioModel.SelectedLightingProfile.SelectedEffect.Properties = props;
             ((ChromaStudioVM)this.DataContext).StudioModel.ResetCount++;
