@@ -98,13 +98,6 @@ namespace Common.Storage.Basic
                     File.Delete(tempfile);
                 }
 
-                // File.Move throws when the target exists, so the old file is removed first. Until
-                // the move succeeds, no file exists under filename.
-                if (File.Exists(filename))
-                {
-                    File.Delete(filename);
-                }
-
                 using (StreamWriter writer = new StreamWriter(tempfile, false, Encoding.UTF8))
                 {
                     serializer.Serialize(writer, contents);
@@ -123,6 +116,13 @@ namespace Common.Storage.Basic
                     // Otherwise it stays and the result is false.
                     if (contents.GetHashCode() == temp.GetHashCode())
                     {
+                        // File.Move throws when the target exists, so the old file is removed only
+                        // now, once the new one is written and checked.
+                        if (File.Exists(filename))
+                        {
+                            File.Delete(filename);
+                        }
+
                         File.Move(tempfile, filename);
                         File.Delete(tempfile);
 
