@@ -105,16 +105,19 @@ namespace Common.Storage.Basic
 
                 if (File.Exists(tempfile))
                 {
-                    //Using an instance method GetHashCode can fail if child is not implemented
                     T temp = default(T);
                     using (FileStream fs = new FileStream(tempfile, FileMode.Open))
                     {
                         temp = (T)serializer.Deserialize(fs);
                     }
 
-                    // The temp file is moved into place only when these hash codes match.
-                    // Otherwise it stays and the result is false.
-                    if (contents.GetHashCode() == temp.GetHashCode())
+                    // The temp file is moved into place only when the copy read back serializes to
+                    // the same XML as contents. Otherwise it stays and the result is false.
+                    StringWriter expected = new StringWriter();
+                    StringWriter actual = new StringWriter();
+                    serializer.Serialize(expected, contents);
+                    serializer.Serialize(actual, temp);
+                    if (expected.ToString() == actual.ToString())
                     {
                         // File.Move throws when the target exists, so the old file is removed only
                         // now, once the new one is written and checked.

@@ -65,6 +65,20 @@ namespace Program.Tests
             Assert.False(writer.Read(file + "-missing", ref missing));
             Assert.Contains(logger.Lines, l => l.StartsWith("Error: File not found"));
         }
+
+        [Fact]
+        public void BasicXmlWriterWritesPlainTypesAndKeepsTheOldFileWhenAWriteFails()
+        {
+            var writer = new BasicXmlWriter(new ListLogger());
+            var file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "names.xml");
+
+            Assert.True(writer.Write(file, new List<string> { "old" }));
+            Assert.False(writer.Write(file, new List<string> { "bad\0" }));
+
+            var read = new List<string>();
+            Assert.True(writer.Read(file, ref read));
+            Assert.Equal(new[] { "old" }, read);
+        }
     }
 }
 
