@@ -50,15 +50,14 @@ namespace Contract.LightingEffectsLib
         public bool RandomColor { get; set; }
 
         /// <summary>
-        /// Each read clears the list in use and returns a new list built from Devices, so a set
-        /// value never survives a get.
+        /// Each read returns a new list built from Devices, so a set value never survives a get.
+        /// A list returned or set earlier is left as it is.
         /// </summary>
         [DataMember(Order = 8)]
         [XmlIgnore]
         public List<string> SupportedEffects
         {
             get {
-                _supportedEffects.Clear();
                 _supportedEffects = LightingEffectsList.Instance().GetSupportedEffects(this.Devices);
                 return _supportedEffects;
             }

@@ -40,5 +40,18 @@ namespace Program.Tests
             Assert.NotEqual(profile, copy);
             Assert.Equal(9, profile.Device.Handle);
         }
+
+        [Fact]
+        public void LightingEffectsSupportedEffectsLeavesAnEarlierListAlone()
+        {
+            var effects = new Contract.LightingEffectsLib.LightingEffects();
+            effects.Devices.Add(new Device { Product_ID = 0x301 });
+
+            var first = effects.SupportedEffects;
+            var second = effects.SupportedEffects;
+
+            Assert.Equal(new[] { "static", "breathing", "spectrum" }, first);
+            Assert.Equal(first, second);
+        }
     }
 }
