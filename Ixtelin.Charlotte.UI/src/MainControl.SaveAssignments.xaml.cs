@@ -244,11 +244,11 @@ namespace Ixtelin.Charlotte.UI
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_BUTTON5_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.ScrollDown;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Next;
                 }
                 else if (((MouseFunctionModel)this.getSetObjIBaseModel).SelectedFunction.Function.ToUpper().Equals(UtilityFunctions.GetLocalizedValue(MouseAssignmentType.MOUSE_BUTTON4_CLICK).ToUpper()))
                 {
-                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Click;
+                    newMapping.MouseGroup.MouseAssignment = Contract.MappingsLib.MouseAssignment.Previous;
                 }
             }
             else if (getSetObjIBaseModel.GetType() == typeof(SensitivityModel))
