@@ -92,9 +92,9 @@ namespace Ixtelin.Charlotte.UI
             }
 
             // After the loop selectedButton is the first focused button, searching groups in list
-            // order. A button with no HID or page id has no key mapping to look up, so it yields
-            // an empty string.
-            if (String.IsNullOrEmpty(selectedButton.HID) || String.IsNullOrEmpty(selectedButton.PageID))
+            // order, or null when no button is focused. No focused button, or a button with no HID
+            // or page id, has no key mapping to look up, so it yields an empty string.
+            if (selectedButton == null || String.IsNullOrEmpty(selectedButton.HID) || String.IsNullOrEmpty(selectedButton.PageID))
             {
                 return String.Empty;
             }
