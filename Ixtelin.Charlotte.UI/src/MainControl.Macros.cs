@@ -321,7 +321,7 @@ namespace Ixtelin.Charlotte.UI
                 // in PlaybackOptions.
                 UpdateMacroPaybackSettings(MacroList.FirstOrDefault(), macroConfiguratinModel.PlaybackOptions);
                 // A sequence macro always gets playback id 4, whatever id field 1 holds.
-                if (MacroList.FirstOrDefault().Type != MacroType.Sequence)
+                if (MacroList.FirstOrDefault()?.Type != MacroType.Sequence)
                 {
                     macroConfiguratinModel.SelectedPlybackOption = playbackList.FirstOrDefault();
                 }
@@ -369,8 +369,8 @@ namespace Ixtelin.Charlotte.UI
         private void UpdateMacroPaybackSettings(Macro objMacro, ObservableCollection<PlaybackOption> options)
         {
             // Option id 4 ("Play_Sequence") exists only while a sequence macro is handled. Any
-            // other macro type removes it, so the list never holds it twice.
-            if (objMacro.Type == MacroType.Sequence)
+            // other macro type, or no macro, removes it, so the list never holds it twice.
+            if (objMacro?.Type == MacroType.Sequence)
             {
                 //Check if play sequence option is already added in MacroPlaybackOptions
                 if (options.Where(t => t.Option.Equals(Application.Current.TryFindResource("Play_Sequence").ToString())).Count() > 0)
