@@ -128,10 +128,11 @@ namespace Ixtelin.Welbevia.ViewModel
                         DeviceProfile = profileItem,
                         ProfileNameLocal = profileItem.Name
                     };
-                    objCharlotte.GetProfileList.Add(charlotteProfile);
                     Application.Current.Dispatcher.Invoke(() =>
                     {
-                        // And this added settings should be selected
+                        // The add runs on the UI thread because the collection may be bound to
+                        // the view; the added profile is then selected.
+                        objCharlotte.GetProfileList.Add(charlotteProfile);
                         SelectedProfile = charlotteProfile;
                     });
                 }
