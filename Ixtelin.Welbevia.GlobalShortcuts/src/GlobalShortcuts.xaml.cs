@@ -486,9 +486,8 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 						item.IsSelected = false;
 					}
 				}
-				// This dereferences the interface without the null check done above, so a function
-				// with no editor fails here.
-				if (btnAssignmentScreenInterface.GetType() == typeof(KeyboardFunction))
+				// A function with no editor starts no hook and shows no turbo settings.
+				if (btnAssignmentScreenInterface != null && btnAssignmentScreenInterface.GetType() == typeof(KeyboardFunction))
 				{
 					// The keyboard-function editor starts a global hook to record the key to send,
 					// and RemoveHooks releases it.
