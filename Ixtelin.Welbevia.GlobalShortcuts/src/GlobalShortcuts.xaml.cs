@@ -495,7 +495,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 					globalHook.KeyDownExt += GlobalHook_KeyDownExt;
 					globalHook.KeyUpExt += GlobalHook_KeyUpExt;
 				}
-				else if (btnAssignmentScreenInterface.GetType() == typeof(MouseFunction))
+				else if (btnAssignmentScreenInterface != null && btnAssignmentScreenInterface.GetType() == typeof(MouseFunction))
 				{
 					// The mouse editor always begins with new turbo settings.
 					TurboModeControl.DataContext = new TurboModeModel();
@@ -1034,15 +1034,16 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				{
 					objShortcut.Mapping.MappingGroup = MappingGroup.Keyboard;
 					objShortcut.Mapping.IsDefault = false;
-					// When no key has been captured since the last reset (all four values at zero
-					// or none), the values are taken from the mapping's existing KeyGroup. After
-					// that, the KeyGroup is rebuilt from the captured fields.
-					if (scanCode_keyboardfunction == 0 && virtualKey_keyboardfunction == 0 && extendedKey_keyboardfunction == ExtendedKey.None && modifier_keyboardfunction == Modifier.None)
+					// When editing a row and no key has been captured since the last reset (all four
+					// values at zero or none), the values are taken from the edited row's KeyGroup.
+					// After that, the KeyGroup is rebuilt from the captured fields.
+					if (listbox_Shortcuts.SelectedItem != null && scanCode_keyboardfunction == 0 && virtualKey_keyboardfunction == 0 && extendedKey_keyboardfunction == ExtendedKey.None && modifier_keyboardfunction == Modifier.None)
 					{
-						scanCode_keyboardfunction = objShortcut.Mapping.KeyGroup.KeyAssignment.Scancode;
-						virtualKey_keyboardfunction = objShortcut.Mapping.KeyGroup.KeyAssignment.VirtualKey;
-						extendedKey_keyboardfunction = objShortcut.Mapping.KeyGroup.KeyAssignment.ExtendedKey;
-						modifier_keyboardfunction = objShortcut.Mapping.KeyGroup.KeyAssignment.Modifier;
+						KeyAssignment keyAssignment = ((GlobalShortcutObject)listbox_Shortcuts.SelectedItem).Backend_GlobalShortcutItem.Mapping.KeyGroup.KeyAssignment;
+						scanCode_keyboardfunction = keyAssignment.Scancode;
+						virtualKey_keyboardfunction = keyAssignment.VirtualKey;
+						extendedKey_keyboardfunction = keyAssignment.ExtendedKey;
+						modifier_keyboardfunction = keyAssignment.Modifier;
 					}
 					// A fresh KeyGroup is created so that no fields from an earlier mapping carry
 					// over into the new key assignment.
@@ -1728,6 +1729,11 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				txtGlobalShortcut.Text = string.Empty;
 			}
 			GlobalShortcutObject globalShortcutObject = (GlobalShortcutObject)listBoxItem.DataContext;
+			// A key recorded earlier must not stand in for this row's key when saving.
+			scanCode_keyboardfunction = 0;
+			virtualKey_keyboardfunction = 0;
+			extendedKey_keyboardfunction = ExtendedKey.None;
+			modifier_keyboardfunction = Modifier.None;
 			string text = string.Empty;
 			// A Sensitivity mapping has no case here, so text stays empty and the factory is asked
 			// for an editor with an empty name.
