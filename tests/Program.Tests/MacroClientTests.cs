@@ -55,6 +55,14 @@ namespace Program.Tests
         {
             Assert.Equal("Macro this macro Once, 1 key bind", MacroHost.Run((host, ui) => ui.MacroBoundToKey(host.Keyboard())));
         }
+
+        // A D-pad button of a device stored as plain mappings, bound to the macro, is listed with
+        // its default so it can be reset.
+        [Fact]
+        public void ADPadButtonBoundToTheMacroIsListed()
+        {
+            Assert.Equal("1 key bind", MacroHost.Run((host, ui) => ui.DPadBoundToMacro(host.Keyboard())));
+        }
     }
 
     /// <summary>
@@ -337,6 +345,28 @@ namespace Program.Tests
             var stored = client.GetByDeviceHandle(keyboard.Handle).MappingList.Single(m => m.KeyInput.HID_Id == 0x29);
             return stored.MappingGroup + (stored.MacroGroup.Id == guid ? " this macro " : " another macro ") + stored.MacroGroup.MacroPlaybackOption +
                 ", " + new KeyBindsViewModel { Guid = guid }.KeyBindsItems.Count + " key bind";
+        }
+
+        /// <summary>
+        /// The key binds of a macro bound to D-pad up in a device's mappings, whose default is a
+        /// key: how many rows they list.
+        /// </summary>
+        public string DPadBoundToMacro(Device device)
+        {
+            var guid = Guid.NewGuid();
+            var mappings = new Mappings { Device = device };
+            mappings.MappingList.Add(new Mapping { InputType = InputType.DPADInput, DPADInput = DPADInput.BUTTON_UP, MappingGroup = MappingGroup.Macro, MacroGroup = new MacroGroup { Id = guid } });
+            var defaults = new Mappings { Device = device };
+            defaults.MappingList.Add(new Mapping { IsDefault = true, InputType = InputType.DPADInput, DPADInput = DPADInput.BUTTON_UP, MappingGroup = MappingGroup.Keyboard });
+            var model = new Welbevia.Macros.Plugins.Macro.EventModels.KeyBindsModel
+            {
+                Guid = guid,
+                MappingsList = new List<Mappings> { mappings },
+                KeymappingsList = new List<Contract.KeymappingsLib.Keymappings>(),
+                DefaultMappingList = new Dictionary<long, Mappings> { [device.Handle] = defaults },
+            };
+            model.FetchData();
+            return model.KeyBindsItems.Count + " key bind";
         }
 
         internal static Mapping EscKey(MappingGroup group)

@@ -290,8 +290,7 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                             }
 
                             // The first default entry on the same input and HyperShift layer
-                            // becomes the row's reset target; D-pad inputs are not matched in this
-                            // loop, unlike the keymap loop below.
+                            // becomes the row's reset target.
                             foreach (var defaultMap in defaultMappings.MappingList)
                             {
                                 if (defaultMap.InputType == map.InputType && defaultMap.IsHyperShift == map.IsHyperShift)
@@ -312,6 +311,9 @@ namespace Welbevia.Macros.Plugins.Macro.EventModels
                                             break;
                                         case InputType.MouseInput:
                                             tmpMatchedItemFound = defaultMap.MouseInput == map.MouseInput;
+                                            break;
+                                        case InputType.DPADInput:
+                                            tmpMatchedItemFound = defaultMap.DPADInput == map.DPADInput;
                                             break;
                                     }
 
