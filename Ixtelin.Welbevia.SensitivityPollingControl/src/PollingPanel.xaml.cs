@@ -31,6 +31,7 @@ namespace Ixtelin.Welbevia.SensitivityPollingControl
         private DeviceInstance deviceInstance;
 
         private PollingRateControllerClient pollingRateClient;
+        private BasicPollingRateControllerClient basicPollingRateClient;
 
         #endregion
 
@@ -42,6 +43,7 @@ namespace Ixtelin.Welbevia.SensitivityPollingControl
             this.objDevice = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
 
             pollingRateClient = new PollingRateControllerClient();
+            basicPollingRateClient = new BasicPollingRateControllerClient();
             
         }
 
@@ -81,6 +83,12 @@ namespace Ixtelin.Welbevia.SensitivityPollingControl
                     this.objAdvancedPollingRate = await this.pollingRateClient.GetByDeviceHandle(objDevice.Handle);
 
                     deviceInstance = DeviceHelper.GetDeviceInstance(UtilityFunctions.ConvertDevice(objDevice));
+                }
+
+                // In basic mode the rate shown comes from the basic polling rate service.
+                if (ApplicationSetting.GetApplicationSettingInstance().IsBasicMode)
+                {
+                    this.pollingRateGetter = await this.basicPollingRateClient.GetByDeviceHandle(objDevice.Handle);
                 }
 
                 UpdateDataContext();
