@@ -1727,7 +1727,7 @@ partial class Module1
                             IntPtr block = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(*__pexit_list_size * 4 + 8)));
                             end = (delegate*<void>*)((byte*)block.ToPointer() + ((byte*)end - (byte*)begin));
                             begin = (delegate*<void>*)block.ToPointer();
-                            *__pexit_list_size = *__pexit_list_size + 4;
+                            *__pexit_list_size = *__pexit_list_size + 2;
                         }
                     }
                     *end = func;
