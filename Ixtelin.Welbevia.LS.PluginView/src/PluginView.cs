@@ -205,6 +205,9 @@ namespace Ixtelin.Welbevia.LS.PluginView
             System.Windows.Point mousePos = e.GetPosition(this.mainGridLS);
 
             objSelectionHelper.ResetKeyboardControl(canvasItems);
+            // The gesture ends here, so lights toggled with Ctrl can be toggled again by the next
+            // one.
+            UtilityFunctions.FindVisualChildren<System.Windows.Shapes.Path>(canvasItems).ToList().ForEach(p => p.SetValue(LED.IsControlPressed, false));
 
             // The undo step is pushed before the drag resources are released and the positions
             // updated, so it still holds the positions from before the drag.

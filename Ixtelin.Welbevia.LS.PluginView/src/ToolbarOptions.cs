@@ -141,8 +141,8 @@ namespace Ixtelin.Welbevia.LS.PluginView
                             {
                                 // With Ctrl held, a light is toggled. IsControlPressed marks that
                                 // the light was already toggled in this gesture, so repeated calls
-                                // while dragging don't flip it back. The flag is cleared only by a
-                                // selection made without Ctrl.
+                                // while dragging don't flip it back. The flag is cleared by a
+                                // selection made without Ctrl and when the mouse is released.
                                 if ((Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)))
                                 {
                                     if (!Convert.ToBoolean(objLED.GetValue(LED.IsControlPressed)))
