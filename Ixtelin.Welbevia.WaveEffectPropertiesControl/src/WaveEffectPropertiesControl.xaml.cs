@@ -208,8 +208,10 @@ namespace Ixtelin.Welbevia.WaveEffectPropertiesControl
                         if (playbackendoptions.Any(p => p == onKeyPress_Localized_End))
                         {
                             string str = playbackendoptions.Where(p => p == onKeyPress_Localized_End).FirstOrDefault();
+                            bool wasSelected = (string)PlaybackEndCombo.SelectedItem == str;
                             playbackendoptions.Remove(str);
-                            PlaybackEndCombo.SelectedItem = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.Never);
+                            if (wasSelected)
+                                PlaybackEndCombo.SelectedItem = Ixtelin.Welbevia.Common.UtilityFunctions.GetLocalizedValue(EffectPlaybackEnd.Never);
                         }
                     }
                     else
