@@ -138,16 +138,18 @@ namespace Ixtelin.Synpase3.BreathingEffectPropertiesControl
                         string SelectedStartPlaybackItem = (string)((sender) as ComboBox).SelectedItem;
                         string onKeyPress_Localized_Start = EffectPlaybackStart.OnKeyPress.GetLocalizedValue();
                         string onKeyPress_Localized_End = EffectPlaybackEnd.OnKeyPress.GetLocalizedValue();
-                        // Any start other than OnKeyPress drops the OnKeyRelease end option and
-                        // moves the end selection to Infinite, so a release-based end is only
-                        // offered together with a key-press start.
+                        // Any start other than OnKeyPress drops the OnKeyRelease end option and,
+                        // if that option was selected, moves the end selection to Infinite, so a
+                        // release-based end is only offered together with a key-press start.
                         if (SelectedStartPlaybackItem != onKeyPress_Localized_Start)
                         {
                             if (playbackendoptions.Any(p => p == onKeyPress_Localized_End))
                             {
                                 var item = playbackendoptions.Where(p => p == onKeyPress_Localized_End).FirstOrDefault();
+                                bool wasSelected = (string)PlaybackEndCombo.SelectedItem == item;
                                 playbackendoptions.Remove(item);
-                                PlaybackEndCombo.SelectedItem = EffectPlaybackEnd.Never.GetLocalizedValue();
+                                if (wasSelected)
+                                    PlaybackEndCombo.SelectedItem = EffectPlaybackEnd.Never.GetLocalizedValue();
                             }
                         }
                         else
