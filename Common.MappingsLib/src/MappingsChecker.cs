@@ -193,7 +193,7 @@ namespace Common.MappingsLib
                         var bIsHyperShift = mapping.IsHyperShift;
                         // The default must exist for this key; if it does not, FirstOrDefault
                         // returns null and the next line throws.
-                        mapping = defaultmappings.FirstOrDefault(m => m.IsSameKey(mapping));
+                        mapping = defaultmappings.FirstOrDefault(m => m.IsSameKey(mapping))?.Clone();
                         // The HyperShift layer is carried over so the reset stays on the same
                         // layer.
                         mapping.IsHyperShift = bIsHyperShift;
@@ -289,7 +289,7 @@ namespace Common.MappingsLib
                         _logger.Debug("Resetting default mapping value.");
 
                         var bIsHyperShift = mapping.IsHyperShift;
-                        mapping = defaultmappings.FirstOrDefault(m => m.IsSameKey(mapping));
+                        mapping = defaultmappings.FirstOrDefault(m => m.IsSameKey(mapping))?.Clone();
                         mapping.IsHyperShift = bIsHyperShift;
 
                         mappings[i] = mapping;

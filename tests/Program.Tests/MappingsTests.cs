@@ -299,6 +299,20 @@ namespace Program.Tests
             Assert.Equal("MappingsController: Device instance is null.", Error(controller.Get(Unknown)));
         }
 
+        // A mapping the checker resets takes a copy of the default: changing it afterwards leaves
+        // the defaults as they were.
+        [Fact]
+        public void AResetMappingIsACopyOfItsDefault()
+        {
+            var defaults = new List<Mapping> { EscKey(MappingGroup.Keyboard) };
+            var mappings = new List<Mapping> { EscKey(MappingGroup.Macro) };
+            mappings[0].MacroGroup = new MacroGroup { Id = Guid.NewGuid() };
+
+            Assert.False(_container.GetInstance<IMappingsChecker>().ValidateMappings(Keyboard, ref mappings, defaults));
+            mappings[0].MappingGroup = MappingGroup.Disable;
+            Assert.Equal(MappingGroup.Keyboard, defaults[0].MappingGroup);
+        }
+
         [Fact]
         public void DefaultMappingsAreTheShippedOnesAndAnUnknownHandleIsAnError()
         {
