@@ -223,8 +223,10 @@ namespace Resolver.Storage.GamingModeLib
                             _writer.Read(_util.GetFeatureStoragePath(item, temp.ProfileId.ToString()),
                                          item.Feature.Id.ToString(), ref item);
 
-                        // Read replaces item (possibly with null), so profile and device are
-                        // restored from temp before use.
+                        // Read replaces item (with null when the stored record cannot be read, and
+                        // then an empty one takes its place), so profile and device are restored
+                        // from temp before use.
+                        item = item ?? new GamingMode();
                         item.Profile = temp;
                         item.Device = temp.Device;
 

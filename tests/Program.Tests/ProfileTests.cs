@@ -470,6 +470,26 @@ namespace Program.Tests
             Assert.Equal(new object[] { GamingModeState.On, 1u }, new object[] { read.State, read.DisableAltTabState });
         }
 
+        // A stored gaming-mode record that cannot be read is replaced by the defaults, so the
+        // keyboard key still switches gaming mode for that profile.
+        [Fact]
+        public void AnUnreadableGamingModeRecordGivesWayToTheDefaults()
+        {
+            var keyboard = Keyboard;
+            FreshDeviceStorage(keyboard);
+            SignIn();
+            var profile = Ok<Profile>(_container.GetInstance<ProfileController>().Post(keyboard));
+            var read = new GamingMode { Device = keyboard };
+            var file = Path.Combine(SettingsFolder(_container.GetInstance<Utility>().GetFeatureStoragePath(read, profile.ProfileId.ToString())), read.Feature.Id + ".xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<GamingMode>");
+            Raise(_container.GetInstance<IAccounts>(), nameof(IAccounts.OnInitLoadUserSettings));
+
+            ((GameModeCallbackHandler)_container.GetInstance<IGameModeCallback>()).GameModeStateChange(keyboard.Handle, true);
+            Assert.True(((IFeatureResolver<GamingMode>)_container.GetInstance<CharlotteFeatureImpl>()).Get(ref read));
+            Assert.Equal(GamingModeState.On, read.State);
+        }
+
         [Fact]
         public void GameManagerAddsAUserGameAndLinksItToAProfile()
         {
