@@ -41,12 +41,9 @@ namespace Controller.OnBoardMemLib.Commands {
             }
 
             var resolver2 = resolver as IOnBoardMemResolver;
-            // The slot built here carries _index, but the out argument replaces it before use, so
-            // the index never reaches the resolver.
+            // The slot built here carries _index to the resolver, which fills in that slot.
             var slot = new OnBoardMemSlot() { Index = _index };
 
-            // GetProfile only receives the device, so which slot comes back is decided entirely by
-            // the resolver.
             if(resolver2 != null && resolver2.GetProfile(_device, ref slot)) {
                 Result = slot;
             } else {
