@@ -71,9 +71,7 @@ namespace Common.Storage
 				using (var stream = new MemoryStream(buffer))
 				using (var reader = XmlReader.Create(stream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
 				{
-					// Cleared first so that if Deserialize throws, the caller's object is not left
-					// half-filled but reset to default.
-					contents = default(T);
+					// If Deserialize throws, the caller's object is left as it was.
 					contents = (T) serializer.Deserialize(reader);
 				}
 				retVal = contents != null;

@@ -202,7 +202,6 @@ namespace Resolver.Storage.AccelerationLib
                             // Reading by ref may replace the item, so profile and device are put
                             // back afterwards to keep the resolved profile id.
                             status   = _writer.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
-                            item = item ?? new Acceleration();
                             item.Profile = profile;
                             item.Device  = profile.Device;
 

@@ -208,7 +208,6 @@ namespace Resolver.Storage.DPILib
                     ret = _writer.Read<DPI>(_util.GetFeatureStoragePath<DPI>(item, profileBackup.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
                     // Reading from storage can replace Profile and Device on item, so the caller's
                     // values are restored.
-                    item = item ?? new DPI();
                     item.Profile = profileBackup;
                     item.Device = profileBackup.Device;
                     if (ret == false)

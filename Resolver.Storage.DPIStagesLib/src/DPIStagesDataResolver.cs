@@ -261,7 +261,6 @@ namespace Resolver.Storage.DPIStagesLib
                         retVal = _writer.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
                         // Reading into the item may replace it, so the profile and device are put
                         // back afterwards to keep the lookup key intact.
-                        item = item ?? new DPIStages();
                         item.Profile = profile;
                         item.Device = profile.Device;
 

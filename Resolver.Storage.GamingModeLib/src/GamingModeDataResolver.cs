@@ -223,10 +223,8 @@ namespace Resolver.Storage.GamingModeLib
                             _writer.Read(_util.GetFeatureStoragePath(item, temp.ProfileId.ToString()),
                                          item.Feature.Id.ToString(), ref item);
 
-                        // Read replaces item (with null when the stored record cannot be read, and
-                        // then an empty one takes its place), so profile and device are restored
-                        // from temp before use.
-                        item = item ?? new GamingMode();
+                        // Read replaces item with the stored one, so profile and device are
+                        // restored from temp before use.
                         item.Profile = temp;
                         item.Device = temp.Device;
 

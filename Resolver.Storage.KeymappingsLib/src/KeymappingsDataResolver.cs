@@ -240,7 +240,6 @@ namespace Resolver.Storage.KeymappingsLib
                 // Read replaces item with the stored instance, which is why the profile and device
                 // captured beforehand are written back onto it afterwards.
                 success = _server.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
-                item = item ?? new Keymappings();
                 item.Profile = profile;
                 item.Device = profile.Device;
 

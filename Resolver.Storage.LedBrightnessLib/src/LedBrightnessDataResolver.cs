@@ -227,7 +227,6 @@ namespace Resolver.Storage.LedBrightnessLib
                         // restored afterwards.
                         result = _writer.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
 
-                        item = item ?? new LedBrightness();
                         item.Profile = profile;
                         item.Device = profile.Device;
 

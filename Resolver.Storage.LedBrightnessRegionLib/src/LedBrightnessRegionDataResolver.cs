@@ -220,7 +220,6 @@ namespace Resolver.Storage.LedBrightnessRegionLib
 
                             // The storage read replaces the item by reference, so the profile and
                             // device are put back afterwards to keep the caller's context.
-                            item = item ?? new LedBrightnessRegion();
                             item.Profile = profile;
                             item.Device = profile.Device;
 

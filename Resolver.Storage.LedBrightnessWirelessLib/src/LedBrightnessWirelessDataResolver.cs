@@ -297,7 +297,6 @@ namespace Resolver.Storage.LedBrightnessWirelessLib
                         // restored afterwards.
                         result = _writer.Read(_util.GetFeatureStoragePath(item, profile.ProfileId.ToString()), item.Feature.Id.ToString(), ref item);
 
-                        item = item ?? new LedBrightnessWireless();
                         item.Profile = profile;
                         item.Device = profile.Device;
 

@@ -173,7 +173,6 @@ namespace Resolver.Storage.LedPowerSettingsLib
                         item.Feature.Id.ToString(),
                         ref item);
 
-                    item = item ?? new LedPowerSettings();
                     item.Profile = profile;
                     item.Device = profile.Device;
 

@@ -190,9 +190,6 @@ namespace Resolver.Storage.MappingsLib
 						{
 							result = _writer.Read(_util.GetFeatureStoragePath(item, p.ProfileId.ToString()),
 												 item.Feature.Id.ToString(), ref item);
-							// A stored record that cannot be read leaves item null; an empty one
-							// takes its place so the defaults below can be added.
-							item = item ?? new Mappings();
 							//restore profile info (which will be overridden if the get failed and we're using builtin as fallback
 							item.Profile = p;
 							item.Device = p.Device;

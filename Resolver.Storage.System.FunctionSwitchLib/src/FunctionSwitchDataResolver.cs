@@ -172,7 +172,6 @@ namespace Resolver.Storage.System.FunctionSwitchLib
 
                         // Restores profile and device after the read, since the read may overwrite
                         // them through the ref item.
-                        item = item ?? new FunctionSwitch();
                         item.Profile = profile;
                         item.Device = profile.Device;
 

@@ -141,7 +141,6 @@ namespace Resolver.Storage.System.LightingLib
                     item.Feature.Id.ToString(), ref item);
                 // A stored item carries no profile (it is not serialized), so the resolved one is
                 // put back before the cache key is taken.
-                item = item ?? new SystemLighting();
                 item.Profile = profile;
 
                 if (!ret)

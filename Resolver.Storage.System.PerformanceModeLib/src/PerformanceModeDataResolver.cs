@@ -188,7 +188,6 @@ namespace Resolver.Storage.System.PerformanceModeLib
 
                         // Reading from storage can replace Profile and Device, so the resolved
                         // values are put back before the cache key is taken.
-                        item = item ?? new PerformanceMode();
                         item.Profile = profile;
                         item.Device = profile.Device;
 

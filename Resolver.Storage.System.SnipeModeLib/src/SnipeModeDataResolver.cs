@@ -153,7 +153,6 @@ namespace Resolver.Storage.System.SnipeModeLib
                             flag = _writer.Read(
                                 _util.GetFeatureStoragePath(item, profile.ProfileId.ToString()),
                                 item.Feature.Id.ToString(), ref item);
-                            item = item ?? new SnipeMode();
                             item.Profile = profile;
                             item.Device = profile.Device;
                             if (!flag)
