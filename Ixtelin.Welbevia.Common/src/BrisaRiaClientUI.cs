@@ -119,8 +119,8 @@ namespace Ixtelin.Welbevia.Common
                     return;
                 }
                 SystemTrayItem item = null;
-                // The tray entry is found by the profile's device Product_ID, so this shows the
-                // renamed profile as the entry's subtext.
+                // The tray entry is found by the profile's device Handle, so this shows the
+                // renamed profile as that device's entry subtext.
                 item = GetParentSysTrayItem(obj.Device);
                 if (item == null)
                 {
@@ -138,9 +138,9 @@ namespace Ixtelin.Welbevia.Common
         {
             try
             {
-                // The match is on Product_ID only, so two connected devices with the same
-                // Product_ID resolve to whichever entry the dictionary lists first.
-                var parentId = _sysTrayItems.FirstOrDefault(x => x.Value.Product_ID.Equals(obj.Product_ID)).Key;
+                // The match is on Handle, so two connected devices of one model each resolve to
+                // their own entry.
+                var parentId = _sysTrayItems.FirstOrDefault(x => x.Value.Handle == obj.Handle).Key;
                 // With no match, FirstOrDefault returns a default pair whose string Key is null,
                 // which is the "not found" case tested here.
                 if (parentId == null)
