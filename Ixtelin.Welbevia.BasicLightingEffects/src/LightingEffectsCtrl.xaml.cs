@@ -522,6 +522,16 @@ namespace Ixtelin.Welbevia.BasicLightingEffects
                         newLightingEffect.Colors.Add(new RzColor { Red = 0, Green = 255, Blue = 0, IsBlank = false });
                         effect.Effects.Add(newLightingEffect);
                     }
+                    else
+                    {
+                        // Any other entry (Spectrum, Wave, Reactive, ...) is sent under the
+                        // effect name whose localized text it shows, with the same green colour.
+                        effect.Effects.Clear();
+                        newLightingEffect = new BasicLightingEffect();
+                        newLightingEffect.Effect = Enum.GetValues(typeof(EffectType)).Cast<EffectType>().First(t => UtilityFunctions.GetLocalizedValue(t) == obj).ToString().ToLower();
+                        newLightingEffect.Colors.Add(new RzColor { Red = 0, Green = 255, Blue = 0, IsBlank = false });
+                        effect.Effects.Add(newLightingEffect);
+                    }
 
                     // The single & evaluates both sides. Since _isBrightnessControlEnable is
                     // always true here, the only real condition is a changed selection.
