@@ -1836,8 +1836,9 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				}
 			}
 			txtGlobalShortcut.Text = globalShortcutObject.Shortcut;
-			// The stored trigger is copied into _globalShortcutTrigger, so saving without
+			// The stored trigger is copied into a new _globalShortcutTrigger, so saving without
 			// recording a new combination keeps the old one.
+			_globalShortcutTrigger = new GlobalShortcut();
 			_globalShortcutTrigger.Modifier = globalShortcutObject.Backend_GlobalShortcutItem.Modifier;
 			_globalShortcutTrigger.Mapping.InputType = globalShortcutObject.Backend_GlobalShortcutItem.Mapping.InputType;
 			switch (globalShortcutObject.Backend_GlobalShortcutItem.Mapping.InputType)
