@@ -893,10 +893,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 
 		private void btnSave_Click(object sender, RoutedEventArgs e)
 		{
-			// Saving requires the trigger hook to have been created at least once, a trigger
+			// Saving requires a trigger, recorded or taken from the edited row, a trigger
 			// modifier other than None, and a non-empty shortcut text. Otherwise the click does
 			// nothing.
-			if (globalHookTrigger != null && _globalShortcutTrigger.Modifier.ToString() != "None" && txtGlobalShortcut.Text != string.Empty)
+			if (_globalShortcutTrigger != null && _globalShortcutTrigger.Modifier.ToString() != "None" && txtGlobalShortcut.Text != string.Empty)
 			{
 				DisableCancelSaveButton();
 				GlobalShortcut globalShortcut = new GlobalShortcut();
@@ -1480,7 +1480,7 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				globalHookTrigger.KeyUpExt -= GlobalHookTrigger_KeyUpExt;
 				// The same pattern applies here: unsubscribe, then dispose, and keep the
 				// reference. globalHookTrigger therefore stays non-null once a session has
-				// started, which btnSave_Click relies on.
+				// started.
 				globalHookTrigger.Dispose();
 			}
 		}
