@@ -2046,6 +2046,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 				if (listBoxItem != null)
 				{
 					listBoxItem.IsSelected = true;
+					// Handlers from an earlier click are removed first, so each focus change runs
+					// them once.
+					((TextBox)sender).GotFocus -= ObjTBox_GotFocus;
+					((TextBox)sender).LostFocus -= ObjTBox_LostFocus;
 					((TextBox)sender).GotFocus += ObjTBox_GotFocus;
 					((TextBox)sender).LostFocus += ObjTBox_LostFocus;
 				}
