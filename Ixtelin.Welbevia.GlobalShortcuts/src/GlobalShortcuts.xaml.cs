@@ -486,6 +486,9 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 						item.IsSelected = false;
 					}
 				}
+				// The key-to-send hook of an earlier selection or focus loss is released first, so
+				// at most one is running.
+				RemoveHooks();
 				// A function with no editor starts no hook and shows no turbo settings.
 				if (btnAssignmentScreenInterface != null && btnAssignmentScreenInterface.GetType() == typeof(KeyboardFunction))
 				{
