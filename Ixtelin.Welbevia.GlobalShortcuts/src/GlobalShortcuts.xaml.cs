@@ -2062,9 +2062,13 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 
 		private void txtGlobalShortcut_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			// The hard cast assumes an editor is loaded. When a function has no editor, the
-			// content is the string "", and the cast then throws.
-			BtnAssignmentScreenInterface btnAssignmentScreenInterface = (BtnAssignmentScreenInterface)ButtonAssignmentContent.Content;
+			// When a function has no editor, the content is the string "" and there is nothing to
+			// check.
+			BtnAssignmentScreenInterface btnAssignmentScreenInterface = ButtonAssignmentContent.Content as BtnAssignmentScreenInterface;
+			if (btnAssignmentScreenInterface == null)
+			{
+				return;
+			}
 			// Editors that always have a default choice only need a shortcut. The others also need
 			// their own value to be filled in.
 			if (btnAssignmentScreenInterface is MouseFunction || btnAssignmentScreenInterface is MultiMedia || btnAssignmentScreenInterface is Windows8Charms || btnAssignmentScreenInterface is WindowsShortCuts)
