@@ -1657,10 +1657,10 @@ namespace Ixtelin.Welbevia.GlobalShortcuts
 
 		private void GlobalHookTrigger_KeyUpExt(object sender, KeyEventArgsExt e)
 		{
-			// Key-up events outside the application, or for the keys that are never recorded,
-			// leave the box as it is. Snapshot is also ignored here, though it is not ignored on
-			// key down.
-			if (!ApplicationIsActivated() || e.KeyCode == System.Windows.Forms.Keys.LWin || e.KeyCode == System.Windows.Forms.Keys.RWin || e.KeyCode == System.Windows.Forms.Keys.VolumeDown || e.KeyCode == System.Windows.Forms.Keys.VolumeUp || e.KeyCode == System.Windows.Forms.Keys.VolumeMute || e.KeyCode == System.Windows.Forms.Keys.Sleep || e.KeyCode == System.Windows.Forms.Keys.Snapshot || e.KeyData == (System.Windows.Forms.Keys.F16 | System.Windows.Forms.Keys.F17))
+			// Key-up events outside the application, for the keys that are never recorded, or
+			// before any key has been recorded, leave the box as it is. Snapshot is also ignored
+			// here, though it is not ignored on key down.
+			if (!ApplicationIsActivated() || originalCombination == null || e.KeyCode == System.Windows.Forms.Keys.LWin || e.KeyCode == System.Windows.Forms.Keys.RWin || e.KeyCode == System.Windows.Forms.Keys.VolumeDown || e.KeyCode == System.Windows.Forms.Keys.VolumeUp || e.KeyCode == System.Windows.Forms.Keys.VolumeMute || e.KeyCode == System.Windows.Forms.Keys.Sleep || e.KeyCode == System.Windows.Forms.Keys.Snapshot || e.KeyData == (System.Windows.Forms.Keys.F16 | System.Windows.Forms.Keys.F17))
 			{
 				return;
 			}
